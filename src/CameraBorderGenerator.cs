@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members, so adding it changes nothing at runtime.
+/// </summary>
+public class CameraBorderGenerator : MonoBehaviour
+{    
+}

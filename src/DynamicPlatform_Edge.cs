@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Edge for DynamicPlatform
+/// </summary>
+public class DynamicPlatform_Edge : MonoBehaviour
+{
+}

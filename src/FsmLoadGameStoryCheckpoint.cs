@@ -1,0 +1,13 @@
+using HutongGames.PlayMaker;
+
+[ActionCategory( "Level Flow" )]
+[Tooltip( "Load Game Story Checkpoint" )]
+public class FsmLoadGameStoryCheckpoint : FsmStateAction
+{
+	public override void OnEnter()
+	{
+		// Loads the checkpoint of whichever story level is active now.
+		StoryData.LoadCheckpointData( StoryData.GetStoryLevel() );
+		Finish();
+	}
+}

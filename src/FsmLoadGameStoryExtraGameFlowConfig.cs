@@ -1,0 +1,17 @@
+using HutongGames.PlayMaker;
+
+[ActionCategory( "Level Flow" )]
+[Tooltip( "Load Game StoryExtra GameFlowConfig" )]
+public class FsmLoadGameStoryExtraGameFlowConfig : FsmStateAction
+{
+	public override void OnEnter()
+	{
+		var levelName = StoryData.GetStoryExtraLevel();
+		// Empty or missing extra level skips the config load.
+		if( !string.IsNullOrEmpty( levelName ) )
+		{
+			GameConfigManager.LoadLevelFlowConfig( levelName );
+		}
+		Finish();
+	}
+}

@@ -1,0 +1,17 @@
+using HutongGames.PlayMaker;
+
+[ActionCategory( "Level Flow" )]
+[Tooltip( "Load Game Story GameFlowConfig" )]
+public class FsmLoadGameStoryGameFlowConfig : FsmStateAction
+{
+	public override void OnEnter()
+	{
+		// No story level set means no config load; the state still finishes.
+		var levelName = StoryData.GetStoryLevel();
+		if( !string.IsNullOrEmpty( levelName ) )
+		{
+			GameConfigManager.LoadLevelFlowConfig( levelName );
+		}
+		Finish();
+	}
+}

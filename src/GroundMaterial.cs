@@ -1,0 +1,48 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class GroundMaterial : MonoBehaviour
+{
+    public Color BackgroundColor = Color.gray;
+    public DynamicPlatform.MaterialType Material;
+
+    [Header("Reflection")]
+    public bool IsReflection = false;
+    public float BlurSize = 3.5f;
+    public bool RenderHeros = false;
+    public bool UseRaycast = false;
+    public Plane ReflectionPlane;
+
+
+    /// <summary>
+    /// The plane is captured at enable time; moving the object afterwards does not update it.
+    /// </summary>
+    private void OnEnable()
+    {
+        ReflectionPlane = new Plane(transform.up, transform.position);
+    }
+    private void OnBecameVisible()
+    {
+        AddVisible();
+    }
+    private void OnBecameInvisible()
+    {
+        RemoveVisible();
+    }
+    void AddVisible()
+    {
+        if (IsReflection)
+        {
+            // Camera.current is the camera currently rendering, so registration is per camera that
+            // sees this object.
+            WaterReflectionRenderer.AddReflectionObject(Camera.current, this, RenderHeros);
+        }
+    }
+    void RemoveVisible()
+    {
+        if (IsReflection)
+        {
+            WaterReflectionRenderer.RemoveReflectionObject(Camera.current, this, RenderHeros);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using SolvaVo.FreeBlades;
+using GameManagement;
+using UnityEngine;
+using UnityEngine.Experimental.Rendering;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.PostProcessing;
+using FullScreenBlitter = UnityEngine.Rendering.FullScreenBlitter;
+
+namespace LANSALIX
+{
+    /// <summary>
+    /// Runs in edit mode too, so OnEnable is also called while editing.
+    /// </summary>
+    [ExecuteInEditMode]
+    public class ToHDR_Effect : MonoBehaviour
+    {
+        public Shader shader;
+        void OnEnable()
+        {
+        }
+    }
+}

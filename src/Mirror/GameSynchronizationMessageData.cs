@@ -1,0 +1,7 @@
+namespace Mirror
+{
+	public struct GameSynchronizationMessageData : NetworkMessage
+	{
+		public GameSynchronizationMessage message;
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using Mirror;
+using SolvaVo.Networking;
+
+/// <summary>
+/// Network wrapper for a Collectable; only one is allowed per object.
+/// </summary>
+[DisallowMultipleComponent]
+[RequireComponent(typeof(Collectable))]
+public class NetworkCollectable : NetworkObject
+{
+    void MirrorProcessed() { }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Mirror;
+
+/// <summary>
+/// Base network wrapper shared by all enemy types.
+/// </summary>
+[RequireComponent(typeof(GameEnemy))]
+public class NetworkGameEnemy : NetworkGameCharacter
+{
+    void MirrorProcessed() { }
+}

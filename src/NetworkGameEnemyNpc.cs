@@ -1,0 +1,11 @@
+using UnityEngine;
+using Mirror;
+
+/// <summary>
+/// Network wrapper for NPC enemies; extended by the scholar variant.
+/// </summary>
+[RequireComponent(typeof(GameEnemyNpc))]
+public class NetworkGameEnemyNpc : NetworkGameEnemy
+{
+    void MirrorProcessed() { }
+}

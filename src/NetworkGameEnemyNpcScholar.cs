@@ -1,0 +1,11 @@
+using UnityEngine;
+using Mirror;
+
+/// <summary>
+/// Network wrapper for the scholar NPC, built on the NPC wrapper.
+/// </summary>
+[RequireComponent(typeof(GameEnemyNpcScholar))]
+public class NetworkGameEnemyNpcScholar : NetworkGameEnemyNpc
+{
+    void MirrorProcessed() { }
+}

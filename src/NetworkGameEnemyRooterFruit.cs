@@ -1,0 +1,11 @@
+using UnityEngine;
+using Mirror;
+
+/// <summary>
+/// Network wrapper for this enemy type; behaviour comes from NetworkGameEnemy.
+/// </summary>
+[RequireComponent(typeof(GameEnemyRooterFruit))]
+public class NetworkGameEnemyRooterFruit : NetworkGameEnemy
+{
+    void MirrorProcessed() { }
+}

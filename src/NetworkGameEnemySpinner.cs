@@ -1,0 +1,11 @@
+using UnityEngine;
+using Mirror;
+
+/// <summary>
+/// Network wrapper for this enemy type; behaviour comes from NetworkGameEnemy.
+/// </summary>
+[RequireComponent(typeof(GameEnemySpinner))]
+public class NetworkGameEnemySpinner : NetworkGameEnemy
+{
+    void MirrorProcessed() { }
+}

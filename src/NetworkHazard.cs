@@ -1,0 +1,12 @@
+using UnityEngine;
+using Mirror;
+using SolvaVo.Networking;
+
+/// <summary>
+/// Network wrapper for a Hazard on the same object.
+/// </summary>
+[RequireComponent(typeof(Hazard))]
+public class NetworkHazard : NetworkObject
+{
+    void MirrorProcessed() { }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using Mirror;
+using SolvaVo.Networking;
+
+[DisallowMultipleComponent]
+[RequireComponent(typeof(Projectile))]
+public class NetworkProjectile : NetworkObject
+{
+    /// <summary>
+    /// Projectiles are never always interactable.
+    /// </summary>
+    public override bool IsAlwaysInteractable() { return false; }
+
+    void MirrorProcessed() { }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using Mirror;
+using SolvaVo.Networking;
+
+/// <summary>
+/// Network wrapper for a ProjectileSpawner; one per object.
+/// </summary>
+[DisallowMultipleComponent]
+[RequireComponent(typeof(ProjectileSpawner))]
+public class NetworkProjectileSpawner : NetworkObject
+{
+    void MirrorProcessed() { }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members, so adding it changes nothing at runtime.
+/// </summary>
+public class NintendoSwitchEnabler : MonoBehaviour
+{   
+
+}

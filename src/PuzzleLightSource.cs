@@ -1,0 +1,20 @@
+using UnityEngine;
+using static AttributesConfig;
+
+/// <summary>
+/// Has no behaviour yet.
+/// </summary>
+public class PuzzleLightSource : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,72 @@
+namespace SolvaVo.FreeBlades
+{
+  public class Buff_KinEaterPoisonedState : BuffRunWithFx
+  {
+    public const int ID = 18;
+    public const int FLOAT_CUT_DAMAGE_RESISTANCE_ID = 0;
+    public const int FinisherFxIdIntParameter = 0;
+
+    internal override int BoolParameterType()
+    {
+      return -1;
+    }
+
+    /// <summary>
+    /// Only types 15 and 16 are forced true in this state. This list must match
+    /// ModifyBoolParameter.
+    /// </summary>
+    public override void SetBoolCache(BuffElementArray buffArray, BuffElement buff, int element) {
+      buffArray.AddBoolParameterCache(15, element);
+      buffArray.AddBoolParameterCache(16, element);
+    }
+
+    public override bool ModifyBoolParameter(BuffElement buff, int parameterType, bool startValue)
+    {
+      if (parameterType == 15)
+        return true;
+      if (parameterType == 16)
+        return true;
+      return startValue;
+    }
+
+    internal override int FloatParameterType()
+    {
+      return -1;
+    }
+
+    /// <summary>
+    /// Registers the three float types that ModifyFloatParameter changes.
+    /// </summary>
+    public override void SetFloatCache(BuffElementArray buffArray, BuffElement buff, int element) {
+      buffArray.AddFloatParameterCache(21, element);
+      buffArray.AddFloatParameterCache(19, element);
+      buffArray.AddFloatParameterCache(83, element);
+    }
+
+    public override float ModifyFloatParameter(BuffElement buff, int parameterType, float startValue, IBuffTarget target,
+      IBuffTarget owner)
+    {
+      // Parameter 21 is zeroed whatever its incoming value.
+      if (parameterType == 21)
+        return 0;
+      // Types 19 and 83 are multiplied by f[0]. For example, 40 with f[0] = 0.5 gives 20.
+      if (parameterType == 19 || parameterType == 83)
+        return startValue * buff.f[FLOAT_CUT_DAMAGE_RESISTANCE_ID];
+      return startValue;
+    }
+
+    public override int floatArrayLength => 1;
+
+    public override int intArrayLength => 1;
+
+    public override int FxIdIntParameter()
+    {
+      return FinisherFxIdIntParameter;
+    }
+
+    public override FXManager.BuffTypes BuffType()
+    {
+      return FXManager.BuffTypes.KinEaterPoisoned;
+    }
+  }
+}

@@ -1,0 +1,13 @@
+namespace SolvaVo.FreeBlades
+{
+	public class CTE_KinEaterStopCutsceneOnBlinded_Factory : CutsceneTimeline.CutsceneTimelineEventFactory
+	{
+		public const int ID = 951;
+
+		public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, CutsceneTimeline.TimelineEvent timelineEvent)
+		{
+			// This event reads no values from the timeline event.
+			return new CTE_KinEaterStopCutsceneOnBlinded();
+		}
+	}
+}

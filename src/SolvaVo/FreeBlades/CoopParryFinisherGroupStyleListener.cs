@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+
+namespace SolvaVo.FreeBlades
+{
+    /// <summary>
+    /// Scores when two friendly characters parry the same attacker within the time limit.
+    /// </summary>
+    public class CoopParryFinisherGroupStyleListener : GroupStyleListener
+    {
+        Dictionary<GameCharacter, GameCharacter> repeatDict = new Dictionary<GameCharacter, GameCharacter>();
+        public TimeLimitComponent timeLimitComponent;
+
+        public override void OnParryAttack(GameCharacter gameCharacter, int parryType, IWeaponHitboxOwner target)
+        {
+            // Only parries made by friendly characters count.
+            if (gameCharacter.Mood != GameCharacter.PlayerMood.Friendly)
+                return;
+
+            var attacker = target.buffComponent.GetComponent<GameCharacter>();
+            if (parryType == 1)
+            {
+                // The first type 1 parry only starts the timer and is not recorded in repeatDict.
+                if (timeLimitComponent.TimeStartStamp == 0)
+                {
+                    timeLimitComponent.SetStartTimeStamp();
+                    return;
+                }
+                // A character's first recorded parry is compared with the attackers that other
+                // characters have parried. A match is checked against the time window before this
+                // character is added.
+                if (!repeatDict.ContainsKey(gameCharacter))
+                {
+                    if (repeatDict.ContainsValue(attacker))
+                    {                    
+                        if (timeLimitComponent.CheckTime())
+                        {
+                            Success();
+                        }
+                        else
+                        {
+                            Fail();
+                        }
+                    }
+                    repeatDict.Add(gameCharacter, attacker);
+
+                }
+                else
+                {
+                    // Later parries by a recorded character only update which attacker it last
+                    // parried.
+                    if (repeatDict[gameCharacter] != attacker)
+                    {
+                        repeatDict[gameCharacter] = attacker;                  
+                    }
+                }
+
+
+
+            }
+        }
+        /// <summary>
+        /// A failure restarts the window from now instead of clearing it to 0.
+        /// </summary>
+        public override void Fail()
+        {
+            timeLimitComponent.SetStartTimeStamp();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SolvaVo.FreeBlades
+{
+	/// <summary>
+	/// Behaves exactly as FlyProjectile; it adds no members.
+	/// </summary>
+	public class FlyProjectileC : FlyProjectile
+	{
+	}
+}

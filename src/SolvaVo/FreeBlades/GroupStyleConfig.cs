@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SolvaVo.FreeBlades
+{
+    /// <summary>
+    /// Empty asset type with no fields yet.
+    /// </summary>
+    public class GroupStyleConfig : ScriptableObject
+    {
+    }
+}

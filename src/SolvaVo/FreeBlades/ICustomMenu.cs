@@ -1,0 +1,8 @@
+namespace SolvaVo.FreeBlades
+{
+	public interface ICustomMenu
+	{
+		void ShowEnd();
+		void HideEnd();
+	}
+}

@@ -1,0 +1,8 @@
+namespace SolvaVo.FreeBlades
+{
+	public interface IHpOwner
+	{
+		float GetHp();
+		float GetMaxHp();
+	}
+}

@@ -1,0 +1,12 @@
+using static GameCharacter;
+
+namespace SolvaVo.FreeBlades
+{
+    /// <summary>
+    /// Cut challenge using the legs-cut skin type.
+    /// </summary>
+    public class LeglessGroupStyleListener : CutGroupStyleListener
+    {
+        protected override SkinCutType cutType => SkinCutType.LegsCut;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using Utility.Editor;
+using SolvaVo.Collections;
+
+namespace SolvaVo.FreeBlades 
+{
+    /// <summary>
+    /// Scene-wide single instance with no members of its own.
+    /// </summary>
+    public class NetworkMatchmakingService : Singleton<NetworkMatchmakingService>
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using static GameCharacter;
+
+namespace SolvaVo.FreeBlades
+{
+    /// <summary>
+    /// Cut challenge using the cut-in-half skin type.
+    /// </summary>
+    public class SandwichMakerGroupStyleListener : CutGroupStyleListener
+    {
+        protected override SkinCutType cutType => SkinCutType.CutInHalf;
+    }
+}

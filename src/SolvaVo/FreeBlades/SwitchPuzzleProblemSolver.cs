@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SolvaVo.FreeBlades
+{
+    //tak można robić foldery
+    [CreateAssetMenu(menuName = "Puzzle Solver/SwitchPuzzleProblemSolver")]
+    public class SwitchPuzzleProblemSolver : ScriptableObject
+    {
+
+    }
+}

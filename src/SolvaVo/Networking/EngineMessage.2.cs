@@ -1,0 +1,7 @@
+using UnityEngine;
+using Mirror; // https://mirror-networking.com/ 
+
+namespace SolvaVo.Networking
+{
+	public delegate void EngineMessageDelegate(EngineMessage netMsg);
+}

@@ -1,0 +1,11 @@
+namespace SolvaVo.Networking
+{
+    public abstract class EngineMessage
+    {
+        /// <summary>
+        /// Carries one of the short message codes, such as those in ConnectingMsgType or
+        /// MassMsgType.
+        /// </summary>
+        public short msgType;
+    }
+}

@@ -1,0 +1,12 @@
+namespace SolvaVo.Networking
+{
+    /// <summary>
+    /// A message whose type alone is the signal.
+    /// </summary>
+    public class InviteClientEngineMessage : EngineMessage
+    {
+        public InviteClientEngineMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace UniSense
+{
+	public enum DualSenseMicLedState
+	{
+		Off,
+		On,
+		Pulsating,
+	}
+}

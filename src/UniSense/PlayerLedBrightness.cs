@@ -1,0 +1,9 @@
+namespace UniSense
+{
+	public enum PlayerLedBrightness
+	{
+		High,
+		Medium,
+		Low,
+	}
+}
