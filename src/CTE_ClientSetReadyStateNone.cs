@@ -1,4 +1,5 @@
 using UnityEngine;
+using SolvaVo.FreeBlades;
 
 public class CTE_ClientSetReadyStateNone : CutsceneTimelineEvent
 {

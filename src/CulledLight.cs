@@ -1,4 +1,5 @@
 using UnityEngine;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// class for handling visibility culling of light of WL

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using SolvaVo.FreeBlades;
 
 [ActionCategory( "Spawn Manager" )]
 [Tooltip( "Zatrzymuje Spawn Managera i jego akcje, ale nie obiekty czyli np. zespawnowani przeciwnicy zostają na levelu" )]

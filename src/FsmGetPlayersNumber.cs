@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using SolvaVo.FreeBlades;
 
 [ActionCategory( "Spawn Manager" )]
 [Tooltip( "Ustawia dla zmiennej ile jest graczy" )]

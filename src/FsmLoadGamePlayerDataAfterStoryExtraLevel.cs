@@ -1,5 +1,5 @@
 using HutongGames.PlayMaker;
-using static MassGamePlayerUpdateHealthAction;
+using SolvaVo.FreeBlades;
 
 [ActionCategory( "Level Flow" )]
 [Tooltip( "Load GamePlayer data (health, buffs) from last checkpoint before entering story extra level (lore, challenge)" )]

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using SolvaVo.FreeBlades;
 
 [ActionCategory( "Level Flow" )]
 [Tooltip( "Sprawdza czy story extra poprzedni był załadowany z daną nazwą" )]

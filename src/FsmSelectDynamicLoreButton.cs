@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using SolvaVo.FreeBlades;
 
 [ActionCategory("Level Flow")]
 [Tooltip("Podświetla lore button z danym lore Id")]

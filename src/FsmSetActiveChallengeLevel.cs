@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using SolvaVo.FreeBlades;
 
 [ActionCategory( "Level Flow" )]
 [Tooltip( "Set Active Challenge Level" )]

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using BrataDor;
 using SolvaVo.Collections;
 using BrataDor.Utils;
-using SolvaVo.Utils;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 //global static game config
 public class GameConfig : Singleton<GameConfig>

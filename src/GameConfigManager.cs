@@ -4,6 +4,7 @@ using UnityEngine;
 using BrataDor;
 using SolvaVo.Collections;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 //konfig poszczególnych trybów gry
 public class GameConfigManager : SingletonDestroyable<GameConfigManager>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Base state with empty virtual handlers. Subclasses override only the collision, trigger or

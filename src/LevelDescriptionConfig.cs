@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SolvaVo.Localization;
 
 //Konfigurajca lokalizacji dla poziomu
 [CreateAssetMenu(menuName = "Gameplay/Level/Level desc config")]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SolvaVo.FreeBlades;
 
 //Konfigurajca flow dla poziomu
 [CreateAssetMenu(menuName = "Gameplay/Level/Level flow config")]

@@ -1,6 +1,5 @@
 using System;
 using SolvaVo.Collections;
-using SolvaVo.AudioFollower;
 using SolvaVo.FreeBlades;
 using UnityEngine;
 using BrataDor.InputControl;

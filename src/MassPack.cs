@@ -1,7 +1,5 @@
-using BrataDor.Breadboard.Util;
 using BrataDor.SteamPlatform;
 using BrataDor.Utils;
-using MassMatch.Solution.Code.Telegram;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
-using Game;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.Rendering;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Mirror;
 using SolvaVo.Networking;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Network wrapper for a Collectable; only one is allowed per object.

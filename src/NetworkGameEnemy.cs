@@ -1,5 +1,6 @@
 using UnityEngine;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Base network wrapper shared by all enemy types.

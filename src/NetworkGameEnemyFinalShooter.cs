@@ -1,5 +1,6 @@
 using UnityEngine;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Network wrapper for this enemy type; behaviour comes from NetworkGameEnemy.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Network wrapper for NPC enemies; extended by the scholar variant.

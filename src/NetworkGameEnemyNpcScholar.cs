@@ -1,5 +1,6 @@
 using UnityEngine;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Network wrapper for the scholar NPC, built on the NPC wrapper.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Mirror;
 using Mirror.RemoteCalls;
+using SolvaVo.FreeBlades;
 
 [RequireComponent(typeof(GameEnemyTengu))]
 public class NetworkGameEnemyTengu : NetworkGameEnemy

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Mirror;
+using SolvaVo.FreeBlades;
 
 [RequireComponent(typeof(GamePlayer))]
 public class NetworkGamePlayer : NetworkGameCharacter

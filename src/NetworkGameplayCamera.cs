@@ -2,6 +2,7 @@ using UnityEngine;
 using Mirror;
 using SolvaVo.Networking;
 using SolvaVo.VirtualCamera;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Sends the gameplay camera transform, fight status, camera fade, cutscene camera and game config

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Mirror;
 using SolvaVo.Networking;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// Network wrapper for a Hazard on the same object.

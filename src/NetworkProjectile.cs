@@ -1,6 +1,7 @@
 using UnityEngine;
 using Mirror;
 using SolvaVo.Networking;
+using SolvaVo.FreeBlades;
 
 [DisallowMultipleComponent]
 [RequireComponent(typeof(Projectile))]

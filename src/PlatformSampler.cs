@@ -1,4 +1,4 @@
-using DynamicPlatform;
+using static DynamicPlatform;
 using FX;
 using LANSALIX;
 using SolvaVo;
@@ -101,9 +101,9 @@ public class PlatformSampler : MonoBehaviour
     /// </summary>
     private void GenerateFoostep(RaycastHit hit)
     {
-        if (hit.collider.gameObject.GetComponent<DynamicPlatform.DynamicPlatform>())
+        if (hit.collider.gameObject.GetComponent<DynamicPlatform>())
         {
-            DynamicPlatform.DynamicPlatform platform = hit.collider.gameObject.GetComponent<DynamicPlatform.DynamicPlatform>();
+            DynamicPlatform platform = hit.collider.gameObject.GetComponent<DynamicPlatform>();
             if (platform.Data == null)
             {
                 return;

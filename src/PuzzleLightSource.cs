@@ -1,5 +1,4 @@
 using UnityEngine;
-using static AttributesConfig;
 
 /// <summary>
 /// Has no behaviour yet.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using SolvaVo;
-using SolvaVo.AppFlow;
-using SolvaVo.ScreenTransition;
 
  /// <summary>
  /// Asset that links a level's flow name to its save state.

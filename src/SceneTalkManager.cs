@@ -1,13 +1,10 @@
 using System.Collections.Generic;
-using MassUtils.SAT;
 using UnityEngine;
 using TMPro;
 using SFX;
 using System;
-using MassDataConectionObject.Objects;
 using UnityEngine.Rendering.VirtualTexturing;
 using SolvaVo.FreeBlades;
-using DevenyCollisionSystem;
 
 /// <summary>
 /// activation talks and displaying subtitles

@@ -1,4 +1,3 @@
-using SolvaVo.FreeBlades.Assignables;
 using UnityEngine;
 
 public class ShieldLansalix : MonoBehaviour

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SolvaVo.FreeBlades;
 
 /// <summary>
 /// class to handling this camera in MassUtils

@@ -1,9 +1,5 @@
-using DionysosEngine;
-using DionysosEngine.GUI;
-using DionysosEngine.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using DionysosEngine.GUI.Menus;
 using UnityEngine.EventSystems;
 using Mirror;
 using SFX;

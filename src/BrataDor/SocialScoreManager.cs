@@ -189,7 +189,7 @@ namespace BrataDor
 			if ( currentLeaderboardsDictionary.ContainsKey( boardId ) == false )
 			{
 				// Game center read score from server instead of local
-				string fixedLeaderboardId = ElraLix.GetGameCenterLeaderdoardId( _leaderboardId );
+				string fixedLeaderboardId = MassPack.GetGameCenterLeaderdoardId( _leaderboardId );
 				// An empty mapped id creates no leaderboard, and requests on this key then report
 				// ERROR_CODE_SOCIAL_SCORE_DEFAULT.
 				if ( string.IsNullOrEmpty( fixedLeaderboardId ) == false )
@@ -271,9 +271,9 @@ namespace BrataDor
 			_instance.eventsGetSocialScoreCacheSuccess_ = _successAction;
 			_instance.eventsGetSocialScoreCacheError_ = _errorAction;
 
-			if ( ElraLix.IsGameCenterAuthenticated() == false )
+			if ( MassPack.IsGameCenterAuthenticated() == false )
 			{
-				ElraLix.GameCenterInitialize(
+				MassPack.GameCenterInitialize(
 					( string _id, string _name ) =>
 					{
 						_instance._GetSocialScoreCache( _boardId, _scoreType );
@@ -282,7 +282,7 @@ namespace BrataDor
 					{
 						// Always false here, so the age restriction code is never reported.
 						bool isUserUnderage = false;
-						if ( !ElraLix.IsInternetConnection() )
+						if ( !MassPack.IsInternetConnection() )
 						{
 							_instance.EventGetSocialScoreCacheError( _boardId, ERROR_CODE_SOCIAL_SCORE_NO_INTERNET_CONNECTION );
 						}
@@ -398,7 +398,7 @@ namespace BrataDor
 					// paging request falls back to USER_SCORE.
 					if ( socialScoreCache.score_.Count == 0 )
 					{
-						if ( ElraLix.IsInternetConnection() == false )
+						if ( MassPack.IsInternetConnection() == false )
 						{
 							EventGetSocialScoreCacheError( _boardId, ERROR_CODE_SOCIAL_SCORE_NO_INTERNET_CONNECTION );
 						}
@@ -414,7 +414,7 @@ namespace BrataDor
 				{
 					bool isUserUnderage = false;
 
-					if ( !ElraLix.IsInternetConnection() )
+					if ( !MassPack.IsInternetConnection() )
 					{
 						EventGetSocialScoreCacheError( _boardId, ERROR_CODE_SOCIAL_SCORE_NO_INTERNET_CONNECTION );
 					}

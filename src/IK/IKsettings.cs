@@ -1,6 +1,5 @@
 using SolvaVo;
 using SolvaVo.FreeBlades;
-using SolvaVo.FreeBlades.TP_4.FBDungeon;
 using UnityEngine;
 
 namespace IK {

@@ -1,5 +1,4 @@
 using FX;
-using GameManagement;
 using SolvaVo.FreeBlades;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,4 +1,3 @@
-using GameManagement;
 using UnityEngine;
 using UnityEngine.Rendering;
 

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using GameManagement;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.Rendering;
 using UnityEngine.Scripting;
-using Stack = GenericComponents.Collections.Stack;
 
 namespace LANSALIX
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using FX;
-using GameManagement;
 using SolvaVo.FreeBlades;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -1,6 +1,5 @@
 using System;
 using SolvaVo.FreeBlades;
-using SolvaVo.FreeBlades.Settings;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.PostProcessing;

@@ -1,5 +1,4 @@
 using SolvaVo.FreeBlades;
-using GameManagement;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering;
 using UnityEngine.Rendering;

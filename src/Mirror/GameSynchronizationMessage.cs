@@ -1,5 +1,5 @@
 using SolvaVo.FreeBlades;
-using SolvaVo.FreeBlades.StoryData;
+using static SolvaVo.FreeBlades.StoryData;
 
 namespace Mirror
 {

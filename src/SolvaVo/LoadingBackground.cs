@@ -1,5 +1,4 @@
 using BrataDor.Utils;
-using MassPackCollection;
 using UnityEngine;
 using UnityEngine.TextCore;
 using UnityEngine.UI;

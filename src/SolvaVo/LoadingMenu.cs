@@ -1,10 +1,8 @@
-using BrataDor.UI;
 using BrataDor.Utils;
 using SolvaVo.FreeBlades.UI;
 using ProjectBrataDor.Utils;
 using System;
 using SolvaVo.AssetsManager;
-using SolvaVo.AnimationSolution;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;

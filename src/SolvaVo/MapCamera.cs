@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolvaVo.AnimationSolution;
 namespace SolvaVo
 {
     namespace FreeBlades

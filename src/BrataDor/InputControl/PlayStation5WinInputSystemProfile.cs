@@ -1,4 +1,3 @@
-using ConditionalExpression;
 using BrataDor.InputControl;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1039,7 +1039,7 @@ namespace BrataDor.SteamPlatform
             return false;
         }
 
-        public static void UpdateStatProgress(string statId, float progress, ElraLixConfig.StatFormat _format, int userData = 0)
+        public static void UpdateStatProgress(string statId, float progress, MassPackConfig.StatFormat _format, int userData = 0)
         {
             Singleton<SteamManager>.Instance._UpdateStatProgress(statId, progress, _format, userData);
         }
@@ -1048,7 +1048,7 @@ namespace BrataDor.SteamPlatform
         /// Stats only go up. A value that doesn't beat the stored one reports false and writes
         /// nothing.
         /// </summary>
-        private void _UpdateStatProgress(string statId, float progress, ElraLixConfig.StatFormat _format, int userData = 0)
+        private void _UpdateStatProgress(string statId, float progress, MassPackConfig.StatFormat _format, int userData = 0)
         {
             if (!_StatsAreAvailable())
             {
@@ -1075,7 +1075,7 @@ namespace BrataDor.SteamPlatform
 
             switch (_format)
             {
-                case ElraLixConfig.StatFormat.INT:
+                case MassPackConfig.StatFormat.INT:
                     {
                         int value;
                         if (SteamUserStats.GetStat(statId, out value))
@@ -1109,7 +1109,7 @@ namespace BrataDor.SteamPlatform
                     }
                     break;
 
-                case ElraLixConfig.StatFormat.FLOAT:
+                case MassPackConfig.StatFormat.FLOAT:
                     {
                         float value;
                         if (SteamUserStats.GetStat(statId, out value))
@@ -1455,7 +1455,7 @@ namespace BrataDor.SteamPlatform
             for (int i = 0; i < loadUsersResponse.users.Count; i++)
             {
                 // Petición imagen perfil
-                ElraLix.GetImage(loadUsersResponse.users[i].userName,
+                MassPack.GetImage(loadUsersResponse.users[i].userName,
                     loadUsersResponse.users[i].avatarUrl,
                     new Action<string, UnityEngine.Texture>(EventElraLixGetImageSuccess),
                     new Action<string, int>(EventElraLixGetImageError));
@@ -1499,7 +1499,7 @@ namespace BrataDor.SteamPlatform
             EventLoadUsersCompleted(loadUsersResponse.userData, loadUsersResponse);
         }
 
-        public static ElraLix.DeviceLocalization GetDeviceLocalization()
+        public static MassPack.DeviceLocalization GetDeviceLocalization()
         {
             return Singleton<SteamManager>.Instance._GetDeviceLocalization();
         }
@@ -1508,7 +1508,7 @@ namespace BrataDor.SteamPlatform
         /// Maps the client UI language name to the game's languages. Names without an entry, or an
         /// API that isn't up, give unknown.
         /// </summary>
-        ElraLix.DeviceLocalization _GetDeviceLocalization()
+        MassPack.DeviceLocalization _GetDeviceLocalization()
         {
             if (Initialized)
             {
@@ -1516,7 +1516,7 @@ namespace BrataDor.SteamPlatform
 
                 if(!string.IsNullOrEmpty(currentLanguage))
                 {
-                    ElraLix.DeviceLocalization _localization;
+                    MassPack.DeviceLocalization _localization;
                     if (steamLocalizationDictionary.TryGetValue(currentLanguage, out _localization))
                     {
                         return _localization;
@@ -1524,44 +1524,44 @@ namespace BrataDor.SteamPlatform
                 }
             }
 
-            return ElraLix.DeviceLocalization.unknown;
+            return MassPack.DeviceLocalization.unknown;
         }
 
         /// <summary>
         /// Keys are the client's own language names. Names missing from this table resolve to
         /// unknown.
         /// </summary>
-        static Dictionary<string, ElraLix.DeviceLocalization> steamLocalizationDictionary = new Dictionary<string, ElraLix.DeviceLocalization>()
+        static Dictionary<string, MassPack.DeviceLocalization> steamLocalizationDictionary = new Dictionary<string, MassPack.DeviceLocalization>()
             {
-                { "arabic", ElraLix.DeviceLocalization.arabic },
-                { "bulgarian", ElraLix.DeviceLocalization.bulgarian },
-                { "schinese", ElraLix.DeviceLocalization.chinese_simplified },
-                { "tchinese", ElraLix.DeviceLocalization.chinese_traditional },
-                { "czech", ElraLix.DeviceLocalization.czech },
-                { "danish", ElraLix.DeviceLocalization.danish },
-                { "dutch", ElraLix.DeviceLocalization.dutch },
-                { "english", ElraLix.DeviceLocalization.english },
-                { "finnish", ElraLix.DeviceLocalization.finnish },
-                { "french", ElraLix.DeviceLocalization.french },
-                { "german", ElraLix.DeviceLocalization.german },
-                { "greek", ElraLix.DeviceLocalization.greek },
-                { "hungarian", ElraLix.DeviceLocalization.hungarian },
-                { "italian", ElraLix.DeviceLocalization.italian },
-                { "japanese", ElraLix.DeviceLocalization.japanese },
-                { "koreana", ElraLix.DeviceLocalization.koreana },
-                { "norwegian", ElraLix.DeviceLocalization.norwegian },
-                { "polish", ElraLix.DeviceLocalization.polish },
-                { "portuguese", ElraLix.DeviceLocalization.portuguese },
-                { "brazilian", ElraLix.DeviceLocalization.portuguese_brazilian },
-                { "romanian", ElraLix.DeviceLocalization.romanian },
-                { "russian", ElraLix.DeviceLocalization.russian },
-                { "spanish", ElraLix.DeviceLocalization.spanish },
-                { "latam", ElraLix.DeviceLocalization.spanish_latam },
-                { "swedish", ElraLix.DeviceLocalization.swedish },
-                { "thai", ElraLix.DeviceLocalization.thai },
-                { "turkish", ElraLix.DeviceLocalization.turkish },
-                { "ukrainian", ElraLix.DeviceLocalization.ukrainian },
-                { "vietnamese", ElraLix.DeviceLocalization.vietnamese },
+                { "arabic", MassPack.DeviceLocalization.arabic },
+                { "bulgarian", MassPack.DeviceLocalization.bulgarian },
+                { "schinese", MassPack.DeviceLocalization.chinese_simplified },
+                { "tchinese", MassPack.DeviceLocalization.chinese_traditional },
+                { "czech", MassPack.DeviceLocalization.czech },
+                { "danish", MassPack.DeviceLocalization.danish },
+                { "dutch", MassPack.DeviceLocalization.dutch },
+                { "english", MassPack.DeviceLocalization.english },
+                { "finnish", MassPack.DeviceLocalization.finnish },
+                { "french", MassPack.DeviceLocalization.french },
+                { "german", MassPack.DeviceLocalization.german },
+                { "greek", MassPack.DeviceLocalization.greek },
+                { "hungarian", MassPack.DeviceLocalization.hungarian },
+                { "italian", MassPack.DeviceLocalization.italian },
+                { "japanese", MassPack.DeviceLocalization.japanese },
+                { "koreana", MassPack.DeviceLocalization.koreana },
+                { "norwegian", MassPack.DeviceLocalization.norwegian },
+                { "polish", MassPack.DeviceLocalization.polish },
+                { "portuguese", MassPack.DeviceLocalization.portuguese },
+                { "brazilian", MassPack.DeviceLocalization.portuguese_brazilian },
+                { "romanian", MassPack.DeviceLocalization.romanian },
+                { "russian", MassPack.DeviceLocalization.russian },
+                { "spanish", MassPack.DeviceLocalization.spanish },
+                { "latam", MassPack.DeviceLocalization.spanish_latam },
+                { "swedish", MassPack.DeviceLocalization.swedish },
+                { "thai", MassPack.DeviceLocalization.thai },
+                { "turkish", MassPack.DeviceLocalization.turkish },
+                { "ukrainian", MassPack.DeviceLocalization.ukrainian },
+                { "vietnamese", MassPack.DeviceLocalization.vietnamese },
             };
 
         #endregion

@@ -26,13 +26,13 @@ namespace BrataDor.Utils
         {
             // Must be paired with the removal in OnDisable, so a disabled or destroyed object is
             // not called on a resolution change.
-            ElraLix.AddEventResolutionChange(EventResolutionChange);
+            MassPack.AddEventResolutionChange(EventResolutionChange);
             Refresh();
         }
 
         private void OnDisable()
         {
-            ElraLix.RemoveEventResolutionChange(EventResolutionChange);
+            MassPack.RemoveEventResolutionChange(EventResolutionChange);
         }
 
         private void EventResolutionChange()

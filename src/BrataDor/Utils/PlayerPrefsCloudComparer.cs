@@ -9,6 +9,6 @@ namespace BrataDor.Utils
 		/// <summary>
 		/// Each subclass decides which side wins when local prefs and cloud data differ.
 		/// </summary>
-		public abstract ElraLixGameIcloud.SynchronizationResult Compare();
+		public abstract MassPackGameIcloud.SynchronizationResult Compare();
 	}
 }

@@ -35,13 +35,13 @@ namespace BrataDor.Utils
 		{
 			// Registration must pair with the removal in OnDisable so disabled objects stop
 			// receiving resolution events.
-			ElraLix.AddEventResolutionChange( EventResolutionChange );
+			MassPack.AddEventResolutionChange( EventResolutionChange );
 			Refresh();
 		}
 
 		private void OnDisable()
 		{
-			ElraLix.RemoveEventResolutionChange( EventResolutionChange );
+			MassPack.RemoveEventResolutionChange( EventResolutionChange );
 		}
 
 		private void EventResolutionChange()

@@ -44,7 +44,7 @@ namespace BrataDor.Utils
 			}
 
 			RectTransform newRectTransform = rectTransform;
-			Rect safeareaViewport = ElraLix.GetSafeAreaViewportCached();
+			Rect safeareaViewport = MassPack.GetSafeAreaViewportCached();
 
 			Rect cameraRect = newCamera.rect;
 			Vector2 cameraRectPosition = cameraRect.position;

@@ -11,7 +11,7 @@ namespace BrataDor.Utils
 		protected override void Refresh()
 		{
 			RectTransform newRectTransform = rectTransform;
-			Rect safeareaViewport = ElraLix.GetSafeAreaViewportCached();
+			Rect safeareaViewport = MassPack.GetSafeAreaViewportCached();
 
 			Vector2 position = safeareaViewport.position;
 			Vector2 position_max = position + safeareaViewport.size;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -28,7 +28,7 @@ namespace SolvaVo.FreeBlades {
         /// Init returns true on failure, which ends the event at once; otherwise only zero-length
         /// events end immediately.
         /// </summary>
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
             if (Init(cutsceneTimeline, timeline)) {
@@ -46,7 +46,7 @@ namespace SolvaVo.FreeBlades {
         /// Returns true when any piece is missing (object, character, AI or target), and then no
         /// action is run.
         /// </summary>
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (gameObject == null) {
@@ -72,7 +72,7 @@ namespace SolvaVo.FreeBlades {
             return false;
         }
 
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             // skip init if events timer passed
             if (!IsRunning) {
@@ -88,7 +88,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 640;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // intValues[0] is the action id.
             return new CTE_AiControllerCustomAction(timelineEvent.intValues[0]);
@@ -104,7 +104,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 650;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             return new CTE_AiControllerCustomAction(0);
         }

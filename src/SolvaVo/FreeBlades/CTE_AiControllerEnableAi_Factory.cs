@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -19,7 +19,7 @@ namespace SolvaVo.FreeBlades {
             gameObject = null;
         }
 
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
             if (Init(cutsceneTimeline, timeline)) {
@@ -37,7 +37,7 @@ namespace SolvaVo.FreeBlades {
         /// Returns true, meaning nothing was applied, when the object or its AiController is
         /// missing.
         /// </summary>
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (gameObject == null) {
@@ -63,7 +63,7 @@ namespace SolvaVo.FreeBlades {
         /// Applies the toggle if the event had not started yet, so the AI state after a skip
         /// matches full playback.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             // skip init if events timer passed
             if (!IsRunning) {
@@ -82,7 +82,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 560;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             return new CTE_AiControllerEnableAi(true);
         }
@@ -94,7 +94,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 570;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             return new CTE_AiControllerEnableAi(false);
         }

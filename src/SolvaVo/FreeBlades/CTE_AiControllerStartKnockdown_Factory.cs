@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -34,7 +34,7 @@ namespace SolvaVo.FreeBlades {
             targetGameCharacter = null;
         }
 
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             // If any piece is missing the event ends without a knockdown.
             ResetTimer(start, length);
@@ -65,7 +65,7 @@ namespace SolvaVo.FreeBlades {
         /// <summary>
         /// Succeeds only when the AI target is itself a GameCharacter; other targets end the event.
         /// </summary>
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (gameObject == null) {
@@ -97,7 +97,7 @@ namespace SolvaVo.FreeBlades {
         /// <summary>
         /// A skipped knockdown is dropped, never applied late.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             return true;
         }
@@ -107,7 +107,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 630;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // Order: floatValues[0] force, [1] upward force, boolValues[0] twirl, [1] launch.
             return new CTE_AiControllerStartKnockdown(

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrinoVel.Utils;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -40,7 +40,7 @@ namespace SolvaVo.FreeBlades {
         /// The start weight is read here, not when the event is built, so the blend begins from the
         /// weight the layer has when the event starts.
         /// </summary>
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
             if (Init(cutsceneTimeline, timeline)) {
@@ -69,7 +69,7 @@ namespace SolvaVo.FreeBlades {
         /// Returns true when the object, the Animator or the named layer is missing; an unknown
         /// layer name gives -1.
         /// </summary>
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (gameObject == null) {
@@ -113,7 +113,7 @@ namespace SolvaVo.FreeBlades {
         /// A skip always leaves the final weight. Init runs only when the event never started; a
         /// running event already holds its animator and layer.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             // skip init if events timer passed
             if (!IsRunning) {
@@ -130,7 +130,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 2390;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // intValues[0] is cast straight to the blend enum, so stored ints must match its
             // values.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrinoVel.Utils;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -39,7 +39,7 @@ namespace SolvaVo.FreeBlades {
         /// Zero length writes the end value now; otherwise the current value is captured as the
         /// blend start.
         /// </summary>
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
             if (Init(cutsceneTimeline, timeline)) {
@@ -55,7 +55,7 @@ namespace SolvaVo.FreeBlades {
             return length <= 0.0f;
         }
 
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (gameObject == null) {
@@ -89,7 +89,7 @@ namespace SolvaVo.FreeBlades {
         /// <summary>
         /// A skip still writes the end value so the animator state matches full playback.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             // skip init if events timer passed
             if (!IsRunning) {
@@ -153,7 +153,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 2400;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // stringValues[0] is the parameter name, not a layer.
             return new CTE_AnimatorSetAnimationFloat(

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrinoVel.Utils;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -37,7 +37,7 @@ namespace SolvaVo.FreeBlades {
             animator = null;
         }
 
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
             if (Init(cutsceneTimeline, timeline)) {
@@ -63,7 +63,7 @@ namespace SolvaVo.FreeBlades {
         /// Returns true when the animation name is null or empty, or the object, Animator or layer
         /// is missing; nothing plays then.
         /// </summary>
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (string.IsNullOrEmpty(animationName)) {
@@ -86,7 +86,7 @@ namespace SolvaVo.FreeBlades {
         /// <summary>
         /// A skipped animation start is never played late.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             return true;
         }
@@ -96,7 +96,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 2380;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // The layer name sits at stringValues[1] and the animation name at [0]; the order is
             // reversed from the constructor.

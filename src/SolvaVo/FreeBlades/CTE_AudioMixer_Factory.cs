@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 using UnityEngine.Audio;
 
 namespace SolvaVo.FreeBlades {
@@ -33,7 +33,7 @@ namespace SolvaVo.FreeBlades {
         /// GetFloat fails when the key is not exposed on the mixer, and the event then ends without
         /// touching it.
         /// </summary>
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
 
@@ -66,7 +66,7 @@ namespace SolvaVo.FreeBlades {
             return timer >= length;
         }
 
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             return false;
         }
@@ -74,7 +74,7 @@ namespace SolvaVo.FreeBlades {
         /// <summary>
         /// The target value is written even if the event never started.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             Mixer.SetFloat(Key, TargetValue);
             return true;
@@ -85,7 +85,7 @@ namespace SolvaVo.FreeBlades {
     {
         public const int ID = 108;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // objectValues[0] must be an AudioMixer, otherwise the cast throws.
             return new CTE_AudioMixer(

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -23,7 +23,7 @@ namespace SolvaVo.FreeBlades {
             audioSource = null;
         }
 
-        public override bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
+        public override bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length)
         {
             ResetTimer(start, length);
             if (Init(cutsceneTimeline, timeline))
@@ -36,7 +36,7 @@ namespace SolvaVo.FreeBlades {
             return length <= 0.0f;
         }
 
-        bool Init(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline)
+        bool Init(CutsceneTimeline cutsceneTimeline, Timeline timeline)
         {
             gameObject = timeline.GetTimelineGameObject(cutsceneTimeline);
             if (gameObject == null)
@@ -56,7 +56,7 @@ namespace SolvaVo.FreeBlades {
         /// An event that never started is initialised first so its AudioSource is known. Both paths
         /// then let the subclass decide the skip state.
         /// </summary>
-        public override bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             if (!IsRunning) {
                 if (Init(cutsceneTimeline, timeline)) {
@@ -114,7 +114,7 @@ namespace SolvaVo.FreeBlades {
     public class CTE_AudioPlay_Factory : CutsceneTimelineEventFactory {
         public const int ID = 430;
 
-        public override CutsceneTimelineEvent Create(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
+        public override CutsceneTimelineEvent Create(CutsceneTimeline cutsceneTimeline, TimelineEvent timelineEvent)
         {
             // boolValues[0] is loop and floatValues[0] is volume.
             return new CTE_AudioPlay(timelineEvent.boolValues[0], timelineEvent.floatValues[0]);

@@ -1,11 +1,8 @@
-using MonsterLove.StateMachine;
-using ConditionalExpression;
 
 
 
 using UnityEngine;
 
-using CharacterTypeRace = CharacterType.CharacterTypeRace;
 
 namespace SolvaVo.FreeBlades {
 // ######################################################################

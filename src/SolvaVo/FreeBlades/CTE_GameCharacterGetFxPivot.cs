@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using SolvaVo.Cutscenes;
 using FX;
 
 namespace SolvaVo.FreeBlades

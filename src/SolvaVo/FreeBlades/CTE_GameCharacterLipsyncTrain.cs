@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolvaVo.Cutscenes;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 using BrinoVel.Utils;
 
 namespace SolvaVo.FreeBlades

@@ -1,4 +1,4 @@
-using CutsceneTimeline;
+using static CutsceneTimeline;
 using BrinoVel.Utils;
 
 namespace SolvaVo.FreeBlades

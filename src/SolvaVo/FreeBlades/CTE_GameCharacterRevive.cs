@@ -1,4 +1,3 @@
-using BrinoVel.MassActionList;
 using UnityEngine;
 
 namespace SolvaVo.FreeBlades {

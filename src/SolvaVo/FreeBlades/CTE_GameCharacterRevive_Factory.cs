@@ -1,4 +1,3 @@
-using BrinoVel.MassActionList;
 
 namespace SolvaVo.FreeBlades {
 	public class CTE_GameCharacterRevive_Factory : CutsceneTimeline.CutsceneTimelineEventFactory {

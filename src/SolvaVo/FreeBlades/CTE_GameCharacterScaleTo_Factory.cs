@@ -1,5 +1,4 @@
 using BrinoVel.Utils;
-using BrinoVel.MassActionList;
 using UnityEngine;
 
 namespace SolvaVo.FreeBlades {

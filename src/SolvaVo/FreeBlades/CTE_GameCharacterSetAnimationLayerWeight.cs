@@ -1,4 +1,3 @@
-using BrinoVel.MassActionList;
 using BrinoVel.Utils;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using BrinoVel.Utils;
-using BrinoVel.MassActionList;
 
 namespace SolvaVo.FreeBlades {
 	public class CTE_GameCharacterSetAnimationLayerWeight_Factory : CutsceneTimeline.CutsceneTimelineEventFactory {

@@ -1,4 +1,3 @@
-using BrinoVel.MassActionList;
 
 namespace SolvaVo.FreeBlades {
 	public class CTE_GameCharacterSetCustomControl_Factory : CutsceneTimeline.CutsceneTimelineEventFactory {

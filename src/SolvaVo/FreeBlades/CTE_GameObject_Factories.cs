@@ -177,7 +177,7 @@ namespace SolvaVo.FreeBlades
 
         public override string Info()
         {
-            return $"CTE_GameObjectMoveTo moveToPosition: {moveToPosition} blend: {blend}";
+            return $"CTE_GameObjectLocalMoveTo moveToPosition: {moveToPosition} blend: {blend}";
         }
 
         private bool Init(CutsceneTimeline cutsceneTimeline, CutsceneTimeline.Timeline timeline)

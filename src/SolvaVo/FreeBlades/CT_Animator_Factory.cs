@@ -1,6 +1,6 @@
 using BrinoVel.Utils;
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>

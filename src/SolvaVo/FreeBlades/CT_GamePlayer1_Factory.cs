@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -14,7 +14,7 @@ namespace SolvaVo.FreeBlades {
         /// </summary>
         public override void SetTimelineGameObject(Timeline timeline, GameObject timelineGameObject)
         {
-            timeline.timelineGameObject = CutsceneTimeline.CutsceneTimeline.GetPlayerByName(PlayerName());
+            timeline.timelineGameObject = CutsceneTimeline.GetPlayerByName(PlayerName());
         }
     }
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UI.Popups;
 using UnityEngine.UI;
 using Mirror;
 

@@ -1,5 +1,4 @@
 using Mirror;
-using SpaceCrawler;
 using UnityEngine;
 using UnityEngine.Events;
 

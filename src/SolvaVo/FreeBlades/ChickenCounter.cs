@@ -1,8 +1,6 @@
 using System;
-using BrataDor.Scripts.Utils;
 using SolvaVo.Collections;
 using SolvaVo.Networking;
-using SolvaVo.Networking.Messages;
 using UnityEngine;
 using Object = System.Object;
 

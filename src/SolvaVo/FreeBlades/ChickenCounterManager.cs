@@ -1,5 +1,4 @@
 using SolvaVo.Collections;
-using SolvaVo.Networking.Messages;
 using UnityEngine;
 
 namespace SolvaVo.FreeBlades

@@ -1,12 +1,9 @@
 using TMPro;
 using UnityEngine;
-using SolvaVo.Localization;
 using SolvaVo.AssetsManager;
 using SolvaVo.Networking;
 using Mirror;
 
-using SolvaVo.FreeBlades.Save;
-using SolvaVo.FreeBlades.BuiltIn.SF;
 
 namespace SolvaVo.FreeBlades
 {

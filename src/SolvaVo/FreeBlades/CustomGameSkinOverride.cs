@@ -1,5 +1,5 @@
 using SolvaVo.AssetsManager;
-using static GameSkinOverride;
+using static SolvaVo.FreeBlades.GameSkinOverride;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,6 +1,4 @@
 using BrataDor;
-using BrataDor.Input;
-using SpaceCrawler;
 using UnityEngine;
 
 namespace SolvaVo.FreeBlades

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CutsceneTimeline;
+using static CutsceneTimeline;
 
 namespace SolvaVo.FreeBlades {
     /// <summary>
@@ -10,7 +10,7 @@ namespace SolvaVo.FreeBlades {
         protected float start;
         protected float length;
 
-        public abstract bool StartEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length);
+        public abstract bool StartEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, float start, float length);
         public abstract string Info();
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace SolvaVo.FreeBlades {
         {
         }
 
-        public virtual bool SkipEvent(CutsceneTimeline.CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
+        public virtual bool SkipEvent(CutsceneTimeline cutsceneTimeline, Timeline timeline, bool IsRunning)
         {
             return false;
         }

@@ -1,11 +1,9 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using MassInput;
 using BrinoVel.Utils;
 using UnityEngine.Events;
 using System;
-using MassIsland;
 using SolvaVo.VirtualCamera;
 
 namespace SolvaVo.FreeBlades

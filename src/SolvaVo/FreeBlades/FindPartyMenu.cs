@@ -57,10 +57,10 @@ namespace SolvaVo.FreeBlades
         public GameObject findErrorView;
 
         [Tooltip("Tekst dla errora")]
-        public SolvaVo.FreeBlades.TextMeshProWithOutline findErrorText;
+        public TextMeshProWithOutline findErrorText;
 
         [Tooltip("Tekst dla party filter")]
-        public SolvaVo.FreeBlades.TextMeshProWithOutline partyFilterText;
+        public TextMeshProWithOutline partyFilterText;
 
         /// <summary>
         /// Find states: -1 means never started. Wait means the coroutine is waiting for network

@@ -29,7 +29,7 @@ namespace SolvaVo.FreeBlades
 
             SolvaVo.FreeBlades.GameEnemyDrillbotLeg DrillbotLeg = NetworkChild.NetworkReadComponent<SolvaVo.FreeBlades.GameEnemyDrillbotLeg>(onDeserializeReader);
             System.Single damage = onDeserializeReader.ReadSingle();
-            SolvaVo.FreeBlades.WeaponHitbox LastDamageHitbox = NetworkChild.NetworkReadComponent<SolvaVo.FreeBlades.WeaponHitbox>(onDeserializeReader);
+            WeaponHitbox LastDamageHitbox = NetworkChild.NetworkReadComponent<WeaponHitbox>(onDeserializeReader);
 
             if (DrillbotLeg != null && LastDamageHitbox != null && LastDamageHitbox.Owner != null)
                 DrillbotLeg.SynchronizeAddDamage(damage, LastDamageHitbox);
@@ -180,7 +180,7 @@ namespace SolvaVo.FreeBlades
 
             SolvaVo.FreeBlades.GameEnemyFinalTerraformerLeg FinalTerraformerLeg = NetworkChild.NetworkReadComponent<SolvaVo.FreeBlades.GameEnemyFinalTerraformerLeg>(onDeserializeReader);
             System.Single damage = onDeserializeReader.ReadSingle();
-            SolvaVo.FreeBlades.WeaponHitbox LastDamageHitbox = NetworkChild.NetworkReadComponent<SolvaVo.FreeBlades.WeaponHitbox>(onDeserializeReader);
+            WeaponHitbox LastDamageHitbox = NetworkChild.NetworkReadComponent<WeaponHitbox>(onDeserializeReader);
 
             if (FinalTerraformerLeg != null && LastDamageHitbox != null && LastDamageHitbox.Owner != null)
                 FinalTerraformerLeg.SynchronizeAddDamage(damage, LastDamageHitbox);

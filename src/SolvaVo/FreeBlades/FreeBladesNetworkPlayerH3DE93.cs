@@ -1,7 +1,6 @@
 using BrinoVel;
 using BrinoVel.Utils;
 using SolvaVo.Networking;
-using SolvaVoAssemblyCSharp;
 using Mirror;
 using System;
 using System.Linq;

@@ -2,6 +2,7 @@ namespace SolvaVo.FreeBlades
 {
     using UnityEngine;
     using HutongGames.PlayMaker;
+    using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
     [ActionCategory("Hazard")]
     [Tooltip("Odpala stop atak dla hazard group")]

@@ -2,6 +2,7 @@ namespace SolvaVo.FreeBlades
 {
     using UnityEngine;
     using HutongGames.PlayMaker;
+    using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
     [ActionCategory("Spawn Manager")]
     [Tooltip("Sprawdza czy nie ma przeciwników")]

@@ -2,6 +2,7 @@ namespace SolvaVo.FreeBlades
 {
     using UnityEngine;
     using HutongGames.PlayMaker;
+    using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
     [ActionCategory("Hazard")]
     [Tooltip("Odpala atak dla hazard")]

@@ -2,9 +2,6 @@ using System;
 using FX;
 using Mirror;
 using UnityEngine;
-using SolvaVo.Utils;
-using SolvaVo.Variables;
-using SolvaVo.Mirror4FreeBlades;
 using SolvaVo.Networking;
 
 /// <summary>
@@ -378,7 +375,6 @@ namespace SolvaVo.FreeBlades
             // initialization has run.
             get { if(!initializedComponents) InitializeComponents(); return networkGameCharacter_; }
         }
-        private NetworkGameCharacter networkGameCharacter_;
 
         // The interface to the NetworkObject.
         public NetworkObject GetNetworkObject()
@@ -504,8 +500,6 @@ namespace SolvaVo.FreeBlades
         #endregion Attack and Move FX in network
 
         #region ITalkTarget members
-        [SerializeField] private TalkName talkName;
-        [SerializeField] private SFX.SFXManagerSource talkAudioSource;
         public SFX.SFXManagerSource GetTalkAudioSource()
         {
             // The source is registered as a voice on every call, not once. A null source is
@@ -527,7 +521,6 @@ namespace SolvaVo.FreeBlades
         #endregion ITalkTarget members
 
         #region ITalkeeTarget members
-        GameCharacterFaceAnimation gameCharacterFaceAnimation;
 
         /// <summary>
         /// The face component is looked up on the head skin and cached. While the lookup keeps

@@ -1,5 +1,3 @@
-using FMODUnity;
-using SolvaVo.EditorExtension;
 using SolvaVo.Networking;
 using Mirror;
 using System;

@@ -1,6 +1,4 @@
 using System;
-using SolvaVo.ConditionalExpression;
-using SolvaVo.FreeBlades.Npcs;
 using SolvaVo.FreeBlades.UI;
 #if !DISABLE_PLAYMAKER
 using HutongGames.PlayMaker;
@@ -11,10 +9,7 @@ using UnityEngine.Scripting;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using SolvaVo.Networking;
-using BrinoVel.Sounds;
 using BrinoVel.Utils;
-using MassParticleSystem;
-using BrinoVel.Buffs;
 using static SolvaVo.FreeBlades.GameCharacter;
 
 namespace SolvaVo.FreeBlades

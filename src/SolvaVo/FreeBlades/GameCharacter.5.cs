@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.Assertions;
 using rnd = UnityEngine.Random;
-using SolvaVo.FreeBlades.Utils;
 
 namespace SolvaVo.FreeBlades {
 public partial class GameCharacter : MonoBehaviour, ITargetable,IWeaponHitboxOwner, IWeaponHitTarget, IFactionMember,IBuffTarget,SolvaVo.Networking.INetworkChildBehaviour,IInitializer, IHudOffset,IInitializedFaction,IHpOwnerListener,IHPOwnerScore,IHpOwner, ExternalActionUser,ITalkTarget, ICollectableSpawner {

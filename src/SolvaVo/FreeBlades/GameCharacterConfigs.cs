@@ -1,6 +1,5 @@
 using Mirror;
 using SolvaVo.FreeBlades;
-using SolvaVo.Physx;
 using BrataDor;
 using System.Collections.Generic;
 using UnityEngine;

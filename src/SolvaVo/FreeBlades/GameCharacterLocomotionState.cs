@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mirror;
-using SolvaVo.FreeBlades.Objects;
 
 namespace SolvaVo.FreeBlades
 {

@@ -96,7 +96,7 @@ namespace SolvaVo.FreeBlades
                 // other ids keep the current material.
                 if(id >= 0 && id < HeroInfo.PlayerDashMaterials.Length)
                 {
-                    gameCharacter.SkinCuter.GetComponent<FX.DashShader>().SetMat(HeroInfo.PlayerDashMaterials[id]);
+                    gameCharacter.SkinCuter.GetComponent<DashShader>().SetMat(HeroInfo.PlayerDashMaterials[id]);
                 }
             }
 

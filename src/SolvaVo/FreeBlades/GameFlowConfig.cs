@@ -1,7 +1,6 @@
 using SolvaVo.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using SolvaVo.Scenes;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MEC;
 using UnityEngine;
 using Mirror;
 

@@ -1,7 +1,4 @@
 using System;
-using I2.Loc;
-using I2.Loc.SimpleJSON;
-using KindMoreTuples;
 using Mirror;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -1,6 +1,3 @@
-using I2.Loc;
-using I2.Loc.SimpleJSON;
-using KindMoreTuples;
 using Mirror;
 using UnityEngine;
 using UnityEngine.Assertions;

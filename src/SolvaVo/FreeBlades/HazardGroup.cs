@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SolvaVo.WeaponsSystem_Old;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using SolvaVo.Networking;
-using Mass;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,4 +1,3 @@
-using Mass;
 using Mirror;
 using SolvaVo.Networking;
 using System;

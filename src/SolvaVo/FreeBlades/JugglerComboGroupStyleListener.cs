@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static GameCharacter;
+using static SolvaVo.FreeBlades.GameCharacter;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SolvaVo.Networking;
-using static GameCharacter;
+using static SolvaVo.FreeBlades.GameCharacter;
 
 namespace SolvaVo.FreeBlades
 {

@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
+using BrataDor;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,4 +1,3 @@
-using SolvaVo.Audio;
 using SolvaVo.AssetsManager;
 using Mirror;
 using SFX;

@@ -7,7 +7,6 @@ namespace SolvaVo.FreeBlades {
     using BrataDor.Utils;
     using SolvaVo.AssetsManager;
     using SolvaVo.Collections;
-    using SolvaVo.FreeBlades.AffixSystem;
     using SolvaVo.Networking;
     using SolvaVo.Networking.Internal;
     using UnityEngine;

@@ -1,6 +1,5 @@
 using BrataDor.InputControl;
 using SolvaVo.FreeBlades.UI;
-using SolvaVo.Gamemode;
 using SolvaVo.Networking;
 using Mirror;
 using ProjectBrataDor.Utils;

@@ -1,5 +1,4 @@
 using SolvaVo.AssetsManager;
-using SolvaVo.Cache;
 using SolvaVo.Collections;
 using SolvaVo.Networking;
 using UnityEngine;

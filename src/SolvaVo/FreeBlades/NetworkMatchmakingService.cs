@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utility.Editor;
 using SolvaVo.Collections;
 
 namespace SolvaVo.FreeBlades 

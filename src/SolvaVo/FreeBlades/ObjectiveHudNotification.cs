@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityMassUtils;
 
 namespace SolvaVo.FreeBlades
 {

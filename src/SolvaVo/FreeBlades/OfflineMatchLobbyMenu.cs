@@ -1,7 +1,6 @@
 using System;
 using SolvaVo.Collections;
 using SolvaVo.Networking;
-using SolvaVo.UIHandlers;
 using ProjectBrataDor.Utils;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using SolvaVo.Cache;
 using SolvaVo.FreeBlades;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
-using SolvaVo.Cache;
 using SolvaVo.Networking;
 using ProjectBrataDor.Utils;
-using ProjectMassInterface;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

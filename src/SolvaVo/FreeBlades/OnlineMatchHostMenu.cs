@@ -1,6 +1,5 @@
 using UnityEngine;
 using SolvaVo.Networking;
-using SolvaVo.Extensions;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 

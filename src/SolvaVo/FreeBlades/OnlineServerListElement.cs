@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using SolvaVo.Networking;
-using SolvaVo.Networking.Json;
-using SolvaVo.Extensions;
 
 
 namespace SolvaVo.FreeBlades

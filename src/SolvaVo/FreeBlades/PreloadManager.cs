@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JetBrains.Annotations;
 using SolvaVo.AssetsManager;
 using UnityEngine;
 using HutongGames.PlayMaker;

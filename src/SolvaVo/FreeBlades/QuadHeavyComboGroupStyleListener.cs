@@ -1,5 +1,5 @@
 using UnityEngine;
-using static GameCharacter;
+using static SolvaVo.FreeBlades.GameCharacter;
 
 namespace SolvaVo.FreeBlades
 {

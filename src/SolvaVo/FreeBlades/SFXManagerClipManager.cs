@@ -1,4 +1,3 @@
-using BrataDor.Audio;
 using SolvaVo.Collections;
 using System.Collections;
 using UnityEngine;

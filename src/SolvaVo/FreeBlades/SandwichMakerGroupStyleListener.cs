@@ -1,4 +1,4 @@
-using static GameCharacter;
+using static SolvaVo.FreeBlades.GameCharacter;
 
 namespace SolvaVo.FreeBlades
 {

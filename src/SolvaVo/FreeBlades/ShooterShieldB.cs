@@ -1,5 +1,3 @@
-using MassDataConectionObject.Objects;
-using MassNetworkSynchronization.Components;
 using SFX;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.CinematicEffects;
 using TMPro;
 using UnityEngine.Audio;
 using SolvaVo.FreeBlades.UI;
@@ -8,8 +7,6 @@ using BrataDor.Utils;
 using BrataDor.InputControl;
 using SolvaVo.Networking;
 using Mirror;
-using SolvaVo.UI.Graphics;
-using LeTai.TrueShadow;
 
 namespace SolvaVo.FreeBlades
 {

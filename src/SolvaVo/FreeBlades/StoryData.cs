@@ -139,7 +139,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void ResetSaveData()
 		{
-			FreeBlades.GameConfig.GetStoryData()._ResetSaveData();
+			GameConfig.GetStoryData()._ResetSaveData();
 		}
 		void _ResetSaveData()
 		{
@@ -168,7 +168,7 @@ namespace SolvaVo.FreeBlades
 		//static
 		public static void ReloadSaveData()
 		{
-			FreeBlades.GameConfig.GetStoryData()._ReloadSaveData();
+			GameConfig.GetStoryData()._ReloadSaveData();
 		}
 		/// <summary>
 		/// Drops every in-memory cache and re-runs the full load from prefs. Checkpoints must be
@@ -201,7 +201,7 @@ namespace SolvaVo.FreeBlades
 		//static
 		public static void ResetSaveDataAfterReadFromCloud()
 		{
-			FreeBlades.GameConfig.GetStoryData()._ResetSaveDataAfterReadFromCloud();
+			GameConfig.GetStoryData()._ResetSaveDataAfterReadFromCloud();
 		}
 		/// <summary>
 		/// Unlike a reload, this neither re-checks the version nor reloads checkpoints or mastery
@@ -252,7 +252,7 @@ namespace SolvaVo.FreeBlades
 
 		public static LevelDataSave GetLevelDataSave(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetLevelDataSave(id);
+			return GameConfig.GetStoryData()._GetLevelDataSave(id);
 		}
 		/// <summary>
 		/// Returns null only for a null or empty id. An unknown id gets a new locked save that is
@@ -281,7 +281,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveLevelDataSave(LevelDataSave levelDataSave)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveLevelDataSave(levelDataSave);
+			return GameConfig.GetStoryData()._SaveLevelDataSave(levelDataSave);
 		}
 		bool _SaveLevelDataSave(LevelDataSave levelDataSave)
 		{
@@ -294,7 +294,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void UnlockLevel(string id, bool unlocked)
 		{
-			FreeBlades.GameConfig.GetStoryData()._UnlockLevel(id, unlocked);
+			GameConfig.GetStoryData()._UnlockLevel(id, unlocked);
 		}
 		void _UnlockLevel(string id, bool unlocked)
 		{
@@ -308,7 +308,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void EnteredLevel(string id, bool entered)
 		{
-			FreeBlades.GameConfig.GetStoryData()._EnteredLevel(id, entered);
+			GameConfig.GetStoryData()._EnteredLevel(id, entered);
 		}
 		void _EnteredLevel(string id, bool entered)
 		{
@@ -322,7 +322,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void RefreshHighscore(string id)
 		{
-			FreeBlades.GameConfig.GetStoryData()._RefreshHighscore(id);
+			GameConfig.GetStoryData()._RefreshHighscore(id);
 		}
 		void _RefreshHighscore(string id)
 		{
@@ -330,7 +330,7 @@ namespace SolvaVo.FreeBlades
 
 		public static LevelCompletedResult SetStoryLevelCompleted(int groupScore, int damageTaken, int time, StoryModeConfig.StoryLevelConfig activeLevelConfig, LevelScoreboardConfig levelScoreboardConfig)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SetStoryLevelCompleted(groupScore, damageTaken, time, activeLevelConfig, levelScoreboardConfig);
+			return GameConfig.GetStoryData()._SetStoryLevelCompleted(groupScore, damageTaken, time, activeLevelConfig, levelScoreboardConfig);
 		}
 		LevelCompletedResult _SetStoryLevelCompleted(int groupScore, int damageTaken, int time, StoryModeConfig.StoryLevelConfig activeLevelConfig, LevelScoreboardConfig levelScoreboardConfig)
 		{
@@ -344,7 +344,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool UnlockFirstLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._UnlockFirstLevel();
+			return GameConfig.GetStoryData()._UnlockFirstLevel();
 		}
 		/// <summary>
 		/// Returns false when there is no story config or no first level. Otherwise it unlocks that
@@ -371,7 +371,7 @@ namespace SolvaVo.FreeBlades
 
 		public static StoryModeConfig.StoryLevelConfig GetActiveLevelConfig()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetActiveLevelConfig();
+			return GameConfig.GetStoryData()._GetActiveLevelConfig();
 		}
 		StoryModeConfig.StoryLevelConfig _GetActiveLevelConfig()
 		{
@@ -393,7 +393,7 @@ namespace SolvaVo.FreeBlades
 
 		public static StoryModeConfig.StoryLevelConfig GetNextLevelConfig()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetNextLevelConfig();
+			return GameConfig.GetStoryData()._GetNextLevelConfig();
 		}
 		StoryModeConfig.StoryLevelConfig _GetNextLevelConfig()
 		{
@@ -415,7 +415,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool UnlockNextLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._UnlockNextLevel();
+			return GameConfig.GetStoryData()._UnlockNextLevel();
 		}
 		/// <summary>
 		/// Unlocks the level after the current one only if the current one is itself unlocked.
@@ -455,7 +455,7 @@ namespace SolvaVo.FreeBlades
 
 		public static LoreDataSave GetLoreDataSave(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetLoreDataSave(id);
+			return GameConfig.GetStoryData()._GetLoreDataSave(id);
 		}
 		LoreDataSave _GetLoreDataSave(string id)
 		{
@@ -479,7 +479,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveLoreDataSave(LoreDataSave dataSave)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveLoreDataSave(dataSave);
+			return GameConfig.GetStoryData()._SaveLoreDataSave(dataSave);
 		}
 		bool _SaveLoreDataSave(LoreDataSave dataSave)
 		{
@@ -492,7 +492,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void UnlockLore(string id, bool unlocked)
 		{
-			FreeBlades.GameConfig.GetStoryData()._UnlockLore(id, unlocked);
+			GameConfig.GetStoryData()._UnlockLore(id, unlocked);
 		}
 		void _UnlockLore(string id, bool unlocked)
 		{
@@ -516,7 +516,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void EnteredLore(string id, bool entered)
 		{
-			FreeBlades.GameConfig.GetStoryData()._EnteredLore(id, entered);
+			GameConfig.GetStoryData()._EnteredLore(id, entered);
 		}
 		void _EnteredLore(string id, bool entered)
 		{
@@ -547,7 +547,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool MasterLore(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._MasterLore(id);
+			return GameConfig.GetStoryData()._MasterLore(id);
 		}
 		bool _MasterLore(string id)
 		{
@@ -563,7 +563,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool MasterChallenge(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._MasterChallenge(id);
+			return GameConfig.GetStoryData()._MasterChallenge(id);
 		}
 		bool _MasterChallenge(string id)
 		{
@@ -577,7 +577,7 @@ namespace SolvaVo.FreeBlades
 
 		public static ChallengeDataSave GetChallengeDataSave(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetChallengeDataSave(id);
+			return GameConfig.GetStoryData()._GetChallengeDataSave(id);
 		}
 		ChallengeDataSave _GetChallengeDataSave(string id)
 		{
@@ -601,7 +601,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveChallengeDataSave(ChallengeDataSave dataSave)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveChallengeDataSave(dataSave);
+			return GameConfig.GetStoryData()._SaveChallengeDataSave(dataSave);
 		}
 		bool _SaveChallengeDataSave(ChallengeDataSave dataSave)
 		{
@@ -614,7 +614,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void UnlockChallenge(string id, bool unlocked)
 		{
-			FreeBlades.GameConfig.GetStoryData()._UnlockChallenge(id, unlocked);
+			GameConfig.GetStoryData()._UnlockChallenge(id, unlocked);
 		}
 		void _UnlockChallenge(string id, bool unlocked)
 		{
@@ -634,7 +634,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void EnteredChallenge(string id, bool entered)
 		{
-			FreeBlades.GameConfig.GetStoryData()._EnteredChallenge(id, entered);
+			GameConfig.GetStoryData()._EnteredChallenge(id, entered);
 		}
 		void _EnteredChallenge(string id, bool entered)
 		{
@@ -665,7 +665,7 @@ namespace SolvaVo.FreeBlades
 
 		public static SurvivalDataSave GetSurvivalDataSave(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetSurvivalDataSave(id);
+			return GameConfig.GetStoryData()._GetSurvivalDataSave(id);
 		}
 		SurvivalDataSave _GetSurvivalDataSave(string id)
 		{
@@ -689,7 +689,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveSurvivalDataSave(SurvivalDataSave dataSave)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveSurvivalDataSave(dataSave);
+			return GameConfig.GetStoryData()._SaveSurvivalDataSave(dataSave);
 		}
 		bool _SaveSurvivalDataSave(SurvivalDataSave dataSave)
 		{
@@ -702,7 +702,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void UnlockSurvival(string id, bool unlocked)
 		{
-			FreeBlades.GameConfig.GetStoryData()._UnlockSurvival(id, unlocked);
+			GameConfig.GetStoryData()._UnlockSurvival(id, unlocked);
 		}
 		void _UnlockSurvival(string id, bool unlocked)
 		{
@@ -722,7 +722,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void EnteredSurvival(string id, bool entered)
 		{
-			FreeBlades.GameConfig.GetStoryData()._EnteredSurvival(id, entered);
+			GameConfig.GetStoryData()._EnteredSurvival(id, entered);
 		}
 		void _EnteredSurvival(string id, bool entered)
 		{
@@ -753,7 +753,7 @@ namespace SolvaVo.FreeBlades
 
 		public static TimeAttackDataSave GetTimeAttackDataSave(string id)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetTimeAttackDataSave(id);
+			return GameConfig.GetStoryData()._GetTimeAttackDataSave(id);
 		}
 		TimeAttackDataSave _GetTimeAttackDataSave(string id)
 		{
@@ -777,7 +777,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveTimeAttackDataSave(TimeAttackDataSave dataSave)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveTimeAttackDataSave(dataSave);
+			return GameConfig.GetStoryData()._SaveTimeAttackDataSave(dataSave);
 		}
 		bool _SaveTimeAttackDataSave(TimeAttackDataSave dataSave)
 		{
@@ -790,7 +790,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void UnlockTimeAttack(string id, bool unlocked)
 		{
-			FreeBlades.GameConfig.GetStoryData()._UnlockTimeAttack(id, unlocked);
+			GameConfig.GetStoryData()._UnlockTimeAttack(id, unlocked);
 		}
 		void _UnlockTimeAttack(string id, bool unlocked)
 		{
@@ -810,7 +810,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void EnteredTimeAttack(string id, bool entered)
 		{
-			FreeBlades.GameConfig.GetStoryData()._EnteredTimeAttack(id, entered);
+			GameConfig.GetStoryData()._EnteredTimeAttack(id, entered);
 		}
 		void _EnteredTimeAttack(string id, bool entered)
 		{
@@ -841,7 +841,7 @@ namespace SolvaVo.FreeBlades
 
 		public static string GetStoryLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetStoryLevel();
+			return GameConfig.GetStoryData()._GetStoryLevel();
 		}
 		string _GetStoryLevel()
 		{
@@ -850,7 +850,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void SetStoryLevel(string levelName)
 		{
-			FreeBlades.GameConfig.GetStoryData()._SetStoryLevel(levelName);
+			GameConfig.GetStoryData()._SetStoryLevel(levelName);
 		}
 		/// <summary>
 		/// The current story level is a local-only key. Null or empty deletes it.
@@ -876,7 +876,7 @@ namespace SolvaVo.FreeBlades
 
 		public static string GetStoryExtraLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetStoryExtraLevel();
+			return GameConfig.GetStoryData()._GetStoryExtraLevel();
 		}
 		string _GetStoryExtraLevel()
 		{
@@ -885,7 +885,7 @@ namespace SolvaVo.FreeBlades
 
 		public static string GetPreviousStoryExtraLevel() //static
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetPreviousStoryExtraLevel();
+			return GameConfig.GetStoryData()._GetPreviousStoryExtraLevel();
 		}
 		string _GetPreviousStoryExtraLevel()
 		{
@@ -900,7 +900,7 @@ namespace SolvaVo.FreeBlades
 			{
 				AchievementsManager.UnlockAchievementEasterEgg(1);
 			}
-			FreeBlades.GameConfig.GetStoryData()._SetStoryExtraLevel(levelName, resetPrevious);
+			GameConfig.GetStoryData()._SetStoryExtraLevel(levelName, resetPrevious);
 		}
 		/// <summary>
 		/// With resetPrevious false, the extra level stored until now is moved to the "previous"
@@ -944,7 +944,7 @@ namespace SolvaVo.FreeBlades
 
 		public static string GetLastStoryLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetLastStoryLevel();
+			return GameConfig.GetStoryData()._GetLastStoryLevel();
 		}
 		string _GetLastStoryLevel()
 		{
@@ -965,7 +965,7 @@ namespace SolvaVo.FreeBlades
 
 		public static string GetLastStoryExtraLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetLastStoryExtraLevel();
+			return GameConfig.GetStoryData()._GetLastStoryExtraLevel();
 		}
 		string _GetLastStoryExtraLevel()
 		{
@@ -988,7 +988,7 @@ namespace SolvaVo.FreeBlades
 
 		public static string GetChallengeLevel()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetChallengeLevel();
+			return GameConfig.GetStoryData()._GetChallengeLevel();
 		}
 		string _GetChallengeLevel()
 		{
@@ -997,7 +997,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void SetChallengeLevel(string levelName)
 		{
-			FreeBlades.GameConfig.GetStoryData()._SetChallengeLevel(levelName);
+			GameConfig.GetStoryData()._SetChallengeLevel(levelName);
 		}
 		void _SetChallengeLevel(string levelName)
 		{
@@ -1015,7 +1015,7 @@ namespace SolvaVo.FreeBlades
 
 		public static CheckpointDataSave GetCheckpointDataSave()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetCheckpointDataSave();
+			return GameConfig.GetStoryData()._GetCheckpointDataSave();
 		}
 		/// <summary>
 		/// Callers get the working copy, not the persisted one.
@@ -1027,7 +1027,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool ResetCheckpointData(string levelId)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._ResetCheckpointData(levelId);
+			return GameConfig.GetStoryData()._ResetCheckpointData(levelId);
 		}
 		/// <summary>
 		/// Clears the working copy for levelId. The persisted copy is only cleared too when that
@@ -1051,7 +1051,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveCheckpointData(string levelId)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveCheckpointData(levelId);
+			return GameConfig.GetStoryData()._SaveCheckpointData(levelId);
 		}
 		bool _SaveCheckpointData(string levelId)
 		{
@@ -1080,7 +1080,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool CopyCheckpointData(string levelId, CheckpointDataSave serverCheckpointDataSave)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._CopyCheckpointData(levelId, serverCheckpointDataSave);
+			return GameConfig.GetStoryData()._CopyCheckpointData(levelId, serverCheckpointDataSave);
 		}
 		/// <summary>
 		/// Takes the checkpoint received from the server into the working copy. levelId here only
@@ -1104,7 +1104,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool IsCheckpointDataContinueAvailable(string levelId)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._IsCheckpointDataContinueAvailable(levelId);
+			return GameConfig.GetStoryData()._IsCheckpointDataContinueAvailable(levelId);
 		}
 		/// <summary>
 		/// Checks the persisted copy. Continue is offered only when it belongs to this exact level
@@ -1127,7 +1127,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool LoadCheckpointData(string levelId)
 		{
-			return FreeBlades.GameConfig.GetStoryData()._LoadCheckpointData(levelId);
+			return GameConfig.GetStoryData()._LoadCheckpointData(levelId);
 		}
 		/// <summary>
 		/// Switching to another level discards the old checkpoint. For the same level, quest
@@ -1159,7 +1159,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void LoadCheckpointGamePlayerData()
 		{
-			FreeBlades.GameConfig.GetStoryData()._LoadCheckpointGamePlayerData();
+			GameConfig.GetStoryData()._LoadCheckpointGamePlayerData();
 		}
 		void _LoadCheckpointGamePlayerData()
 		{
@@ -1233,7 +1233,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void LoadCheckpointDataSave()
 		{
-			FreeBlades.GameConfig.GetStoryData()._LoadCheckpointDataSave();
+			GameConfig.GetStoryData()._LoadCheckpointDataSave();
 		}
 		/// <summary>
 		/// Loads only once per instance. Reload and reset paths null the field to force a fresh
@@ -1283,7 +1283,7 @@ namespace SolvaVo.FreeBlades
 
 		public static bool SaveCheckpointDataSave()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._SaveCheckpointDataSave();
+			return GameConfig.GetStoryData()._SaveCheckpointDataSave();
 		}
 		bool _SaveCheckpointDataSave()
 		{
@@ -1327,7 +1327,7 @@ namespace SolvaVo.FreeBlades
 
 		public static int GetLevelDiffculty()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetLevelDiffculty();
+			return GameConfig.GetStoryData()._GetLevelDiffculty();
 		}
 		/// <summary>
 		/// The stored difficulty applies only to story flow, or when no flow config is set. Other
@@ -1356,7 +1356,7 @@ namespace SolvaVo.FreeBlades
 
 		public static int GetStoryLevelDiffculty()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetStoryLevelDiffculty();
+			return GameConfig.GetStoryData()._GetStoryLevelDiffculty();
 		}
 		int _GetStoryLevelDiffculty()
 		{
@@ -1374,7 +1374,7 @@ namespace SolvaVo.FreeBlades
 
 		public static void SetStoryLevelDiffculty(int levelDifficulty)
 		{
-			FreeBlades.GameConfig.GetStoryData()._SetStoryLevelDiffculty(levelDifficulty);
+			GameConfig.GetStoryData()._SetStoryLevelDiffculty(levelDifficulty);
 		}
 		void _SetStoryLevelDiffculty(int levelDifficulty)
 		{
@@ -2844,7 +2844,7 @@ namespace SolvaVo.FreeBlades
 
 		public static Queue<UnlockedElement> GetUnlockElementsQueue()
 		{
-			return FreeBlades.GameConfig.GetStoryData()._GetUnlockElementsQueue();
+			return GameConfig.GetStoryData()._GetUnlockElementsQueue();
 		}
 		/// <summary>
 		/// Skin unlocks run lazily whenever the queue is requested and the count has moved since

@@ -1,4 +1,3 @@
-using Mass.MachineLearning;
 using UnityEngine;
 
 namespace SolvaVo.MachineLearning

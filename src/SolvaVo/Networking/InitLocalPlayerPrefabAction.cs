@@ -1,5 +1,3 @@
-using ProjectBrataDor.Gameplay;
-using ProjectServerClientCommon.CustomActions;
 
 namespace SolvaVo.Networking
 {

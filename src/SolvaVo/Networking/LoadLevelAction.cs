@@ -1,7 +1,4 @@
-using ProjectServerClientCommon.CustomActions;
 
-using ProjectBrataDor.Blueprint;
-using ProjectBrataDor.Map;
 
 namespace SolvaVo.Networking
 {

@@ -1,5 +1,4 @@
 using ProjectBrataDor.Utils;
-using ProjectServerClientCommon.CustomActions;
 using SolvaVo.Networking.Internal;
 
 namespace SolvaVo.Networking

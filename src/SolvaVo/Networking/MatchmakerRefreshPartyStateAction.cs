@@ -1,5 +1,4 @@
 using ProjectBrataDor.Utils;
-using ProjectServerClientCommon.CustomActions;
 
 namespace SolvaVo.Networking
 {

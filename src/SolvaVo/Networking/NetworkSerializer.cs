@@ -1,9 +1,7 @@
 using SolvaVo.FreeBlades;
-using SolvaVo.FreeBlades.GamePlayer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Mirror;
-using SolvaVo.MassAssets;
 using SolvaVo.Networking.Internal;
 
 namespace SolvaVo.Networking

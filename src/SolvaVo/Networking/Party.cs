@@ -4,21 +4,12 @@ using UnityEngine;
 using Mirror;
 using TMPro;
 using UnityEngine.Networking;
-using BrataDor.RPGTalk;
 using UnityEngine.EventSystems;
-using MassPack;
-using BrataDor.Math;
 using SolvaVo.FreeBlades;
 
 using BrataDor.InputControl;
-using SolvaVo.FreeBlades.Gameplay;
-using SolvaVo.FreeBlades.GamePlayer;
-using SolvaVo.FreeBlades.ExitGameHandler;
-using SolvaVo.FreeBlades.EOS.MassSock.Core;
-using SolvaVo.FreeBlades.MassAssetLoader;
-using SolvaVo.FreeBlades.Input.MassINativeInput;
+using static SolvaVo.FreeBlades.GamePlayer;
 using SolvaVo.Networking.Internal;
-using MassPack.Core.Embedded;
 
 namespace SolvaVo.Networking {
     /// <summary>

@@ -1,7 +1,7 @@
 using Mirror;
 using System;
 using UnityEngine;
-using SolvaVo.FreeBlades.GamePlayer;
+using static SolvaVo.FreeBlades.GamePlayer;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking.Internal;
 using UnityEngine.EventSystems;

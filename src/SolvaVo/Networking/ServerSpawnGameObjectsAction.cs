@@ -1,4 +1,3 @@
-using ProjectServerClientCommon.CustomActions;
 
 namespace SolvaVo.Networking
 {

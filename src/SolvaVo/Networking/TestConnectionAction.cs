@@ -1,5 +1,4 @@
 using ProjectBrataDor.Utils;
-using ProjectServerClientCommon.CustomActions;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;

@@ -1,5 +1,6 @@
 using System;
 using BrataDor;
+using InputControl = BrataDor.InputControl;
 using SolvaVo.FreeBlades;
 
 namespace UnityEngine.EventSystems

@@ -2,7 +2,6 @@ using System;
 using SolvaVo.Collections;
 using SolvaVo.FreeBlades;
 using BrataDor.InputControl;
-using BrataDor.Localisation;
 using BrataDor.SteamPlatform;
 using BrataDor.Utils;
 using UnityEngine.EventSystems;

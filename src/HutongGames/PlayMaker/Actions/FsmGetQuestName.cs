@@ -1,7 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using SolvaVo.FreeBlades;
-using static ConditionalExpression;
 
 namespace HutongGames.PlayMaker.Actions
 {

@@ -39,13 +39,13 @@ namespace HutongGames.PlayMaker.Actions
             int n = QuestManager.GetQuestProgress(questName.Value);
             switch(n)
             {
-                case QuestManager.QuestProgress.Restarting:
+                case QuestManager.QUEST_RESTARTING:
                     Fsm.Event(IsQuestRestartingEvent);
                     break;
-                case QuestManager.QuestProgress.Running:
+                case QuestManager.QUEST_RUNNING:
                     Fsm.Event(IsQuestRunningEvent);
                     break;
-                case QuestManager.QuestProgress.Finished:
+                case QuestManager.QUEST_FINISHED:
                     Fsm.Event(IsQuestFinishedEvent);
                     break;
                 // Any value outside the three known states, including NotStarted, also routes to

@@ -1,7 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using SolvaVo.FreeBlades;
-using static ConditionalExpression;
 using SolvaVo.AssetsManager;
 using UnityEngine.SceneManagement;
 using UnityEngine.Rendering.PostProcessing;

@@ -18,10 +18,10 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         public enum QuestProgress : int
         {
-            NotStarted = QuestManager.QuestProgress.NotStarted,
-            Restarting = QuestManager.QuestProgress.Restarting,
-            Running = QuestManager.QuestProgress.Running,
-            Finished = QuestManager.QuestProgress.Finished
+            NotStarted = QuestManager.QUEST_NOT_STARTED,
+            Restarting = QuestManager.QUEST_RESTARTING,
+            Running = QuestManager.QUEST_RUNNING,
+            Finished = QuestManager.QUEST_FINISHED
         };
 
         [RequiredField]

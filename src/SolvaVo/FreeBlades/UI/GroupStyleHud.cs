@@ -1,10 +1,7 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using UnityEngine.UI;
-using BrataDor.Gameplay;
-using SolvaVo.FreeBlades.Prefabs;
 using TMPro;
-using SolvaVo.Localization;
 
 namespace SolvaVo.FreeBlades.UI
 {

@@ -1,4 +1,3 @@
-using BrataDor.Gameplay;
 using UnityEngine;
 using UnityEngine.UI;
 
