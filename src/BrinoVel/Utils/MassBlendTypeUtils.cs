@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace BrinoVel.Utils
 {
-    public class MassBlendTypeUtils
+    public static class MassBlendTypeUtils
     {
-        public static float Blend(float a, float b, float t, MassBlendType type)
+        public static float Blend(this float a, float b, float t, MassBlendType type)
         {
             // Clamping keeps every curve within a..b; t below 0 or above 1 acts as 0 or 1.
             t = Mathf.Clamp01(t);
@@ -28,7 +28,7 @@ namespace BrinoVel.Utils
             return Vector3.Lerp(a, b, Blend(0, 1, t, type));
         }
 
-        public static Color Blend(Color a, Color b, float t, MassBlendType type)
+        public static Color Blend(this Color a, Color b, float t, MassBlendType type)
         {
             return Color.Lerp(a, b, Blend(0, 1, t, type));
         }

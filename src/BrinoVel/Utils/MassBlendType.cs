@@ -1,0 +1,11 @@
+namespace BrinoVel.Utils
+{
+    public enum MassBlendType
+    {
+        Linear,
+        EasyIn,
+        EasyOut,
+        EasyInOut,
+        SmoothStep
+    }
+}
