@@ -36,7 +36,7 @@ namespace UnityEngine
         internal static bool IsCustom(Type t)
         {
             if (t.IsAbstract || t.IsInterface || t.ContainsGenericParameters || typeof(Delegate).IsAssignableFrom(t) || typeof(Object).IsAssignableFrom(t)) return false;
-            if (t.Assembly == s_stubs && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return true;
+            if (t.IsValueType && t.Assembly == s_stubs && t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return true;
             return t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
         }
 
