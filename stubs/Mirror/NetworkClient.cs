@@ -1,13 +1,11 @@
 // Stand-in for Mirror's NetworkClient, ClientScene and NetworkTime (not the library): the client's connection, spawning, RPCs and round-trip time.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 using Mirror.RemoteCalls;
-using Debug = UnityEngine.Debug;
 
 namespace Mirror
 {
@@ -409,10 +407,9 @@ namespace Mirror
 
     public static class NetworkTime
     {
-        static readonly Stopwatch stopwatch = Stopwatch.StartNew();
         static double lastPingTime = double.MinValue;
 
-        public static double localTime { get { return stopwatch.Elapsed.TotalSeconds; } }
+        public static double localTime { get { return Time.unscaledTime; } }
         public static double rtt { get; private set; }
 
         internal static void UpdateClient()

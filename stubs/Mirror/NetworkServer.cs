@@ -28,7 +28,7 @@ namespace Mirror
             if (transport != null)
             {
                 transport.OnServerConnected = OnConnected;
-                transport.OnServerDataReceived = (id, data, channel) => { if (connections.TryGetValue(id, out NetworkConnectionToClient conn)) OnData(conn, data); };
+                transport.OnServerDataReceived = OnTransportData;
                 transport.OnServerDisconnected = OnDisconnected;
                 transport.OnServerError = (id, e) => Debug.LogException(e);
                 try
@@ -127,6 +127,14 @@ namespace Mirror
             else
             {
                 DestroyPlayerForConnection(conn);
+            }
+        }
+
+        static void OnTransportData(int connectionId, ArraySegment<byte> data, int channelId)
+        {
+            if (connections.TryGetValue(connectionId, out NetworkConnectionToClient conn))
+            {
+                OnData(conn, data);
             }
         }
 

@@ -73,8 +73,14 @@ namespace Telepathy
             ConcurrentQueue<(int, Kind, byte[])> events = serverEvents;
             while (events.TryDequeue(out (int id, Kind kind, byte[] data) e))
             {
-                if (e.kind == Kind.Connected) OnServerConnected?.Invoke(e.id);
-                else if (e.kind == Kind.Data) OnServerDataReceived?.Invoke(e.id, new ArraySegment<byte>(e.data), Channels.Reliable);
+                if (e.kind == Kind.Connected)
+                {
+                    OnServerConnected?.Invoke(e.id);
+                }
+                else if (e.kind == Kind.Data)
+                {
+                    OnServerDataReceived?.Invoke(e.id, new ArraySegment<byte>(e.data), Channels.Reliable);
+                }
                 else
                 {
                     serverClients.TryRemove(e.id, out TcpClient _);
@@ -129,9 +135,18 @@ namespace Telepathy
             ConcurrentQueue<(int, Kind, byte[])> events = clientEvents;
             while (events.TryDequeue(out (int id, Kind kind, byte[] data) e))
             {
-                if (e.kind == Kind.Connected) OnClientConnected?.Invoke();
-                else if (e.kind == Kind.Data) OnClientDataReceived?.Invoke(new ArraySegment<byte>(e.data), Channels.Reliable);
-                else OnClientDisconnected?.Invoke();
+                if (e.kind == Kind.Connected)
+                {
+                    OnClientConnected?.Invoke();
+                }
+                else if (e.kind == Kind.Data)
+                {
+                    OnClientDataReceived?.Invoke(new ArraySegment<byte>(e.data), Channels.Reliable);
+                }
+                else
+                {
+                    OnClientDisconnected?.Invoke();
+                }
             }
         }
 
