@@ -1,5 +1,4 @@
 // Stand-in for Unity's AnimationCurve and Keyframe (not the engine): keyed curves evaluated by cubic Hermite segments.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +11,6 @@ namespace UnityEngine
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
-    [Serializable]
     public class AnimationCurve
     {
         private readonly List<Keyframe> keyList = new List<Keyframe>();

@@ -3,16 +3,10 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        private static readonly string[] table = MakeTable();
+        private static readonly string[] table = new string[32];
         private int mask;
 
-        private static string[] MakeTable()
-        {
-            string[] t = new string[32];
-            for (int i = 0; i < 32; i++) { t[i] = i < names.Length ? names[i] : null; }
-            return t;
-        }
+        static LayerMask() { new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }.CopyTo(table, 0); }
 
         public int value { get { return mask; } set { mask = value; } }
 
