@@ -103,8 +103,9 @@ namespace UnityEngine
                 Each(m => m.LateUpdate);
                 OnLateUpdate?.Invoke();
                 Coroutines.Pass(Coroutines.End);
-                foreach (var d in s_destroyQueue.ToArray())
-                    if (d.due <= Time.s_time + 1e-9) { s_destroyQueue.Remove(d); DestroyNow(d.obj); }
+                var due = s_destroyQueue.FindAll(d => d.due <= Time.s_time + 1e-9);
+                s_destroyQueue.RemoveAll(d => d.due <= Time.s_time + 1e-9);
+                foreach (var d in due) DestroyNow(d.obj);
                 SceneManager.ProcessPending();
             }
             finally { s_inFrame = false; }
