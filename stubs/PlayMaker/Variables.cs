@@ -98,6 +98,11 @@ namespace HutongGames.PlayMaker
         public static implicit operator FsmEnum(Enum value) { return new FsmEnum { Value = value }; }
     }
 
+    public sealed class FsmAnimationCurve
+    {
+        public AnimationCurve curve = new AnimationCurve();
+    }
+
     public enum OwnerDefaultOption { UseOwner, SpecifyGameObject }
 
     public sealed class FsmOwnerDefault
