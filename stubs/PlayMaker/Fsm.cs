@@ -144,7 +144,7 @@ namespace HutongGames.PlayMaker
             {
                 if (count == 1000)
                 {
-                    Console.Error.WriteLine("PlayMaker: loop of more than 1000 transitions in " + Name + ", state " + next.Name);
+                    Debug.LogError("PlayMaker: loop of more than 1000 transitions in " + Name + ", state " + next.Name);
                     next = null;
                     break;
                 }
