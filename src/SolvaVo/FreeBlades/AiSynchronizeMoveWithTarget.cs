@@ -1,7 +1,6 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace SolvaVo.FreeBlades
 {

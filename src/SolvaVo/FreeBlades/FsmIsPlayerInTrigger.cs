@@ -1,7 +1,6 @@
 using HutongGames.PlayMaker;
 using System.Collections.Generic;
 using UnityEngine;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace SolvaVo.FreeBlades
 {

@@ -1,7 +1,6 @@
 using HutongGames.PlayMaker;
 using Mirror;
 using UnityEngine;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace SolvaVo.FreeBlades
 {

@@ -2,7 +2,6 @@ using HutongGames.PlayMaker;
 using Mirror;
 using System.Collections.Generic;
 using UnityEngine;
-using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace SolvaVo.FreeBlades
 {

@@ -8,7 +8,6 @@ using SolvaVo;
 using SolvaVo.Collections;
 using SolvaVo.Networking;
 using Mirror;
-using Tooltip = UnityEngine.TooltipAttribute;
 
 namespace SolvaVo.FreeBlades
 {
