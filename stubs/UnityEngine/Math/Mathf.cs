@@ -106,6 +106,11 @@ namespace UnityEngine
             return -maxDelta < delta && delta < maxDelta ? target : MoveTowards(current, current + delta, maxDelta);
         }
 
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
+        {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+        }
+
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             smoothTime = Max(0.0001f, smoothTime);
@@ -122,7 +127,7 @@ namespace UnityEngine
             if (originalTo - current > 0f == output > originalTo)
             {
                 output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
+                currentVelocity = 0f;
             }
             return output;
         }

@@ -125,6 +125,11 @@ namespace UnityEngine
             return Quaternion.AngleAxis(angle * t * Mathf.Rad2Deg, axis) * dirA * mag;
         }
 
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed = Mathf.Infinity)
+        {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+        }
+
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             smoothTime = MathF.Max(0.0001f, smoothTime);
@@ -140,7 +145,7 @@ namespace UnityEngine
             if (Dot(originalTo - current, output - originalTo) > 0f)
             {
                 output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
+                currentVelocity = zero;
             }
             return output;
         }
