@@ -1,0 +1,198 @@
+// Stand-in for Unity's Material, MaterialPropertyBlock, Shader and ShaderVariantCollection (not the engine): property values kept by id, ids are a stable hash of the name.
+using System.Collections.Generic;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    // Property values by id, shared by Material, MaterialPropertyBlock and the Shader globals.
+    internal sealed class PropertyStore
+    {
+        readonly Dictionary<int, object> values = new Dictionary<int, object>();
+
+        public int Count { get { return values.Count; } }
+        public void Set(int id, object value) { values[id] = value; }
+        public bool Has(int id) { return values.ContainsKey(id); }
+        public void Clear() { values.Clear(); }
+        public void CopyFrom(PropertyStore other)
+        {
+            values.Clear();
+            if (other != null) foreach (var kv in other.values) values[kv.Key] = kv.Value;
+        }
+        public T Get<T>(int id)
+        {
+            object v;
+            return values.TryGetValue(id, out v) && v is T ? (T)v : default(T);
+        }
+        public float GetFloat(int id)
+        {
+            object v;
+            if (!values.TryGetValue(id, out v)) return 0f;
+            return v is int ? (int)v : v is float ? (float)v : 0f;
+        }
+        public Vector4 GetVector(int id)
+        {
+            object v;
+            if (!values.TryGetValue(id, out v)) return Vector4.zero;
+            return v is Color ? (Vector4)(Color)v : v is Vector4 ? (Vector4)v : Vector4.zero;
+        }
+        public Color GetColor(int id)
+        {
+            object v;
+            if (!values.TryGetValue(id, out v)) return new Color(0f, 0f, 0f, 0f);
+            return v is Vector4 ? (Color)(Vector4)v : v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f);
+        }
+    }
+
+    public class Material : Object
+    {
+        internal readonly PropertyStore props = new PropertyStore();
+        readonly HashSet<string> keywords = new HashSet<string>();
+        readonly Dictionary<string, string> tags = new Dictionary<string, string>();
+        int queue = -1;
+
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
+
+        public Shader shader { get; set; }
+        public int renderQueue { get { return queue >= 0 ? queue : 2000; } set { queue = value; } }
+        public bool enableInstancing { get; set; }
+        public string[] shaderKeywords
+        {
+            get { return new List<string>(keywords).ToArray(); }
+            set { keywords.Clear(); if (value != null) keywords.UnionWith(value); }
+        }
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+
+        public void CopyPropertiesFromMaterial(Material source)
+        {
+            shader = source.shader;
+            props.CopyFrom(source.props);
+            shaderKeywords = source.shaderKeywords;
+            queue = source.queue;
+            foreach (var kv in source.tags) tags[kv.Key] = kv.Value;
+        }
+
+        public bool HasProperty(string name) { return props.Has(Shader.PropertyToID(name)); }
+        public bool HasProperty(int nameID) { return props.Has(nameID); }
+        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+        public void SetOverrideTag(string tag, string val) { tags[tag] = val; }
+        public string GetTag(string tag, bool searchFallbacks) { string v; return tags.TryGetValue(tag, out v) ? v : ""; }
+
+        public void SetFloat(string name, float value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetFloat(int nameID, float value) { props.Set(nameID, value); }
+        public float GetFloat(string name) { return props.GetFloat(Shader.PropertyToID(name)); }
+        public float GetFloat(int nameID) { return props.GetFloat(nameID); }
+        public void SetInt(string name, int value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetInt(int nameID, int value) { props.Set(nameID, value); }
+        public int GetInt(string name) { return (int)props.GetFloat(Shader.PropertyToID(name)); }
+        public int GetInt(int nameID) { return (int)props.GetFloat(nameID); }
+        public void SetColor(string name, Color value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetColor(int nameID, Color value) { props.Set(nameID, value); }
+        public Color GetColor(string name) { return props.GetColor(Shader.PropertyToID(name)); }
+        public Color GetColor(int nameID) { return props.GetColor(nameID); }
+        public void SetVector(string name, Vector4 value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetVector(int nameID, Vector4 value) { props.Set(nameID, value); }
+        public Vector4 GetVector(string name) { return props.GetVector(Shader.PropertyToID(name)); }
+        public Vector4 GetVector(int nameID) { return props.GetVector(nameID); }
+        public void SetMatrix(string name, Matrix4x4 value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetMatrix(int nameID, Matrix4x4 value) { props.Set(nameID, value); }
+        public Matrix4x4 GetMatrix(int nameID) { return props.Get<Matrix4x4>(nameID); }
+        public void SetTexture(string name, Texture value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetTexture(int nameID, Texture value) { props.Set(nameID, value); }
+        public Texture GetTexture(string name) { return props.Get<Texture>(Shader.PropertyToID(name)); }
+        public Texture GetTexture(int nameID) { return props.Get<Texture>(nameID); }
+        public void SetTextureScale(string name, Vector2 value) { props.Set(Shader.PropertyToID(name + "_ST.scale"), value); }
+        public void SetTextureOffset(string name, Vector2 value) { props.Set(Shader.PropertyToID(name + "_ST.offset"), value); }
+        public void SetFloatArray(string name, float[] values) { props.Set(Shader.PropertyToID(name), (float[])values.Clone()); }
+        public void SetVectorArray(string name, Vector4[] values) { props.Set(Shader.PropertyToID(name), (Vector4[])values.Clone()); }
+    }
+
+    public sealed class MaterialPropertyBlock
+    {
+        readonly PropertyStore props = new PropertyStore();
+
+        public bool isEmpty { get { return props.Count == 0; } }
+        public void Clear() { props.Clear(); }
+        internal MaterialPropertyBlock Copy() { var b = new MaterialPropertyBlock(); b.props.CopyFrom(props); return b; }
+        internal void CopyFrom(MaterialPropertyBlock other) { props.CopyFrom(other != null ? other.props : null); }
+
+        public void SetFloat(string name, float value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetFloat(int nameID, float value) { props.Set(nameID, value); }
+        public float GetFloat(string name) { return props.GetFloat(Shader.PropertyToID(name)); }
+        public float GetFloat(int nameID) { return props.GetFloat(nameID); }
+        public void SetInt(int nameID, int value) { props.Set(nameID, value); }
+        public void SetColor(string name, Color value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetColor(int nameID, Color value) { props.Set(nameID, value); }
+        public Color GetColor(int nameID) { return props.GetColor(nameID); }
+        public void SetVector(string name, Vector4 value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetVector(int nameID, Vector4 value) { props.Set(nameID, value); }
+        public Vector4 GetVector(string name) { return props.GetVector(Shader.PropertyToID(name)); }
+        public Vector4 GetVector(int nameID) { return props.GetVector(nameID); }
+        public void SetMatrix(int nameID, Matrix4x4 value) { props.Set(nameID, value); }
+        public void SetTexture(string name, Texture value) { props.Set(Shader.PropertyToID(name), value); }
+        public void SetTexture(int nameID, Texture value) { props.Set(nameID, value); }
+        public Texture GetTexture(int nameID) { return props.Get<Texture>(nameID); }
+        public void SetFloatArray(string name, float[] values) { props.Set(Shader.PropertyToID(name), values.Clone()); }
+        public void SetFloatArray(int nameID, float[] values) { props.Set(nameID, values.Clone()); }
+        public void SetFloatArray(int nameID, List<float> values) { props.Set(nameID, values.ToArray()); }
+        public float[] GetFloatArray(int nameID) { return props.Get<float[]>(nameID); }
+        public void SetVectorArray(string name, Vector4[] values) { props.Set(Shader.PropertyToID(name), values.Clone()); }
+        public void SetVectorArray(int nameID, Vector4[] values) { props.Set(nameID, values.Clone()); }
+        public void SetVectorArray(int nameID, List<Vector4> values) { props.Set(nameID, values.ToArray()); }
+        public Vector4[] GetVectorArray(int nameID) { return props.Get<Vector4[]>(nameID); }
+        public void CopySHCoefficientArraysFrom(List<SphericalHarmonicsL2> lightProbes) { props.Set(Shader.PropertyToID("unity_SH"), lightProbes.ToArray()); }
+        public void CopySHCoefficientArraysFrom(SphericalHarmonicsL2[] lightProbes) { props.Set(Shader.PropertyToID("unity_SH"), lightProbes.Clone()); }
+        public void CopyProbeOcclusionArrayFrom(List<Vector4> occlusionProbes) { props.Set(Shader.PropertyToID("unity_ProbesOcclusion"), occlusionProbes.ToArray()); }
+        public void CopyProbeOcclusionArrayFrom(Vector4[] occlusionProbes) { props.Set(Shader.PropertyToID("unity_ProbesOcclusion"), occlusionProbes.Clone()); }
+    }
+
+    public sealed class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
+        static readonly PropertyStore globals = new PropertyStore();
+
+        Shader(string name) { this.name = name; }
+
+        public static Shader Find(string name)
+        {
+            Shader s;
+            if (!found.TryGetValue(name, out s)) found[name] = s = new Shader(name);
+            return s;
+        }
+
+        // FNV-1a of the UTF-16 code units: stable across runs, the same function as Animator.StringToHash.
+        public static int PropertyToID(string name)
+        {
+            unchecked
+            {
+                uint h = 2166136261;
+                foreach (char c in name) { h ^= c; h *= 16777619; }
+                return (int)h;
+            }
+        }
+
+        public static void SetGlobalFloat(string name, float value) { globals.Set(PropertyToID(name), value); }
+        public static void SetGlobalFloat(int nameID, float value) { globals.Set(nameID, value); }
+        public static float GetGlobalFloat(int nameID) { return globals.GetFloat(nameID); }
+        public static void SetGlobalInt(int nameID, int value) { globals.Set(nameID, value); }
+        public static void SetGlobalVector(string name, Vector4 value) { globals.Set(PropertyToID(name), value); }
+        public static void SetGlobalVector(int nameID, Vector4 value) { globals.Set(nameID, value); }
+        public static Vector4 GetGlobalVector(int nameID) { return globals.GetVector(nameID); }
+        public static void SetGlobalColor(int nameID, Color value) { globals.Set(nameID, value); }
+        public static void SetGlobalMatrix(string name, Matrix4x4 value) { globals.Set(PropertyToID(name), value); }
+        public static void SetGlobalMatrix(int nameID, Matrix4x4 value) { globals.Set(nameID, value); }
+        public static Matrix4x4 GetGlobalMatrix(int nameID) { return globals.Get<Matrix4x4>(nameID); }
+        public static void SetGlobalTexture(int nameID, Texture value) { globals.Set(nameID, value); }
+        public static Texture GetGlobalTexture(int nameID) { return globals.Get<Texture>(nameID); }
+    }
+
+    public sealed class ShaderVariantCollection : Object
+    {
+        public bool isWarmedUp { get; private set; }
+        public void WarmUp() { isWarmedUp = true; }
+        public void Clear() { isWarmedUp = false; }
+    }
+}
