@@ -49,7 +49,7 @@ namespace UnityEngine
     {
         AudioClip source;
         bool playing, paused;
-        float basePos, baseNow, oneShotEnd = float.NegativeInfinity;
+        float basePos, baseNow;
 
         static float Now { get { return Time.unscaledTime; } }
 
@@ -57,7 +57,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float panStereo { get; set; }
@@ -91,7 +90,7 @@ namespace UnityEngine
             get { return source != null ? (int)(Position() * source.frequency) : 0; }
             set { time = source != null ? (float)value / source.frequency : 0f; }
         }
-        public bool isPlaying { get { Position(); return (playing && !paused) || Now < oneShotEnd; } }
+        public bool isPlaying { get { Position(); return playing && !paused; } }
 
         public void Play() { PlayDelayed(0f); }
         public void PlayDelayed(float delay)
@@ -102,11 +101,7 @@ namespace UnityEngine
             basePos = 0f;
             baseNow = Now + delay;
         }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null && pitch > 0f) oneShotEnd = Mathf.Max(oneShotEnd, Now + clip.length / pitch);
-        }
-        public void Stop() { playing = false; paused = false; basePos = 0f; oneShotEnd = float.NegativeInfinity; }
+        public void Stop() { playing = false; paused = false; basePos = 0f; }
         public void Pause() { if (playing && !paused) { basePos = Position(); paused = true; } }
         public void UnPause() { if (paused) { paused = false; baseNow = Now; } }
 
@@ -131,7 +126,7 @@ namespace UnityEngine
         void Window(float[] output, int channel)
         {
             float pos = Position();
-            bool on = playing && !paused && source != null && !mute;
+            bool on = playing && !paused && source != null;
             double rate = AudioSettings.outputSampleRate;
             for (int i = 0; i < output.Length; i++)
             {
@@ -257,14 +252,11 @@ namespace UnityEngine.Audio
             if (!groups.TryGetValue(subPath, out g))
             {
                 int slash = subPath.LastIndexOf('/');
-                groups[subPath] = g = new AudioMixerGroup { name = subPath.Substring(slash + 1), audioMixer = this };
+                groups[subPath] = g = new AudioMixerGroup { name = subPath.Substring(slash + 1) };
             }
             return new[] { g };
         }
     }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
+    public class AudioMixerGroup : Object { }
 }

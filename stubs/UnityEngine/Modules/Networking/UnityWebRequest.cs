@@ -36,7 +36,7 @@ namespace UnityEngine.Networking
     {
         static readonly HttpClient client = new HttpClient();
 
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+        readonly object gate = new object();
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         byte[] body;
         string contentType;
@@ -70,8 +70,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), body = Encoding.UTF8.GetBytes(postData), contentType = "application/x-www-form-urlencoded" };
         }
 
-        public void SetRequestHeader(string name, string value) { headers[name] = value; }
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) return operation;
@@ -100,9 +98,6 @@ namespace UnityEngine.Networking
                         message.Content = new ByteArrayContent(body);
                         message.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
                     }
-                    foreach (var kv in headers)
-                        if (!message.Headers.TryAddWithoutValidation(kv.Key, kv.Value) && message.Content != null)
-                            message.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
                     using (HttpResponseMessage response = await client.SendAsync(message, cancel.Token).ConfigureAwait(false))
                     {
                         responseCode = (long)response.StatusCode;
@@ -122,7 +117,7 @@ namespace UnityEngine.Networking
 
         void Finish(Result r, long code, string err, byte[] data)
         {
-            lock (headers)
+            lock (gate)
             {
                 if (done) return;
                 result = r;

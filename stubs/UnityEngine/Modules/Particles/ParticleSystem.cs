@@ -29,8 +29,6 @@ namespace UnityEngine
         float Elapsed { get { return playing ? baseTime + (paused ? 0f : Now - baseNow) : 0f; } }
         public float time { get { float t = Elapsed; return loop && duration > 0f ? t % duration : Mathf.Min(t, duration); } }
         public bool isPlaying { get { return playing && !paused && (loop || Elapsed < duration || particleCount > 0); } }
-        public bool isEmitting { get { return playing && !paused && (loop || Elapsed < duration); } }
-        public bool isPaused { get { return playing && paused; } }
 
         public int particleCount
         {

@@ -19,10 +19,8 @@ namespace UnityEngine
         public Vector3 centerOfMass { get; set; }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
         public void ResetCenterOfMass() { centerOfMass = Vector3.zero; }
         public void Sleep() { v = Vector3.zero; w = Vector3.zero; sleeping = true; }
         public void WakeUp() { sleeping = false; }

@@ -28,6 +28,8 @@ namespace UnityEngine.Playables
     internal sealed class GraphData
     {
         internal static readonly List<GraphData> live = new List<GraphData>();
+
+        static GraphData() { EngineLoop.OnUpdate += StepAll; }
         public readonly List<PlayableNode> nodes = new List<PlayableNode>();
         public readonly List<OutputData> outputs = new List<OutputData>();
         public DirectorUpdateMode mode = DirectorUpdateMode.GameTime;
@@ -47,8 +49,8 @@ namespace UnityEngine.Playables
             foreach (PlayableNode i in n.inputs.ToArray()) Visit(i, dt, seen);
         }
 
-        // Called once a frame by the frame loop: steps every playing graph in game or unscaled time.
-        internal static void StepAll()
+        // Once a frame: steps every playing graph in game or unscaled time.
+        static void StepAll()
         {
             foreach (GraphData g in live.ToArray())
             {
@@ -91,12 +93,10 @@ namespace UnityEngine.Playables
         }
 
         public bool IsValid() { return data != null && !data.destroyed; }
-        public bool IsPlaying() { return IsValid() && data.playing; }
         public void Play() { if (IsValid()) data.playing = true; }
         public void Stop() { if (IsValid()) data.playing = false; }
         public void Destroy() { if (data != null) { data.destroyed = true; data.playing = false; } }
         public void SetTimeUpdateMode(DirectorUpdateMode value) { if (IsValid()) data.mode = value; }
-        public void Evaluate(float deltaTime) { if (IsValid()) data.Evaluate(deltaTime); }
 
         internal PlayableNode NewNode(int inputCount)
         {
@@ -135,14 +135,12 @@ namespace UnityEngine.Playables
     public struct PlayableOutput : IPlayableOutput
     {
         internal OutputData data;
-        public bool IsOutputValid() { return data != null; }
     }
 
     public struct Playable : IPlayable
     {
         internal readonly PlayableNode node;
         internal Playable(PlayableNode node) { this.node = node; }
-        public static Playable Null { get { return new Playable(); } }
         public PlayableHandle GetHandle() { return new PlayableHandle { node = node }; }
         public override bool Equals(object other) { return other is IPlayable p && p.GetHandle().node == node; }
         public override int GetHashCode() { return node == null ? 0 : node.GetHashCode(); }
@@ -154,18 +152,13 @@ namespace UnityEngine.Playables
 
         public static bool IsValid<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null && n.Valid; }
         public static void Destroy<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.destroyed = true; }
-        public static PlayableGraph GetGraph<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return new PlayableGraph { data = n != null ? n.graph : null }; }
         public static void Play<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.state = PlayState.Playing; }
         public static void Pause<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.state = PlayState.Paused; }
         public static PlayState GetPlayState<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null ? n.state : PlayState.Paused; }
         public static void SetDone<U>(this U playable, bool value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.done = value; }
-        public static bool IsDone<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null && n.done; }
         public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.time = value; }
         public static double GetTime<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null ? n.time : 0.0; }
         public static void SetSpeed<U>(this U playable, double value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.speed = value; }
-        public static double GetSpeed<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null ? n.speed : 0.0; }
-        public static int GetInputCount<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null ? n.inputs.Count : 0; }
-        public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.SetInputCount(value); }
         public static Playable GetInput<U>(this U playable, int inputIndex) where U : struct, IPlayable
         {
             PlayableNode n = N(playable);
@@ -233,7 +226,6 @@ namespace UnityEngine.Animations
             n.clip = clip;
             return new AnimationClipPlayable { node = n };
         }
-        public AnimationClip GetAnimationClip() { return node != null ? node.clip : null; }
         public PlayableHandle GetHandle() { return new PlayableHandle { node = node }; }
         public bool Equals(AnimationClipPlayable other) { return other.node == node; }
         public override bool Equals(object other) { return other is IPlayable p && p.GetHandle().node == node; }
@@ -268,7 +260,6 @@ namespace UnityEngine.Animations
             return new AnimationPlayableOutput { data = o };
         }
         public void SetSourcePlayable<U>(U value) where U : struct, IPlayable { if (data != null) data.source = value.GetHandle().node; }
-        public Animator GetTarget() { return data != null ? data.target : null; }
         public static explicit operator AnimationPlayableOutput(PlayableOutput output) { return new AnimationPlayableOutput { data = output.data }; }
     }
 

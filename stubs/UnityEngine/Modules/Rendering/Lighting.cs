@@ -3,18 +3,13 @@ namespace UnityEngine
 {
     public sealed class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
         public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; }
     }
 
-    public sealed class LightProbeGroup : Behaviour
-    {
-        public Vector3[] probePositions { get; set; } = new Vector3[0];
-    }
+    public sealed class LightProbeGroup : Behaviour { }
 
     public sealed class LightProbeProxyVolume : Behaviour
     {
@@ -40,7 +35,6 @@ namespace UnityEngine
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
     }
 
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
     public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
     public enum LightmapBakeType { Realtime = 4, Baked = 2, Mixed = 1 }
     public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
@@ -63,7 +57,6 @@ namespace UnityEngine.Rendering
     public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
     public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-    public enum IndexFormat { UInt16 = 0, UInt32 = 1 }
 }
 
 namespace UnityEngine.Rendering.VirtualTexturing
@@ -73,6 +66,12 @@ namespace UnityEngine.Rendering.VirtualTexturing
 }
 
 namespace UnityEngine.Experimental.Rendering
+{
+    // Namespace marker: src only imports it.
+    internal static class NamespaceMarker { }
+}
+
+namespace UnityEngine.U2D
 {
     // Namespace marker: src only imports it.
     internal static class NamespaceMarker { }

@@ -47,39 +47,26 @@ namespace UnityEngine
     {
         internal readonly PropertyStore props = new PropertyStore();
         readonly HashSet<string> keywords = new HashSet<string>();
-        readonly Dictionary<string, string> tags = new Dictionary<string, string>();
         int queue = -1;
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-        public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
+        public Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            props.CopyFrom(source.props);
+            keywords.UnionWith(source.keywords);
+            queue = source.queue;
+        }
 
         public Shader shader { get; set; }
         public int renderQueue { get { return queue >= 0 ? queue : 2000; } set { queue = value; } }
-        public bool enableInstancing { get; set; }
-        public string[] shaderKeywords
-        {
-            get { return new List<string>(keywords).ToArray(); }
-            set { keywords.Clear(); if (value != null) keywords.UnionWith(value); }
-        }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public void CopyPropertiesFromMaterial(Material source)
-        {
-            shader = source.shader;
-            props.CopyFrom(source.props);
-            shaderKeywords = source.shaderKeywords;
-            queue = source.queue;
-            foreach (var kv in source.tags) tags[kv.Key] = kv.Value;
-        }
-
-        public bool HasProperty(string name) { return props.Has(Shader.PropertyToID(name)); }
-        public bool HasProperty(int nameID) { return props.Has(nameID); }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
         public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
-        public void SetOverrideTag(string tag, string val) { tags[tag] = val; }
-        public string GetTag(string tag, bool searchFallbacks) { string v; return tags.TryGetValue(tag, out v) ? v : ""; }
+        public void SetOverrideTag(string tag, string val) { }
 
         public void SetFloat(string name, float value) { props.Set(Shader.PropertyToID(name), value); }
         public void SetFloat(int nameID, float value) { props.Set(nameID, value); }
@@ -99,7 +86,6 @@ namespace UnityEngine
         public Vector4 GetVector(int nameID) { return props.GetVector(nameID); }
         public void SetMatrix(string name, Matrix4x4 value) { props.Set(Shader.PropertyToID(name), value); }
         public void SetMatrix(int nameID, Matrix4x4 value) { props.Set(nameID, value); }
-        public Matrix4x4 GetMatrix(int nameID) { return props.Get<Matrix4x4>(nameID); }
         public void SetTexture(string name, Texture value) { props.Set(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { props.Set(nameID, value); }
         public Texture GetTexture(string name) { return props.Get<Texture>(Shader.PropertyToID(name)); }
@@ -114,7 +100,6 @@ namespace UnityEngine
     {
         readonly PropertyStore props = new PropertyStore();
 
-        public bool isEmpty { get { return props.Count == 0; } }
         public void Clear() { props.Clear(); }
         internal MaterialPropertyBlock Copy() { var b = new MaterialPropertyBlock(); b.props.CopyFrom(props); return b; }
         internal void CopyFrom(MaterialPropertyBlock other) { props.CopyFrom(other != null ? other.props : null); }
@@ -138,11 +123,9 @@ namespace UnityEngine
         public void SetFloatArray(string name, float[] values) { props.Set(Shader.PropertyToID(name), values.Clone()); }
         public void SetFloatArray(int nameID, float[] values) { props.Set(nameID, values.Clone()); }
         public void SetFloatArray(int nameID, List<float> values) { props.Set(nameID, values.ToArray()); }
-        public float[] GetFloatArray(int nameID) { return props.Get<float[]>(nameID); }
         public void SetVectorArray(string name, Vector4[] values) { props.Set(Shader.PropertyToID(name), values.Clone()); }
         public void SetVectorArray(int nameID, Vector4[] values) { props.Set(nameID, values.Clone()); }
         public void SetVectorArray(int nameID, List<Vector4> values) { props.Set(nameID, values.ToArray()); }
-        public Vector4[] GetVectorArray(int nameID) { return props.Get<Vector4[]>(nameID); }
         public void CopySHCoefficientArraysFrom(List<SphericalHarmonicsL2> lightProbes) { props.Set(Shader.PropertyToID("unity_SH"), lightProbes.ToArray()); }
         public void CopySHCoefficientArraysFrom(SphericalHarmonicsL2[] lightProbes) { props.Set(Shader.PropertyToID("unity_SH"), lightProbes.Clone()); }
         public void CopyProbeOcclusionArrayFrom(List<Vector4> occlusionProbes) { props.Set(Shader.PropertyToID("unity_ProbesOcclusion"), occlusionProbes.ToArray()); }
@@ -177,22 +160,16 @@ namespace UnityEngine
         public static void SetGlobalFloat(string name, float value) { globals.Set(PropertyToID(name), value); }
         public static void SetGlobalFloat(int nameID, float value) { globals.Set(nameID, value); }
         public static float GetGlobalFloat(int nameID) { return globals.GetFloat(nameID); }
-        public static void SetGlobalInt(int nameID, int value) { globals.Set(nameID, value); }
         public static void SetGlobalVector(string name, Vector4 value) { globals.Set(PropertyToID(name), value); }
         public static void SetGlobalVector(int nameID, Vector4 value) { globals.Set(nameID, value); }
         public static Vector4 GetGlobalVector(int nameID) { return globals.GetVector(nameID); }
-        public static void SetGlobalColor(int nameID, Color value) { globals.Set(nameID, value); }
         public static void SetGlobalMatrix(string name, Matrix4x4 value) { globals.Set(PropertyToID(name), value); }
         public static void SetGlobalMatrix(int nameID, Matrix4x4 value) { globals.Set(nameID, value); }
-        public static Matrix4x4 GetGlobalMatrix(int nameID) { return globals.Get<Matrix4x4>(nameID); }
-        public static void SetGlobalTexture(int nameID, Texture value) { globals.Set(nameID, value); }
-        public static Texture GetGlobalTexture(int nameID) { return globals.Get<Texture>(nameID); }
     }
 
     public sealed class ShaderVariantCollection : Object
     {
-        public bool isWarmedUp { get; private set; }
-        public void WarmUp() { isWarmedUp = true; }
-        public void Clear() { isWarmedUp = false; }
+        public void WarmUp() { }
+        public void Clear() { }
     }
 }

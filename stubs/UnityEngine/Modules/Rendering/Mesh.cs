@@ -1,7 +1,6 @@
 // Stand-in for Unity's Mesh and BoneWeight (not the engine): vertex data, sub-meshes, skin weights and blend shapes held for real; normals and bounds recalculated for real.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -26,7 +25,7 @@ namespace UnityEngine
 
         public Mesh() { name = ""; }
 
-        public IndexFormat indexFormat { get; set; }
+        public bool isReadable { get { return true; } }
         public Bounds bounds { get; set; }
         public int vertexCount { get { return verts.Length; } }
 
@@ -111,8 +110,6 @@ namespace UnityEngine
         public string GetBlendShapeName(int shapeIndex) { return shapes[shapeIndex].name; }
         public int GetBlendShapeIndex(string blendShapeName) { return Array.FindIndex(shapes, s => s.name == blendShapeName); }
         public int GetBlendShapeFrameCount(int shapeIndex) { return shapes[shapeIndex].frames.Count; }
-        public float GetBlendShapeFrameWeight(int shapeIndex, int frameIndex) { return shapes[shapeIndex].weights[frameIndex]; }
-        public void ClearBlendShapes() { shapes = new BlendShape[0]; }
 
         public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
         {

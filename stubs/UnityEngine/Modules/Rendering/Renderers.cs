@@ -21,7 +21,6 @@ namespace UnityEngine
         public Transform probeAnchor { get; set; }
         public bool allowOcclusionWhenDynamic { get; set; } = true;
         public bool isPartOfStaticBatch { get; internal set; }
-        public int sortingOrder { get; set; }
         public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -83,9 +82,6 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-        public Bounds localBounds { get; set; }
-        public bool updateWhenOffscreen { get; set; }
         public override Bounds bounds { get { return MeshBounds(sharedMesh, transform.localToWorldMatrix); } }
 
         public float GetBlendShapeWeight(int index) { return index >= 0 && index < weights.Count ? weights[index] : 0f; }
@@ -147,18 +143,12 @@ namespace UnityEngine
         public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public LineAlignment alignment { get; set; }
-        public LineTextureMode textureMode { get; set; }
         public int positionCount
         {
             get { return points.Length; }
             set { System.Array.Resize(ref points, Mathf.Max(0, value)); }
         }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
-        public void SetPositions(Vector3[] positions) { positionCount = positions.Length; positions.CopyTo(points, 0); }
     }
 
     public class TrailRenderer : Renderer
@@ -172,8 +162,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class BillboardRenderer : Renderer { }

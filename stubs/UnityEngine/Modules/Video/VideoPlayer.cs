@@ -15,7 +15,6 @@ namespace UnityEngine.Video
         public bool isLooping { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get { return false; } }
-        public bool isPrepared { get { return false; } }
         public Texture texture { get { return null; } }
         public ushort audioTrackCount { get { return 0; } }
         public ushort controlledAudioTrackCount { get; set; }
