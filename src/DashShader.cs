@@ -1,3 +1,4 @@
+using FX;
 using UnityEngine;
 using UnityEngine.Rendering;
 

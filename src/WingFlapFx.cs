@@ -1,3 +1,4 @@
+using FX;
 using UnityEngine;
 
 public class WingFlapFx : MonoBehaviour

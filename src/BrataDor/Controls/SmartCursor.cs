@@ -319,7 +319,7 @@ namespace BrataDor.Controls {
             // Real time is used, not scaled game time, so the pointer keeps moving and slowing at
             // the same rate while the game is paused or slowed.
             float realTime = Time.realtimeSinceStartup;
-            float deltaTime = QuaneRen.GetRealFrameTime(realTime - previousRealTime_);
+            float deltaTime = MassUtils.GetRealFrameTime(realTime - previousRealTime_);
             previousRealTime_ = realTime;
             RunSwipeMove(deltaTime);
             // The holding handlers set this flag during input handling, and it is cleared here

@@ -13,7 +13,11 @@ namespace SolvaVo.FreeBlades
 		OneShot = 10,
 		Interrupt = 15,
 		Banter = 20,
-		Cutscene = 30
+		Cutscene = 30,
+
+		Normal = OneShot,
+		SCENE_ONE_SHOTS = OneShot,
+		SCENE_BANTER = Banter
 	}
 
 	/// <summary>
