@@ -85,7 +85,7 @@ namespace SolvaVo.FreeBlades
 
             if(joinKeyImage != null)
             {
-                joinKeyImage.SetInputModuleType(inputModuleType, InputType.INPUT_TYPE_NULL);
+                joinKeyImage.SetInputModuleType(inputModuleType, -1);
             }
 
             // showing

@@ -345,7 +345,7 @@ namespace SolvaVo.FreeBlades {
                     if (
                         InputModuleManager.GetInputModuleType(
                             party.members[localMemberIndex].controllerId
-                        ) == InputModuleType.NONE
+                        ) == InputModuleType.None
                     ) {
                         MassPartyManager.RemoveLocalPartyMemberFromController(
                             party.members[localMemberIndex].controllerId
