@@ -15,7 +15,7 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public byte[] data { get { return Encoding.UTF8.GetBytes(UrlEncoded(fields)); } }
+        internal byte[] data { get { return Encoding.UTF8.GetBytes(UrlEncoded(fields)); } }
 
         internal static string UrlEncoded(IEnumerable<KeyValuePair<string, string>> pairs)
         {
@@ -32,27 +32,22 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient();
 
         readonly object gate = new object();
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         byte[] body;
-        string contentType;
         volatile bool done;
         UnityWebRequestAsyncOperation operation;
 
-        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
+        readonly string url, method;
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        internal UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
-        public long responseCode { get; private set; }
+        public DownloadHandler downloadHandler { get; internal set; }
         public string error { get; private set; }
-        public Result result { get; private set; }
         public bool isDone { get { return done; } }
 
         public static UnityWebRequest Get(string uri)
@@ -62,12 +57,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
-            return new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), body = formData.data, contentType = "application/x-www-form-urlencoded" };
-        }
-
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            return new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), body = Encoding.UTF8.GetBytes(postData), contentType = "application/x-www-form-urlencoded" };
+            return new UnityWebRequest(uri, "POST") { downloadHandler = new DownloadHandlerBuffer(), body = formData.data };
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -83,45 +73,42 @@ namespace UnityEngine.Networking
             try
             {
                 byte[] data;
-                Uri uri = new Uri(url);
-                if (uri.IsFile)
+                if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (!File.Exists(uri.LocalPath)) { Finish(Result.ConnectionError, 0, "Cannot connect to destination host", null); return; }
-                    data = File.ReadAllBytes(uri.LocalPath);
-                    responseCode = 200;
+                    string path = Uri.UnescapeDataString(url.Substring(5)).TrimStart('/');
+                    if (path.Length < 2 || path[1] != ':') path = "/" + path;
+                    if (!File.Exists(path)) { Finish("Cannot connect to destination host", null); return; }
+                    data = File.ReadAllBytes(path);
                 }
                 else
                 {
-                    var message = new HttpRequestMessage(new HttpMethod(method), uri);
+                    var message = new HttpRequestMessage(new HttpMethod(method), url);
                     if (body != null)
                     {
                         message.Content = new ByteArrayContent(body);
-                        message.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+                        message.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
                     }
                     using (HttpResponseMessage response = await client.SendAsync(message, cancel.Token).ConfigureAwait(false))
                     {
-                        responseCode = (long)response.StatusCode;
                         data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                         if (!response.IsSuccessStatusCode)
                         {
-                            Finish(Result.ProtocolError, responseCode, "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase, data);
+                            Finish("HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase, data);
                             return;
                         }
                     }
                 }
-                Finish(Result.Success, responseCode, null, data);
+                Finish(null, data);
             }
-            catch (OperationCanceledException) { Finish(Result.ConnectionError, 0, "Request aborted", null); }
-            catch (Exception e) { Finish(Result.ConnectionError, 0, e is HttpRequestException ? "Cannot connect to destination host" : e.Message, null); }
+            catch (OperationCanceledException) { Finish("Request aborted", null); }
+            catch (Exception e) { Finish(e is HttpRequestException ? "Cannot connect to destination host" : e.Message, null); }
         }
 
-        void Finish(Result r, long code, string err, byte[] data)
+        void Finish(string err, byte[] data)
         {
             lock (gate)
             {
                 if (done) return;
-                result = r;
-                responseCode = code;
                 error = err;
                 if (downloadHandler != null && data != null) downloadHandler.Receive(data);
                 done = true;
@@ -134,10 +121,8 @@ namespace UnityEngine.Networking
             if (done) return;
             cancel.Cancel();
             if (operation == null) return;
-            Finish(Result.ConnectionError, 0, "Request aborted", null);
+            Finish("Request aborted", null);
         }
-
-        public void Dispose() { cancel.Dispose(); }
     }
 
     // Completed on the main thread by the frame loop once the request has finished.
@@ -161,7 +146,7 @@ namespace UnityEngine.Networking
 
     public abstract class DownloadHandler
     {
-        public byte[] data { get; private set; }
+        internal byte[] data { get; private set; }
         public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
         internal void Receive(byte[] bytes) { data = bytes; }
     }

@@ -4,49 +4,38 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    // Property values by id, shared by Material, MaterialPropertyBlock and the Shader globals.
+    // Property values by id, shared by Material, MaterialPropertyBlock and the Shader globals. Lists, so that Instantiate copies them.
+    [System.Serializable]
     internal sealed class PropertyStore
     {
-        readonly Dictionary<int, object> values = new Dictionary<int, object>();
+        List<int> ids = new List<int>();
+        List<object> values = new List<object>();
 
-        public int Count { get { return values.Count; } }
-        public void Set(int id, object value) { values[id] = value; }
-        public bool Has(int id) { return values.ContainsKey(id); }
-        public void Clear() { values.Clear(); }
+        public int Count { get { return ids.Count; } }
+        public void Set(int id, object value)
+        {
+            int i = ids.IndexOf(id);
+            if (i >= 0) values[i] = value;
+            else { ids.Add(id); values.Add(value); }
+        }
+        public bool Has(int id) { return ids.Contains(id); }
+        public void Clear() { ids.Clear(); values.Clear(); }
         public void CopyFrom(PropertyStore other)
         {
-            values.Clear();
-            if (other != null) foreach (var kv in other.values) values[kv.Key] = kv.Value;
+            ids = other != null ? new List<int>(other.ids) : new List<int>();
+            values = other != null ? new List<object>(other.values) : new List<object>();
         }
-        public T Get<T>(int id)
-        {
-            object v;
-            return values.TryGetValue(id, out v) && v is T ? (T)v : default(T);
-        }
-        public float GetFloat(int id)
-        {
-            object v;
-            if (!values.TryGetValue(id, out v)) return 0f;
-            return v is int ? (int)v : v is float ? (float)v : 0f;
-        }
-        public Vector4 GetVector(int id)
-        {
-            object v;
-            if (!values.TryGetValue(id, out v)) return Vector4.zero;
-            return v is Color ? (Vector4)(Color)v : v is Vector4 ? (Vector4)v : Vector4.zero;
-        }
-        public Color GetColor(int id)
-        {
-            object v;
-            if (!values.TryGetValue(id, out v)) return new Color(0f, 0f, 0f, 0f);
-            return v is Vector4 ? (Color)(Vector4)v : v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f);
-        }
+        object Find(int id) { int i = ids.IndexOf(id); return i >= 0 ? values[i] : null; }
+        public T Get<T>(int id) { object v = Find(id); return v is T ? (T)v : default(T); }
+        public float GetFloat(int id) { object v = Find(id); return v is int ? (int)v : v is float ? (float)v : 0f; }
+        public Vector4 GetVector(int id) { object v = Find(id); return v is Color ? (Vector4)(Color)v : v is Vector4 ? (Vector4)v : Vector4.zero; }
+        public Color GetColor(int id) { object v = Find(id); return v is Vector4 ? (Color)(Vector4)v : v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f); }
     }
 
     public class Material : Object
     {
-        internal readonly PropertyStore props = new PropertyStore();
-        readonly HashSet<string> keywords = new HashSet<string>();
+        internal PropertyStore props = new PropertyStore();
+        List<string> keywords = new List<string>();
         int queue = -1;
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
@@ -55,7 +44,7 @@ namespace UnityEngine
             name = source.name;
             shader = source.shader;
             props.CopyFrom(source.props);
-            keywords.UnionWith(source.keywords);
+            keywords.AddRange(source.keywords);
             queue = source.queue;
         }
 
@@ -63,7 +52,7 @@ namespace UnityEngine
         public int renderQueue { get { return queue >= 0 ? queue : 2000; } set { queue = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
-        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+        public void EnableKeyword(string keyword) { if (!keywords.Contains(keyword)) keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
         public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
         public void SetOverrideTag(string tag, string val) { }

@@ -78,7 +78,7 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        readonly List<float> weights = new List<float>();
+        List<float> weights = new List<float>();
 
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
