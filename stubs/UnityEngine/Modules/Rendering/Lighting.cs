@@ -58,27 +58,3 @@ namespace UnityEngine.Rendering
     public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
 }
-
-namespace UnityEngine.Rendering.VirtualTexturing
-{
-    // Namespace marker: src only imports it.
-    internal static class NamespaceMarker { }
-}
-
-namespace UnityEngine.Experimental.Rendering
-{
-    // Namespace marker: src only imports it.
-    internal static class NamespaceMarker { }
-}
-
-namespace UnityEngine.U2D
-{
-    // Namespace marker: src only imports it.
-    internal static class NamespaceMarker { }
-}
-
-namespace UnityEngine.TextCore
-{
-    // Namespace marker: src only imports it.
-    internal static class NamespaceMarker { }
-}

@@ -85,12 +85,6 @@ namespace UnityEngine.SocialPlatforms
     }
 }
 
-namespace UnityEngine.SocialPlatforms.GameCenter
-{
-    // Namespace marker: src only imports it.
-    internal static class NamespaceMarker { }
-}
-
 namespace UnityEngine
 {
     using UnityEngine.SocialPlatforms;
