@@ -53,7 +53,7 @@ namespace UnityEngine
             {
                 angle += 360f;
             }
-            return angle >= 360f ? 0f : angle;
+            return angle >= 360f ? 0f : angle + 0f;
         }
 
         public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
