@@ -81,6 +81,23 @@ namespace UnityEngine
             return o;
         }
 
+        internal static void FillNulls(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (var f in Saved(obj.GetType()))
+            {
+                var t = f.FieldType;
+                if (typeof(Object).IsAssignableFrom(t) || t.IsPrimitive || t.IsEnum) continue;
+                var v = f.GetValue(obj);
+                if (v == null)
+                {
+                    v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Create(t);
+                    f.SetValue(obj, v);
+                }
+                if (!(v is string) && !(v is IList) && !t.IsValueType) FillNulls(v, depth + 1);
+            }
+        }
+
         internal static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             foreach (var f in Copied(src.GetType())) f.SetValue(dst, CopyValue(f.GetValue(src), map));

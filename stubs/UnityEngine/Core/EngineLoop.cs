@@ -344,6 +344,13 @@ namespace UnityEngine
             if (i >= 0) s_behaviours.RemoveAt(i);
         }
 
+        internal static Object[] Typed(List<Object> list, Type type)
+        {
+            var arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), list.Count);
+            for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
+            return (Object[])arr;
+        }
+
         internal static List<Object> FindAll(Type type, bool inactive, bool first)
         {
             var res = new List<Object>();

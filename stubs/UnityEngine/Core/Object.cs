@@ -74,7 +74,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return EngineLoop.FindAll(typeof(T), includeInactive, false).ConvertAll(o => (T)o).ToArray(); }
         public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return EngineLoop.FindAll(type, includeInactive, false).ToArray(); }
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return EngineLoop.Typed(EngineLoop.FindAll(type, includeInactive, false), type); }
     }
 
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
@@ -89,6 +89,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serial.FillNulls(so);
             EngineLoop.WakeAsset(so);
             return so;
         }

@@ -56,6 +56,7 @@ namespace UnityEngine
                 var so = (ScriptableObject)Activator.CreateInstance(type, true);
                 so.name = name;
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file + ".json"), so);
+                Serial.FillNulls(so);
                 EngineLoop.WakeAsset(so);
                 return so;
             }
@@ -109,9 +110,7 @@ namespace UnityEngine
                 if (o is GameObject go)
                     foreach (var c in go.GetComponentsInChildren(typeof(Component), true)) if (type.IsInstanceOfType(c) && !all.Contains(c)) all.Add(c);
             }
-            var arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), all.Count);
-            for (int i = 0; i < all.Count; i++) arr.SetValue(all[i], i);
-            return (Object[])arr;
+            return EngineLoop.Typed(all, type);
         }
     }
 }

@@ -164,6 +164,7 @@ namespace UnityEngine.SceneManagement
         static AsyncOperation Load(string name, LoadSceneMode mode, int frames)
         {
             if (name == null) return null;
+            if (name.Length == 0) { Debug.LogError("Cannot load scene: Invalid scene name (empty string) and invalid build index -1"); return null; }
             var s = NewScene(name, EngineLoop.BuildScenes.IndexOf(name), false);
             s_loaded.Add(s);
             var op = new AsyncOperation();
