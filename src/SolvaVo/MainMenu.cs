@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BrataDor.Utils;
 using ProjectBrataDor.Utils;
 using UnityEngine.SocialPlatforms;
+using Range = UnityEngine.SocialPlatforms.Range;
 using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine;
 using SolvaVo.AssetsManager;
