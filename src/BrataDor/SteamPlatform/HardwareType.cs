@@ -1,0 +1,8 @@
+namespace BrataDor.SteamPlatform
+{
+    public enum HardwareType
+    {
+        Steam,
+        SteamDeck,
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for Steamworks.NET's SteamUser, SteamFriends and SteamUtils (not the platform service): one signed-in local user, no overlay, no Steam Deck.
+namespace Steamworks
+{
+    public static class SteamUser
+    {
+        public static CSteamID GetSteamID()
+        {
+            return new CSteamID(76561197960265729UL);
+        }
+    }
+
+    public static class SteamFriends
+    {
+        public static string GetFriendPersonaName(CSteamID steamIDFriend)
+        {
+            return steamIDFriend.m_SteamID == SteamUser.GetSteamID().m_SteamID ? "Player" : "";
+        }
+
+        public static void ActivateGameOverlay(string pchDialog)
+        {
+        }
+    }
+
+    public static class SteamUtils
+    {
+        public static bool IsSteamRunningOnSteamDeck()
+        {
+            return false;
+        }
+
+        public static string GetSteamUILanguage()
+        {
+            return "english";
+        }
+
+        public static bool IsOverlayEnabled()
+        {
+            return false;
+        }
+
+        public static bool ShowGamepadTextInput(EGamepadTextInputMode eInputMode, EGamepadTextInputLineMode eLineInputMode, string pchDescription, uint unCharMax, string pchExistingText)
+        {
+            return false;
+        }
+
+        public static uint GetEnteredGamepadTextLength()
+        {
+            return 0;
+        }
+
+        public static bool GetEnteredGamepadTextInput(out string pchText, uint cchText)
+        {
+            pchText = "";
+            return false;
+        }
+    }
+}
