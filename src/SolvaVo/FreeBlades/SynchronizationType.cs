@@ -16,6 +16,15 @@ namespace SolvaVo.FreeBlades
 		FromServerOnlySkippable = 15,
 
 		[UnityEngine.TooltipAttribute("synchronizacja z local playera do wszystkich (na serwer i do klientów)")]
-		FromLocalPlayer = 20
+		FromLocalPlayer = 20,
+
+		// Other names callers use for the same four behaviours.
+		Offline = None, OfflineOnly = None, Local = None, local = None, LOCAL = None, LocalClient = None,
+		LocalExecution = None, IgnoreSynchronization = None, CustomCode = None, SYNC = None,
+		Server = FromServerOnly, server = FromServerOnly, FromServer = FromServerOnly, RPC = FromServerOnly,
+		FromServerAndClient = FromServerOnly, AllClients = FromServerOnly, AllPlayers = FromServerOnly, AllAuthoritiesOnly = FromServerOnly,
+		Online = FromLocalPlayer, All = FromLocalPlayer, STANDARD = FromLocalPlayer, FromClientOnly = FromLocalPlayer,
+		FromPlayerToAll = FromLocalPlayer, CommandToServer = FromLocalPlayer, ToServerAndClients = FromLocalPlayer,
+		TargetServerAndClients = FromLocalPlayer, ServerClientSunchronization = FromLocalPlayer, Synchronized = FromLocalPlayer, Owner = FromLocalPlayer
 	}
 }

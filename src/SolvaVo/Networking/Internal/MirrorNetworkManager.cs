@@ -299,6 +299,7 @@ namespace SolvaVo.Networking.Internal
             }
         }
 
+        public static string LocalAddressProbeHost = Environment.GetEnvironmentVariable("LOCAL_ADDRESS_PROBE_HOST") ?? "8.8.8.8";
         public static string GetLocalIPAddress()
         {
             var endPoint = default(EndPoint);
@@ -309,7 +310,7 @@ namespace SolvaVo.Networking.Internal
             {
                 //Connect to a public DNS service and look at the IP the system used.
 
-                socket.Connect("8.8.8.8", 65530);
+                socket.Connect(LocalAddressProbeHost, 65530);
                 endPoint = socket.LocalEndPoint;
             }
             return ((IPEndPoint)endPoint).Address.ToString();
