@@ -20,15 +20,15 @@ namespace SolvaVo.FreeBlades
             public ObjectType attackerType;
             [AllGameObjectsId]
             public string attackerId;
-            [AttackTagId(tagType: GameObjectTag.TagType.Character)]
+            [AttackTagId(AttackTagManager.STANDARD_TAG_CATEGORY)]
             public int attackerTag;
             public AttackType attackType;
-            [AttackTagId]
+            [AttackTagId(AttackTagManager.ATTACK_TAG_CATEGORY)]
             public int attackTag;
             public ObjectType targetType;
             [AllGameObjectsId]
             public string targetId;
-            [AttackTagId(tagType: GameObjectTag.TagType.Character)]
+            [AttackTagId(AttackTagManager.STANDARD_TAG_CATEGORY)]
             public int targetTag;
             public string action;
 

@@ -18,12 +18,12 @@ namespace SolvaVo.FreeBlades {
 		public abstract int FloatDamageResistanceId();
 
 		internal override int ApplyParameterType() {
-			return BuffComponent.PARAMETER_FLOAT_DAMAGE_RESISTANCE;
+			return BuffType.SERVICE_ATTACK_START;
 		}
 
 		public override void ApplyBuffs(BuffElement buff, int parameterType, BuffComponent target, IBuffTarget owner, int depth) {
-			// Only reacts to the generic damage resistance parameter, not the per-type ids.
-			if (parameterType == BuffComponent.PARAMETER_FLOAT_DAMAGE_RESISTANCE) {
+			// Runs with the attack-start buffs, so the resistance lasts from the start of the attack.
+			if (parameterType == BuffType.SERVICE_ATTACK_START) {
 				BuffElement addedBuff = target.AddBuffCached(BuffDamageResistanceId());
 				if (addedBuff != null) {
 					Buff_DamageResistance.SetParameters(addedBuff, buff);

@@ -239,6 +239,10 @@ namespace SolvaVo.FreeBlades {
 			}
 		}
 
+		public void ApplyBuffs (int parameterType, BuffComponent target, IBuffTarget owner) {
+			ApplyBuffs (parameterType, target, owner, 0);
+		}
+
 		public void ApplyBuffs (int parameterType, BuffComponent target, IBuffTarget owner, int depth) {
 			// Caps chained applications: with ApplyBuffsDepthMax of 2, only depths 0 and 1 apply,
 			// which stops buffs that apply buffs from recursing without end.

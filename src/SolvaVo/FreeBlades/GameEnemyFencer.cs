@@ -38,7 +38,7 @@ namespace SolvaVo.FreeBlades
         [Tooltip("Difficulty Config dla różnych poziomów trudności")]
         public DifficultyConfig[] difficultyConfig = new DifficultyConfig[0];
 
-        [AttackTagId(AttackTagId.EventList.WEAPON)]
+        [AttackTagId(AttackTagManager.ATTACK_TAG_CATEGORY)]
         [Tooltip("Id ataków jakie nasłuchuje Fencer jak zostaje uderzony w guardhit")]
         public int[] guardHitAttackTags = new int[0];
         [Tooltip("Combosy tagów po których liczniki sie zresetują")]
@@ -46,7 +46,7 @@ namespace SolvaVo.FreeBlades
         [Tooltip("Czy podczas sprawdzania combosów użyć hitboxId czy je ignorować")]
         public bool guardHitComboUseHitBoxId = true;
 
-        [AttackTagId(AttackTagId.EventList.WEAPON)]
+        [AttackTagId(AttackTagManager.ATTACK_TAG_CATEGORY)]
         [Tooltip("Id ataków jakie Fencer jak zostaje uderzony w guardhit to nie odpali Fxa żadnego")]
         public int[] guardHitAttackIgnoreFxTags = new int[0];
 
@@ -88,7 +88,7 @@ namespace SolvaVo.FreeBlades
         [System.Serializable]
         public class GuardHitConfig
         {
-            [AttackTagId(AttackTagId.EventList.WEAPON)]
+            [AttackTagId(AttackTagManager.ATTACK_TAG_CATEGORY)]
             [Tooltip("Id ataku jakim guard")]
             public int attackTag;
             [Tooltip("Id hitboxa ataku")]
