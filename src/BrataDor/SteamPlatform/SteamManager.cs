@@ -1262,7 +1262,7 @@ namespace BrataDor.SteamPlatform
                 int rankRangeCount = leaderboard.range.count;
                 int _rankStart = rankRangeStart;
 
-                if (leaderboard.userScope == UserScope.GlobalUsers)
+                if (leaderboard.userScope == UserScope.Global)
                 {
                     _leaderboardDataRequest = ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal;
                 }
@@ -1344,7 +1344,7 @@ namespace BrataDor.SteamPlatform
                 SteamUserStats.GetDownloadedLeaderboardEntry(_steamLeaderboardEntries, 0, out steamLeaderboardEntry, null, 0))
             {
                 // Calculamos el rango
-                if (leaderboard.userScope == UserScope.GlobalUsers && _setScoreAroundUser)
+                if (leaderboard.userScope == UserScope.Global && _setScoreAroundUser)
                 {
                     // Centers the window on the player's rank. With rank 57 and count 10, the
                     // window starts at 52. Rank 3 gives 3 - 5, which Math.Max clamps to 0, and the
@@ -1363,7 +1363,7 @@ namespace BrataDor.SteamPlatform
             {
                 // Without the player's entry, a centered request falls back to the top of the
                 // board.
-                if (leaderboard.userScope == UserScope.GlobalUsers && _setScoreAroundUser)
+                if (leaderboard.userScope == UserScope.Global && _setScoreAroundUser)
                 {
                     leaderboard.range = new UnityEngine.SocialPlatforms.Range(0, leaderboard.range.count);
                 }

@@ -52,7 +52,7 @@ namespace UnityEngine.SocialPlatforms
         public Range(int fromValue, int valueCount) { from = fromValue; count = valueCount; }
     }
 
-    public enum UserScope { Global = 0, FriendsOnly = 1, GlobalUsers = 2 }
+    public enum UserScope { Global = 0, FriendsOnly = 1 }
     public enum TimeScope { Today = 0, Week = 1, AllTime = 2 }
 
     // The platform in use until a game sets Social.Active: no service is reachable.
