@@ -11,6 +11,7 @@ namespace UnityEngine
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
+    [System.Serializable]
     public class AnimationCurve
     {
         private readonly List<Keyframe> keyList = new List<Keyframe>();
