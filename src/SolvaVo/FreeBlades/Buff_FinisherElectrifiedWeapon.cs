@@ -6,6 +6,7 @@ namespace SolvaVo.FreeBlades
 	public class Buff_FinisherElectrifiedWeapon : BuffRunWithFx
 	{
         public const int ID = 72;
+        public const int staticType = ID;
 
         /// <summary>
         /// The slot indexes here differ from the giver's: the use count sits at int 3 and the FX ID

@@ -9,6 +9,7 @@ namespace SolvaVo.FreeBlades
         /// 86 + 1 = 87, so this ID follows its giver.
         /// </summary>
         public const int ID = Buff_FinisherEvadeGrenadeGiver.ID + 1; // 87
+        public const int staticType = ID;
 
         public const int FinisherTimerFloatParameter = 0;
 

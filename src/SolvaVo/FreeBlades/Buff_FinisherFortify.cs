@@ -6,6 +6,7 @@ namespace SolvaVo.FreeBlades
 	public class Buff_FinisherFortify : BuffRunWithFx
 	{
         public const int ID = 74;
+        public const int staticType = ID;
 
         public const int FinisherTimerFloatParameter = 0;
         public const int FinisherCutDamageResistanceFloatParameter = 1;

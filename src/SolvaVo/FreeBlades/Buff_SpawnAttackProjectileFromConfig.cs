@@ -28,7 +28,7 @@ namespace SolvaVo.FreeBlades
         /// startTime, attackId and attackConfig are indexes into the giver's arrays, not values. A
         /// negative startTime stores 0, so the projectile spawns on the first fixed update.
         /// </summary>
-        public static void SetParameters(BuffElement receiver, BuffElement giver, int startTime, int attackId, int attackConfig)
+        public static void SetParameters(BuffElement receiver, BuffElement giver, int startTime, int attackId, int attackConfig = 0)
         {
             if (startTime < 0)
             {

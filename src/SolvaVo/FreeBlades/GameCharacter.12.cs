@@ -1476,6 +1476,23 @@ namespace SolvaVo.FreeBlades
         #endregion
 
         /// <summary>
+        /// Attack UnicalIds of the neck-spin attacks of the deck hand's attack config.
+        /// </summary>
+        public enum ActionKeys
+        {
+            ACTION_NECK_SPIN_HIT_FRONT = 40,
+            ACTION_NECK_SPIN_HIT_ALT = 41,
+            ACTION_PARRIED_NECK_SPIN_HIT = 42,
+            ACTION_FIRE_NECK_SPIN_HIT_FRONT = 43,
+            ACTION_FIRE_NECK_SPIN_HIT_ALT = 44,
+            ACTION_PARRIED_FIRE_NECK_SPIN_HIT = 45,
+            ACTION_PARRIED_FIRE_NECK_SPIN_NO_HIT = 46,
+            ACTION_DRY_NECK_SPIN_HIT_FRONT = 47,
+            ACTION_DRY_NECK_SPIN_HIT_ALT = 48,
+            ACTION_PARRIED_DRY_NECK_SPIN_HIT = 49,
+        }
+
+        /// <summary>
         /// Samples a position at a fixed time step and gives the velocity over the samples held;
         /// positions between frames are interpolated.
         /// </summary>

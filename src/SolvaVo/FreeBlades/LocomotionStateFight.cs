@@ -424,7 +424,7 @@ namespace SolvaVo.FreeBlades
 
 		private void DebugLog(string text)
 		{
-			float mood = Owner.Mood;
+			float mood = (float)Owner.Mood;
 		}
 
 		public override void OnEnter()

@@ -221,7 +221,7 @@ public class GameEnemyTengu : GameEnemy, IAiming
         Projectile projectile = projectileObject.GetComponent<Projectile>();
         // A spawned object without a Projectile component is destroyed, so it is not left in the
         // scene.
-        if (projectile == null) { InitializerUtils.Destroy(projectileObject); return false; }
+        if (projectile == null) { InitializerUtils.Destroy(projectileObject, false); return false; }
 
         // StartProjectile runs before position and direction are set. The muzzle transform is
         // applied afterwards, so it is the pose the projectile is spawned on the network with.
