@@ -22,7 +22,7 @@ public class FsmDestroyAllEnemies : FsmStateAction
 			if( enemyCharacters[ i ].gameObject != exceptObj )
 			{
 				// Local destroy only; each peer must run this action itself to stay consistent.
-				enemyCharacters[ i ].DestroyGameObject( destoryByNetwork: false );
+				enemyCharacters[ i ].DestroyGameObject( immediate: false );
 			}
 		}
 

@@ -90,7 +90,7 @@ public class JointInfo : MonoBehaviour
 				info.Count == 0 ? 0 : (transform.position - info[info.Count - 1].position).magnitude / deltaTime,
 					parameters.Length,
 					parents.Length);
-			for (int i = 0, count = parents.Length; i < count; i++)
+			for (int i = 0, parentCount = parents.Length; i < parentCount; i++)
 			{
 				currentInfo.parentsInfo[i].position = parents[i].position;
 				currentInfo.parentsInfo[i].localPosition = parents[i].localPosition;
@@ -99,7 +99,7 @@ public class JointInfo : MonoBehaviour
 			if (info.Count > 0)
 			{
 				var previousInfo = info[info.Count - 1];
-				for (int i = 0, count = parents.Length; i < count; i++)
+				for (int i = 0, parentCount = parents.Length; i < parentCount; i++)
 				{
 					currentInfo.parentsInfo[i].distance = (currentInfo.parentsInfo[i].position - previousInfo.parentsInfo[i].position).magnitude / deltaTime;
 					currentInfo.parentsInfo[i].localDistance = (currentInfo.parentsInfo[i].localPosition - previousInfo.parentsInfo[i].localPosition).magnitude / deltaTime;

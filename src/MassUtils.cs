@@ -188,19 +188,19 @@ public class MassUtils
 		return _time;
 	}
 
-	public static bool SetActive(GameObject _gameObject, bool _activate)
+	public static bool SetActive(GameObject _gameObject, bool value)
 	{
 		if (_gameObject == null)
 		{
 			return false;
 		}
 
-		if (_gameObject.activeSelf == _activate)
+		if (_gameObject.activeSelf == value)
 		{
 			return false;
 		}
 
-		_gameObject.SetActive(_activate);
+		_gameObject.SetActive(value);
 
 		return true;
 	}

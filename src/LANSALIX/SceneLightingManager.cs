@@ -234,6 +234,25 @@ namespace LANSALIX
             }
         }
 
+        public void AssignProbeVolumeToBillboards(BillboardRenderer[] Billboards)
+        {
+            for (int x = 0; x < Billboards.Length; x++)
+            {
+                if (Billboards[x] == null)
+                    continue;
+
+                Billboards[x].lightProbeUsage = DefaultLightProbeUsage;
+                Billboards[x].lightProbeProxyVolumeOverride =
+                    DefaultLightProbeUsage == LightProbeUsage.UseProxyVolume ? CurrentGo : null;
+                if (!LeaveDynamicAnchor || Billboards[x].isPartOfStaticBatch)
+                {
+                    Billboards[x].probeAnchor = DefaultLightProbeUsage == LightProbeUsage.UseProxyVolume
+                        ? CurrentTransform
+                        : null;
+                }
+            }
+        }
+
         #endregion
 
         #region Volume updating

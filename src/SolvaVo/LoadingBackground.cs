@@ -85,7 +85,7 @@ namespace SolvaVo
 
                 // The extra level name is looked up only in story mode, and when it is set it
                 // takes priority over the active level config's id.
-                if (LevelFlowConfig.GetConfigType() == LevelFlowConfig.LevelConfigType.TYPE_STORY) {
+                if (LevelFlowConfig.GetConfigType() == LevelFlowConfig.ConfigType.Story) {
 
                     test = StoryData.GetStoryExtraLevel();
 

@@ -62,7 +62,7 @@ namespace SolvaVo
                 }
             }
 
-            public void LoadLevel(string[] LoadLevels, string[] LeaveLevels, bool UnloadLevelsAfterLoad)
+            public void LoadLevel(string[] LoadLevels, string[] LeaveLevels, bool UnloadLevelsAfterLoad = false)
             {
                 this.LoadLevels = LoadLevels;
                 this.LeaveLevels = LeaveLevels;

@@ -462,7 +462,7 @@ namespace BrataDor.Utils
 		/// Do not initiate replicated values with this method!
 		/// </summary>
 
-		public static string GetStringWithoutInit(string key, string defaultValue)
+		public static string GetStringWithoutInit(string key, string defaultValue = "")
 		{
 			if (playerPrefsHashtable_string.ContainsKey(key))
 				return playerPrefsHashtable_string[key];
@@ -485,7 +485,7 @@ namespace BrataDor.Utils
 			return strings;
 		}
 
-		public static string GetCloudString(string key, string defaultValue)
+		public static string GetCloudString(string key, string defaultValue = "")
 		{
 			if (playerPrefsCloudHashtable_string.ContainsKey(key))
 				return playerPrefsCloudHashtable_string[key];
@@ -497,7 +497,7 @@ namespace BrataDor.Utils
 			}
 		}
 		
-		public static string GetCloudStringWithoutInit(string key, string defaultValue)
+		public static string GetCloudStringWithoutInit(string key, string defaultValue = "")
 		{
 			if (playerPrefsCloudHashtable_string.ContainsKey(key))
 				return playerPrefsCloudHashtable_string[key];
@@ -507,7 +507,7 @@ namespace BrataDor.Utils
 			}
 		}
 
-		public static string GetLocalString(string key, string defaultValue)
+		public static string GetLocalString(string key, string defaultValue = "")
 		{
 			if (playerPrefsLocalHashtable_string.ContainsKey(key))
 				return playerPrefsLocalHashtable_string[key];

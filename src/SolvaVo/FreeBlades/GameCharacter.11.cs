@@ -235,6 +235,7 @@ namespace SolvaVo.FreeBlades
             Neutral,
             Ally,
             Enemy,
+            Friendly = Player,
         }
     }
 

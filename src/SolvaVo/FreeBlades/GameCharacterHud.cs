@@ -20,6 +20,7 @@ namespace SolvaVo.FreeBlades
             SHOWING,
             HIDING,
             HIDDEN,
+            NONE,
         }
 
         /// <summary>

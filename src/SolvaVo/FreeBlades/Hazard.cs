@@ -77,7 +77,7 @@ namespace SolvaVo.FreeBlades
         /// The byte value of each member is what OnChildSerializeAll sends, so reordering or
         /// inserting members changes what peers read.
         /// </summary>
-        public enum State { Waiting, Anticipation, Vulnerable, Attacking, Hitted, Dying, Dead }
+        public enum State { Waiting, Anticipation, Vulnerable, Attacking, Hitted, Dying, Dead, NONE, Init = Waiting }
 
         /// <summary>
         /// Applies a state locally; StartState and OnChildDeserializeAll both end up here, so it
@@ -922,7 +922,7 @@ namespace SolvaVo.FreeBlades
             FreeBladesNetworkPlayer.RemoveFromNetwork(gameObject);
         }
 
-        public void DestroyGameObject(bool immediate)
+        public void DestroyGameObject(bool immediate = false)
         {
             // When the network layer does not handle the destroy, the object is released locally.
             if(!FreeBladesNetworkPlayer.NetworkDestroyGameObject(IsOffline() ? SynchronizationType.FromServerOnly : SynchronizationType.FromServerAndClient, gameObject, immediate, true))

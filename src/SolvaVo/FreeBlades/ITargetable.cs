@@ -57,7 +57,7 @@ namespace SolvaVo.FreeBlades
 		/// <summary>
 		/// Camera position for this target, raised by the given vertical offset.
 		/// </summary>
-		Vector3 GetCameraPosition(float _cameraOffsetY);
+		Vector3 GetCameraPosition(float _cameraOffsetY = 0f);
 
 		bool CanBeControlled();
 

@@ -42,7 +42,7 @@ namespace SolvaVo.FreeBlades
 			}
 		}
 
-		public static bool Destroy(GameObject gameObject, bool immediate)
+		public static bool Destroy(GameObject gameObject, bool immediate = false)
 		{
 			if (gameObject == null)
 			{

@@ -572,7 +572,7 @@ namespace SolvaVo.FreeBlades {
             return !AllowMenuInput;
         }
 
-        public static void StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnectHost(CustomMenu _menuEnding) {
+        public static void StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnectHost(CustomMenu _menuEnding = null) {
             if (InstanceOnDisable == null) {
                 return;
             }
@@ -616,7 +616,7 @@ namespace SolvaVo.FreeBlades {
             yield break;
         }
 
-        public static void StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnect(CustomMenu _menuEnding) {
+        public static void StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnect(CustomMenu _menuEnding = null) {
             if (InstanceOnDisable == null) {
                 return;
             }
@@ -1370,7 +1370,7 @@ namespace SolvaVo.FreeBlades {
         /// <summary>
         /// A null menu runs the end callback at once, so continuation chains still proceed.
         /// </summary>
-        public static void HideMenu(CustomMenu FromMenu, Action OnHideEndAction = null, bool Instant = false) {
+        public static void HideMenu(CustomMenu FromMenu, Action OnHideEndAction = null, bool immediately = false) {
             if (FromMenu == null) {
                 if (OnHideEndAction != null) {
                     OnHideEndAction();
@@ -1686,7 +1686,7 @@ namespace SolvaVo.FreeBlades {
 
         //EXIT TO MENU
 
-        public static void StartLoadingMenuExitFromGameplayToMenu(CustomMenu _menuEnding) {
+        public static void StartLoadingMenuExitFromGameplayToMenu(CustomMenu _menuEnding = null) {
             if (GameConfig.IsArcadeModeEnabled()) {
                 StartLoadingMenuExitFromGameplayToStartMenu(_menuEnding);
                 return;
@@ -1829,7 +1829,7 @@ namespace SolvaVo.FreeBlades {
         }
 
         public static void StartLoadingMenuRestartLevelFromGameplay(
-            CustomMenu _menuEnding
+            CustomMenu _menuEnding = null
         ) {
             ExitGameFadeOut(0.1f);
             LoadMenuPrefab(
@@ -1936,7 +1936,7 @@ namespace SolvaVo.FreeBlades {
             return true;
         }
 
-        public static void QuitToDesktop(bool progressLostWarning) {
+        public static void QuitToDesktop(bool progressLostWarning = false) {
             StartPopupMenuOkCancel(
                 MassText.Text(
                     MassTextCache.POPUP_PACK_ID,
@@ -2447,7 +2447,7 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupWithNoButton(string text1, string text2, Action<PopupMenu> startPopup, Action<PopupMenu> updateAction) {
+        public static void StartPopupWithNoButton(string text1, string text2, Action<PopupMenu> startPopup, Action<PopupMenu> updateAction = null) {
             LoadMenuPrefab(
                 PopupMenuWithNoButtonAsset,
                 (GameObject _menuPrefab) => {

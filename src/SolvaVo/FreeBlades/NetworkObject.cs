@@ -13,7 +13,8 @@ namespace SolvaVo.FreeBlades
         {
             None,
             Command,
-            Rpc
+            Rpc,
+            Disable = None
         }
 
         public const float NETWORK_SEND_INTERVAL = 0.1f;
@@ -122,6 +123,7 @@ namespace SolvaVo.FreeBlades
         /// changing one changes every stored state.
         /// </summary>
         public const int NETWORK_STATE_OFFLINE = 0;
+        public const int NETWORK_STATE_NO_NETWORK = NETWORK_STATE_OFFLINE;
         
         public const int NETWORK_STATE_LOCAL_PLAYER = 10;
 

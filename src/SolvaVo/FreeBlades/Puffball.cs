@@ -243,7 +243,7 @@ namespace SolvaVo.FreeBlades
         void StartAttackAfterHit()
         {
             if (CanBeHitted())
-                StartState(State.Hitted, synchronize: true);
+                StartState(State.Hitted, true);
         }
 
         /// <summary>

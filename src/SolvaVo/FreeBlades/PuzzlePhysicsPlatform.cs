@@ -464,7 +464,7 @@ namespace SolvaVo.FreeBlades
             {
                 return;
             }
-            PlayedRayFx.Stop(enableEmission: true, Behaviour: ParticleSystemStopBehavior.StopEmitting);
+            PlayedRayFx.Stop(true, ParticleSystemStopBehavior.StopEmitting);
             PlayedRayFx                                                 =   null;
         }
 

@@ -164,7 +164,7 @@ namespace SolvaVo.FreeBlades
 				}
 				else if (num2 < -0.0025f && CubeScrapeSfx.isPlaying)
 				{
-					CubeScrapeSfx.Stop(fadeOut: true);
+					CubeScrapeSfx.Stop(true);
 				}
 			}
 		}
@@ -175,7 +175,7 @@ namespace SolvaVo.FreeBlades
 		{
 			if (CubeScrapeSfx.isPlaying)
 			{
-				CubeScrapeSfx.Stop(fadeOut: true);
+				CubeScrapeSfx.Stop(true);
 			}
 			rb.isKinematic = true;
 			base.enabled = false;

@@ -28,6 +28,7 @@ namespace SolvaVo.FreeBlades
             DISABLED,
             DYING,
             DEAD,
+            Standard = ENABLED,
         }
 
         /// <summary>

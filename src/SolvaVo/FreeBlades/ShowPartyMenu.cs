@@ -592,7 +592,7 @@ namespace SolvaVo.FreeBlades
         /// <summary>
         /// Returns true when neither role applies; otherwise the flag for the current role decides.
         /// </summary>
-        public static bool IsEnabledForPartyAction(bool enabledForServer, bool enabledForClient)
+        public static bool IsEnabledForPartyAction(bool enabledForServer = true, bool enabledForClient = false)
         {
             if (MassPartyManager.IsServer())
             {

@@ -62,6 +62,7 @@ namespace SolvaVo.FreeBlades
 		public const int LevelDifficultyHard = 2;
 		public const int LevelDifficultyVeryHard = 3;
 		public const int LevelDifficultyCount = 4;
+		public enum DifficultyLevels { Easy = LevelDifficultyEasy, Normal = LevelDifficultyNormal, Hard = LevelDifficultyHard, VeryHard = LevelDifficultyVeryHard }
 
 		public const string LEVEL_DIFFCULTY_SAVE_NAME = "LevelDifficultySave";
 
@@ -892,7 +893,7 @@ namespace SolvaVo.FreeBlades
 			return ZalteVio.GetLocalString(PREVIOUS_STORY_EXTRA_LEVEL_SAVE_NAME);
 		}
 
-		public static void SetStoryExtraLevel(string levelName, bool resetPrevious)
+		public static void SetStoryExtraLevel(string levelName, bool resetPrevious = false)
 		{
 			// Selecting this exact extra level id grants an easter-egg achievement before the
 			// level is stored.

@@ -7,5 +7,7 @@ namespace SolvaVo.Networking
         /// MassMsgType.
         /// </summary>
         public short msgType;
+        public const short ClientDisconnectType = Internal.MirrorMsgType.ClientDisconnected;
+        public const short ClientErrorType = Internal.MirrorMsgType.ClientError;
     }
 }

@@ -49,9 +49,9 @@ namespace SolvaVo.Networking
             lobbyData.SynchronizeStartLevelFasterFromClient();
         }
 
-        public int GetPartyPlayerName(int partyNumber)
+        public GamePlayer.PlayerName GetPartyPlayerName(int partyNumber)
         {
-            return lobbyData.GetPartyPlayerName(partyNumber);
+            return (GamePlayer.PlayerName)lobbyData.GetPartyPlayerName(partyNumber);
         }
 
         public int GetPartyPlayerSkinId(int partyNumber)

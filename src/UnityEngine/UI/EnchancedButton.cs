@@ -105,12 +105,14 @@ namespace UnityEngine.UI
             Pressed = 2,
             Selected = 3,
             Disabled = 4,
+            HighlightSelected = Highlighted,
+            SelectedOnly = Pressed,
         }
 
         /// <summary>
         /// Force current State.
         /// </summary>
-        public void ForceStateTransition(ForcedSelectionState state, bool instant)
+        public void ForceStateTransition(ForcedSelectionState state, bool instant = false)
         {
             if (interactable == false)
             {

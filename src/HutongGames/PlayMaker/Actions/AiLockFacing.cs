@@ -73,7 +73,7 @@ Przydatne aby np. był cały czas zwrócony w danym kierunku. Nawet jak idzie do
 				// Removes the target lock so the turn is not overridden, then turns and stops
 				// walking. Finishing waits for that rotation to end.
 				AiController.RemoveLockFacingTarget();
-				GameCharacter.FaceTarget(facingLeft.Value);
+				if (facingLeft.Value) GameCharacter.StartFacingLeft(); else GameCharacter.StartFacingRight();
 				AiController.StopWalking();
 				Waiting=false;
 			}

@@ -107,6 +107,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public bool isInitialized { get { return runtimeAnimatorController != null; } }
         public bool keepAnimatorControllerStateOnDisable { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
         public float speed { get { return core.Speed; } set { core.Speed = value; } }
         public int layerCount { get { return core.LayerCount; } }
         public AnimatorControllerParameter[] parameters { get { return core.parameters; } }

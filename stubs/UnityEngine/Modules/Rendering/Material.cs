@@ -79,8 +79,10 @@ namespace UnityEngine
         public void SetTexture(int nameID, Texture value) { props.Set(nameID, value); }
         public Texture GetTexture(string name) { return props.Get<Texture>(Shader.PropertyToID(name)); }
         public Texture GetTexture(int nameID) { return props.Get<Texture>(nameID); }
-        public void SetTextureScale(string name, Vector2 value) { props.Set(Shader.PropertyToID(name + "_ST.scale"), value); }
-        public void SetTextureOffset(string name, Vector2 value) { props.Set(Shader.PropertyToID(name + "_ST.offset"), value); }
+        public void SetTextureScale(string name, Vector2 value) { SetTextureScale(Shader.PropertyToID(name), value); }
+        public void SetTextureScale(int nameID, Vector2 value) { props.Set(unchecked(nameID * 31 + 1), value); }
+        public void SetTextureOffset(string name, Vector2 value) { SetTextureOffset(Shader.PropertyToID(name), value); }
+        public void SetTextureOffset(int nameID, Vector2 value) { props.Set(unchecked(nameID * 31 + 2), value); }
         public void SetFloatArray(string name, float[] values) { props.Set(Shader.PropertyToID(name), (float[])values.Clone()); }
         public void SetVectorArray(string name, Vector4[] values) { props.Set(Shader.PropertyToID(name), (Vector4[])values.Clone()); }
     }
