@@ -26,7 +26,7 @@ namespace SolvaVo.FreeBlades
         /// Indexes difficultyConfig directly, so the array needs an entry for every difficulty
         /// level or the lookups go out of range.
         /// </summary>
-        private int difficultyLevel = (int)StoryData.DifficultyLevels.Normal;
+        private int difficultyLevel = StoryData.LevelDifficultyNormal;
 
         /// <summary>
         /// Index 0 means no tagged hit, and index n means the n-th repeat; counts beyond the end

@@ -169,7 +169,7 @@ namespace SolvaVo.FreeBlades
 
 		private void ShieldActionStartState(Shield.State state)
 		{
-			if(state == Shield.State.Standard)
+			if(state == Shield.State.ENABLED)
 			{
 				ActionSetCustomValue(GetCustomValue());
 			}
