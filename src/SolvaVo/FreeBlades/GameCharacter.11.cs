@@ -235,6 +235,9 @@ namespace SolvaVo.FreeBlades
             Neutral,
             Ally,
             Enemy,
+            // The heroes' side as the style listeners name it; same value as Player, so the
+            // 4x4 IsEnemyArray still covers every mood.
+            Friendly = Player,
         }
     }
 

@@ -753,6 +753,15 @@ namespace SolvaVo.FreeBlades
             UpdateMovementWalk(_time, _updateWalkAnimationDirection);
         }
 
+        /// <summary>
+        /// Turns to the given side (AiLockFacing); false when already facing it or facing is
+        /// disabled.
+        /// </summary>
+        public bool FaceTarget(bool facingLeft)
+        {
+            return facingLeft ? StartFacingLeft() : StartFacingRight();
+        }
+
         public void SynchronizeSetFacingLeft(bool facingLeft)
         {
             if (FacingLeft != facingLeft)

@@ -922,7 +922,7 @@ namespace SolvaVo.FreeBlades
             FreeBladesNetworkPlayer.RemoveFromNetwork(gameObject);
         }
 
-        public void DestroyGameObject(bool immediate)
+        public void DestroyGameObject(bool immediate = false)
         {
             // When the network layer does not handle the destroy, the object is released locally.
             if(!FreeBladesNetworkPlayer.NetworkDestroyGameObject(IsOffline() ? SynchronizationType.FromServerOnly : SynchronizationType.FromServerAndClient, gameObject, immediate, true))

@@ -140,7 +140,7 @@ namespace SolvaVo.FreeBlades
             // left spawned and untracked.
             if (projectile == null)
             {
-                InitializerUtils.Destroy(projectilegameObject);
+                InitializerUtils.Destroy(projectilegameObject, false);
                 return false;
             }
 
@@ -699,7 +699,7 @@ namespace SolvaVo.FreeBlades
         {
             // Offline, the server-only path runs directly. Online, it syncs only when a session
             // exists. If the network destroy reports false, the object is released locally.
-            var syncType = IsOffline() ? FreeBladesNetworkPlayer.SynchronizationType.FromServerOnly : FreeBladesNetworkPlayer.SynchronizationType.FromServerOnlyIfOnline;
+            var syncType = IsOffline() ? SynchronizationType.FromServerOnly : SynchronizationType.FromServerAndClient;
             if (!NetworkDestroyGameObject(syncType, gameObject, immediate, true))
             {
                 SynchronizeDestroyGameObject(immediate);
