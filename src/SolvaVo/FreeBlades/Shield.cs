@@ -28,7 +28,6 @@ namespace SolvaVo.FreeBlades
             DISABLED,
             DYING,
             DEAD,
-            Standard = ENABLED,
         }
 
         /// <summary>

@@ -62,7 +62,6 @@ namespace SolvaVo.FreeBlades
 		public const int LevelDifficultyHard = 2;
 		public const int LevelDifficultyVeryHard = 3;
 		public const int LevelDifficultyCount = 4;
-		public enum DifficultyLevels { Easy = LevelDifficultyEasy, Normal = LevelDifficultyNormal, Hard = LevelDifficultyHard, VeryHard = LevelDifficultyVeryHard }
 
 		public const string LEVEL_DIFFCULTY_SAVE_NAME = "LevelDifficultySave";
 
