@@ -304,28 +304,28 @@ namespace SolvaVo.FreeBlades
 				MenuSounds.PlaySound("MissionSelect");
 				GameConfig.SetActiveGameMode(GameMode.Story);
 				StoryData.SetStoryLevel(levelKey);
-				StoryData.SetStoryExtraLevel("", resetPrevious: true);
+				StoryData.SetStoryExtraLevel("", isStory: true);
 				StoryData.ResetCheckpointData(levelKey);
 				StoryData.SaveCheckpointDataSave();
 				break;
 			case LevelFlowConfig.ConfigType.Lore:
 				GameConfig.SetActiveGameMode(GameMode.Lore);
-				StoryData.SetStoryExtraLevel(levelKey, resetPrevious: true);
+				StoryData.SetStoryExtraLevel(levelKey, isStory: true);
 				break;
 			case LevelFlowConfig.ConfigType.Challenge:
 				MenuSounds.PlaySound("MissionSelect");
 				GameConfig.SetActiveGameMode(GameMode.Challenge);
-				StoryData.SetStoryExtraLevel(levelKey, resetPrevious: true);
+				StoryData.SetStoryExtraLevel(levelKey, isStory: true);
 				break;
 			case LevelFlowConfig.ConfigType.Survival:
 				MenuSounds.PlaySound("MissionSelect");
 				GameConfig.SetActiveGameMode(GameMode.Survival);
-				StoryData.SetStoryExtraLevel(levelKey, resetPrevious: true);
+				StoryData.SetStoryExtraLevel(levelKey, isStory: true);
 				break;
 			case LevelFlowConfig.ConfigType.TimeAttack:
 				MenuSounds.PlaySound("MissionSelect");
 				GameConfig.SetActiveGameMode(GameMode.TimeAttack);
-				StoryData.SetStoryExtraLevel(levelKey, resetPrevious: true);
+				StoryData.SetStoryExtraLevel(levelKey, isStory: true);
 				break;
 			}
 			// Runs even for types not listed in the switch, such as an unmatched type, with the
@@ -377,7 +377,7 @@ namespace SolvaVo.FreeBlades
 				MenuSounds.PlaySound("MissionSelect");
 				GameConfig.SetActiveGameMode(GameMode.Story);
 				StoryData.SetStoryLevel(levelKey);
-				StoryData.SetStoryExtraLevel("", resetPrevious: true);
+				StoryData.SetStoryExtraLevel("", isStory: true);
 				// Continuing a story level applies the currently selected difficulty before
 				// starting.
 				StoryData.SetStoryLevelDiffculty(DifficultyLevels.CurrentId);

@@ -892,7 +892,7 @@ namespace SolvaVo.FreeBlades
 			return ZalteVio.GetLocalString(PREVIOUS_STORY_EXTRA_LEVEL_SAVE_NAME);
 		}
 
-		public static void SetStoryExtraLevel(string levelName, bool resetPrevious = false)
+		public static void SetStoryExtraLevel(string levelName, bool isStory = false)
 		{
 			// Selecting this exact extra level id grants an easter-egg achievement before the
 			// level is stored.
@@ -900,7 +900,7 @@ namespace SolvaVo.FreeBlades
 			{
 				AchievementsManager.UnlockAchievementEasterEgg(1);
 			}
-			GameConfig.GetStoryData()._SetStoryExtraLevel(levelName, resetPrevious);
+			GameConfig.GetStoryData()._SetStoryExtraLevel(levelName, isStory);
 		}
 		/// <summary>
 		/// With resetPrevious false, the extra level stored until now is moved to the "previous"
