@@ -379,7 +379,7 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         public int ScorePerHealth()
         {
-            return (int)(scorePerHealth * buffComponent.ModifyFloatParameter((int)BuffTable.BuffParameter.ScorePerHealth, 1.0f, this, this));
+            return (int)(scorePerHealth * buffComponent.ModifyFloatParameter(BuffParameter.ScorePerHealth, 1.0f, this, this));
         }
 
         private Action<float, HpChangeTypes> actionSetHealth_;
