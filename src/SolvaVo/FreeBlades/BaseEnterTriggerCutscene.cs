@@ -27,18 +27,12 @@ namespace SolvaVo.FreeBlades
         public bool playOnce = true;
 
         protected State state = State.NONE;
-        protected float stateTimer;
 
         /// <summary> The users inside the trigger, in the order they entered. </summary>
         protected List<ExternalActionUser> triggerOccupants = new List<ExternalActionUser>();
 
         /// <summary> Where the last valid user stood when it entered. </summary>
         public Vector3 LastEnterOccupant { get; protected set; }
-
-        public State GetState()
-        {
-            return state;
-        }
 
         /// <summary>
         /// A start is allowed from NONE, and from END again when the spot is not play-once.
@@ -51,7 +45,6 @@ namespace SolvaVo.FreeBlades
         public virtual void StartState(State _state, GameObject user)
         {
             state = _state;
-            stateTimer = 0f;
             switch (state)
             {
                 case State.NONE:
@@ -71,9 +64,8 @@ namespace SolvaVo.FreeBlades
             }
         }
 
-        protected virtual void RunState(float time)
+        protected virtual void RunState()
         {
-            stateTimer += time;
             switch (state)
             {
                 case State.START:
@@ -96,7 +88,7 @@ namespace SolvaVo.FreeBlades
 
         protected virtual void Update()
         {
-            RunState(MassUtils.GetFrameTime(Time.deltaTime));
+            RunState();
         }
 
         public override bool IsOccupant()

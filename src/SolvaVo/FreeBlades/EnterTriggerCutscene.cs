@@ -22,10 +22,6 @@ namespace SolvaVo.FreeBlades
             }
         }
 
-        protected virtual void OnValidUserTriggerExit(Collider other)
-        {
-        }
-
         /// <summary>
         /// Living characters whose mood is listed; anything else is ignored.
         /// </summary>
@@ -67,9 +63,9 @@ namespace SolvaVo.FreeBlades
         protected virtual void OnTriggerExit(Collider other)
         {
             ExternalActionUser user = other.GetComponent<ExternalActionUser>();
-            if (user != null && triggerOccupants.Remove(user))
+            if (user != null)
             {
-                OnValidUserTriggerExit(other);
+                triggerOccupants.Remove(user);
             }
         }
 

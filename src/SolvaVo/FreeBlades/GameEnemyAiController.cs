@@ -83,7 +83,6 @@ namespace SolvaVo.FreeBlades
         protected float pathRefreshTimer_;
         protected Vector3 pathDestination_;
 
-        protected int lastAttackId_ = -1;
         protected int comboSequence_ = -1;
         protected int comboStep_ = -1;
 
@@ -125,7 +124,6 @@ namespace SolvaVo.FreeBlades
             facingLock_ = FacingLock.None;
             lockFacingTarget_ = false;
             changeDirectionTimer_ = 0f;
-            lastAttackId_ = -1;
             comboSequence_ = comboStep_ = -1;
         }
 
@@ -1317,10 +1315,7 @@ namespace SolvaVo.FreeBlades
             if (!IsLockedFacingLeft() && !IsLockedFacingRight() && target_ != null && !IsFacingTarget(target_))
                 FaceTarget(target_);
             if (player.BeginBuferedAttack(attackId, 0f, false, true))
-            {
-                lastAttackId_ = attackId;
                 comboStep_ = next;
-            }
         }
         #endregion
 
@@ -1371,7 +1366,6 @@ namespace SolvaVo.FreeBlades
                 player.SetAnticipation(0f, true);
                 return false;
             }
-            lastAttackId_ = _attackId;
             FindComboStep(_attackId);
             return true;
         }
@@ -1658,11 +1652,6 @@ namespace SolvaVo.FreeBlades
             CleanEnemyCommitment();
             if (Player != null && Player.FSM != null)
                 Player.FSM.enabled = false;
-        }
-
-        public bool IsAiEnabled()
-        {
-            return aiEnabled_;
         }
         #endregion
 

@@ -59,13 +59,6 @@ namespace SolvaVo.FreeBlades
             Reset();
         }
 
-        #region Counts
-        public int AttackEnemiesCount { get { Prune(); return attackEnemiesLeft.Count + attackEnemiesRight.Count; } }
-        public int WaitEnemiesCount { get { Prune(); return waitEnemiesLeft.Count + waitEnemiesRight.Count; } }
-        public bool IsAttackEnemy(ITargetable enemy) { return attackEnemiesLeft.Contains(enemy) || attackEnemiesRight.Contains(enemy); }
-        public bool IsWaitEnemy(ITargetable enemy) { return waitEnemiesLeft.Contains(enemy) || waitEnemiesRight.Contains(enemy); }
-        #endregion
-
         #region Attack / Wait enemies
         public override bool CanAddAttackEnemy(ITargetable newEnemy, out bool _canSetLeft, out bool _canSetRight)
         {
