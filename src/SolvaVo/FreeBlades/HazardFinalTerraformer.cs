@@ -23,7 +23,7 @@ namespace SolvaVo.FreeBlades
         {
             this.anticipationTime = anticipationTime;
             this.attackTime = attackTime;
-            if ((state == State.Init) || (state == State.Vulnerable))
+            if ((state == State.Waiting) || (state == State.Vulnerable))
             {
                 StartState(State.Anticipation);
             }
