@@ -1,3 +1,4 @@
+using SolvaVo.FreeBlades;
 using UnityEngine;
 using UnityEngine.Rendering;
 

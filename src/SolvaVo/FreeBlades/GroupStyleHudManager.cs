@@ -135,7 +135,7 @@ public class GroupStyleHudManager : MonoBehaviour
             {
                 // Older visible popups slide by spacing over 0.33 seconds; spacing is never
                 // assigned here, so it stays 0.
-                groupStyleListElementsPool[i].Reposition(new Vector2(0, spacing), 0.33f);
+                groupStyleListElementsPool[i].Reposition(new Vector2(0, spacing), 0.33f, null);
             }
         }
     }
