@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class MeshTests : EngineTest
+{
+    static float SignedArea(Vector2 a, Vector2 b, Vector2 c)
+    {
+        return ((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)) * 0.5f;
+    }
+
+    [Fact]
+    public void TriangulatorFillsAConcaveOutlineOfEitherWinding()
+    {
+        Vector2[] outline = { new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 1), new Vector2(1, 1), new Vector2(1, 2), new Vector2(0, 2) };
+        foreach (bool reversed in new[] { false, true })
+        {
+            Vector2[] points = (Vector2[])outline.Clone();
+            if (reversed) Array.Reverse(points);
+
+            int[] tris = new Triangulator(points).Triangulate();
+
+            Assert.Equal(12, tris.Length);
+            float total = 0f;
+            for (int i = 0; i < tris.Length; i += 3)
+            {
+                float area = SignedArea(points[tris[i]], points[tris[i + 1]], points[tris[i + 2]]);
+                Assert.True(area < 0f);
+                total += area;
+            }
+            Assert.Equal(-3f, total, 4);
+        }
+    }
+}
