@@ -14,6 +14,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        Environment.SetEnvironmentVariable("LOCAL_ADDRESS_PROBE_HOST", Environment.GetEnvironmentVariable("LOCAL_ADDRESS_PROBE_HOST") ?? "127.0.0.1");
         bool booted = Boot(600);
         Console.WriteLine(booted ? "Boot finished: " + BootScene + " -> " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name : "Boot did not finish.");
         return booted ? 0 : 1;

@@ -7,7 +7,7 @@ namespace Mirror
     /// Wire layout: state byte, option byte, then game data and checkpoint data only for the states
     /// listed in Serialize. Other states carry just the two bytes.
     /// </summary>
-    public class GameSynchronizationMessage
+    public partial class GameSynchronizationMessage
     {
         public byte state;
         public byte option;

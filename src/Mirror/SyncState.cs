@@ -19,4 +19,23 @@ namespace Mirror
     {
         public const byte None = 0;
     }
+
+    public partial class GameSynchronizationMessage
+    {
+        /// <summary>
+        /// The party's framework names for the states this game's server sends: a join is done
+        /// once the server loads, plays or ends a level. This game never sends BackToLastCheckpoint.
+        /// </summary>
+        public static class GameState
+        {
+            public const byte Disconnected = (byte)BasicNetworkManager.PartyStates.Invalid;
+            public const byte MainMenu = (byte)BasicNetworkManager.PartyStates.MenuMap;
+            public const byte StartMultiplayerSplitscreen = (byte)BasicNetworkManager.PartyStates.MenuRooster;
+            public const byte Restart = (byte)BasicNetworkManager.PartyStates.MenuGameOver;
+            public const byte InEndLevelCutscene = (byte)BasicNetworkManager.PartyStates.MenuSummary;
+            public const byte Loading = (byte)BasicNetworkManager.PartyStates.GameLoadLevel;
+            public const byte InGame = (byte)BasicNetworkManager.PartyStates.GameInProgress;
+            public const byte BackToLastCheckpoint = 7;
+        }
+    }
 }

@@ -16,13 +16,15 @@ namespace SolvaVo.FreeBlades
         ShowScoreSplash = 6
     }
 
+    // Options share one numbering too: 5 and 7 are the literals that FsmStartGameStoryExtraLevel and
+    // LoreButtonManager send, 6 and 7 are BasicNetworkManager.CustomGameState's in-game and story reloads.
     public enum GameFSMReloadGameLevelOption
     {
         None = 0,
         ReloadRestartBegin = 1,
         ReloadRestartHub = 2,
-        ReloadRestartHubNoScore = 3,
-        ReloadRestartNoHubNoScore = 4,
+        ReloadRestartHubNoScore = 6,
+        ReloadRestartNoHubNoScore = 7,
         NextLevelLoadHub = 5
     }
 
@@ -31,8 +33,8 @@ namespace SolvaVo.FreeBlades
         StartResume = 0,
         StartFromBegin = 1,
         StartFromStoryOrBegin = 2,
-        StartFromStoryOrBeginNoHub = 3,
-        StartFromStoryOrBeginNoHubNoScore = 4
+        StartFromStoryOrBeginNoHub = 6,
+        StartFromStoryOrBeginNoHubNoScore = 7
     }
 
     public enum ScoreOptions

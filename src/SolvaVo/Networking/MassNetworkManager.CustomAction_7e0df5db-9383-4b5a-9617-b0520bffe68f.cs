@@ -53,7 +53,7 @@ namespace SolvaVo.Networking
             customActionQueue.Success();
         }
 
-        public void Error(int errorCode)
+        public void Error(int errorCode = ERROR_CODE_DEFAULT)
         {
             UnregisterMessages();
             customActionQueue.Error(errorCode);

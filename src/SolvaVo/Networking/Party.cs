@@ -242,9 +242,9 @@ namespace SolvaVo.Networking {
                 case MassPartyManager.State.NONE:
                     TimeScaleManager.SetMenuTimeScale(0);
                     if(previousState == MassPartyManager.State.ONLINE_CLIENT) {
-                        MainMenuCanvas.StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnect();
+                        MainMenuCanvas.StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnect(null);
                     } else if(previousState == MassPartyManager.State.ONLINE_HOST) {
-                        MainMenuCanvas.StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnectHost();
+                        MainMenuCanvas.StartLoadingMenuExitFromGameplayToMatchMenuAfterDisconnectHost(null);
                     }
                     CleanNetworkParty();
                     OnlineNetworkManager.ExitMultiplayerArea();

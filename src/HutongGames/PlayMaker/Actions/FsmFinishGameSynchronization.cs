@@ -90,7 +90,7 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     MainMenuCanvas.StopLoading();
                     timeout = 40;
-                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC);
+                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC, GameConfig.GetCrossplay(), null, null);
                 }
             }
             else if (MassPartyManager.IsClient())
@@ -99,7 +99,7 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     MainMenuCanvas.StopLoading();
                     timeout = 30;
-                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC);
+                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC, GameConfig.GetCrossplay(), null, null);
                 }
             }
             if (AllClientsAreReady())

@@ -57,7 +57,7 @@ namespace HutongGames.PlayMaker.Actions
                     // timer restarts.
                     MainMenuCanvas.StopLoading();
                     timeout = 40;
-                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC);
+                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC, GameConfig.GetCrossplay(), null, null);
                 }
             }
             else if (MassPartyManager.IsClient())
@@ -66,7 +66,7 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     MainMenuCanvas.StopLoading();
                     timeout = 30;
-                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC);
+                    MassPartyManager.LeaveParty(MassPartyManager.PartyType.PUBLIC, GameConfig.GetCrossplay(), null, null);
                 }
             }
             else
