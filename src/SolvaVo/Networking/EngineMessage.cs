@@ -2,8 +2,6 @@ namespace SolvaVo.Networking
 {
     public abstract class EngineMessage
     {
-        public const short ClientDisconnectType = Internal.MirrorMsgType.ClientDisconnected;
-        public const short ClientErrorType = Internal.MirrorMsgType.ClientError;
         /// <summary>
         /// Carries one of the short message codes, such as those in ConnectingMsgType or
         /// MassMsgType.
