@@ -8,7 +8,7 @@ namespace SolvaVo.FreeBlades
     /// A damageable leg of the boss: it keeps its own HP, drives hit animations on a dedicated
     /// layer, swaps damage materials by health fraction and syncs HP over the network.
     /// </summary>
-    public class GameEnemyFinalTerraformerLeg : GameCharacterPart<GameEnemyFinalTerraformer>, IHudOffset, IHpOwnerListener, IHPOwnerScore
+    public class GameEnemyFinalTerraformerLeg : GameCharacterPart<GameEnemyFinalTerraformer>, IHudOffset, IHpOwnerListener, IHPOwnerScore, IHudTargetable
     {
 
         [Tooltip("Offsety dla Huda do podpinania np. dynamic hud elements")]
