@@ -77,7 +77,7 @@ namespace SolvaVo.FreeBlades
         /// The byte value of each member is what OnChildSerializeAll sends, so reordering or
         /// inserting members changes what peers read.
         /// </summary>
-        public enum State { Waiting, Anticipation, Vulnerable, Attacking, Hitted, Dying, Dead }
+        public enum State { Waiting, Anticipation, Vulnerable, Attacking, Hitted, Dying, Dead, NONE, Init = Waiting }
 
         /// <summary>
         /// Applies a state locally; StartState and OnChildDeserializeAll both end up here, so it
