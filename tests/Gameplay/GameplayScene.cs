@@ -2,6 +2,7 @@ using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
+using UnityEngine.InputSystem;
 
 /// <summary>
 /// A level as the Core_Gameplay scene and its level scenes hold it, built piece by piece on the
@@ -9,6 +10,8 @@ using UnityEngine;
 /// </summary>
 public abstract class GameplayTest : InputTest
 {
+    protected Gamepad Pad;
+
     protected GameplayTest()
     {
         ZalteVioInstance.Init();
@@ -23,13 +26,14 @@ public abstract class GameplayTest : InputTest
 
     /// <summary>
     /// The gameplay canvas started straight into the game HUD, over the level's input part and a
-    /// local party of one; returns the HUD menu.
+    /// local party of one on a pad; returns the HUD menu.
     /// </summary>
     protected GameHudMenu GameHud(params GameCharacter[] heroes)
     {
         FlowScene.WithoutSteam();
         FlowScene.Levels();
         BuildLevel(heroes);
+        Pad = Plug<DualSenseGamepadHID>();
         MassPartyManager.CreateLocalParty(0);
         FlowScene.Make<MainMenuCanvas>("MainMenuCanvas", c =>
         {
