@@ -2,6 +2,7 @@ using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.InputSystem;
 
 /// <summary>
@@ -51,5 +52,69 @@ public abstract class GameplayTest : InputTest
         var hud = (GameHudMenu)MainMenuCanvas.ShowMenu(MenuPrefab<GameHudMenu>("GameHudMenu"), null, true);
         EngineLoop.Run(3);
         return hud;
+    }
+
+    /// <summary>
+    /// A character as its prefab holds it: body, animator, colliders, buffs and attacks; an enemy
+    /// also has its navigation agent, AI controller and the PlayMaker graph that drives it.
+    /// </summary>
+    protected static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, bool prefab = false) where T : GameCharacter
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        if (prefab)
+        {
+            Object.DontDestroyOnLoad(go);
+        }
+        go.transform.position = position;
+        go.AddComponent<BuffComponent>();
+        if (mood == GameCharacter.PlayerMood.Enemy)
+        {
+            go.AddComponent<NavMeshAgent>();
+            go.AddComponent<PlayMakerFSM>().FsmName = "AI";
+            go.AddComponent<GameEnemyAiController>();
+        }
+        var character = go.AddComponent<T>();
+        character.id = name;
+        character.RigBody = go.AddComponent<Rigidbody>();
+        character.Anim = go.AddComponent<Animator>();
+        character.Agent = go.GetComponent<NavMeshAgent>();
+        var capsule = go.AddComponent<CapsuleCollider>();
+        character.WalkCollider = capsule;
+        character.CharacterCollider = capsule;
+        character.Mood = mood;
+        character.MaxHP = 100f;
+        character.MaxStamina = 100f;
+        character.GuardStamina_Max = 100f;
+        // No ground is simulated, so a landing height above the search distance keeps it standing.
+        character.LandHeight = 2f * GameCharacter.GroundSearchDistance;
+        character.AttacksKonfig = new GameObject(name + " attacks").AddComponent<AttacksConfig>();
+        character.AttacksKonfig.transform.SetParent(go.transform, false);
+        if (!prefab)
+        {
+            go.SetActive(true);
+        }
+        return character;
+    }
+
+    // A weapon of the attacker, as its prefab holds it, that hits for the given damage.
+    protected static WeaponHitbox Weapon(GameCharacter owner, float damage)
+    {
+        var hitbox = new GameObject(owner.name + " weapon").AddComponent<WeaponHitbox>();
+        hitbox.transform.SetParent(owner.transform, false);
+        hitbox.Owner = owner;
+        hitbox.Damage = damage;
+        hitbox.GuardDmg = damage;
+        hitbox.Stagger = 0.5f;
+        hitbox.HitEnemy = true;
+        hitbox.HitFxBloodId = -1;
+        return hitbox;
+    }
+
+    // The physics engine's part: the weapon's trigger touched the target this frame.
+    protected static void Hit(IWeaponHitTarget target, WeaponHitbox weapon)
+    {
+        WeaponHitboxOwnerHitSystem.Register(target, weapon);
+        EngineLoop.Frame();
     }
 }
