@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using SolvaVo.AssetsManager;
 using SolvaVo.FreeBlades;
 using UnityEngine;
@@ -75,5 +76,33 @@ public class EnemyTests : GameplayTest
         Assert.Equal(0, GameManager.GetActiveEnemyCount());
         Assert.True(EngineLoop.RunUntil(() => level.ActiveStateName == "Gate open", 10));
         Assert.True(wave.IsFinished());
+    }
+
+    [Fact]
+    public void AnEnemyGraphPicksARoamingPointInItsAreaAndKeepsItUntilForced()
+    {
+        var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, new Vector3(10f, 0f, 0f), prefab: true);
+        var ai = kappa.GetComponent<PlayMakerFSM>();
+        var roam = new AiFindRandomWaypoint
+        {
+            FoundEvent = FsmEvent.GetFsmEvent("FOUND"), FailEvent = FsmEvent.GetFsmEvent("LOST"),
+            MinArea = new Vector3(2f, 0f, 2f), MaxArea = new Vector3(4f, 1f, 4f), ForceNewPosition = false,
+        };
+        ai.Fsm.AddState("Roam", roam).AddTransition("FOUND", "Idle").AddTransition("LOST", "Idle");
+        ai.Fsm.AddState("Idle", new AiWait { IdleTime = 0.1f, FinishEvent = FsmEvent.GetFsmEvent("DONE") }).AddTransition("DONE", "Roam");
+        kappa.gameObject.SetActive(true);
+        var controller = kappa.GetComponent<AiController>();
+        // the graph starts before the enemy has spawned and can be controlled
+        Assert.True(EngineLoop.RunUntil(controller.IsWaypointTarget, 60));
+
+        Vector3 waypoint = controller.GetWaypointTarget();
+        Assert.InRange(Mathf.Abs(waypoint.x - 10f), 2f, 4f);
+        Assert.InRange(Mathf.Abs(waypoint.z), 2f, 4f);
+        EngineLoop.Run(20);
+        Assert.Equal(waypoint, controller.GetWaypointTarget());
+
+        roam.ForceNewPosition.Value = true;
+        EngineLoop.Run(20);
+        Assert.NotEqual(waypoint, controller.GetWaypointTarget());
     }
 }
