@@ -17,6 +17,7 @@ public abstract class GameplayTest : InputTest
     {
         ZalteVioInstance.Init();
         ZalteVio.DeleteAllFromAllTypes();
+        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.Console.WriteLine("DBGX " + c + "\n" + st); };
     }
 
     // A menu prefab: its view with the canvas group it fades.
@@ -34,6 +35,8 @@ public abstract class GameplayTest : InputTest
         FlowScene.WithoutSteam();
         FlowScene.Levels();
         BuildLevel(heroes);
+        Game.gamePlayerScoreConfig.fastKillCount = 3;
+        Game.gamePlayerScoreConfig.fastKillTime = 2f;
         Pad = Plug<DualSenseGamepadHID>();
         MassPartyManager.CreateLocalParty(0);
         FlowScene.Make<MainMenuCanvas>("MainMenuCanvas", c =>
@@ -75,6 +78,7 @@ public abstract class GameplayTest : InputTest
             go.AddComponent<GameEnemyAiController>();
         }
         var character = go.AddComponent<T>();
+        character.FSM = go.GetComponent<PlayMakerFSM>();
         character.id = name;
         character.RigBody = go.AddComponent<Rigidbody>();
         character.Anim = go.AddComponent<Animator>();
