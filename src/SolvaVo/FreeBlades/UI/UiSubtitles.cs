@@ -54,16 +54,12 @@ namespace SolvaVo.FreeBlades.UI
 				if (target != null)
 					gc = target as GameCharacter;
 				ShowText(text, length);
-				// Dereferences target without a null check, so callers must pass a non-null
-				// target.
-				ConnectedSource = target.GetTalkAudioSource();
-				Avatar.sprite = target.GetSubtitleAvatar();
-				if (gc != null)
-				{
-					// Forced so the icon, avatar and background are refreshed even when the
-					// offscreen state did not change since the previous line.
-					SetOffscreen(gc.CanShowHudRender(), true);
-				}
+				// A line without a speaker (a cutscene subtitle) has no source or avatar.
+				ConnectedSource = target?.GetTalkAudioSource();
+				Avatar.sprite = target?.GetSubtitleAvatar();
+				// Forced so the text, icon, avatar and background are refreshed even when the
+				// offscreen state did not change since the previous line.
+				SetOffscreen(gc != null && gc.CanShowHudRender(), true);
 				UpdateSource();
 			}
 

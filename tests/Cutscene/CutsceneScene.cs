@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using SolvaVo.Ecs;
+using SolvaVo.FreeBlades;
+using SolvaVo.FreeBlades.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The row layout of the subtitle prefab (a uGUI layout group that src does not name).
+public class SubtitleRowLayout : LayoutGroup
+{
+    public override void CalculateLayoutInputVertical()
+    {
+    }
+
+    public override void SetLayoutHorizontal()
+    {
+    }
+
+    public override void SetLayoutVertical()
+    {
+    }
+}
+
+/// <summary>
+/// A level's cutscene part as its scene holds it: the game systems, cutscene timelines whose tracks
+/// hold serialized events, and the subtitle UI. A fault logged by the frame loop fails the test.
+/// </summary>
+public abstract class CutsceneTest : EngineTest
+{
+    public const int GameObjectTrack = 60, SubtitlesTrack = 30, LogicTrack = 100;
+    public const int MoveTo = 110, Enable = 120, Subtitle = 0x32, Loop = 180, While = 450, Skip = 0x154;
+
+    readonly List<string> faults = new List<string>();
+
+    protected CutsceneTest()
+    {
+        Debug.unityLogger.logEnabled = true;
+        Application.logMessageReceived += OnLog;
+        _ = MassGameSystems.Instance;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+        {
+            faults.Add(condition);
+        }
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        base.Dispose();
+        Assert.Empty(faults);
+    }
+
+    protected static CutsceneTimeline.TimelineEvent Event(int factoryId, float start, float length)
+    {
+        return new CutsceneTimeline.TimelineEvent { factoryId = factoryId, start = start, length = length };
+    }
+
+    protected static CutsceneTimeline.Timeline Track(int factoryId, GameObject gameObject, params CutsceneTimeline.TimelineEvent[] events)
+    {
+        return new CutsceneTimeline.Timeline { factoryId = factoryId, gameObject = gameObject, timelineEvents = events };
+    }
+
+    protected static CutsceneTimeline NewCutscene(params CutsceneTimeline.Timeline[] tracks)
+    {
+        var go = new GameObject("Cutscene");
+        go.SetActive(false);
+        var cutscene = go.AddComponent<CutsceneTimeline>();
+        cutscene.timelines = tracks;
+        go.SetActive(true);
+        return cutscene;
+    }
+
+    /// <summary>
+    /// Frames until done. Unlike EngineLoop.RunUntil it goes on after a quit request: the text packs
+    /// start MassPack, whose Steam licence check asks the game to quit.
+    /// </summary>
+    protected static bool RunUntil(Func<bool> done, int maxFrames)
+    {
+        for (int n = 0; n < maxFrames && !done(); n++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
+    }
+
+    protected static bool Play(CutsceneTimeline cutscene, int maxFrames)
+    {
+        return RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), maxFrames);
+    }
+
+    /// <summary>
+    /// The in-game subtitle canvas: SubtitlesText over a one-slot UiSubtitles, and the UiManager
+    /// that ticks it. Returns the slot's text.
+    /// </summary>
+    protected static TextMeshProUGUI BuildSubtitles()
+    {
+        var canvas = new GameObject("HudCanvas");
+        canvas.SetActive(false);
+        canvas.AddComponent<UiManager>();
+        var subs = new GameObject("Subtitles", typeof(RectTransform));
+        subs.transform.SetParent(canvas.transform);
+        var row = new GameObject("Row", typeof(RectTransform));
+        row.transform.SetParent(subs.transform);
+        var label = new GameObject("Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+        label.transform.SetParent(row.transform);
+        var avatar = new GameObject("Avatar", typeof(RectTransform)).AddComponent<Image>();
+        avatar.transform.SetParent(row.transform);
+        var icon = new GameObject("AudioIcon");
+        icon.transform.SetParent(row.transform);
+        var slot = new UiSubtitles.TextElement
+        {
+            text = new TextMeshProWithOutline { text = label },
+            Avatar = avatar,
+            AudioIcon = icon,
+            lg = row.AddComponent<SubtitleRowLayout>(),
+            csf = row.AddComponent<ContentSizeFitter>(),
+            Bg = (RectTransform)row.transform,
+            cv = canvas.AddComponent<Canvas>(),
+        };
+        var ui = subs.AddComponent<UiSubtitles>();
+        ui.texts = new[] { slot };
+        var subtitles = canvas.AddComponent<SubtitlesText>();
+        subtitles.Subs = ui;
+        canvas.SetActive(true);
+        return label;
+    }
+}
