@@ -190,22 +190,19 @@ public class CutsceneTimeline : CutsceneBase
         for (int i = 0; i < slots.Length && id == runId; i++)
         {
             EventSlot slot = slots[i];
-            if (slot.state == WAITING)
+            int state = slot.state;
+            if (state == WAITING && slot.start <= clock)
             {
-                if (slot.start <= clock)
-                {
-                    slot.state = slot.timelineEvent.StartEvent(this, slot.timeline, slot.start, slot.length) ? DONE : RUNNING;
-                }
+                state = slot.timelineEvent.StartEvent(this, slot.timeline, slot.start, slot.length) ? DONE : RUNNING;
             }
-            else if (slot.state == RUNNING)
+            else if (state == RUNNING && (!slot.timelineEvent.IsValid() || slot.timelineEvent.RunEvent(clock, deltaTime)))
             {
-                if (!slot.timelineEvent.IsValid() || slot.timelineEvent.RunEvent(clock, deltaTime))
-                {
-                    slot.state = DONE;
-                }
+                state = DONE;
             }
+            // An event that restarted or stopped this cutscene reports on a run that is over.
             if (id == runId)
             {
+                slot.state = state;
                 ApplyJump();
             }
         }

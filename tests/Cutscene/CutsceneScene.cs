@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using BrataDor.InputControl;
 using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.FreeBlades.UI;
+using SolvaVo.Networking;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -30,8 +33,9 @@ public class SubtitleRowLayout : LayoutGroup
 /// </summary>
 public abstract class CutsceneTest : EngineTest
 {
-    public const int GameObjectTrack = 60, SubtitlesTrack = 30, LogicTrack = 100;
-    public const int MoveTo = 110, Enable = 120, Subtitle = 0x32, Loop = 180, While = 450, Skip = 0x154;
+    public const int GameObjectTrack = 60, SubtitlesTrack = 30, LogicTrack = 100, CutsceneTrack = 110;
+    public const int MoveTo = 110, MoveBy = 140, Enable = 120, Subtitle = 0x32, Loop = 180, While = 450, Skip = 0x154;
+    public const int StartCutscene = 190, StopCutscene = 200;
 
     readonly List<string> faults = new List<string>();
 
@@ -60,6 +64,26 @@ public abstract class CutsceneTest : EngineTest
     protected static CutsceneTimeline.TimelineEvent Event(int factoryId, float start, float length)
     {
         return new CutsceneTimeline.TimelineEvent { factoryId = factoryId, start = start, length = length };
+    }
+
+    protected static CutsceneTimeline.TimelineEvent MoveEvent(int factoryId, float start, float length, Vector3 position)
+    {
+        var move = Event(factoryId, start, length);
+        move.vectorValues = new[] { position };
+        move.intValues = new[] { 0 };
+        return move;
+    }
+
+    protected static CutsceneTimeline.TimelineEvent Repeat(int factoryId, float start, float length, int count)
+    {
+        var repeat = Event(factoryId, start, length);
+        repeat.intValues = new[] { count };
+        return repeat;
+    }
+
+    protected static void AssertAt(Vector3 expected, GameObject go)
+    {
+        Assert.True(Vector3.Distance(expected, go.transform.position) < 1e-4f, go.name + " is at " + go.transform.position);
     }
 
     protected static CutsceneTimeline.Timeline Track(int factoryId, GameObject gameObject, params CutsceneTimeline.TimelineEvent[] events)
@@ -93,6 +117,53 @@ public abstract class CutsceneTest : EngineTest
     protected static bool Play(CutsceneTimeline cutscene, int maxFrames)
     {
         return RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), maxFrames);
+    }
+
+    /// <summary>
+    /// The level's input: the local party, the input modules with "Use" on E (pad: Action2) and the
+    /// game input manager, whose skip hold time is 1 s. A key press makes the keyboard the active
+    /// device, as a player at the keyboard has.
+    /// </summary>
+    protected static void BuildInput()
+    {
+        var partyObject = new GameObject("Party");
+        partyObject.SetActive(false);
+        var party = partyObject.AddComponent<Party>();
+        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
+        party.networkParty = partyObject.AddComponent<NetworkParty>();
+        partyObject.AddComponent<MassPartyManager>().party = party;
+        partyObject.SetActive(true);
+
+        var go = new GameObject("InputModules");
+        go.SetActive(false);
+        go.AddComponent<EventSystem>();
+        var padLayout = ScriptableObject.CreateInstance<GamePadInputConfig>();
+        padLayout.buttonConfig = new[] { new GamePadInputModule.ButtonConfig { name = "Use", Input = new[] { InputControlType.Action2 } } };
+        var padUse = new GamePadInputModule.ButtonConfig();
+        padUse.OnValidate(padLayout.buttonConfig[0]);
+        go.AddComponent<GamePadInputModule>().customConfigs = new[]
+        {
+            new GamePadInputModule.CustomConfig { name = "default", defaultConfig = padLayout, buttonConfig = new[] { padUse } },
+        };
+        var keyLayout = ScriptableObject.CreateInstance<KeyboardAndMouseInputConfig>();
+        keyLayout.buttonConfig = new[] { new KeyboardAndMouseInputModule.ButtonConfig { name = "Use", Input = new[] { KeyCode.E } } };
+        var keyUse = new KeyboardAndMouseInputModule.ButtonConfig();
+        keyUse.CopyFrom(keyLayout.buttonConfig[0]);
+        go.AddComponent<KeyboardAndMouseInputModule>().customConfigs = new[]
+        {
+            new KeyboardAndMouseInputModule.CustomConfig { name = "default", defaultConfig = keyLayout, buttonConfig = new[] { keyUse } },
+        };
+        go.AddComponent<InputModuleManager>();
+        go.SetActive(true);
+
+        var manager = new GameObject("GameInputManager");
+        manager.SetActive(false);
+        manager.AddComponent<GameInputManager>();
+        manager.SetActive(true);
+        Input.SimulateKey(KeyCode.Q, true);
+        EngineLoop.Frame();
+        Input.SimulateKey(KeyCode.Q, false);
+        EngineLoop.Frame();
     }
 
     /// <summary>

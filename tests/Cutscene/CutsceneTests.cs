@@ -12,13 +12,10 @@ public class CutsceneTests : CutsceneTest
         var door = new GameObject("Door");
         var lamp = new GameObject("Lamp");
         lamp.SetActive(false);
-        var move = Event(MoveTo, 0f, 1f);
-        move.vectorValues = new[] { new Vector3(3f, 0f, 0f) };
-        move.intValues = new[] { 0 };
         var line = Event(Subtitle, 0.25f, 0.5f);
         line.stringValues = new[] { "RESTART_TITLE", "POPUP" };
         var cutscene = NewCutscene(
-            Track(GameObjectTrack, door, move),
+            Track(GameObjectTrack, door, MoveEvent(MoveTo, 0f, 1f, new Vector3(3f, 0f, 0f))),
             Track(GameObjectTrack, lamp, Event(Enable, 0.5f, 0f)),
             Track(SubtitlesTrack, null, line));
 
@@ -31,8 +28,159 @@ public class CutsceneTests : CutsceneTest
 
         Assert.True(Play(cutscene, 120));
         Assert.False(CutsceneBase.IsCutsceneRunning(cutscene));
-        Assert.Equal(new Vector3(3f, 0f, 0f), door.transform.position);
+        AssertAt(new Vector3(3f, 0f, 0f), door);
         Assert.True(lamp.activeSelf);
         Assert.True(RunUntil(() => !label.gameObject.activeInHierarchy, 120));
+    }
+
+    [Fact]
+    public void ALoopReplaysItsSpanTheConfiguredNumberOfTimes()
+    {
+        var door = new GameObject("Door");
+        var lamp = new GameObject("Lamp");
+        lamp.SetActive(false);
+        var cutscene = NewCutscene(
+            Track(GameObjectTrack, door, MoveEvent(MoveBy, 0.1f, 0f, Vector3.up), MoveEvent(MoveBy, 0.5f, 0.25f, Vector3.right)),
+            Track(LogicTrack, null, Repeat(Loop, 0.5f, 0.5f, 3)),
+            Track(GameObjectTrack, lamp, Event(Enable, 1.2f, 0f)));
+
+        CutsceneBase.StartCutscene(cutscene, door);
+
+        Assert.True(Play(cutscene, 300));
+        AssertAt(new Vector3(3f, 1f, 0f), door);
+        Assert.True(lamp.activeSelf);
+        Assert.InRange(Time.time, 2.2f, 2.3f);
+    }
+
+    [Fact]
+    public void AWhileReplaysItsSpanButLetsRunningEventsGoOn()
+    {
+        var door = new GameObject("Door");
+        var cutscene = NewCutscene(
+            Track(GameObjectTrack, door, MoveEvent(MoveBy, 0.5f, 0f, Vector3.right), MoveEvent(MoveBy, 0.5f, 1f, Vector3.up)),
+            Track(LogicTrack, null, Repeat(While, 0.5f, 0.25f, 3)));
+
+        CutsceneBase.StartCutscene(cutscene, door);
+
+        Assert.True(Play(cutscene, 300));
+        AssertAt(new Vector3(3f, 1f, 0f), door);
+    }
+
+    [Fact]
+    public void HoldingUseSkipsToTheEndOfTheSkipWindowWithTheSkippedEventsEndStates()
+    {
+        BuildInput();
+        var door = new GameObject("Door");
+        var lamp = new GameObject("Lamp");
+        lamp.SetActive(false);
+        var exit = new GameObject("Exit");
+        exit.SetActive(false);
+        var cutscene = NewCutscene(
+            Track(GameObjectTrack, door, MoveEvent(MoveTo, 0.5f, 2f, Vector3.right)),
+            Track(GameObjectTrack, lamp, Event(Enable, 2f, 0f)),
+            Track(LogicTrack, null, Event(Skip, 0f, 3f)),
+            Track(GameObjectTrack, exit, Event(Enable, 3.5f, 0f)));
+        CutsceneBase.StartCutscene(cutscene, door);
+        EngineLoop.Frame();
+
+        float pressed = Time.time;
+        Input.SimulateKey(KeyCode.E, true);
+        Assert.True(RunUntil(cutscene.IsSkipped, 120));
+        Assert.InRange(Time.time - pressed, 1f, 1.1f);
+        AssertAt(Vector3.right, door);
+        Assert.True(lamp.activeSelf);
+        Assert.False(exit.activeSelf);
+
+        Input.SimulateKey(KeyCode.E, false);
+        Assert.True(Play(cutscene, 60));
+        Assert.True(exit.activeSelf);
+    }
+
+    [Fact]
+    public void EventsThatCannotRunAreDroppedAndTheRestPlaysOn()
+    {
+        var door = new GameObject("Door");
+        var lamp = new GameObject("Lamp");
+        lamp.SetActive(false);
+        var cutscene = NewCutscene(
+            Track(GameObjectTrack, door, MoveEvent(MoveTo, 0f, 10f, Vector3.right), Event(99999, 0.2f, 1f)),
+            Track(GameObjectTrack, null, MoveEvent(MoveTo, 0f, 1f, Vector3.right)),
+            Track(GameObjectTrack, lamp, Event(Enable, 0.5f, 0f)));
+        CutsceneBase.StartCutscene(cutscene, door);
+        EngineLoop.Run(30);
+
+        Object.Destroy(door);
+
+        Assert.True(Play(cutscene, 120));
+        Assert.True(lamp.activeSelf);
+    }
+
+    [Fact]
+    public void ACutsceneStoppedByAnotherLeavesItsLaterEventsAndReplaysFromTheStart()
+    {
+        var door = new GameObject("Door");
+        var lamp = new GameObject("Lamp");
+        lamp.SetActive(false);
+        var scene = NewCutscene(
+            Track(GameObjectTrack, door, MoveEvent(MoveTo, 0f, 2f, Vector3.right)),
+            Track(GameObjectTrack, lamp, Event(Enable, 1f, 0f)));
+        var director = NewCutscene(Track(CutsceneTrack, scene.gameObject, Event(StartCutscene, 0f, 0f), Event(StopCutscene, 0.5f, 0f)));
+        CutsceneBase.StartCutscene(director, door);
+
+        Assert.True(Play(director, 60));
+        Assert.True(CutsceneBase.IsCutsceneFinished(scene));
+        float stoppedAt = door.transform.position.x;
+        Assert.InRange(stoppedAt, 0.2f, 0.3f);
+        EngineLoop.Run(90);
+        Assert.Equal(stoppedAt, door.transform.position.x);
+        Assert.False(lamp.activeSelf);
+
+        CutsceneBase.StartCutscene(scene, door);
+        float replayed = Time.time;
+        Assert.True(Play(scene, 180));
+        Assert.InRange(Time.time - replayed, 2f, 2.1f);
+        AssertAt(Vector3.right, door);
+        Assert.True(lamp.activeSelf);
+    }
+
+    [Fact]
+    public void ACutsceneRestartedByItsOwnEventPlaysAgainFromTheStart()
+    {
+        var door = new GameObject("Door");
+        var cutscene = NewCutscene(Track(GameObjectTrack, door, MoveEvent(MoveBy, 0.5f, 0f, Vector3.right)));
+        cutscene.timelines = new[] { cutscene.timelines[0], Track(CutsceneTrack, cutscene.gameObject, Event(StartCutscene, 1f, 0f)) };
+        CutsceneBase.StartCutscene(cutscene, door);
+
+        EngineLoop.Run(200);
+        Assert.True(CutsceneBase.IsCutsceneRunning(cutscene));
+        AssertAt(new Vector3(3f, 0f, 0f), door);
+    }
+
+    [Fact]
+    public void EachCutsceneRunsOnTheClockItAsksFor()
+    {
+        var menu = new GameObject("Menu");
+        var door = new GameObject("Door");
+        var gate = new GameObject("Gate");
+        var unscaled = NewCutscene(Track(GameObjectTrack, menu, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
+        unscaled.timeType = CutsceneTimeline.TimelineTimeType.TimeUnscaledDeltaTime;
+        var scaled = NewCutscene(Track(GameObjectTrack, door, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
+        var fixedStep = NewCutscene(Track(GameObjectTrack, gate, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
+        fixedStep.timeType = CutsceneTimeline.TimelineTimeType.TimeFixedDeltaTime;
+        Time.timeScale = 0f;
+        CutsceneBase.StartCutscene(unscaled, menu);
+        CutsceneBase.StartCutscene(scaled, door);
+        CutsceneBase.StartCutscene(fixedStep, gate);
+
+        Assert.True(Play(unscaled, 60));
+        AssertAt(Vector3.right, menu);
+        AssertAt(Vector3.zero, door);
+        AssertAt(Vector3.zero, gate);
+
+        Time.timeScale = 1f;
+        Assert.True(Play(scaled, 60));
+        Assert.True(Play(fixedStep, 60));
+        AssertAt(Vector3.right, door);
+        AssertAt(Vector3.right, gate);
     }
 }
