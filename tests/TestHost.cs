@@ -23,5 +23,6 @@ public abstract class EngineTest : IDisposable
     public virtual void Dispose()
     {
         EngineLoop.Reset();
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 }
