@@ -65,7 +65,6 @@ public class SteamTests : EngineTest
         Social.Active = null;
         Application.systemLanguage = SystemLanguage.English;
         base.Dispose();
-        Directory.Delete(DataPath, true);
     }
 
     [Fact]
