@@ -93,9 +93,15 @@ public abstract class CutsceneTest : EngineTest
 
     protected static CutsceneTimeline NewCutscene(params CutsceneTimeline.Timeline[] tracks)
     {
+        return NewCutscene(CutsceneTimeline.TimelineTimeType.TimeDeltaTime, tracks);
+    }
+
+    protected static CutsceneTimeline NewCutscene(CutsceneTimeline.TimelineTimeType timeType, params CutsceneTimeline.Timeline[] tracks)
+    {
         var go = new GameObject("Cutscene");
         go.SetActive(false);
         var cutscene = go.AddComponent<CutsceneTimeline>();
+        cutscene.timeType = timeType;
         cutscene.timelines = tracks;
         go.SetActive(true);
         return cutscene;

@@ -147,8 +147,11 @@ public class CutsceneTests : CutsceneTest
     public void ACutsceneRestartedByItsOwnEventPlaysAgainFromTheStart()
     {
         var door = new GameObject("Door");
-        var cutscene = NewCutscene(Track(GameObjectTrack, door, MoveEvent(MoveBy, 0.5f, 0f, Vector3.right)));
-        cutscene.timelines = new[] { cutscene.timelines[0], Track(CutsceneTrack, cutscene.gameObject, Event(StartCutscene, 1f, 0f)) };
+        var go = new GameObject("Cutscene");
+        go.SetActive(false);
+        var cutscene = go.AddComponent<CutsceneTimeline>();
+        cutscene.timelines = new[] { Track(GameObjectTrack, door, MoveEvent(MoveBy, 0.5f, 0f, Vector3.right)), Track(CutsceneTrack, go, Event(StartCutscene, 1f, 0f)) };
+        go.SetActive(true);
         CutsceneBase.StartCutscene(cutscene, door);
 
         EngineLoop.Run(200);
@@ -162,11 +165,9 @@ public class CutsceneTests : CutsceneTest
         var menu = new GameObject("Menu");
         var door = new GameObject("Door");
         var gate = new GameObject("Gate");
-        var unscaled = NewCutscene(Track(GameObjectTrack, menu, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
-        unscaled.timeType = CutsceneTimeline.TimelineTimeType.TimeUnscaledDeltaTime;
+        var unscaled = NewCutscene(CutsceneTimeline.TimelineTimeType.TimeUnscaledDeltaTime, Track(GameObjectTrack, menu, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
         var scaled = NewCutscene(Track(GameObjectTrack, door, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
-        var fixedStep = NewCutscene(Track(GameObjectTrack, gate, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
-        fixedStep.timeType = CutsceneTimeline.TimelineTimeType.TimeFixedDeltaTime;
+        var fixedStep = NewCutscene(CutsceneTimeline.TimelineTimeType.TimeFixedDeltaTime, Track(GameObjectTrack, gate, MoveEvent(MoveTo, 0f, 0.5f, Vector3.right)));
         Time.timeScale = 0f;
         CutsceneBase.StartCutscene(unscaled, menu);
         CutsceneBase.StartCutscene(scaled, door);
