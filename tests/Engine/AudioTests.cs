@@ -28,4 +28,28 @@ public class AudioTests : EngineTest
         Assert.True(skin.GetBlendShapeWeight(jaw) > 50f);
         Assert.Equal(0f, skin.GetBlendShapeWeight(0));
     }
+
+    [Fact]
+    public void SoundPoolPlaysOnIdleSourcesAndFreesThemWhenTheClipEnds()
+    {
+        var clip = AudioClip.Create("woosh", 4800, 1, 48000, false);
+        var sfx = ScriptableObject.CreateInstance<SFXManagerClip>();
+        sfx.Clips = new[] { clip };
+        var go = new GameObject("sfx");
+        go.SetActive(false);
+        var manager = go.AddComponent<SFXManager>();
+        manager.Woosh.ClipAssets = new[] { sfx };
+        manager.Woosh.MaxAvaiableSources = 2;
+        go.SetActive(true);
+        var pool = manager.Woosh.AvaiableSources;
+
+        for (int i = 0; i < 3; i++) SFXManager.PlaySfxAtPosition(SFXManager.SfxType.Woosh, 1, new Vector3(i, 0f, 0f));
+
+        Assert.All(pool, s => Assert.True(s.isPlaying && s.AS.enabled && s.clip == clip));
+        Assert.Equal(new[] { 0f, 1f }, new[] { pool[0].transform.position.x, pool[1].transform.position.x });
+        Assert.True(EngineLoop.RunUntil(() => !pool[0].isPlaying && !pool[0].AS.enabled, 600));
+        SFXManager.PlaySfxAtPosition(SFXManager.SfxType.Woosh, 1, new Vector3(5f, 0f, 0f));
+        Assert.True(pool[0].isPlaying);
+        Assert.Equal(5f, pool[0].transform.position.x);
+    }
 }
