@@ -1,9 +1,71 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests : EngineTest
 {
+    static ButtonsGroup NewMenu(int count, Navigation.Mode navigation)
+    {
+        var menu = new GameObject("menu");
+        menu.SetActive(false);
+        var group = menu.AddComponent<ButtonsGroup>();
+        group.Buttons = new EnchancedButton[count];
+        for (int i = 0; i < count; i++)
+        {
+            var go = new GameObject("button" + i, typeof(RectTransform));
+            go.transform.SetParent(menu.transform, false);
+            group.Buttons[i] = go.AddComponent<EnchancedButton>();
+            group.Buttons[i].ButtonsGrp = group;
+            group.Buttons[i].navigation = new Navigation { mode = navigation };
+        }
+        return group;
+    }
+
+    [Fact]
+    public void ButtonsGroupSelectsItsDefaultAndClicksTheButtonUnderThePointer()
+    {
+        var events = new GameObject("events").AddComponent<EventSystem>();
+        var group = NewMenu(3, Navigation.Mode.Automatic);
+        group.DefaultButton = 1;
+        var clicks = new List<int>();
+        var switches = new List<(int, int)>();
+        group.OnClick.AddListener(clicks.Add);
+        group.OnSwitch.AddListener((from, to) => switches.Add((from, to)));
+        group.gameObject.SetActive(true);
+        EngineLoop.Frame();
+        Assert.Same(group.Buttons[1].gameObject, events.currentSelectedGameObject);
+
+        var pointer = new PointerEventData(events) { button = PointerEventData.InputButton.Left };
+        ExecuteEvents.Execute(group.Buttons[2].gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(group.Buttons[2].gameObject, pointer, ExecuteEvents.pointerClickHandler);
+
+        Assert.Equal(2, group.CurrentId);
+        Assert.Equal(new[] { (1, 2) }, switches);
+        Assert.Equal(new[] { 2 }, clicks);
+    }
+
+    [Fact]
+    public void ButtonsGroupStepsOverButtonsThatCannotBeUsed()
+    {
+        new GameObject("events").AddComponent<EventSystem>();
+        var group = NewMenu(4, Navigation.Mode.None);
+        var clicks = new List<int>();
+        group.OnClick.AddListener(clicks.Add);
+        group.gameObject.SetActive(true);
+        EngineLoop.Frame();
+        group.Buttons[1].interactable = false;
+        group.Buttons[2].gameObject.SetActive(false);
+
+        Assert.False(group.MovePrevious());
+        Assert.True(group.MoveNext());
+        Assert.Equal(3, group.CurrentId);
+        Assert.False(group.MoveNext());
+        group.Press();
+        Assert.Equal(new[] { 3 }, clicks);
+    }
+
     [Fact]
     public void AngleLayoutGroupStacksChildrenDownATiltedLine()
     {
