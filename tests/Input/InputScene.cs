@@ -54,9 +54,30 @@ public abstract class InputTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
-        EngineLoop.RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        Until(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
-        Assert.Empty(faults);
+        Assert.True(faults.Count == 0, string.Join("\n", faults));
+    }
+
+    /// <summary>
+    /// Frames run on past a quit request: a local party signs in through the Steam stand-in, whose
+    /// licence check asks the game to quit.
+    /// </summary>
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    protected static bool Until(System.Func<bool> done, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
     }
 
     static GamePadInputModule.ButtonConfig Pad(string name, params C[] input)
@@ -169,5 +190,50 @@ public abstract class InputTest : EngineTest
         var pad = InputSystem.AddDevice<T>();
         EngineLoop.Frame();
         return pad;
+    }
+
+    /// <summary>
+    /// A hero as its prefab holds it: body, animator, collider and commitment buffer.
+    /// </summary>
+    protected static GamePlayer Hero(GamePlayer.PlayerName name, float z = 0f)
+    {
+        var go = new GameObject(name.ToString());
+        go.SetActive(false);
+        go.transform.position = new Vector3(0f, 0f, z);
+        var hero = go.AddComponent<GamePlayer>();
+        hero.playerName = name;
+        hero.Mood = GameCharacter.PlayerMood.Player;
+        hero.MaxHP = 100f;
+        hero.CheckGround = LayerMask.GetMask("Ground");
+        hero.JumpSpeed = 10f;
+        hero.JumpSpeedMid = 8f;
+        hero.JumpSpeedEnd = 4f;
+        hero.JumpEndGravity = 30f;
+        hero.JumpMin = 0.1f;
+        hero.JumpMax = 0.3f;
+        hero.RigBody = go.AddComponent<Rigidbody>();
+        hero.Anim = go.AddComponent<Animator>();
+        hero.WalkCollider = go.AddComponent<CapsuleCollider>();
+        var body = new GameObject("Body");
+        body.transform.SetParent(go.transform, false);
+        hero.CharacterCollider = body.AddComponent<CapsuleCollider>();
+        hero.BodyCollider = body.AddComponent<BoxCollider>();
+        go.AddComponent<BuffComponent>();
+        go.AddComponent<GamePlayerCommitmentBuffer>();
+        go.SetActive(true);
+        return hero;
+    }
+
+    /// <summary>
+    /// A floor on the ground layer whose top is at height 0.
+    /// </summary>
+    protected static BoxCollider Ground()
+    {
+        var go = new GameObject("Ground");
+        go.layer = LayerMask.NameToLayer("Ground");
+        go.transform.position = new Vector3(0f, -0.5f, 0f);
+        var box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(10f, 1f, 100f);
+        return box;
     }
 }

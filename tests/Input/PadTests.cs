@@ -35,4 +35,27 @@ public class PadTests : InputTest
         EngineLoop.Frame();
         Assert.True(input.ButtonJumpReleased());
     }
+
+    [Fact]
+    public void ANamedVibrationRunsThePlayersPadMotorsUntilItsTimeIsOver()
+    {
+        BuildLevel();
+        var pad = Plug<DualSenseGamepadHID>();
+        var go = new GameObject("Vibrations");
+        go.SetActive(false);
+        JsonUtility.FromJsonOverwrite("{\"configs\":[{\"name\":\"hit\",\"vibration\":{\"time\":0.5,\"pcPs5\":{\"leftMotor\":0.8,\"rightMotor\":0.4}}}]}", go.AddComponent<VibrationConfigManager>());
+        go.SetActive(true);
+
+        VibrationConfigManager.SetVibration("hit", 0);
+        Assert.Equal(0.8f, pad.lowFrequencyMotorSpeed);
+        Assert.Equal(0.4f, pad.highFrequencyMotorSpeed);
+        float start = Time.unscaledTime;
+        Assert.True(Until(() => pad.lowFrequencyMotorSpeed == 0f, 60));
+        Assert.InRange(Time.unscaledTime - start, 0.45f, 0.55f);
+        Assert.Equal(0f, pad.highFrequencyMotorSpeed);
+
+        InputModuleManager.SetGamePadBoolGameParameter(GamePadInputConfig.BoolGameParameter.Vibration, false, 0);
+        VibrationConfigManager.SetVibration("hit", 0);
+        Assert.Equal(0f, pad.lowFrequencyMotorSpeed);
+    }
 }
