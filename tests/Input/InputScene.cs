@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BrataDor.InputControl;
+using BrataDor.Utils;
 using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
@@ -19,10 +20,15 @@ public class XInputControllerWindows : UnityEngine.InputSystem.XInput.XInputCont
 {
 }
 
+public class ArcadeStick : Gamepad
+{
+}
+
 /// <summary>
 /// The input part of a level as its scene holds it: the input modules with their pad and keyboard
-/// layouts, the local party and the game input manager. Pads added by a test are unplugged again
-/// when it ends, because the pad layer keeps them in statics.
+/// layouts, the local party and the game input manager. The pad layer, the game systems and the
+/// save keep statics, so each test starts on an empty save and a fresh MassGameSystems, and
+/// unplugs its pads when it ends.
 /// </summary>
 public abstract class InputTest : EngineTest
 {
@@ -36,6 +42,7 @@ public abstract class InputTest : EngineTest
     protected InputTest()
     {
         Application.logMessageReceived += OnLog;
+        ZalteVio.DeleteAllFromAllTypes();
         _ = MassGameSystems.Instance;
     }
 
@@ -185,11 +192,26 @@ public abstract class InputTest : EngineTest
         EngineLoop.Frame();
     }
 
+    /// <summary>
+    /// Plugs a pad and runs frames until the pad layer has given it a slot.
+    /// </summary>
     protected static T Plug<T>() where T : Gamepad, new()
     {
         var pad = InputSystem.AddDevice<T>();
-        EngineLoop.Frame();
+        Assert.True(Until(() => Slot(pad) > 0, 90));
         return pad;
+    }
+
+    protected static int Slot(Gamepad pad)
+    {
+        for (int id = 1; id <= 8; id++)
+        {
+            if (InputManager.GetJoystickInputDeviceById(id).gamepad == pad)
+            {
+                return id;
+            }
+        }
+        return 0;
     }
 
     /// <summary>

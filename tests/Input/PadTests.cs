@@ -3,6 +3,7 @@ using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using Xunit;
 
 public class PadTests : InputTest
@@ -57,5 +58,45 @@ public class PadTests : InputTest
         InputModuleManager.SetGamePadBoolGameParameter(GamePadInputConfig.BoolGameParameter.Vibration, false, 0);
         VibrationConfigManager.SetVibration("hit", 0);
         Assert.Equal(0f, pad.lowFrequencyMotorSpeed);
+    }
+
+    [Fact]
+    public void APlayersPadColourLightsTheBarAndEndsARunningRumble()
+    {
+        BuildLevel();
+        var pad = Plug<DualSenseGamepadHID>();
+        InputModuleManager.SetVibration(0, new InputDeviceVibrationConfig { time = 2f });
+        Frames(6);
+        Assert.Equal(1f, pad.lowFrequencyMotorSpeed);
+
+        InputModuleManager.SetColor(0, Color.red);
+        Assert.Equal(Color.red, pad.lightBarColor);
+        Frames(2);
+        Assert.Equal(0f, pad.lowFrequencyMotorSpeed);
+    }
+
+    [Fact]
+    public void EachLayoutGetsItsProfileAndAnUnpluggedPadComesBackToItsPlayer()
+    {
+        BuildLevel();
+        var first = Plug<DualSenseGamepadHID>();
+        var second = Plug<XInputControllerWindows>();
+        var third = Plug<ArcadeStick>();
+        Assert.Equal(new[] { 1, 2, 3 }, new[] { InputModuleManager.GetActivePadId(0), InputModuleManager.GetActivePadId(1), InputModuleManager.GetActivePadId(2) });
+        Assert.IsType<XInputControllerInputSystemProfile>(InputManager.GetJoystickInputDeviceById(2).Profile);
+        Assert.Equal(InputModuleType.GamePadXboxOne, InputModuleManager.GetInputModuleType(1));
+        var unknown = Assert.IsType<UnknownInputSystemProfile>(InputManager.GetJoystickInputDeviceById(3).Profile);
+        Assert.Equal("Unknown Device (ArcadeStick)", unknown.Name);
+
+        InputSystem.RemoveDevice(first);
+        Assert.True(Until(() => InputModuleManager.GetActivePadId(0) < 0, 90));
+        Assert.Equal(0, Slot(first));
+        Assert.Equal(2, InputModuleManager.GetActivePadId(1));
+        Assert.Equal(3, InputModuleManager.GetActivePadId(2));
+
+        var back = Plug<DualSenseGamepadHID>();
+        Assert.Equal(1, Slot(back));
+        Assert.True(Until(() => InputModuleManager.GetActivePadId(0) == 1, 2));
+        Assert.Equal(-1, InputModuleManager.GetPlayerNumberForActivePadId(4));
     }
 }

@@ -25,6 +25,7 @@ namespace BrataDor.InputControl
         /// </summary>
         public float vibrationTimer;
         public float vibrationTimerMax;
+        bool vibrating;
         public InputControl[] Controls;
         public readonly Stick LeftStick;
         public readonly Stick RightStick;
@@ -81,7 +82,8 @@ namespace BrataDor.InputControl
         }
 
         /// <summary>
-        /// Samples every control and ends a rumble whose time is over.
+        /// Samples every control and ends a rumble whose time is over, also one whose timer a
+        /// profile cleared (a colour change).
         /// </summary>
         public void Update(float deltaTime)
         {
@@ -93,10 +95,11 @@ namespace BrataDor.InputControl
             if (vibrationTimer > 0f)
             {
                 vibrationTimer -= deltaTime;
-                if (vibrationTimer <= 0f && Profile != null)
-                {
-                    Profile.StopVibration(this);
-                }
+            }
+            if (vibrating && vibrationTimer <= 0f)
+            {
+                vibrating = false;
+                Profile.StopVibration(this);
             }
         }
 
@@ -125,6 +128,7 @@ namespace BrataDor.InputControl
             if (Profile != null)
             {
                 Profile.SetVibration(this, vibrationConfig, strength, time);
+                vibrating = true;
             }
         }
 
