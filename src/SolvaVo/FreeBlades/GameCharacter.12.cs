@@ -721,6 +721,14 @@ namespace SolvaVo.FreeBlades
             return CanStartEvade() && locomotionState != null && locomotionState.StartEvadeStateToPositionWithSpeed(targetPosition, speed);
         }
 
+        /// <summary>
+        /// The player's evade: its locomotion state refuses it while evading or staggered.
+        /// </summary>
+        public bool StartEvade(Vector3 gameMoveVector)
+        {
+            return CanStartEvade() && locomotionState != null && locomotionState.StartEvadeState(gameMoveVector);
+        }
+
         public bool StartLocomotionStateWalk()
         {
             return StartLocomotionStateWalk(0);

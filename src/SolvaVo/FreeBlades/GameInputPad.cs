@@ -162,9 +162,9 @@ namespace SolvaVo.FreeBlades
 				character.StopJumping();
 			}
 
-			if (IsEvadeKeyPressed() && character.CanStartEvade())
+			if (IsEvadeKeyPressed())
 			{
-				character.StartLocomotionStateEvade(GameCharacter.GetGameMoveVector(move));
+				character.StartEvade(GameCharacter.GetGameMoveVector(move));
 			}
 
 			if (buttonGuardHoldCache != previousGuardHold)
