@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
@@ -60,11 +61,82 @@ public class FlowTests : FlowTest
         MainMenuCanvas canvas = FlowScene.MenuCanvas(new Dictionary<string, GameObject> { { "startMenuAsset_", startMenu } });
 
         EngineLoop.Run(3);
-        System.Console.WriteLine("DBG menus=" + MainMenuCanvas.MenuCount() + " quit=" + EngineLoop.QuitRequested + " inst=" + (MainMenuCanvas.Instance != null) + " start=" + (canvas != null));
 
         Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
         Assert.True(MainMenuCanvas.ActiveMenu.gameObject.activeInHierarchy);
         Assert.IsType<SteamOnlineNetworkManager>(OnlineNetworkManager.Instance);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void TitleScreenStartPressOnAPadCreatesTheLocalPartyAndGoesToTheMap()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        Party party = MenuScene();
+        EngineLoop.Run(5);
+        Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
+        Assert.Equal(0, party.GetLocalPlayerCount());
+
+        FlowScene.Press(pad, p => p.buttonSouth);
+        Assert.Equal(1, party.GetLocalPlayerCount());
+        Assert.True(party.members[0].IsControllerTypeLocal());
+        EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu, 200);
+
+        Assert.Equal(1, MainMenuCanvas.MenuCount());
+        Assert.Empty(Exceptions);
+    }
+
+    // The menu scene with its menu prefabs, the title screen up.
+    protected Party MenuScene()
+    {
+        FlowScene.WithoutSteam();
+        FlowScene.Input();
+        Party party = FlowScene.PartyManager();
+        FlowScene.Sounds();
+        FlowScene.Levels();
+        FlowScene.MenuCanvas(new Dictionary<string, GameObject>
+        {
+            { "startMenuAsset_", FlowScene.StartMenuPrefab() },
+            { "matchMenuAsset_", FlowScene.MatchMenuPrefab(FlowScene.MissionDescriptionPrefab()) },
+        });
+        return party;
+    }
+
+    // From the title screen to the map with a start press.
+    protected MatchMenu Map(UnityEngine.InputSystem.Gamepad pad)
+    {
+        EngineLoop.Run(5);
+        FlowScene.Press(pad, p => p.buttonSouth);
+        EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu && MainMenuCanvas.AllowMenuInput, 200);
+        MatchMenu map = MatchMenu.Instance;
+        // The level buttons call the map as the prefab's click events do.
+        foreach (MapCategory.MapCategoryPage page in map.MapCategoryUi.Pages)
+        {
+            page.Buttons.OnClick.AddListener(map.SelectMapLocation);
+        }
+        return map;
+    }
+
+    [Fact]
+    public void MapShowsUnlockedLevelsAndOpensTheMissionBriefingOfTheSelectedOne()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        MenuScene();
+        StoryData.UnlockLevel("Chapter1Level1", true);
+        MatchMenu map = Map(pad);
+
+        MapLevel[] story = map.MapCategoryUi.StoryButtons.Buttons.Select(b => b.GetComponent<MapLevel>()).ToArray();
+        Assert.Equal(new[] { true, true, false }, story.Take(3).Select(l => l.IsActive));
+        Assert.Equal(new[] { true, true, false }, story.Take(3).Select(l => l.gameObject.activeSelf));
+
+        FlowScene.Press(pad, p => p.buttonSouth);
+        EngineLoop.Run(2);
+
+        MissionDescription mission = Assert.IsType<MissionDescription>(MainMenuCanvas.ActiveMenu);
+        Assert.Equal("Chapter0Level1", map.Buttons.CurrentButton.GetComponent<MapLevel>().LevelKey);
+        Assert.True(mission.buttonPlay.activeSelf);
+        Assert.False(mission.buttonContinue.activeSelf);
+        Assert.True(mission.Difficulty.activeSelf);
         Assert.Empty(Exceptions);
     }
 }

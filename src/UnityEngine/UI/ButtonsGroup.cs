@@ -11,6 +11,7 @@ namespace UnityEngine.UI
     /// Keeps exactly one button of Buttons selected, by index in CurrentId, and mirrors it to the
     /// event system.
     /// </summary>
+    [DefaultExecutionOrder(-100)]
     public class ButtonsGroup : MonoBehaviour
     {
         // UI

@@ -275,13 +275,15 @@ namespace UnityEngine
         {
             var list = new List<GameObject>();
             Subtree(go, list, true);
-            foreach (var g in list)
-                foreach (var c in g.m_components.ToArray())
-                {
-                    if (!(c is MonoBehaviour mb) || mb.m_destroyed) continue;
-                    if (nowActive) Wake(mb);
-                    else { UpdateEnabled(mb); Coroutines.StopWhere(co => co.m_owner == mb); }
-                }
+            var mbs = list.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList();
+            // Objects switched on together wake in script execution order, then hierarchy order.
+            if (nowActive) mbs = mbs.OrderBy(mb => Msg(mb.GetType()).Order).ToList();
+            foreach (var mb in mbs)
+            {
+                if (mb.m_destroyed) continue;
+                if (nowActive) Wake(mb);
+                else { UpdateEnabled(mb); Coroutines.StopWhere(co => co.m_owner == mb); }
+            }
         }
 
         internal static void ScheduleDestroy(Object obj, float t) { s_destroyQueue.Add((obj, Time.s_time + t)); }
