@@ -98,6 +98,7 @@ public class FlowTests : FlowTest
         {
             { "startMenuAsset_", FlowScene.StartMenuPrefab() },
             { "matchMenuAsset_", FlowScene.MatchMenuPrefab(FlowScene.MissionDescriptionPrefab()) },
+            { "matchLobbyMenuAsset_", FlowScene.LobbyPrefab() },
         });
         return party;
     }
@@ -137,6 +138,47 @@ public class FlowTests : FlowTest
         Assert.True(mission.buttonPlay.activeSelf);
         Assert.False(mission.buttonContinue.activeSelf);
         Assert.True(mission.Difficulty.activeSelf);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void LobbyTakesASecondPadAndEachPlayerPicksADifferentHero()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad(), pad2 = Pad();
+        Party party = MenuScene();
+        MatchMenu map = Map(pad);
+        FlowScene.Press(pad2, p => p.startButton);
+        Assert.Equal(2, party.GetLocalPlayerCount());
+
+        FlowScene.Press(pad, p => p.buttonSouth);
+        EngineLoop.Run(2);
+        FlowScene.Press(pad, p => p.buttonSouth);
+        EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchLobbyMenu && MainMenuCanvas.AllowMenuInput, 200);
+        MatchLobbyMenu lobby = MatchLobbyMenu.Instance;
+        Assert.Equal(new[] { GamePlayer.PlayerName.Tetsuo, GamePlayer.PlayerName.Aiko }, new[] { party.members[0].playerName, party.members[1].playerName });
+
+        FlowScene.Press(pad, p => p.dpad.left);
+        FlowScene.Press(pad, p => p.buttonSouth);
+        Assert.Equal(GamePlayer.PlayerName.Wilhelm, party.members[0].playerName);
+        Assert.True(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(0));
+        Assert.True(lobby.Fields[(int)GamePlayer.PlayerName.Wilhelm].isSelected);
+        Assert.False(lobby.Timer.activeSelf);
+
+        // The second player cannot take the hero already picked.
+        FlowScene.Press(pad2, p => p.dpad.right);
+        EngineLoop.Run(40);
+        FlowScene.Press(pad2, p => p.dpad.right);
+        FlowScene.Press(pad2, p => p.buttonSouth);
+        Assert.Equal(GamePlayer.PlayerName.Wilhelm, party.members[1].playerName);
+        Assert.False(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(1));
+
+        EngineLoop.Run(40);
+        FlowScene.Press(pad2, p => p.dpad.right);
+        FlowScene.Press(pad2, p => p.buttonSouth);
+        Assert.Equal(GamePlayer.PlayerName.Tetsuo, party.members[1].playerName);
+        Assert.True(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(1));
+        EngineLoop.Run(2);
+        Assert.True(lobby.Timer.activeSelf);
         Assert.Empty(Exceptions);
     }
 }
