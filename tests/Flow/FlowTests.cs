@@ -43,6 +43,8 @@ public abstract class FlowTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
+        // The pad layer keeps devices in statics until a frame sees them go.
+        EngineLoop.RunUntil(() => BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
     }
 }
