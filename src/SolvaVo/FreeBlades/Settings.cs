@@ -36,7 +36,7 @@ namespace SolvaVo.FreeBlades
             public bool Controls_SwapXO;
 
             /// <summary>
-            /// The config's defaults, overwritten by whatever was saved.
+            /// The config's defaults, overwritten by whatever was saved for the options it offers.
             /// </summary>
             public void LoadFromPlayerprefs()
             {
@@ -45,6 +45,13 @@ namespace SolvaVo.FreeBlades
                     field.SetValue(this, ConfigEntry(field.Name, "Value"));
                 }
                 JsonUtility.FromJsonOverwrite(ZalteVio.GetString(SAVE_KEY, ""), this);
+                foreach (FieldInfo field in typeof(SettingsValues).GetFields())
+                {
+                    if (!(bool)ConfigEntry(field.Name, "Avaiable"))
+                    {
+                        field.SetValue(this, ConfigEntry(field.Name, "Value"));
+                    }
+                }
                 Apply();
             }
 
@@ -64,6 +71,7 @@ namespace SolvaVo.FreeBlades
             public void Save()
             {
                 ZalteVio.SetString(SAVE_KEY, JsonUtility.ToJson(this));
+                ZalteVio.Flush();
                 Apply();
             }
 
