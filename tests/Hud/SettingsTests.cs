@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using BrataDor.Utils;
 using SolvaVo.FreeBlades;
-using SolvaVo.Networking;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,17 +19,6 @@ public class SettingsTests : EngineTest
     static SettingsConfig Config(string name)
     {
         return Resources.Load<SettingsConfig>("Settings/" + name);
-    }
-
-    static void LocalParty()
-    {
-        var go = new GameObject("Party");
-        go.SetActive(false);
-        var party = go.AddComponent<Party>();
-        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
-        party.networkParty = go.AddComponent<NetworkParty>();
-        go.AddComponent<MassPartyManager>().party = party;
-        go.SetActive(true);
     }
 
     // A settings page with one toggle row per value, wired as the menu prefab wires it.
@@ -60,7 +48,7 @@ public class SettingsTests : EngineTest
     [Fact]
     public void AValueChangedOnTheSettingsPageIsSavedAndReadBackThroughValues()
     {
-        LocalParty();
+        Level.Party();
         int changes = 0;
         Action changed = () => changes++;
         Settings.RegisterSettingsChanged(changed);
@@ -102,7 +90,7 @@ public class SettingsTests : EngineTest
     [Fact]
     public void TheRowOfAnOptionTheConfigDoesNotOfferIsHidden()
     {
-        LocalParty();
+        Level.Party();
         var page = Page("Gameplay_Blood", "Gameplay_FootstepIk");
 
         Assert.True(page.bindings[0].field.gameObject.activeSelf);

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using SolvaVo.FreeBlades;
+using SolvaVo.Networking;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A test in a level: any exception or error the game logs fails it.
+/// </summary>
+public abstract class LevelTest : EngineTest
+{
+    readonly List<string> faults = new List<string>();
+
+    protected LevelTest()
+    {
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+        {
+            faults.Add(condition + "\n" + stackTrace);
+        }
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        base.Dispose();
+        Assert.True(faults.Count == 0, string.Join("\n", faults));
+    }
+}
+
+/// <summary>
+/// Characters as their prefabs hold them: body, animator, colliders, buffs and, for heroes, the
+/// commitment buffer.
+/// </summary>
+static class Level
+{
+    static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 at) where T : GameCharacter
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.position = at;
+        var character = go.AddComponent<T>();
+        character.Mood = mood;
+        character.MaxHP = 100f;
+        character.CheckGround = LayerMask.GetMask("Ground");
+        character.RigBody = go.AddComponent<Rigidbody>();
+        character.Anim = go.AddComponent<Animator>();
+        character.WalkCollider = go.AddComponent<CapsuleCollider>();
+        var body = new GameObject("Body");
+        body.transform.SetParent(go.transform, false);
+        character.CharacterCollider = body.AddComponent<CapsuleCollider>();
+        character.BodyCollider = body.AddComponent<BoxCollider>();
+        go.AddComponent<BuffComponent>();
+        return character;
+    }
+
+    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 at)
+    {
+        var hero = Character<GamePlayer>(name.ToString(), GameCharacter.PlayerMood.Player, at);
+        hero.playerName = name;
+        hero.gameObject.AddComponent<GamePlayerCommitmentBuffer>();
+        hero.gameObject.SetActive(true);
+        return hero;
+    }
+
+    public static GameEnemy Enemy(Vector3 at)
+    {
+        var enemy = Character<GameEnemy>("Kappa", GameCharacter.PlayerMood.Enemy, at);
+        enemy.gameObject.SetActive(true);
+        return enemy;
+    }
+
+    /// <summary>
+    /// The local party, its first members playing the given heroes on local controllers.
+    /// </summary>
+    public static Party Party(params GamePlayer.PlayerName[] heroes)
+    {
+        var go = new GameObject("Party");
+        go.SetActive(false);
+        var party = go.AddComponent<Party>();
+        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
+        party.networkParty = go.AddComponent<NetworkParty>();
+        go.AddComponent<MassPartyManager>().party = party;
+        go.SetActive(true);
+        for (int i = 0; i < heroes.Length; i++)
+        {
+            party.members[i].controllerType = PartyMember.ControllerType.LOCAL_PLAYER;
+            party.members[i].controllerId = i;
+            party.members[i].playerName = heroes[i];
+        }
+        return party;
+    }
+}
