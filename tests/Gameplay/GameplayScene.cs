@@ -1,0 +1,120 @@
+using BrataDor.Utils;
+using SolvaVo.FreeBlades;
+using SolvaVo.Networking;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.InputSystem;
+
+/// <summary>
+/// A level as the Core_Gameplay scene and its level scenes hold it, built piece by piece on the
+/// input part of a level (party, input modules, game input manager).
+/// </summary>
+public abstract class GameplayTest : InputTest
+{
+    protected Gamepad Pad;
+
+    protected GameplayTest()
+    {
+        ZalteVioInstance.Init();
+        ZalteVio.DeleteAllFromAllTypes();
+    }
+
+    // A menu prefab: its view with the canvas group it fades.
+    protected static GameObject MenuPrefab<T>(string name) where T : StandardMenuView
+    {
+        return FlowScene.Prefab<T>(name, m => m.usePoolManager = false);
+    }
+
+    /// <summary>
+    /// The gameplay canvas started straight into the game HUD, over the level's input part and a
+    /// local party of one on a pad; returns the HUD menu.
+    /// </summary>
+    protected GameHudMenu GameHud(params GameCharacter[] heroes)
+    {
+        FlowScene.WithoutSteam();
+        FlowScene.Levels();
+        BuildLevel(heroes);
+        Pad = Plug<DualSenseGamepadHID>();
+        MassPartyManager.CreateLocalParty(0);
+        FlowScene.Make<MainMenuCanvas>("MainMenuCanvas", c =>
+        {
+            c.startWithGameHud = true;
+            c.MenuPivot = new GameObject("MenuPivot");
+            c.MenuPivot.transform.SetParent(c.transform, false);
+            c.disabledCanvas = FlowScene.Child<RectTransform>(c, "Disabled");
+            c.menuCanvas = new Canvas[6];
+            for (int i = 0; i < c.menuCanvas.Length; i++)
+            {
+                c.menuCanvas[i] = FlowScene.Child<Canvas>(c, "Canvas" + i);
+            }
+        });
+        EngineLoop.Frame();
+        var hud = (GameHudMenu)MainMenuCanvas.ShowMenu(MenuPrefab<GameHudMenu>("GameHudMenu"), null, true);
+        EngineLoop.Run(3);
+        return hud;
+    }
+
+    /// <summary>
+    /// A character as its prefab holds it: body, animator, colliders, buffs and attacks; an enemy
+    /// also has its navigation agent, AI controller and the PlayMaker graph that drives it.
+    /// </summary>
+    protected static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, bool prefab = false) where T : GameCharacter
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        if (prefab)
+        {
+            Object.DontDestroyOnLoad(go);
+        }
+        go.transform.position = position;
+        go.AddComponent<BuffComponent>();
+        if (mood == GameCharacter.PlayerMood.Enemy)
+        {
+            go.AddComponent<NavMeshAgent>();
+            go.AddComponent<PlayMakerFSM>().FsmName = "AI";
+            go.AddComponent<GameEnemyAiController>();
+        }
+        var character = go.AddComponent<T>();
+        character.id = name;
+        character.RigBody = go.AddComponent<Rigidbody>();
+        character.Anim = go.AddComponent<Animator>();
+        character.Agent = go.GetComponent<NavMeshAgent>();
+        var capsule = go.AddComponent<CapsuleCollider>();
+        character.WalkCollider = capsule;
+        character.CharacterCollider = capsule;
+        character.Mood = mood;
+        character.MaxHP = 100f;
+        character.MaxStamina = 100f;
+        character.GuardStamina_Max = 100f;
+        // No ground is simulated, so a landing height above the search distance keeps it standing.
+        character.LandHeight = 2f * GameCharacter.GroundSearchDistance;
+        character.AttacksKonfig = new GameObject(name + " attacks").AddComponent<AttacksConfig>();
+        character.AttacksKonfig.transform.SetParent(go.transform, false);
+        if (!prefab)
+        {
+            go.SetActive(true);
+        }
+        return character;
+    }
+
+    // A weapon of the attacker, as its prefab holds it, that hits for the given damage.
+    protected static WeaponHitbox Weapon(GameCharacter owner, float damage)
+    {
+        var hitbox = new GameObject(owner.name + " weapon").AddComponent<WeaponHitbox>();
+        hitbox.transform.SetParent(owner.transform, false);
+        hitbox.Owner = owner;
+        hitbox.Damage = damage;
+        hitbox.GuardDmg = damage;
+        hitbox.Stagger = 0.5f;
+        hitbox.HitEnemy = true;
+        hitbox.HitFxBloodId = -1;
+        return hitbox;
+    }
+
+    // The physics engine's part: the weapon's trigger touched the target this frame.
+    protected static void Hit(IWeaponHitTarget target, WeaponHitbox weapon)
+    {
+        WeaponHitboxOwnerHitSystem.Register(target, weapon);
+        EngineLoop.Frame();
+    }
+}
