@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BrataDor.InputControl;
+using BrataDor.Utils;
 using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
@@ -19,10 +20,15 @@ public class XInputControllerWindows : UnityEngine.InputSystem.XInput.XInputCont
 {
 }
 
+public class ArcadeStick : Gamepad
+{
+}
+
 /// <summary>
 /// The input part of a level as its scene holds it: the input modules with their pad and keyboard
-/// layouts, the local party and the game input manager. Pads added by a test are unplugged again
-/// when it ends, because the pad layer keeps them in statics.
+/// layouts, the local party and the game input manager. The pad layer, the game systems and the
+/// save keep statics, so each test starts on an empty save and a fresh MassGameSystems, and
+/// unplugs its pads when it ends.
 /// </summary>
 public abstract class InputTest : EngineTest
 {
@@ -36,6 +42,7 @@ public abstract class InputTest : EngineTest
     protected InputTest()
     {
         Application.logMessageReceived += OnLog;
+        ZalteVio.DeleteAllFromAllTypes();
         _ = MassGameSystems.Instance;
     }
 
@@ -54,9 +61,30 @@ public abstract class InputTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
-        EngineLoop.RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        Until(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
-        Assert.Empty(faults);
+        Assert.True(faults.Count == 0, string.Join("\n", faults));
+    }
+
+    /// <summary>
+    /// Frames run on past a quit request: a local party signs in through the Steam stand-in, whose
+    /// licence check asks the game to quit.
+    /// </summary>
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    protected static bool Until(System.Func<bool> done, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
     }
 
     static GamePadInputModule.ButtonConfig Pad(string name, params C[] input)
@@ -164,10 +192,70 @@ public abstract class InputTest : EngineTest
         EngineLoop.Frame();
     }
 
+    /// <summary>
+    /// Plugs a pad and runs frames until the pad layer has given it a slot.
+    /// </summary>
     protected static T Plug<T>() where T : Gamepad, new()
     {
         var pad = InputSystem.AddDevice<T>();
-        EngineLoop.Frame();
+        Assert.True(Until(() => Slot(pad) > 0, 90));
         return pad;
+    }
+
+    protected static int Slot(Gamepad pad)
+    {
+        for (int id = 1; id <= 8; id++)
+        {
+            if (InputManager.GetJoystickInputDeviceById(id).gamepad == pad)
+            {
+                return id;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// A hero as its prefab holds it: body, animator, collider and commitment buffer.
+    /// </summary>
+    protected static GamePlayer Hero(GamePlayer.PlayerName name, float z = 0f)
+    {
+        var go = new GameObject(name.ToString());
+        go.SetActive(false);
+        go.transform.position = new Vector3(0f, 0f, z);
+        var hero = go.AddComponent<GamePlayer>();
+        hero.playerName = name;
+        hero.Mood = GameCharacter.PlayerMood.Player;
+        hero.MaxHP = 100f;
+        hero.CheckGround = LayerMask.GetMask("Ground");
+        hero.JumpSpeed = 10f;
+        hero.JumpSpeedMid = 8f;
+        hero.JumpSpeedEnd = 4f;
+        hero.JumpEndGravity = 30f;
+        hero.JumpMin = 0.1f;
+        hero.JumpMax = 0.3f;
+        hero.RigBody = go.AddComponent<Rigidbody>();
+        hero.Anim = go.AddComponent<Animator>();
+        hero.WalkCollider = go.AddComponent<CapsuleCollider>();
+        var body = new GameObject("Body");
+        body.transform.SetParent(go.transform, false);
+        hero.CharacterCollider = body.AddComponent<CapsuleCollider>();
+        hero.BodyCollider = body.AddComponent<BoxCollider>();
+        go.AddComponent<BuffComponent>();
+        go.AddComponent<GamePlayerCommitmentBuffer>();
+        go.SetActive(true);
+        return hero;
+    }
+
+    /// <summary>
+    /// A floor on the ground layer whose top is at height 0.
+    /// </summary>
+    protected static BoxCollider Ground()
+    {
+        var go = new GameObject("Ground");
+        go.layer = LayerMask.NameToLayer("Ground");
+        go.transform.position = new Vector3(0f, -0.5f, 0f);
+        var box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(10f, 1f, 100f);
+        return box;
     }
 }
