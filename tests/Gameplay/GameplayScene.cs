@@ -1,4 +1,5 @@
 using BrataDor.Utils;
+using SolvaVo.AssetsManager;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
@@ -83,6 +84,9 @@ public abstract class GameplayTest : InputTest
         character.RigBody = go.AddComponent<Rigidbody>();
         character.Anim = go.AddComponent<Animator>();
         character.Agent = go.GetComponent<NavMeshAgent>();
+        character.SkinCuter = FlowScene.Child<SkinCut>(character, "Skin");
+        character.SkinCuter.gameObject.AddComponent<FX.CharacterFxManager>();
+        character.BodyCollider = go.AddComponent<BoxCollider>();
         var capsule = go.AddComponent<CapsuleCollider>();
         character.WalkCollider = capsule;
         character.CharacterCollider = capsule;
@@ -120,5 +124,35 @@ public abstract class GameplayTest : InputTest
     {
         WeaponHitboxOwnerHitSystem.Register(target, weapon);
         EngineLoop.Frame();
+    }
+
+    // The physics engine's part: other's trigger collider starts touching go this frame.
+    protected static void Touch(GameObject go, Collider other)
+    {
+        go.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+        EngineLoop.Frame();
+    }
+
+    // The level's effects manager: no effect set up for any hit, a pickup prefab for each collectable.
+    protected static FXManager Effects()
+    {
+        return FlowScene.Make<FXManager>("FXManager", f =>
+        {
+            f.StandardHitEffect = ScriptableObject.CreateInstance<HitEffect>();
+            FXManager.CollectablesInstances c = f.Collectables;
+            c.ElectrifiedWeapon = Pickup("ElectrifiedWeapon");
+            c.Grenade = Pickup("Grenade");
+            c.Fortify = Pickup("Fortify");
+            c.Haste = Pickup("Haste");
+            c.Overcharge = Pickup("Overcharge");
+            c.HP = Pickup("HP");
+        });
+    }
+
+    static CollectableInstanceConfig Pickup(string name)
+    {
+        var config = ScriptableObject.CreateInstance<CollectableInstanceConfig>();
+        config.asset = new NetworkGameObjectAssetReference { asset = FlowScene.Prefab<Transform>(name) };
+        return config;
     }
 }
