@@ -58,4 +58,45 @@ public class PropTests : GameplayTest
         Touch(hero.gameObject, right.WeaponHitBox.HitBox);
         Assert.Equal(80f, hero.HP);
     }
+
+    [Fact]
+    public void UsingTheSwitchSwingsTheBridgeAcrossAndFreesTheSwitchAgain()
+    {
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        GameHud(hero);
+        var bridge = new GameObject("Bridge");
+        var open = new GameObject("Bridge open");
+        open.transform.position = new Vector3(0f, 0f, 6f);
+        var move = FlowScene.Make<PuzzleSwitchMove>("Bridge winch", m =>
+        {
+            m.moveObject = bridge;
+            m.moveType = PuzzleSwitchMove.MoveType.ONCE;
+            m.moveTransform = new[]
+            {
+                new PuzzleSwitchMove.MoveTransform { transform = new GameObject("Bridge closed").transform, time = 1f },
+                new PuzzleSwitchMove.MoveTransform { transform = open.transform },
+            };
+        });
+        var lever = FlowScene.Make<EAPressTrigger>("Lever", t => t.useAnimation.animationTime = 0.5f);
+        FlowScene.Make<PuzzleSwitch>("Switch", s =>
+        {
+            s.puzzleExternalAction = lever;
+            s.switchTarget = move.gameObject;
+            s.textTarget = lever.transform;
+        });
+        EngineLoop.Frame();
+        lever.Activate();
+        Touch(lever.gameObject, hero.CharacterCollider);
+
+        Pad.buttonEast.SetValue(1f);
+        EngineLoop.Frame();
+        Pad.buttonEast.SetValue(0f);
+        Assert.True(lever.IsOccupant());
+        Assert.True(EngineLoop.RunUntil(() => bridge.transform.position.z > 0f, 60));
+        Assert.False(move.CanUse());
+        Assert.True(EngineLoop.RunUntil(() => move.CanUse(), 90));
+        Assert.Equal(open.transform.position, bridge.transform.position);
+        EngineLoop.Frame();
+        Assert.False(move.Use());
+    }
 }

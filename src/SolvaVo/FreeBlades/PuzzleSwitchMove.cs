@@ -154,10 +154,10 @@ namespace SolvaVo.FreeBlades
 			// mid-move.
 			Vector3 activePosition = activeTransform.position;
 			Quaternion activeRotation = activeTransform.rotation;
+			StartState(State.USING);
 			moverTimer.MoveTo(time, 0f, 1f, delegate
 			{
-				// Only the completion callback returns to IDLE; state is not set to USING in this
-				// method.
+				// Only the completion callback returns to IDLE.
 				StartState(State.IDLE);
 			}, delegate(float progress)
 			{
