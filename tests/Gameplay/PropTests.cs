@@ -1,5 +1,6 @@
 using HutongGames.PlayMaker;
 using SolvaVo.FreeBlades;
+using SolvaVo.FreeBlades.Environment;
 using UnityEngine;
 using Xunit;
 
@@ -98,5 +99,47 @@ public class PropTests : GameplayTest
         Assert.Equal(open.transform.position, bridge.transform.position);
         EngineLoop.Frame();
         Assert.False(move.Use());
+    }
+
+    [Fact]
+    public void TheLiftSpeedsUpDescendsThenHoldsWhileTheShaftScrollsPast()
+    {
+        Transform shaft = null, start = null;
+        Transform[] tiles = new Transform[3];
+        var lift = FlowScene.Make<Lift>("Lift", l =>
+        {
+            l.LiftTransform = FlowScene.Child<Transform>(l, "Cage");
+            l.LiftTransform.position = l.StartPos = new Vector3(0f, 10f, 0f);
+            l.EndPos = -100f;
+            l.MoveSpeed = 2f;
+            l.AccelerationSpeed = 4f;
+            l.LoopBegin = 8f;
+            l.LoopLength = 30f;
+            l.LoopTileOffset = -10f;
+            l.UnloadBegin = 5f;
+            l.MoveClamp = 1000f;
+            l.Chains = FlowScene.Child<Animator>(l, "Chains");
+            l.Enviro = shaft = FlowScene.Child<Transform>(l, "Shaft");
+            l.EnviroBegin = start = FlowScene.Child<Transform>(l, "Shaft top");
+            for (int i = 0; i < tiles.Length; i++)
+            {
+                tiles[i] = new GameObject("Tile" + i).transform;
+                tiles[i].SetParent(shaft, false);
+                tiles[i].localPosition = Vector3.down * (10f * i);
+            }
+            l.EnviroLoops = tiles;
+        });
+
+        EngineLoop.Run(15);
+        Assert.InRange(lift.LiftTransform.position.y, 9.7f, 9.95f);
+        Assert.Equal(0.5f, lift.Chains.GetFloat("AnimSpeed"), 2);
+        Assert.True(EngineLoop.RunUntil(() => shaft.localPosition.y > 31f, 900));
+        Assert.Equal(8f, lift.LiftTransform.position.y);
+        Assert.False(start.gameObject.activeSelf);
+        Assert.Equal(1f, lift.Chains.GetFloat("AnimSpeed"));
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            Assert.Equal(-10f * i - 30f, tiles[i].localPosition.y, 3);
+        }
     }
 }
