@@ -1,3 +1,4 @@
+using BrataDor.Utils;
 using HutongGames.PlayMaker;
 using SolvaVo.FreeBlades;
 using SolvaVo.FreeBlades.Environment;
@@ -141,5 +142,51 @@ public class PropTests : GameplayTest
         {
             Assert.Equal(-10f * i - 30f, tiles[i].localPosition.y, 3);
         }
+    }
+
+    static LANSALIX.Chicken Chicken(ChickenCounter flock, int i)
+    {
+        var chicken = FlowScene.Child<LANSALIX.Chicken>(flock, "Chicken" + i);
+        chicken.Anim = chicken.gameObject.AddComponent<Animator>();
+        chicken.AS = chicken.gameObject.AddComponent<SFX.SFXManagerSource>();
+        FlowScene.Set(chicken.AS, "Source", chicken.gameObject.AddComponent<AudioSource>());
+        chicken.Col = chicken.gameObject.AddComponent<SphereCollider>();
+        chicken.Rigid = chicken.gameObject.AddComponent<Rigidbody>();
+        chicken.IdleAnimations = new[] { "Peck" };
+        return chicken;
+    }
+
+    [Fact]
+    public void CuttingDownTenChickensUnlocksTheHiddenEncounter()
+    {
+        GameHud();
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var chickens = new LANSALIX.Chicken[10];
+        FlowScene.Make<ChickenCounter>("Chickens", flock =>
+        {
+            for (int i = 0; i < chickens.Length; i++)
+            {
+                chickens[i] = Chicken(flock, i);
+            }
+        });
+        var level = new GameObject("Village").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Roam").AddTransition("GATE", "Gate");
+        level.Fsm.AddState("Gate", new FsmStartBassan { Success = FsmEvent.GetFsmEvent("BASSAN"), Failure = FsmEvent.GetFsmEvent("NO BASSAN") })
+            .AddTransition("BASSAN", "Bassan").AddTransition("NO BASSAN", "Roam");
+        level.Fsm.AddState("Bassan");
+        EngineLoop.Frame();
+
+        WeaponHitbox sword = Weapon(hero, 10f);
+        sword.gameObject.tag = "HitCollider";
+        Collider blade = sword.gameObject.AddComponent<BoxCollider>();
+        foreach (LANSALIX.Chicken chicken in chickens)
+        {
+            Touch(chicken.gameObject, blade);
+            Assert.False(chicken.gameObject.activeSelf);
+        }
+        level.SendEvent("GATE");
+        Assert.Equal("Bassan", level.ActiveStateName);
+        Assert.Equal(1f, ZalteVio.GetFloat(AchievementsManager.ACHIEVEMENT_FIND_ENCOUNTER, -1f));
+        Assert.Equal(0, ChickenCounter.GetGlobalCounter());
     }
 }
