@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using BrataDor.Utils;
 using SolvaVo.AssetsManager;
 using SolvaVo.FreeBlades;
@@ -18,7 +21,26 @@ public abstract class GameplayTest : InputTest
     {
         ZalteVioInstance.Init();
         ZalteVio.DeleteAllFromAllTypes();
-        Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.Console.WriteLine("DBGX " + c + "\n" + st); };
+        // The menu stack outlives its canvas in statics; a fresh process starts with none.
+        Fresh(typeof(MainMenuCanvas), "sortedMenuList", new List<CustomMenu>());
+        Fresh(typeof(MainMenuCanvas), "sortedTopMenu", null);
+    }
+
+    static void Fresh(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
+    }
+
+    // Leaving the level takes its menus down, so the next test's canvas starts empty.
+    public override void Dispose()
+    {
+        if (MainMenuCanvas.Instance != null)
+        {
+            MainMenuCanvas.HideAllActiveMenus(null, null, null, true);
+        }
+        // A menu left up paused the game through the time scale statics.
+        TimeScaleManager.Reset();
+        base.Dispose();
     }
 
     // A menu prefab: its view with the canvas group it fades.
@@ -68,7 +90,7 @@ public abstract class GameplayTest : InputTest
         go.SetActive(false);
         if (prefab)
         {
-            Object.DontDestroyOnLoad(go);
+            UnityEngine.Object.DontDestroyOnLoad(go);
         }
         go.transform.position = position;
         go.AddComponent<BuffComponent>();
@@ -119,18 +141,32 @@ public abstract class GameplayTest : InputTest
         return hitbox;
     }
 
-    // The physics engine's part: the weapon's trigger touched the target this frame.
+    // The physics engine's part: the weapon's trigger touched the target, which registers the hit.
     protected static void Hit(IWeaponHitTarget target, WeaponHitbox weapon)
     {
-        WeaponHitboxOwnerHitSystem.Register(target, weapon);
-        EngineLoop.Frame();
+        Contact(() => WeaponHitboxOwnerHitSystem.Register(target, weapon));
     }
 
-    // The physics engine's part: other's trigger collider starts touching go this frame.
+    // The physics engine's part: other's trigger collider starts touching go.
     protected static void Touch(GameObject go, Collider other)
     {
-        go.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
-        EngineLoop.Frame();
+        Contact(() => go.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver));
+    }
+
+    // Trigger callbacks come after a fixed step's scripts; the next fixed step handles them.
+    static void Contact(System.Action callback)
+    {
+        int steps = 0;
+        System.Action step = () =>
+        {
+            if (steps++ == 0)
+            {
+                callback();
+            }
+        };
+        EngineLoop.OnFixedUpdate += step;
+        EngineLoop.RunUntil(() => steps > 1, 10);
+        EngineLoop.OnFixedUpdate -= step;
     }
 
     // The level's effects manager: no effect set up for any hit, a pickup prefab for each collectable.

@@ -1,5 +1,6 @@
 using BrataDor.Utils;
 using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using SolvaVo.FreeBlades;
 using SolvaVo.FreeBlades.Environment;
 using UnityEngine;
@@ -188,5 +189,54 @@ public class PropTests : GameplayTest
         Assert.Equal("Bassan", level.ActiveStateName);
         Assert.Equal(1f, ZalteVio.GetFloat(AchievementsManager.ACHIEVEMENT_FIND_ENCOUNTER, -1f));
         Assert.Equal(0, ChickenCounter.GetGlobalCounter());
+    }
+
+    // An arrow prefab: a body, its ground and hit colliders and the hitbox that deals its damage.
+    static GameObject Arrow()
+    {
+        return FlowScene.Prefab<ArrowProjectile>("Arrow", a =>
+        {
+            a.gameObject.AddComponent<BuffComponent>();
+            a.Rigidbody = a.gameObject.AddComponent<Rigidbody>();
+            a.GroundCollider = a.gameObject.AddComponent<CapsuleCollider>();
+            a.WeaponHitBox = FlowScene.Child<WeaponHitbox>(a, "Tip");
+            a.WeaponHitBox.gameObject.tag = "HitCollider";
+            a.HitCollider = a.WeaponHitBox.HitBox = a.WeaponHitBox.gameObject.AddComponent<BoxCollider>();
+        });
+    }
+
+    [Fact]
+    public void ATrapShootsAnArrowThatSticksInTheHeroItHits()
+    {
+        Effects();
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, 6f));
+        var muzzle = new GameObject("Muzzle");
+        muzzle.transform.position = new Vector3(0f, 1f, 0f);
+        var trap = FlowScene.Make<ProjectileSpawner>("Arrow trap", t =>
+        {
+            t.gameObject.AddComponent<BuffComponent>();
+            t.projectileConfigs = new[] { new AttacksConfig.Projectile { Prefab = Arrow(), Speed = 12f, Damage = 15f, Stagger = 0.5f, DestroyOnTarget = true, HitStopframe = new AttacksConfig.HitStopframeParam() } };
+            var fsm = t.gameObject.AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Armed").AddTransition("SHOOT", "Shoot");
+            fsm.Fsm.AddState("Shoot", new FsmProjectileSpawnerSpawn
+            {
+                ProjectileId = 0, SpawnPosition = muzzle, SpawnDistance = 0.5f,
+                SuccessEvent = FsmEvent.GetFsmEvent("SHOT"), FailedEvent = FsmEvent.GetFsmEvent("JAMMED"),
+            }).AddTransition("SHOT", "Reload").AddTransition("JAMMED", "Armed");
+            fsm.Fsm.AddState("Reload");
+        });
+        EngineLoop.Frame();
+        var graph = trap.GetComponent<PlayMakerFSM>();
+        graph.SendEvent("SHOOT");
+        Assert.Equal("Reload", graph.ActiveStateName);
+        var arrow = Object.FindObjectOfType<ArrowProjectile>();
+        Assert.Equal(new Vector3(0f, 1f, 0.5f), arrow.transform.position);
+        Assert.Equal(new Vector3(0f, 0f, 12f), arrow.GetVelocity());
+
+        EngineLoop.Run(5);
+        Touch(hero.gameObject, arrow.HitCollider);
+        Assert.Equal(85f, hero.HP);
+        Assert.False(arrow.IsActive());
+        Assert.True(EngineLoop.RunUntil(() => !arrow.gameObject.activeSelf, 300));
     }
 }
