@@ -1,0 +1,64 @@
+using BrataDor.Utils;
+using SolvaVo.FreeBlades;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PreloadTests : MiscTest
+{
+    int settingsChanges;
+
+    void SettingsChanged()
+    {
+        settingsChanges++;
+    }
+
+    public override void Dispose()
+    {
+        Settings.UnregisterSettingsChanged(SettingsChanged);
+        Social.Active = null;
+        base.Dispose();
+    }
+
+    static Transform Part(Transform parent, string name)
+    {
+        var part = new GameObject(name).transform;
+        part.SetParent(parent, false);
+        return part;
+    }
+
+    [Fact]
+    public void PreloadReadiesSaveAndSettingsThenQuitsAtTheSteamLicenceCheck()
+    {
+        Application.systemLanguage = SystemLanguage.English;
+        Settings.RegisterSettingsChanged(SettingsChanged);
+        Assert.True(Program.Boot(600));
+        Debug.unityLogger.logEnabled = true;
+        var scene = new GameObject("PreloadMenu");
+        scene.SetActive(false);
+        var preload = scene.AddComponent<PreloadMenu>();
+        preload.Fill = Part(scene.transform, "Fill");
+        preload.GlowPivot = Part(preload.Fill, "GlowPivot");
+        preload.Glow = Part(scene.transform, "Glow");
+        preload.SettingsDefaultConfig = Resources.Load<SettingsConfig>("Settings/SettingsDefaultConfig");
+        preload.SettingsSteamDeck = Resources.Load<SettingsConfig>("Settings/SettingsSteamDeck");
+        preload.nextSceneName = "multiplayer_menu";
+        scene.SetActive(true);
+        Assert.Equal(-723f, preload.Fill.localPosition.x);
+
+        Assert.False(EngineLoop.RunUntil(() => scene == null, 600));
+
+        Assert.True(EngineLoop.QuitRequested);
+        Assert.True(ZalteVio.IsInitialized());
+        // the device language's folder, registered at start-up, names the shipped English texts
+        Assert.Equal("English", MassText.GetDeviceLanguageName());
+        // Steam never came up, so the settings were set up once, from the default (not the Steam Deck) config
+        Assert.Equal(1, settingsChanges);
+        Assert.True(Settings.Values.Video_HeroCloths);
+        Assert.Equal(1, Settings.Values.Video_HeroShadows);
+        // the bar never reached the scene load, and the next scene was never loaded
+        Assert.Equal(-723f, preload.Fill.localPosition.x);
+        Assert.Equal(preload.Glow.position, preload.GlowPivot.position);
+        Assert.Equal(Program.PreloadScene, SceneManager.GetActiveScene().name);
+    }
+}
