@@ -58,6 +58,7 @@ namespace SolvaVo.Ecs
 			// posed this frame.
 			AddLateUpdateComponentSystem(WEAPON_HITBOX_OWNER_HIT_SYSTEM);
 			AddLateUpdateComponentSystem(GAME_CHARACTER_SYSTEM);
+			AddLateUpdateComponentSystem(VISIBILITY_CULLING_SYSTEM);
 			AddLateUpdateComponentSystem(IK_HERO_SYSTEM);
 
 			// OnAwake runs only after every system is registered and placed in its tick lists, so

@@ -1,0 +1,71 @@
+using SolvaVo.Ecs;
+using SolvaVo.VirtualCamera;
+using UnityEngine;
+using Xunit;
+
+public class ViewTests : MiscTest
+{
+    static T SceneObject<T>(string name, Vector3 position, System.Action<T> setup = null) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.position = position;
+        T component = go.AddComponent<T>();
+        setup?.Invoke(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    static Camera GameplayCamera()
+    {
+        return SceneObject<Camera>("Main Camera", Vector3.zero, c =>
+        {
+            c.fieldOfView = 60f;
+            c.gameObject.AddComponent<MassVirtualCameraTarget>();
+        });
+    }
+
+    [Fact]
+    public void TheGameplayCameraFollowsItsVirtualCameraTarget()
+    {
+        Camera camera = GameplayCamera();
+        Transform hero = new GameObject("Hero").transform;
+        SceneObject<TargetVirtualCamera>("FollowCamera", Vector3.zero, v =>
+        {
+            v.transform.rotation = Quaternion.Euler(20f, 90f, 0f);
+            v.target = hero;
+            v.targetOffset = Vector3.up;
+            v.targetDistance = 8f;
+            v.fieldOfView = 40f;
+        });
+
+        hero.position = new Vector3(0f, 0f, 12f);
+        EngineLoop.Frame();
+        Vector3 back = Quaternion.Euler(20f, 90f, 0f) * Vector3.back * 8f;
+        Assert.True(Vector3.Distance(hero.position + Vector3.up + back, camera.transform.position) < 1e-3f);
+        Assert.Equal(40f, camera.fieldOfView, 3);
+
+        hero.position = new Vector3(0f, 2f, -5f);
+        EngineLoop.Frame();
+        Assert.True(Vector3.Distance(hero.position + Vector3.up + back, camera.transform.position) < 1e-3f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(20f, 90f, 0f), camera.transform.rotation) < 0.01f);
+    }
+
+    [Fact]
+    public void CullingSwitchesOffARendererOutsideTheGameplayCameraView()
+    {
+        _ = MassGameSystems.Instance;
+        Camera camera = GameplayCamera();
+        CulledRenderer ahead = SceneObject<CulledRenderer>("Ahead", new Vector3(0f, 0f, 20f), c => c.gameObject.AddComponent<MeshRenderer>());
+        CulledRenderer behind = SceneObject<CulledRenderer>("Behind", new Vector3(0f, 0f, -20f), c => c.gameObject.AddComponent<MeshRenderer>());
+        EngineLoop.Frame();
+
+        Assert.True(ahead.Renderer.enabled);
+        Assert.False(behind.Renderer.enabled);
+
+        camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        EngineLoop.Frame();
+        Assert.False(ahead.Renderer.enabled);
+        Assert.True(behind.Renderer.enabled);
+    }
+}
