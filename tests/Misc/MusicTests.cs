@@ -17,8 +17,8 @@ public class MusicTests : CutsceneTest
         return set;
     }
 
-    [Fact]
-    public void ACutsceneCrossfadesTheLevelThemeIntoTheBossThemeOnTheOtherChannel()
+    // The level's music manager, two channels, playing the level theme on the first.
+    static MusicManager LevelMusic()
     {
         var go = new GameObject("MusicManager");
         go.SetActive(false);
@@ -30,18 +30,30 @@ public class MusicTests : CutsceneTest
             new MusicManager.MusicChannel { Source = go.AddComponent<AudioSource>() },
         };
         go.SetActive(true);
+        MusicManager.PlayAssetStatic(Theme("Level"));
+        return music;
+    }
+
+    static CutsceneTimeline Crossfade(MusicSet to, bool synchronize)
+    {
+        var fade = Event(MusicPlay, 0f, 1f);
+        fade.objectValues = new Object[] { to };
+        fade.boolValues = new[] { false, synchronize };
+        var cutscene = NewCutscene(Track(MusicTrack, null, fade));
+        CutsceneBase.StartCutscene(cutscene, cutscene.gameObject);
+        return cutscene;
+    }
+
+    [Fact]
+    public void ACutsceneCrossfadesTheLevelThemeIntoTheBossThemeOnTheOtherChannel()
+    {
+        MusicManager music = LevelMusic();
         AudioSource level = music.Channels[0].Source, boss = music.Channels[1].Source;
-        MusicSet levelTheme = Theme("Level"), bossTheme = Theme("Boss");
-        MusicManager.PlayAssetStatic(levelTheme);
         EngineLoop.Frame();
         float full = MusicManager.volume * MusicManager.CurrentMusicVolume;
         Assert.Equal(full, level.volume);
 
-        var fade = Event(MusicPlay, 0f, 1f);
-        fade.objectValues = new Object[] { bossTheme };
-        fade.boolValues = new[] { false, false };
-        var cutscene = NewCutscene(Track(MusicTrack, null, fade));
-        CutsceneBase.StartCutscene(cutscene, go);
+        CutsceneTimeline cutscene = Crossfade(Theme("Boss"), false);
         RunUntil(() => Time.time >= 0.5f, 60);
 
         Assert.Equal("Boss", boss.clip.name);
@@ -54,5 +66,20 @@ public class MusicTests : CutsceneTest
         Assert.True(boss.isPlaying);
         Assert.Equal(full, boss.volume);
         Assert.False(music.Crossfade);
+    }
+
+    [Fact]
+    public void ASynchronizedCrossfadeStartsTheNewLayerWhereTheOldOneIs()
+    {
+        MusicManager music = LevelMusic();
+        EngineLoop.Run(120);
+        AudioSource level = music.Channels[0].Source, layer = music.Channels[1].Source;
+        Assert.InRange(level.time, 1.9f, 2.1f);
+
+        Crossfade(Theme("Layer"), true);
+        EngineLoop.Frame();
+
+        Assert.Equal("Layer", layer.clip.name);
+        Assert.Equal(level.time, layer.time, 3);
     }
 }

@@ -76,7 +76,7 @@ namespace UnityEngine
             float pos = basePos + (paused ? 0f : Mathf.Max(0f, Now - baseNow) * pitch);
             float len = source.length;
             if (loop && len > 0f) return pos % len;
-            if (pos >= len) { playing = false; return 0f; }
+            if (pos >= len) { playing = false; basePos = 0f; return 0f; }
             return pos;
         }
 
@@ -96,9 +96,10 @@ namespace UnityEngine
         public void PlayDelayed(float delay)
         {
             if (source == null) return;
+            // a stopped source starts where its time was set; a playing or paused one starts over
+            basePos = playing ? 0f : basePos;
             playing = true;
             paused = false;
-            basePos = 0f;
             baseNow = Now + delay;
         }
         public void Stop() { playing = false; paused = false; basePos = 0f; }
