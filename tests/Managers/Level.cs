@@ -33,8 +33,8 @@ public abstract class LevelTest : EngineTest
 }
 
 /// <summary>
-/// Characters as their prefabs hold them: body, animator, colliders, buffs and, for heroes, the
-/// commitment buffer.
+/// Characters as their prefabs hold them: body, animator, colliders, buffs, HUD anchors and, for
+/// heroes, the commitment buffer.
 /// </summary>
 static class Level
 {
@@ -55,6 +55,11 @@ static class Level
         character.CharacterCollider = body.AddComponent<CapsuleCollider>();
         character.BodyCollider = body.AddComponent<BoxCollider>();
         go.AddComponent<BuffComponent>();
+        character.hudOffsets = new[]
+        {
+            new GameCharacter.HudOffset { offset = new Vector3(0f, 2f, 0f) },
+            new GameCharacter.HudOffset { offset = new Vector3(0f, 2.5f, 0f) },
+        };
         return character;
     }
 
