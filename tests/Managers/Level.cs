@@ -1,11 +1,13 @@
 using System.Collections.Generic;
+using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A test in a level: any exception or error the game logs fails it.
+/// A test in a level, with the game systems that live for the whole run: any exception or error
+/// the game logs fails it.
 /// </summary>
 public abstract class LevelTest : EngineTest
 {
@@ -14,6 +16,7 @@ public abstract class LevelTest : EngineTest
     protected LevelTest()
     {
         Application.logMessageReceived += OnLog;
+        _ = MassGameSystems.Instance;
     }
 
     void OnLog(string condition, string stackTrace, LogType type)
@@ -80,7 +83,8 @@ static class Level
     }
 
     /// <summary>
-    /// The local party, its first members playing the given heroes on local controllers.
+    /// The local party, its first members playing the given heroes on local controllers. It was
+    /// formed in the menus, which stop time; the level's gameplay input runs it again.
     /// </summary>
     public static Party Party(params GamePlayer.PlayerName[] heroes)
     {
@@ -97,6 +101,25 @@ static class Level
             party.members[i].controllerId = i;
             party.members[i].playerName = heroes[i];
         }
+        TimeScaleManager.SetMenuTimeScale(1f);
         return party;
+    }
+
+    /// <summary>
+    /// The level's game input manager over the heroes, with its score tuning: combo tiers from 3
+    /// and 10 hits, 100 style points to a score point, the multiplier up by 0.5 a tier.
+    /// </summary>
+    public static GameInputManager Players(params GameCharacter[] heroes)
+    {
+        var go = new GameObject("GameInputManager");
+        go.SetActive(false);
+        var manager = go.AddComponent<GameInputManager>();
+        manager.controllableCharacters = heroes;
+        manager.gamePlayerScoreConfig = ScriptableObject.CreateInstance<GamePlayerScoreConfig>();
+        JsonUtility.FromJsonOverwrite("{\"comboScore\":[{\"comboCounter\":3,\"multiplier\":2},{\"comboCounter\":10,\"multiplier\":3}],"
+            + "\"fastKillCount\":3,\"fastKillTime\":2}", manager.gamePlayerScoreConfig);
+        manager.personalStyleConfig = ScriptableObject.CreateInstance<PersonalStyleConfig>();
+        go.SetActive(true);
+        return manager;
     }
 }

@@ -163,6 +163,7 @@ namespace UnityEngine
             if (el.ValueKind != JsonValueKind.Object) return existing;
             var obj = existing ?? Serial.Create(t);
             ReadInto(obj, el);
+            Serial.FillNulls(obj);
             return obj;
         }
 
