@@ -75,9 +75,10 @@ static class Level
         return hero;
     }
 
-    public static GameEnemy Enemy(Vector3 at)
+    public static GameEnemy Enemy(Vector3 at, System.Action<GameObject> parts = null)
     {
         var enemy = Character<GameEnemy>("Kappa", GameCharacter.PlayerMood.Enemy, at);
+        parts?.Invoke(enemy.gameObject);
         enemy.gameObject.SetActive(true);
         return enemy;
     }
