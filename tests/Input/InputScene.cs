@@ -32,9 +32,7 @@ public class ArcadeStick : Gamepad
 /// </summary>
 public abstract class InputTest : EngineTest
 {
-    protected InputModuleManager Modules;
     protected GamePadInputModule PadModule;
-    protected KeyboardAndMouseInputModule KeyboardModule;
     protected GameInputManager Game;
 
     readonly List<string> faults = new List<string>();
@@ -97,7 +95,7 @@ public abstract class InputTest : EngineTest
         return new KeyboardAndMouseInputModule.ButtonConfig { name = name, Input = input };
     }
 
-    protected static GamePadInputConfig PadLayout()
+    static GamePadInputConfig PadLayout()
     {
         var config = ScriptableObject.CreateInstance<GamePadInputConfig>();
         config.buttonConfig = new[]
@@ -111,14 +109,17 @@ public abstract class InputTest : EngineTest
             Pad("Switch 1", C.DPadUp, C.None), Pad("Switch 2", C.DPadRight, C.None),
             Pad("Switch 3", C.DPadDown, C.None), Pad("Switch 4", C.DPadLeft, C.None),
         };
+        var faceButtons = new[] { new GamePadInputConfig.MappingInput { begin = C.LeftBumper, end = C.Action4 } };
         config.mappingConfig = new[]
         {
-            new GamePadInputConfig.MappingConfig { name = "Jump", inputs = new[] { new GamePadInputConfig.MappingInput { begin = C.LeftBumper, end = C.Action4 } } },
+            new GamePadInputConfig.MappingConfig { name = "Jump", inputs = faceButtons },
+            new GamePadInputConfig.MappingConfig { name = "Attack1", inputs = faceButtons },
+            new GamePadInputConfig.MappingConfig { name = "Attack2", inputs = faceButtons },
         };
         return config;
     }
 
-    protected static KeyboardAndMouseInputConfig KeyboardLayout()
+    static KeyboardAndMouseInputConfig KeyboardLayout()
     {
         var config = ScriptableObject.CreateInstance<KeyboardAndMouseInputConfig>();
         config.gameConfig.controlType = KeyboardAndMouseInputConfig.KeyboardControlTypes.Default;
@@ -133,7 +134,6 @@ public abstract class InputTest : EngineTest
         config.mappingConfig = new[]
         {
             new KeyboardAndMouseInputConfig.MappingConfig { name = "Jump", inputs = new[] { new KeyboardAndMouseInputConfig.MappingInput { begin = KeyCode.A, end = KeyCode.Z } } },
-            new KeyboardAndMouseInputConfig.MappingConfig { name = "Attack1", inputs = new[] { new KeyboardAndMouseInputConfig.MappingInput { begin = KeyCode.A, end = KeyCode.Z } } },
         };
         return config;
     }
@@ -167,7 +167,7 @@ public abstract class InputTest : EngineTest
         {
             new GamePadInputModule.CustomConfig { name = "default", defaultConfig = padLayout, buttonConfig = buttons },
         };
-        KeyboardModule = go.AddComponent<KeyboardAndMouseInputModule>();
+        var keyboardModule = go.AddComponent<KeyboardAndMouseInputModule>();
         var keyLayout = KeyboardLayout();
         var keys = new KeyboardAndMouseInputModule.ButtonConfig[keyLayout.buttonConfig.Length];
         for (int i = 0; i < keys.Length; i++)
@@ -175,11 +175,11 @@ public abstract class InputTest : EngineTest
             keys[i] = new KeyboardAndMouseInputModule.ButtonConfig();
             keys[i].CopyFrom(keyLayout.buttonConfig[i]);
         }
-        KeyboardModule.customConfigs = new[]
+        keyboardModule.customConfigs = new[]
         {
             new KeyboardAndMouseInputModule.CustomConfig { name = "default", defaultConfig = keyLayout, buttonConfig = keys },
         };
-        Modules = go.AddComponent<InputModuleManager>();
+        go.AddComponent<InputModuleManager>();
         go.SetActive(true);
 
         var gameObject = new GameObject("GameInputManager");
@@ -215,7 +215,8 @@ public abstract class InputTest : EngineTest
     }
 
     /// <summary>
-    /// A hero as its prefab holds it: body, animator, collider and commitment buffer.
+    /// A hero as its prefab holds it: body, animator, walk, character and body colliders, buffs,
+    /// commitment buffer, ground mask and jump tuning.
     /// </summary>
     protected static GamePlayer Hero(GamePlayer.PlayerName name, float z = 0f)
     {
@@ -249,13 +250,12 @@ public abstract class InputTest : EngineTest
     /// <summary>
     /// A floor on the ground layer whose top is at height 0.
     /// </summary>
-    protected static BoxCollider Ground()
+    protected static void Ground()
     {
         var go = new GameObject("Ground");
         go.layer = LayerMask.NameToLayer("Ground");
         go.transform.position = new Vector3(0f, -0.5f, 0f);
         var box = go.AddComponent<BoxCollider>();
         box.size = new Vector3(10f, 1f, 100f);
-        return box;
     }
 }

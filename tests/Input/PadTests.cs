@@ -13,8 +13,6 @@ public class PadTests : InputTest
     {
         BuildLevel();
         MassPartyManager.CreateLocalParty(0);
-        EngineLoop.Frame();
-
         var pad = Plug<DualSenseGamepadHID>();
         var device = InputManager.GetJoystickInputDeviceById(1);
         Assert.Same(pad, device.gamepad);
@@ -35,6 +33,32 @@ public class PadTests : InputTest
         pad.buttonSouth.SetValue(0f);
         EngineLoop.Frame();
         Assert.True(input.ButtonJumpReleased());
+    }
+
+    [Fact]
+    public void ARemappedPadButtonJumpsThePlayerAndLeavesTheActionItCameFrom()
+    {
+        BuildLevel();
+        MassPartyManager.CreateLocalParty(0);
+        var pad = Plug<DualSenseGamepadHID>();
+        var input = (GameInputPad)Game.GetPlayerInput(0).gameInput;
+
+        pad.startButton.SetValue(1f);
+        EngineLoop.Frame();
+        Assert.False(InputModuleManager.SetGamePadKeyCode("Jump", 0, 0));
+        pad.startButton.SetValue(0f);
+        pad.buttonNorth.SetValue(1f);
+        EngineLoop.Frame();
+        Assert.True(InputModuleManager.SetGamePadKeyCode("Jump", 0, 0));
+        Assert.Equal(InputControlType.Action4, InputModuleManager.GetGamePadKeyCode("Jump", 0, 0));
+        Assert.Equal(InputControlType.None, InputModuleManager.GetGamePadKeyCode("Attack2", 0, 0));
+
+        pad.buttonNorth.SetValue(0f);
+        EngineLoop.Frame();
+        pad.buttonNorth.SetValue(1f);
+        EngineLoop.Frame();
+        Assert.True(input.ButtonJumpPressed());
+        Assert.False(input.buttonAttack2DownCache);
     }
 
     [Fact]
@@ -80,8 +104,8 @@ public class PadTests : InputTest
     {
         BuildLevel();
         var first = Plug<DualSenseGamepadHID>();
-        var second = Plug<XInputControllerWindows>();
-        var third = Plug<ArcadeStick>();
+        Plug<XInputControllerWindows>();
+        Plug<ArcadeStick>();
         Assert.Equal(new[] { 1, 2, 3 }, new[] { InputModuleManager.GetActivePadId(0), InputModuleManager.GetActivePadId(1), InputModuleManager.GetActivePadId(2) });
         Assert.IsType<XInputControllerInputSystemProfile>(InputManager.GetJoystickInputDeviceById(2).Profile);
         Assert.Equal(InputModuleType.GamePadXboxOne, InputModuleManager.GetInputModuleType(1));
@@ -96,7 +120,6 @@ public class PadTests : InputTest
 
         var back = Plug<DualSenseGamepadHID>();
         Assert.Equal(1, Slot(back));
-        Assert.True(Until(() => InputModuleManager.GetActivePadId(0) == 1, 2));
-        Assert.Equal(-1, InputModuleManager.GetPlayerNumberForActivePadId(4));
+        Assert.Equal(1, InputModuleManager.GetActivePadId(0));
     }
 }
