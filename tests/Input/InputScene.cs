@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BrataDor.InputControl;
 using BrataDor.Utils;
-using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
@@ -26,9 +25,8 @@ public class ArcadeStick : Gamepad
 
 /// <summary>
 /// The input part of a level as its scene holds it: the input modules with their pad and keyboard
-/// layouts, the local party and the game input manager. The pad layer, the game systems and the
-/// save keep statics, so each test starts on an empty save and a fresh MassGameSystems, and
-/// unplugs its pads when it ends.
+/// layouts, the local party and the game input manager. The pad layer and the save keep statics,
+/// so each test starts on an empty save and unplugs its pads when it ends.
 /// </summary>
 public abstract class InputTest : EngineTest
 {
@@ -41,7 +39,6 @@ public abstract class InputTest : EngineTest
     {
         Application.logMessageReceived += OnLog;
         ZalteVio.DeleteAllFromAllTypes();
-        _ = MassGameSystems.Instance;
     }
 
     void OnLog(string condition, string stackTrace, LogType type)

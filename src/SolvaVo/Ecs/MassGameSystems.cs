@@ -145,6 +145,7 @@ namespace SolvaVo.Ecs
 
 		void OnDestroy()
 		{
+			initialized = false;
 			foreach (MassComponentSystem massComponentSystem in componentSystems)
 			{
 				if (massComponentSystem != null)
@@ -158,7 +159,7 @@ namespace SolvaVo.Ecs
 
 		/// <summary>
 		/// Only sets a flag; touching Instance is what makes the singleton exist, and repeat calls
-		/// do nothing.
+		/// do nothing until it is destroyed.
 		/// </summary>
 		public static void Initialize()
 		{

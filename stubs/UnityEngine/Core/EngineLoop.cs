@@ -36,8 +36,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var s in SceneManager.AllScenes().ToArray())
-                foreach (var root in s.roots.ToArray()) DestroyNow(root);
+            DestroyRoots(SceneManager.AllScenes().SelectMany(s => s.roots).ToArray());
             foreach (var so in s_assets.ToArray()) DestroyNow(so);
             s_behaviours.Clear();
             s_pendingStart.Clear();
@@ -335,6 +334,16 @@ namespace UnityEngine
                     obj.m_destroyed = true;
                     break;
             }
+        }
+
+        // Closing scenes disable every behaviour in them before any is destroyed, as Unity does.
+        internal static void DestroyRoots(GameObject[] roots)
+        {
+            var list = new List<GameObject>();
+            foreach (var root in roots) Subtree(root, list, false);
+            foreach (var mb in list.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList())
+                if (mb.m_on && !mb.m_dying) { mb.m_on = false; Call(Msg(mb.GetType()).OnDisable, mb); }
+            foreach (var root in roots) DestroyNow(root);
         }
 
         static void Forget(MonoBehaviour mb)

@@ -215,7 +215,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!s_all.ContainsKey(s.handle)) return;
             s.loaded = false;
-            foreach (var root in s.roots.ToArray()) EngineLoop.DestroyNow(root);
+            EngineLoop.DestroyRoots(s.roots.ToArray());
             s_loaded.Remove(s);
             if (s_active == s)
             {
