@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using BrataDor.InputControl;
+using SolvaVo.Ecs;
+using SolvaVo.FreeBlades;
+using SolvaVo.FreeBlades.UI;
+using SolvaVo.Networking;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// The row layout of the subtitle prefab (a uGUI layout group that src does not name).
+public class SubtitleRowLayout : LayoutGroup
+{
+    public override void CalculateLayoutInputVertical()
+    {
+    }
+
+    public override void SetLayoutHorizontal()
+    {
+    }
+
+    public override void SetLayoutVertical()
+    {
+    }
+}
+
+/// <summary>
+/// A level's cutscene part as its scene holds it: the game systems, cutscene timelines whose tracks
+/// hold serialized events, and the subtitle UI. A fault logged by the frame loop fails the test.
+/// </summary>
+public abstract class CutsceneTest : EngineTest
+{
+    public const int GameObjectTrack = 60, SubtitlesTrack = 30, LogicTrack = 100, CutsceneTrack = 110;
+    public const int MoveTo = 110, MoveBy = 140, Enable = 120, Subtitle = 0x32, Loop = 180, While = 450, Skip = 0x154;
+    public const int StartCutscene = 190, StopCutscene = 200;
+
+    readonly List<string> faults = new List<string>();
+
+    protected CutsceneTest()
+    {
+        Debug.unityLogger.logEnabled = true;
+        Application.logMessageReceived += OnLog;
+        _ = MassGameSystems.Instance;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+        {
+            faults.Add(condition);
+        }
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        base.Dispose();
+        Assert.Empty(faults);
+    }
+
+    protected static CutsceneTimeline.TimelineEvent Event(int factoryId, float start, float length)
+    {
+        return new CutsceneTimeline.TimelineEvent { factoryId = factoryId, start = start, length = length };
+    }
+
+    protected static CutsceneTimeline.TimelineEvent MoveEvent(int factoryId, float start, float length, Vector3 position)
+    {
+        var move = Event(factoryId, start, length);
+        move.vectorValues = new[] { position };
+        move.intValues = new[] { 0 };
+        return move;
+    }
+
+    protected static CutsceneTimeline.TimelineEvent Repeat(int factoryId, float start, float length, int count)
+    {
+        var repeat = Event(factoryId, start, length);
+        repeat.intValues = new[] { count };
+        return repeat;
+    }
+
+    protected static void AssertAt(Vector3 expected, GameObject go)
+    {
+        Assert.True(Vector3.Distance(expected, go.transform.position) < 1e-4f, go.name + " is at " + go.transform.position);
+    }
+
+    protected static CutsceneTimeline.Timeline Track(int factoryId, GameObject gameObject, params CutsceneTimeline.TimelineEvent[] events)
+    {
+        return new CutsceneTimeline.Timeline { factoryId = factoryId, gameObject = gameObject, timelineEvents = events };
+    }
+
+    protected static CutsceneTimeline NewCutscene(params CutsceneTimeline.Timeline[] tracks)
+    {
+        return NewCutscene(CutsceneTimeline.TimelineTimeType.TimeDeltaTime, tracks);
+    }
+
+    protected static CutsceneTimeline NewCutscene(CutsceneTimeline.TimelineTimeType timeType, params CutsceneTimeline.Timeline[] tracks)
+    {
+        var go = new GameObject("Cutscene");
+        go.SetActive(false);
+        var cutscene = go.AddComponent<CutsceneTimeline>();
+        cutscene.timeType = timeType;
+        cutscene.timelines = tracks;
+        go.SetActive(true);
+        return cutscene;
+    }
+
+    /// <summary>
+    /// Frames until done. Unlike EngineLoop.RunUntil it goes on after a quit request: the text packs
+    /// start MassPack, whose Steam licence check asks the game to quit.
+    /// </summary>
+    protected static bool RunUntil(Func<bool> done, int maxFrames)
+    {
+        for (int n = 0; n < maxFrames && !done(); n++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
+    }
+
+    protected static bool Play(CutsceneTimeline cutscene, int maxFrames)
+    {
+        return RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), maxFrames);
+    }
+
+    /// <summary>
+    /// The level's input: the local party, the input modules with "Use" on E (pad: Action2) and the
+    /// game input manager, whose skip hold time is 1 s. A key press makes the keyboard the active
+    /// device, as a player at the keyboard has.
+    /// </summary>
+    protected static void BuildInput()
+    {
+        var partyObject = new GameObject("Party");
+        partyObject.SetActive(false);
+        var party = partyObject.AddComponent<Party>();
+        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
+        party.networkParty = partyObject.AddComponent<NetworkParty>();
+        partyObject.AddComponent<MassPartyManager>().party = party;
+        partyObject.SetActive(true);
+
+        var go = new GameObject("InputModules");
+        go.SetActive(false);
+        go.AddComponent<EventSystem>();
+        var padLayout = ScriptableObject.CreateInstance<GamePadInputConfig>();
+        padLayout.buttonConfig = new[] { new GamePadInputModule.ButtonConfig { name = "Use", Input = new[] { InputControlType.Action2 } } };
+        var padUse = new GamePadInputModule.ButtonConfig();
+        padUse.OnValidate(padLayout.buttonConfig[0]);
+        go.AddComponent<GamePadInputModule>().customConfigs = new[]
+        {
+            new GamePadInputModule.CustomConfig { name = "default", defaultConfig = padLayout, buttonConfig = new[] { padUse } },
+        };
+        var keyLayout = ScriptableObject.CreateInstance<KeyboardAndMouseInputConfig>();
+        keyLayout.buttonConfig = new[] { new KeyboardAndMouseInputModule.ButtonConfig { name = "Use", Input = new[] { KeyCode.E } } };
+        var keyUse = new KeyboardAndMouseInputModule.ButtonConfig();
+        keyUse.CopyFrom(keyLayout.buttonConfig[0]);
+        go.AddComponent<KeyboardAndMouseInputModule>().customConfigs = new[]
+        {
+            new KeyboardAndMouseInputModule.CustomConfig { name = "default", defaultConfig = keyLayout, buttonConfig = new[] { keyUse } },
+        };
+        go.AddComponent<InputModuleManager>();
+        go.SetActive(true);
+
+        var manager = new GameObject("GameInputManager");
+        manager.SetActive(false);
+        manager.AddComponent<GameInputManager>();
+        manager.SetActive(true);
+        Input.SimulateKey(KeyCode.Q, true);
+        EngineLoop.Frame();
+        Input.SimulateKey(KeyCode.Q, false);
+        EngineLoop.Frame();
+    }
+
+    /// <summary>
+    /// The in-game subtitle canvas: SubtitlesText over a one-slot UiSubtitles, and the UiManager
+    /// that ticks it. Returns the slot's text.
+    /// </summary>
+    protected static TextMeshProUGUI BuildSubtitles()
+    {
+        var canvas = new GameObject("HudCanvas");
+        canvas.SetActive(false);
+        canvas.AddComponent<UiManager>();
+        var subs = new GameObject("Subtitles", typeof(RectTransform));
+        subs.transform.SetParent(canvas.transform);
+        var row = new GameObject("Row", typeof(RectTransform));
+        row.transform.SetParent(subs.transform);
+        var label = new GameObject("Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+        label.transform.SetParent(row.transform);
+        var avatar = new GameObject("Avatar", typeof(RectTransform)).AddComponent<Image>();
+        avatar.transform.SetParent(row.transform);
+        var icon = new GameObject("AudioIcon");
+        icon.transform.SetParent(row.transform);
+        var slot = new UiSubtitles.TextElement
+        {
+            text = new TextMeshProWithOutline { text = label },
+            Avatar = avatar,
+            AudioIcon = icon,
+            lg = row.AddComponent<SubtitleRowLayout>(),
+            csf = row.AddComponent<ContentSizeFitter>(),
+            Bg = (RectTransform)row.transform,
+            cv = canvas.AddComponent<Canvas>(),
+        };
+        var ui = subs.AddComponent<UiSubtitles>();
+        ui.texts = new[] { slot };
+        var subtitles = canvas.AddComponent<SubtitlesText>();
+        subtitles.Subs = ui;
+        canvas.SetActive(true);
+        return label;
+    }
+}
