@@ -1,13 +1,11 @@
 using System.Collections.Generic;
-using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A test in a level, with the game systems that live for the whole run: any exception or error
-/// the game logs fails it.
+/// A test in a level: any exception or error the game logs fails it.
 /// </summary>
 public abstract class LevelTest : EngineTest
 {
@@ -16,7 +14,6 @@ public abstract class LevelTest : EngineTest
     protected LevelTest()
     {
         Application.logMessageReceived += OnLog;
-        _ = MassGameSystems.Instance;
     }
 
     void OnLog(string condition, string stackTrace, LogType type)
