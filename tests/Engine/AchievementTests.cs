@@ -1,7 +1,5 @@
 using BrataDor.Utils;
 using SolvaVo.FreeBlades;
-using SolvaVo.Networking;
-using UnityEngine;
 using Xunit;
 
 public class AchievementTests : EngineTest
@@ -9,13 +7,7 @@ public class AchievementTests : EngineTest
     public AchievementTests()
     {
         ZalteVio.DeleteAllFromAllTypes();
-        var go = new GameObject("party");
-        go.SetActive(false);
-        var party = go.AddComponent<Party>();
-        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
-        party.networkParty = go.AddComponent<NetworkParty>();
-        go.AddComponent<MassPartyManager>().party = party;
-        go.SetActive(true);
+        SceneParts.Party();
         AchievementsManager.ResetAllAchievements();
     }
 

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using BrataDor.Utils;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
+using SolvaVo.FreeBlades;
 using UnityEngine;
 using Xunit;
 
@@ -43,5 +45,90 @@ public class PlayMakerTests : EngineTest
         ai.Weight1 = ai.Weight2 = ai.Weight3 = 0;
         fsm.SetState("Decide");
         Assert.Equal("Attack", fsm.ActiveStateName);
+    }
+
+    static FsmSetQuestProgress SetQuest(string quest, FsmSetQuestProgress.QuestProgress progress)
+    {
+        return new FsmSetQuestProgress { questName = quest, questProgress = progress, synchronization = SynchronizationType.FromServerOnly };
+    }
+
+    [Fact]
+    public void QuestFinishedByOneMachineReleasesTheOneWaitingForIt()
+    {
+        var gate = NewFsm("gate");
+        gate.Fsm.AddState("Closed", new FsmWaitForQuestFinish { questName = "bridge", IsQuestFinishedEvent = FsmEvent.GetFsmEvent("OPEN") })
+            .AddTransition("OPEN", "Open");
+        gate.Fsm.AddState("Open");
+        var quest = NewFsm("quest");
+        quest.Fsm.AddState("Run", SetQuest("bridge", FsmSetQuestProgress.QuestProgress.Running));
+        quest.Fsm.AddState("Done", SetQuest("bridge", FsmSetQuestProgress.QuestProgress.Finished));
+        quest.Fsm.GetState("Run").AddTransition("LEVER", "Done");
+        quest.gameObject.SetActive(true);
+        gate.gameObject.SetActive(true);
+
+        EngineLoop.Run(5);
+        Assert.True(QuestManager.IsQuestRunning("bridge"));
+        Assert.Equal("Closed", gate.ActiveStateName);
+
+        quest.SendEvent("LEVER");
+        EngineLoop.Frame();
+        Assert.True(QuestManager.IsQuestFinished("bridge"));
+        Assert.Equal("Open", gate.ActiveStateName);
+    }
+
+    static LevelFlowConfig.LevelConfig Part(string quest)
+    {
+        var set = ScriptableObject.CreateInstance<SceneSet>();
+        set.flowName = quest;
+        set.questName = quest;
+        return new LevelFlowConfig.LevelConfig { sceneSet = set };
+    }
+
+    [Fact]
+    public void StoryCheckpointBringsBackTheQuestsFinishedBeforeIt()
+    {
+        ZalteVio.DeleteAllFromAllTypes();
+        SceneParts.Party();
+        var flow = ScriptableObject.CreateInstance<LevelFlowConfig>();
+        flow.levelConfig = new[] { Part("gate"), Part("bridge"), Part("tower") };
+        var story = ScriptableObject.CreateInstance<StoryModeConfig>();
+        story.levelConfig = new[] { new StoryModeConfig.StoryLevelConfig
+        {
+            id = "Chapter1Level1", LevelFlow = flow,
+            Description = ScriptableObject.CreateInstance<LevelDescriptionConfig>(),
+            levelScoreboardConfig = ScriptableObject.CreateInstance<LevelScoreboardConfig>(),
+        } };
+        var configs = new GameObject("configs");
+        configs.SetActive(false);
+        var manager = configs.AddComponent<GameConfigManager>();
+        manager.storyModeConfig = story;
+        manager.loreModeConfig = ScriptableObject.CreateInstance<LoreModeConfig>();
+        manager.challengeModeConfig = ScriptableObject.CreateInstance<ChallengeModeConfig>();
+        manager.survivalModeConfig = ScriptableObject.CreateInstance<SurvivalModeConfig>();
+        manager.timeAttackModeConfig = ScriptableObject.CreateInstance<TimeAttackModeConfig>();
+        configs.SetActive(true);
+        StoryData.UnlockLevel("Chapter1Level1", true);
+        GameConfig.SetActiveGameMode(GameMode.Story);
+        StoryData.SetStoryLevel("Chapter1Level1");
+
+        var level = NewFsm("level");
+        level.Fsm.AddState("Play").AddTransition("CHECKPOINT", "Save").AddTransition("DIED", "Load");
+        level.Fsm.AddState("Save", new FsmSaveGameStoryCheckpoint()).AddTransition("FINISHED", "Play");
+        level.Fsm.AddState("Load", new FsmLoadGameStoryCheckpoint()).AddTransition("FINISHED", "Play");
+        level.gameObject.SetActive(true);
+        EngineLoop.Frame();
+
+        QuestManager.SetQuestProgress("gate", QuestManager.QUEST_FINISHED);
+        QuestManager.SetQuestProgress("bridge", QuestManager.QUEST_FINISHED);
+        level.SendEvent("CHECKPOINT");
+        QuestManager.SetQuestProgress("tower", QuestManager.QUEST_RUNNING);
+        QuestManager.SetQuestProgress("bridge", QuestManager.QUEST_RESTARTING);
+        level.SendEvent("DIED");
+
+        Assert.Equal("Play", level.ActiveStateName);
+        Assert.True(QuestManager.IsQuestFinished("gate"));
+        Assert.True(QuestManager.IsQuestFinished("bridge"));
+        Assert.True(QuestManager.IsQuestNotStarted("tower"));
+        Assert.Contains("\"lastQuestFinished\":\"bridge\"", ZalteVio.GetCloudString(StoryData.CHECKPOINT_DATA_SAVE_NAME, ""));
     }
 }
