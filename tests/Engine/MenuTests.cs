@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
+using BrataDor.InputControl;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
@@ -94,6 +96,45 @@ public class MenuTests : EngineTest
             float down = items[0].anchoredPosition.y - items[i].anchoredPosition.y;
             Assert.Equal(60f * i, down, 3);
             Assert.Equal(down * tan, items[i].anchoredPosition.x - items[0].anchoredPosition.x, 3);
+        }
+    }
+
+    [Fact]
+    public void PadButtonSubmitsTheSelectedButton()
+    {
+        var root = new GameObject("events");
+        root.SetActive(false);
+        var events = root.AddComponent<EventSystem>();
+        var module = root.AddComponent<GamePadInputModule>();
+        module.customConfigs = new[] { new GamePadInputModule.CustomConfig { buttonConfig = new[]
+        {
+            new GamePadInputModule.ButtonConfig { name = "Submit", Input = new[] { InputControlType.Action1 } },
+            new GamePadInputModule.ButtonConfig { name = "Cancel", Input = new[] { InputControlType.Action2 } },
+        } } };
+        root.AddComponent<KeyboardAndMouseInputModule>().customConfigs = new[] { new KeyboardAndMouseInputModule.CustomConfig() };
+        root.AddComponent<InputModuleManager>();
+        SceneParts.Party();
+        var button = new GameObject("play", typeof(RectTransform)).AddComponent<EnchancedButton>();
+        int clicks = 0;
+        button.onClick.AddListener(() => clicks++);
+        events.firstSelectedGameObject = button.gameObject;
+        root.SetActive(true);
+        var pad = UnityEngine.InputSystem.InputSystem.AddDevice<Gamepad>();
+        try
+        {
+            EngineLoop.Run(3);
+            Assert.Equal(0, clicks);
+
+            pad.buttonSouth.SetValue(1f);
+            EngineLoop.Run(3);
+
+            Assert.Same(module, events.currentInputModule);
+            Assert.Same(button.gameObject, events.currentSelectedGameObject);
+            Assert.Equal(1, clicks);
+        }
+        finally
+        {
+            UnityEngine.InputSystem.InputSystem.RemoveDevice(pad);
         }
     }
 }
