@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using BrataDor.Utils;
 using UnityEngine;
@@ -5,6 +6,8 @@ using Xunit;
 
 public class SaveTests : EngineTest
 {
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
     public SaveTests()
     {
         ZalteVioInstance.Init();
@@ -12,15 +15,23 @@ public class SaveTests : EngineTest
         File.Delete(SaveFolder.SaveFile);
     }
 
+    public override void Dispose()
+    {
+        CultureInfo.CurrentCulture = culture;
+        base.Dispose();
+    }
+
     [Fact]
     public void ValuesFlushedAtFrameEndComeBackFromTheEncryptedFile()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         ZalteVio.SetInt("level", 7);
         ZalteVio.SetFloat("volume", 0.25f);
         ZalteVio.SetBool("tutorial", true);
         ZalteVio.SetLong("played", 1L << 40);
         ZalteVio.SetString("hero;name : x", "a : b ; c\\d");
         ZalteVio.SetCloudInt("stars", 3);
+        ZalteVio.SetCloudFloat("best", 1.5f);
         ZalteVio.Flush();
         Assert.False(File.Exists(SaveFolder.SaveFile));
 
@@ -36,5 +47,6 @@ public class SaveTests : EngineTest
         Assert.Equal(1L << 40, ZalteVio.GetLong("played", 0L));
         Assert.Equal("a : b ; c\\d", ZalteVio.GetString("hero;name : x", ""));
         Assert.Equal(3, ZalteVio.GetCloudInt("stars", 0));
+        Assert.Equal(1.5f, ZalteVio.GetCloudFloat("best", 0f));
     }
 }

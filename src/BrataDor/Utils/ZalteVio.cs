@@ -1047,7 +1047,7 @@ namespace BrataDor.Utils
 					output.Append(PARAMETERS_SEPERATOR_SPACED);
 				output.Append(EscapeNonSeperators(floatEnumerator.Key.ToString(), seperators, seperatorsToReplace));
 				output.Append(KEY_VALUE_SEPERATOR_SPACED);
-				output.Append(EscapeNonSeperators(floatEnumerator.Value.ToString(), seperators, seperatorsToReplace));
+				output.Append(EscapeNonSeperators(((float)floatEnumerator.Value).ToString(CultureInfo.InvariantCulture), seperators, seperatorsToReplace));
 				output.Append(KEY_VALUE_SEPERATOR_SPACED);
 				output.Append(GetTypeString(floatEnumerator.Value.GetType()));
 				firstLine = false;
@@ -1115,7 +1115,7 @@ namespace BrataDor.Utils
 					output.Append(PARAMETERS_SEPERATOR_SPACED);
 				output.Append(EscapeNonSeperators(floatEnumerator.Key.ToString(), seperators, seperatorsToReplace));
 				output.Append(KEY_VALUE_SEPERATOR_SPACED);
-				output.Append(EscapeNonSeperators(floatEnumerator.Value.ToString(), seperators, seperatorsToReplace));
+				output.Append(EscapeNonSeperators(((float)floatEnumerator.Value).ToString(CultureInfo.InvariantCulture), seperators, seperatorsToReplace));
 				output.Append(KEY_VALUE_SEPERATOR_SPACED);
 				output.Append(GetTypeString(floatEnumerator.Value.GetType()));
 				firstLine = false;
@@ -1182,7 +1182,7 @@ namespace BrataDor.Utils
 					output.Append(PARAMETERS_SEPERATOR_SPACED);
 				output.Append(EscapeNonSeperators(floatEnumerator.Key.ToString(), seperators, seperatorsToReplace));
 				output.Append(KEY_VALUE_SEPERATOR_SPACED);
-				output.Append(EscapeNonSeperators(floatEnumerator.Value.ToString(), seperators, seperatorsToReplace));
+				output.Append(EscapeNonSeperators(((float)floatEnumerator.Value).ToString(CultureInfo.InvariantCulture), seperators, seperatorsToReplace));
 				output.Append(KEY_VALUE_SEPERATOR_SPACED);
 				output.Append(GetTypeString(floatEnumerator.Value.GetType()));
 				firstLine = false;
