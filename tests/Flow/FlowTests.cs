@@ -19,6 +19,8 @@ public abstract class FlowTest : EngineTest
         Application.logMessageReceived += OnLog;
         ZalteVioInstance.Init();
         ZalteVio.DeleteAllFromAllTypes();
+        FlowScene.FreshStatics();
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += FlowScene.CoreScene;
     }
 
     void OnLog(string text, string stack, LogType type)
@@ -39,6 +41,7 @@ public abstract class FlowTest : EngineTest
     public override void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded -= FlowScene.CoreScene;
         foreach (Gamepad pad in pads)
         {
             InputSystem.RemoveDevice(pad);
@@ -88,6 +91,11 @@ public class FlowTests : FlowTest
         Assert.Empty(Exceptions);
     }
 
+    protected static string[] LoadedScenes()
+    {
+        return Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name).ToArray();
+    }
+
     // The menu scene with its menu prefabs, the title screen up.
     protected Party MenuScene()
     {
@@ -101,6 +109,8 @@ public class FlowTests : FlowTest
             { "startMenuAsset_", FlowScene.StartMenuPrefab() },
             { "matchMenuAsset_", FlowScene.MatchMenuPrefab(FlowScene.MissionDescriptionPrefab()) },
             { "matchLobbyMenuAsset_", FlowScene.LobbyPrefab() },
+            { "gameHudMenuAsset_", FlowScene.Prefab<GameHudMenu>("GameHudMenu") },
+            { "loadingMenuAsset_", FlowScene.Prefab<LoadingMenu>("LoadingMenu") },
         });
         return party;
     }
@@ -183,4 +193,67 @@ public class FlowTests : FlowTest
         Assert.True(lobby.Timer.activeSelf);
         Assert.Empty(Exceptions);
     }
+
+    static bool Playing()
+    {
+        return GameFlowFsm.Instance != null && GameFlowFsm.Instance.Fsm.ActiveStateName == "Play" && MainMenuCanvas.ActiveMenu is GameHudMenu && MainMenuCanvas.AllowMenuInput;
+    }
+
+    // From the map into the first story level, as the briefing of a level played straight away does.
+    protected void PlayFirstLevel(UnityEngine.InputSystem.Gamepad pad)
+    {
+        MenuScene();
+        FlowScene.Network();
+        MatchMenu map = Map(pad);
+        GameConfig.SetActiveGameMode(GameMode.Story);
+        StoryData.SetStoryLevel("Chapter0Level1");
+        map.StartMatchLevel();
+        Assert.True(EngineLoop.RunUntil(Playing, 600));
+    }
+
+    [Fact]
+    public void StartingAStoryLevelLoadsTheCoreGameplaySceneAndTheLevelScenesOnTop()
+    {
+        PlayFirstLevel(Pad());
+
+        Assert.Equal(new[] { FlowScene.Core, "Chapter0Level1_Area", "Chapter0Level1_Gameplay" }, LoadedScenes());
+        Assert.Equal(FlowScene.Core, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Same(GameConfigManager.GetLevelFlowConfig("Chapter0Level1"), LevelFlowConfig.current);
+        Assert.IsType<GameHudMenu>(MainMenuCanvas.ActiveMenu);
+        Assert.True(MainMenuCanvas.IsGameInput());
+        Assert.Null(MatchMenu.Instance);
+        Assert.True(StoryData.IsLevelEntered("Chapter0Level1"));
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void RestartRunsTheGameFlowAgainAndExitGoesBackToTheMapWithoutTheLevelsGameplayScene()
+    {
+        PlayFirstLevel(Pad());
+        List<bool> loads = new List<bool>();
+        System.Action<bool> onLoad = loads.Add;
+        GameFlowFsm.RegisterActionLoadGame(onLoad);
+        int gameplayScene = UnityEngine.SceneManagement.SceneManager.GetSceneByName("Chapter0Level1_Gameplay").handle;
+        try
+        {
+            MainMenuCanvas.StartLoadingMenuRestartLevelFromGameplay(MainMenuCanvas.ActiveMenu);
+            Assert.True(EngineLoop.RunUntil(() => loads.Count > 0 && Playing(), 600));
+            Assert.Equal(new[] { true }, loads);
+            Assert.Equal(new[] { FlowScene.Core, "Chapter0Level1_Area", "Chapter0Level1_Gameplay" }, LoadedScenes());
+            // The level's gameplay scene comes back fresh; its art scene stays.
+            Assert.NotEqual(gameplayScene, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Chapter0Level1_Gameplay").handle);
+
+            MainMenuCanvas.StartLoadingMenuExitFromGameplayToMenu(MainMenuCanvas.ActiveMenu);
+            Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu && MainMenuCanvas.AllowMenuInput, 600));
+        }
+        finally
+        {
+            GameFlowFsm.UnregisterActionLoadGame(onLoad);
+        }
+        Assert.Equal(new[] { FlowScene.Core, "Chapter0Level1_Area" }, LoadedScenes());
+        Assert.Equal(GameFlowFsm.FSM_STATE_MENU, GameFlowFsm.Instance.Fsm.ActiveStateName);
+        Assert.False(MainMenuCanvas.IsGameInput());
+        Assert.Empty(Exceptions);
+    }
 }
+
