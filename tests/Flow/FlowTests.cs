@@ -111,6 +111,8 @@ public class FlowTests : FlowTest
             { "matchLobbyMenuAsset_", FlowScene.LobbyPrefab() },
             { "gameHudMenuAsset_", FlowScene.Prefab<GameHudMenu>("GameHudMenu") },
             { "loadingMenuAsset_", FlowScene.Prefab<LoadingMenu>("LoadingMenu") },
+            { "summaryMenuAsset_", FlowScene.Prefab<ScoreMenu>("ScoreMenu") },
+            { "challengeSummaryMenuAsset_", FlowScene.Prefab<StoryExtraSummaryMenu>("ChallengeSummaryMenu") },
         });
         return party;
     }
@@ -255,5 +257,57 @@ public class FlowTests : FlowTest
         Assert.False(MainMenuCanvas.IsGameInput());
         Assert.Empty(Exceptions);
     }
-}
 
+    [Fact]
+    public void FinishingAStoryLevelRecordsItOnItsDifficultyAndNextLevelUnlocksAndLoadsTheFollowingOne()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        PlayFirstLevel(pad);
+        StoryData.SetStoryLevelDiffculty(StoryData.LevelDifficultyHard);
+
+        GameHudMenu.StartGameSummaryMenu();
+        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is ScoreMenu && MainMenuCanvas.AllowMenuInput, 120));
+        StoryData.LevelDataSave save = StoryData.GetLevelDataSave("Chapter0Level1");
+        Assert.True(save.difficultySave[StoryData.LevelDifficultyHard].completed);
+        Assert.False(save.difficultySave[StoryData.LevelDifficultyNormal].completed);
+        Assert.False(StoryData.IsLevelUnlocked("Chapter1Level1"));
+
+        ((ScoreMenu)MainMenuCanvas.ActiveMenu).NextLevel();
+        Assert.True(EngineLoop.RunUntil(() => Playing() && LoadedScenes().Contains("Chapter1Level1_Gameplay"), 600));
+
+        Assert.True(StoryData.IsLevelUnlocked("Chapter1Level1"));
+        Assert.Equal("Chapter1Level1", StoryData.GetStoryLevel());
+        Assert.Equal(new[] { FlowScene.Core, "Chapter1Level1_Area", "Chapter1Level1_Gameplay" }, LoadedScenes());
+        Assert.Equal(StoryData.LevelDifficultyHard, StoryData.GetLevelDiffculty());
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void AChallengeEndsWhenItsArenaTimerRunsOutAndItsSummaryMastersIt()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        MenuScene();
+        FlowScene.Network();
+        MatchMenu map = Map(pad);
+        GameConfig.SetActiveGameMode(GameMode.Challenge);
+        StoryData.SetStoryExtraLevel("Challenge1", true);
+
+        map.StartMatchLevel();
+        Assert.True(EngineLoop.RunUntil(() => ObjectiveManager.GetObjectiveWithId(FlowScene.Arena) != null, 600));
+        ObjectiveFloatCounter timer = (ObjectiveFloatCounter)ObjectiveManager.GetObjectiveWithId(FlowScene.Arena);
+        Assert.True(EngineLoop.RunUntil(() => timer.IsRunning(), 600));
+        EngineLoop.Run(60);
+        Assert.InRange(timer.GetCounter(), 0.9f, 1.1f);
+        Assert.False(StoryData.GetChallengeDataSave("Challenge1").mastered);
+
+        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is StoryExtraSummaryMenu, 600));
+        Assert.Equal(ObjectiveBase.State.SUCCESS, timer.GetState());
+        Assert.Equal(3f, timer.GetCounter());
+        Assert.Equal(new[] { FlowScene.Core, "Challenge1_Area", "Challenge1_Gameplay" }, LoadedScenes());
+        Assert.Equal(LevelFlowConfig.ConfigType.Challenge, LevelFlowConfig.GetConfigType());
+        StoryData.ChallengeDataSave save = StoryData.GetChallengeDataSave("Challenge1");
+        Assert.True(save.completed && save.mastered && save.IsUnlocked());
+        Assert.Equal(1, StoryData.GetMasteredCountCurrent());
+        Assert.Empty(Exceptions);
+    }
+}
