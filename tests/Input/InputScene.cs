@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using BrataDor.InputControl;
-using SolvaVo.Ecs;
+using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
@@ -19,16 +19,18 @@ public class XInputControllerWindows : UnityEngine.InputSystem.XInput.XInputCont
 {
 }
 
+public class ArcadeStick : Gamepad
+{
+}
+
 /// <summary>
 /// The input part of a level as its scene holds it: the input modules with their pad and keyboard
-/// layouts, the local party and the game input manager. Pads added by a test are unplugged again
-/// when it ends, because the pad layer keeps them in statics.
+/// layouts, the local party and the game input manager. The pad layer and the save keep statics,
+/// so each test starts on an empty save and unplugs its pads when it ends.
 /// </summary>
 public abstract class InputTest : EngineTest
 {
-    protected InputModuleManager Modules;
     protected GamePadInputModule PadModule;
-    protected KeyboardAndMouseInputModule KeyboardModule;
     protected GameInputManager Game;
 
     readonly List<string> faults = new List<string>();
@@ -36,7 +38,7 @@ public abstract class InputTest : EngineTest
     protected InputTest()
     {
         Application.logMessageReceived += OnLog;
-        _ = MassGameSystems.Instance;
+        ZalteVio.DeleteAllFromAllTypes();
     }
 
     void OnLog(string condition, string stackTrace, LogType type)
@@ -54,9 +56,30 @@ public abstract class InputTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
-        EngineLoop.RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        Until(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
-        Assert.Empty(faults);
+        Assert.True(faults.Count == 0, string.Join("\n", faults));
+    }
+
+    /// <summary>
+    /// Frames run on past a quit request: a local party signs in through the Steam stand-in, whose
+    /// licence check asks the game to quit.
+    /// </summary>
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    protected static bool Until(System.Func<bool> done, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
     }
 
     static GamePadInputModule.ButtonConfig Pad(string name, params C[] input)
@@ -69,7 +92,7 @@ public abstract class InputTest : EngineTest
         return new KeyboardAndMouseInputModule.ButtonConfig { name = name, Input = input };
     }
 
-    protected static GamePadInputConfig PadLayout()
+    static GamePadInputConfig PadLayout()
     {
         var config = ScriptableObject.CreateInstance<GamePadInputConfig>();
         config.buttonConfig = new[]
@@ -83,14 +106,17 @@ public abstract class InputTest : EngineTest
             Pad("Switch 1", C.DPadUp, C.None), Pad("Switch 2", C.DPadRight, C.None),
             Pad("Switch 3", C.DPadDown, C.None), Pad("Switch 4", C.DPadLeft, C.None),
         };
+        var faceButtons = new[] { new GamePadInputConfig.MappingInput { begin = C.LeftBumper, end = C.Action4 } };
         config.mappingConfig = new[]
         {
-            new GamePadInputConfig.MappingConfig { name = "Jump", inputs = new[] { new GamePadInputConfig.MappingInput { begin = C.LeftBumper, end = C.Action4 } } },
+            new GamePadInputConfig.MappingConfig { name = "Jump", inputs = faceButtons },
+            new GamePadInputConfig.MappingConfig { name = "Attack1", inputs = faceButtons },
+            new GamePadInputConfig.MappingConfig { name = "Attack2", inputs = faceButtons },
         };
         return config;
     }
 
-    protected static KeyboardAndMouseInputConfig KeyboardLayout()
+    static KeyboardAndMouseInputConfig KeyboardLayout()
     {
         var config = ScriptableObject.CreateInstance<KeyboardAndMouseInputConfig>();
         config.gameConfig.controlType = KeyboardAndMouseInputConfig.KeyboardControlTypes.Default;
@@ -105,7 +131,6 @@ public abstract class InputTest : EngineTest
         config.mappingConfig = new[]
         {
             new KeyboardAndMouseInputConfig.MappingConfig { name = "Jump", inputs = new[] { new KeyboardAndMouseInputConfig.MappingInput { begin = KeyCode.A, end = KeyCode.Z } } },
-            new KeyboardAndMouseInputConfig.MappingConfig { name = "Attack1", inputs = new[] { new KeyboardAndMouseInputConfig.MappingInput { begin = KeyCode.A, end = KeyCode.Z } } },
         };
         return config;
     }
@@ -139,7 +164,7 @@ public abstract class InputTest : EngineTest
         {
             new GamePadInputModule.CustomConfig { name = "default", defaultConfig = padLayout, buttonConfig = buttons },
         };
-        KeyboardModule = go.AddComponent<KeyboardAndMouseInputModule>();
+        var keyboardModule = go.AddComponent<KeyboardAndMouseInputModule>();
         var keyLayout = KeyboardLayout();
         var keys = new KeyboardAndMouseInputModule.ButtonConfig[keyLayout.buttonConfig.Length];
         for (int i = 0; i < keys.Length; i++)
@@ -147,11 +172,11 @@ public abstract class InputTest : EngineTest
             keys[i] = new KeyboardAndMouseInputModule.ButtonConfig();
             keys[i].CopyFrom(keyLayout.buttonConfig[i]);
         }
-        KeyboardModule.customConfigs = new[]
+        keyboardModule.customConfigs = new[]
         {
             new KeyboardAndMouseInputModule.CustomConfig { name = "default", defaultConfig = keyLayout, buttonConfig = keys },
         };
-        Modules = go.AddComponent<InputModuleManager>();
+        go.AddComponent<InputModuleManager>();
         go.SetActive(true);
 
         var gameObject = new GameObject("GameInputManager");
@@ -164,10 +189,70 @@ public abstract class InputTest : EngineTest
         EngineLoop.Frame();
     }
 
+    /// <summary>
+    /// Plugs a pad and runs frames until the pad layer has given it a slot.
+    /// </summary>
     protected static T Plug<T>() where T : Gamepad, new()
     {
         var pad = InputSystem.AddDevice<T>();
-        EngineLoop.Frame();
+        Assert.True(Until(() => Slot(pad) > 0, 90));
         return pad;
+    }
+
+    protected static int Slot(Gamepad pad)
+    {
+        for (int id = 1; id <= 8; id++)
+        {
+            if (InputManager.GetJoystickInputDeviceById(id).gamepad == pad)
+            {
+                return id;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// A hero as its prefab holds it: body, animator, walk, character and body colliders, buffs,
+    /// commitment buffer, ground mask and jump tuning.
+    /// </summary>
+    protected static GamePlayer Hero(GamePlayer.PlayerName name, float z = 0f)
+    {
+        var go = new GameObject(name.ToString());
+        go.SetActive(false);
+        go.transform.position = new Vector3(0f, 0f, z);
+        var hero = go.AddComponent<GamePlayer>();
+        hero.playerName = name;
+        hero.Mood = GameCharacter.PlayerMood.Player;
+        hero.MaxHP = 100f;
+        hero.CheckGround = LayerMask.GetMask("Ground");
+        hero.JumpSpeed = 10f;
+        hero.JumpSpeedMid = 8f;
+        hero.JumpSpeedEnd = 4f;
+        hero.JumpEndGravity = 30f;
+        hero.JumpMin = 0.1f;
+        hero.JumpMax = 0.3f;
+        hero.RigBody = go.AddComponent<Rigidbody>();
+        hero.Anim = go.AddComponent<Animator>();
+        hero.WalkCollider = go.AddComponent<CapsuleCollider>();
+        var body = new GameObject("Body");
+        body.transform.SetParent(go.transform, false);
+        hero.CharacterCollider = body.AddComponent<CapsuleCollider>();
+        hero.BodyCollider = body.AddComponent<BoxCollider>();
+        go.AddComponent<BuffComponent>();
+        go.AddComponent<GamePlayerCommitmentBuffer>();
+        go.SetActive(true);
+        return hero;
+    }
+
+    /// <summary>
+    /// A floor on the ground layer whose top is at height 0.
+    /// </summary>
+    protected static void Ground()
+    {
+        var go = new GameObject("Ground");
+        go.layer = LayerMask.NameToLayer("Ground");
+        go.transform.position = new Vector3(0f, -0.5f, 0f);
+        var box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(10f, 1f, 100f);
     }
 }
