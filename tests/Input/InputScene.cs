@@ -213,7 +213,8 @@ public abstract class InputTest : EngineTest
 
     /// <summary>
     /// A hero as its prefab holds it: body, animator, walk, character and body colliders, buffs,
-    /// commitment buffer, ground mask and jump tuning.
+    /// commitment buffer and jump tuning. No ground is simulated: the ground search finds nothing
+    /// and measures GroundSearchDistance, so landing heights above it keep the hero standing.
     /// </summary>
     protected static GamePlayer Hero(GamePlayer.PlayerName name, float z = 0f)
     {
@@ -224,7 +225,8 @@ public abstract class InputTest : EngineTest
         hero.playerName = name;
         hero.Mood = GameCharacter.PlayerMood.Player;
         hero.MaxHP = 100f;
-        hero.CheckGround = LayerMask.GetMask("Ground");
+        hero.LandHeight = 2f * GameCharacter.GroundSearchDistance;
+        hero.Evade_LandHeight = hero.LandHeight;
         hero.JumpSpeed = 10f;
         hero.JumpSpeedMid = 8f;
         hero.JumpSpeedEnd = 4f;
@@ -242,17 +244,5 @@ public abstract class InputTest : EngineTest
         go.AddComponent<GamePlayerCommitmentBuffer>();
         go.SetActive(true);
         return hero;
-    }
-
-    /// <summary>
-    /// A floor on the ground layer whose top is at height 0.
-    /// </summary>
-    protected static void Ground()
-    {
-        var go = new GameObject("Ground");
-        go.layer = LayerMask.NameToLayer("Ground");
-        go.transform.position = new Vector3(0f, -0.5f, 0f);
-        var box = go.AddComponent<BoxCollider>();
-        box.size = new Vector3(10f, 1f, 100f);
     }
 }

@@ -10,7 +10,6 @@ public class SwitchTests : InputTest
     [Fact]
     public void TheSwitchButtonMovesThePlayerToTheHeroInThatSlot()
     {
-        Ground();
         var tetsuo = Hero(GamePlayer.PlayerName.Tetsuo);
         var aiko = Hero(GamePlayer.PlayerName.Aiko, 2f);
         BuildLevel(tetsuo, aiko);
@@ -36,7 +35,6 @@ public class SwitchTests : InputTest
     [Fact]
     public void AnAskForATakenHeroRunsOutUnlessItsPlayerAsksBackThenTheySwap()
     {
-        Ground();
         var tetsuo = Hero(GamePlayer.PlayerName.Tetsuo);
         var aiko = Hero(GamePlayer.PlayerName.Aiko, 2f);
         BuildLevel(tetsuo, aiko);
@@ -70,7 +68,6 @@ public class SwitchTests : InputTest
     [Fact]
     public void AskingForADeadHeroGivesTheNextFreeLivingOneAndNothingWhenNoneIsLeft()
     {
-        Ground();
         var tetsuo = Hero(GamePlayer.PlayerName.Tetsuo);
         var aiko = Hero(GamePlayer.PlayerName.Aiko, 2f);
         var bichiko = Hero(GamePlayer.PlayerName.Bichiko, 4f);
