@@ -20,8 +20,8 @@ public class HeroTests : InputTest
         Assert.InRange(hero.RigBody.velocity.z, 0.9f * hero.WalkMovement.speedMax, hero.WalkMovement.speedMax);
         Assert.Equal(0f, hero.transform.position.y);
 
-        // A jump from standing needs a ground probe's hit, which nothing gives here; past an edge
-        // (ground below its landing height) the hero still takes the jump for its ghost-jump time.
+        // A jump from standing needs a ground probe's hit, which nothing gives here. Past an edge
+        // (its height over the ground above its landing height) it takes one for its ghost-jump time.
         hero.LandHeight = 0f;
         EngineLoop.Frame();
         Assert.True(hero.Air());
