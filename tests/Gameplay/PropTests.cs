@@ -1,0 +1,192 @@
+using BrataDor.Utils;
+using HutongGames.PlayMaker;
+using SolvaVo.FreeBlades;
+using SolvaVo.FreeBlades.Environment;
+using UnityEngine;
+using Xunit;
+
+public class PropTests : GameplayTest
+{
+    // A fire pit of the level: it waits until the level graph lights it; its flames are a trigger hitbox.
+    static FirePit Pit(string name, Vector3 position, float damage)
+    {
+        return FlowScene.Make<FirePit>(name, pit =>
+        {
+            pit.gameObject.AddComponent<BuffComponent>();
+            pit.transform.position = position;
+            pit.Mood = GameCharacter.PlayerMood.Enemy;
+            pit.HitAlly = true;
+            pit.HitEnemy = true;
+            pit.MaxHP = 1f;
+            pit.waitingInfiniteTime = true;
+            pit.HitData.Damage = damage;
+            pit.HitData.Stagger = 0.5f;
+            pit.HitData.HitBloodFXid = -1;
+            pit.HitData.HitAlly = true;
+            pit.WeaponHitBox = FlowScene.Child<WeaponHitbox>(pit, "Flames");
+            pit.WeaponHitBox.gameObject.tag = "HitCollider";
+            pit.WeaponHitBox.HitBox = pit.WeaponHitBox.gameObject.AddComponent<BoxCollider>();
+        });
+    }
+
+    [Fact]
+    public void TheLevelGraphLightsAFirePitGroupThatBurnsTheHeroOnlyWhileAttacking()
+    {
+        Effects();
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        FirePit left = Pit("Pit L", new Vector3(-2f, 0f, 0f), 20f), right = Pit("Pit R", new Vector3(2f, 0f, 0f), 20f);
+        var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { left, right }));
+        var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Calm").AddTransition("ERUPT", "Erupt");
+        level.Fsm.AddState("Erupt", new FsmHazardGroupStartAttack
+        {
+            hazardGroup = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = group.gameObject },
+            anticipationTime = 0.5f, attackTime = 1f,
+        });
+        EngineLoop.Run(2);
+        Assert.True(group.IsInState(Hazard.State.Waiting));
+        Touch(hero.gameObject, left.WeaponHitBox.HitBox);
+        Assert.Equal(100f, hero.HP);
+
+        level.SendEvent("ERUPT");
+        Assert.True(group.IsInState(Hazard.State.Anticipation));
+        Assert.True(EngineLoop.RunUntil(() => group.IsInState(Hazard.State.Attacking), 40));
+        Touch(hero.gameObject, left.WeaponHitBox.HitBox);
+        Assert.Equal(80f, hero.HP);
+
+        Assert.True(EngineLoop.RunUntil(() => group.IsInState(Hazard.State.Waiting), 70));
+        for (int i = 0; i < 60 && hero.IsStagger(); i++)
+            EngineLoop.Frame();
+        Touch(hero.gameObject, right.WeaponHitBox.HitBox);
+        Assert.Equal(80f, hero.HP);
+    }
+
+    [Fact]
+    public void UsingTheSwitchSwingsTheBridgeAcrossAndFreesTheSwitchAgain()
+    {
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        GameHud(hero);
+        var bridge = new GameObject("Bridge");
+        var open = new GameObject("Bridge open");
+        open.transform.position = new Vector3(0f, 0f, 6f);
+        var move = FlowScene.Make<PuzzleSwitchMove>("Bridge winch", m =>
+        {
+            m.moveObject = bridge;
+            m.moveType = PuzzleSwitchMove.MoveType.ONCE;
+            m.moveTransform = new[]
+            {
+                new PuzzleSwitchMove.MoveTransform { transform = new GameObject("Bridge closed").transform, time = 1f },
+                new PuzzleSwitchMove.MoveTransform { transform = open.transform },
+            };
+        });
+        var lever = FlowScene.Make<EAPressTrigger>("Lever", t => t.useAnimation.animationTime = 0.5f);
+        FlowScene.Make<PuzzleSwitch>("Switch", s =>
+        {
+            s.puzzleExternalAction = lever;
+            s.switchTarget = move.gameObject;
+            s.textTarget = lever.transform;
+        });
+        EngineLoop.Frame();
+        lever.Activate();
+        Touch(lever.gameObject, hero.CharacterCollider);
+
+        Pad.buttonEast.SetValue(1f);
+        EngineLoop.Frame();
+        Pad.buttonEast.SetValue(0f);
+        Assert.True(lever.IsOccupant());
+        Assert.True(EngineLoop.RunUntil(() => bridge.transform.position.z > 0f, 60));
+        Assert.False(move.CanUse());
+        Assert.True(EngineLoop.RunUntil(() => move.CanUse(), 90));
+        Assert.Equal(open.transform.position, bridge.transform.position);
+        EngineLoop.Frame();
+        Assert.False(move.Use());
+    }
+
+    [Fact]
+    public void TheLiftSpeedsUpDescendsThenHoldsWhileTheShaftScrollsPast()
+    {
+        Transform shaft = null, start = null;
+        Transform[] tiles = new Transform[3];
+        var lift = FlowScene.Make<Lift>("Lift", l =>
+        {
+            l.LiftTransform = FlowScene.Child<Transform>(l, "Cage");
+            l.LiftTransform.position = l.StartPos = new Vector3(0f, 10f, 0f);
+            l.EndPos = -100f;
+            l.MoveSpeed = 2f;
+            l.AccelerationSpeed = 4f;
+            l.LoopBegin = 8f;
+            l.LoopLength = 30f;
+            l.LoopTileOffset = -10f;
+            l.UnloadBegin = 5f;
+            l.MoveClamp = 1000f;
+            l.Chains = FlowScene.Child<Animator>(l, "Chains");
+            l.Enviro = shaft = FlowScene.Child<Transform>(l, "Shaft");
+            l.EnviroBegin = start = FlowScene.Child<Transform>(l, "Shaft top");
+            for (int i = 0; i < tiles.Length; i++)
+            {
+                tiles[i] = new GameObject("Tile" + i).transform;
+                tiles[i].SetParent(shaft, false);
+                tiles[i].localPosition = Vector3.down * (10f * i);
+            }
+            l.EnviroLoops = tiles;
+        });
+
+        EngineLoop.Run(15);
+        Assert.InRange(lift.LiftTransform.position.y, 9.7f, 9.95f);
+        Assert.Equal(0.5f, lift.Chains.GetFloat("AnimSpeed"), 2);
+        Assert.True(EngineLoop.RunUntil(() => shaft.localPosition.y > 31f, 900));
+        Assert.Equal(8f, lift.LiftTransform.position.y);
+        Assert.False(start.gameObject.activeSelf);
+        Assert.Equal(1f, lift.Chains.GetFloat("AnimSpeed"));
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            Assert.Equal(-10f * i - 30f, tiles[i].localPosition.y, 3);
+        }
+    }
+
+    static LANSALIX.Chicken Chicken(ChickenCounter flock, int i)
+    {
+        var chicken = FlowScene.Child<LANSALIX.Chicken>(flock, "Chicken" + i);
+        chicken.Anim = chicken.gameObject.AddComponent<Animator>();
+        chicken.AS = chicken.gameObject.AddComponent<SFX.SFXManagerSource>();
+        FlowScene.Set(chicken.AS, "Source", chicken.gameObject.AddComponent<AudioSource>());
+        chicken.Col = chicken.gameObject.AddComponent<SphereCollider>();
+        chicken.Rigid = chicken.gameObject.AddComponent<Rigidbody>();
+        chicken.IdleAnimations = new[] { "Peck" };
+        return chicken;
+    }
+
+    [Fact]
+    public void CuttingDownTenChickensUnlocksTheHiddenEncounter()
+    {
+        GameHud();
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var chickens = new LANSALIX.Chicken[10];
+        FlowScene.Make<ChickenCounter>("Chickens", flock =>
+        {
+            for (int i = 0; i < chickens.Length; i++)
+            {
+                chickens[i] = Chicken(flock, i);
+            }
+        });
+        var level = new GameObject("Village").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Roam").AddTransition("GATE", "Gate");
+        level.Fsm.AddState("Gate", new FsmStartBassan { Success = FsmEvent.GetFsmEvent("BASSAN"), Failure = FsmEvent.GetFsmEvent("NO BASSAN") })
+            .AddTransition("BASSAN", "Bassan").AddTransition("NO BASSAN", "Roam");
+        level.Fsm.AddState("Bassan");
+        EngineLoop.Frame();
+
+        WeaponHitbox sword = Weapon(hero, 10f);
+        sword.gameObject.tag = "HitCollider";
+        Collider blade = sword.gameObject.AddComponent<BoxCollider>();
+        foreach (LANSALIX.Chicken chicken in chickens)
+        {
+            Touch(chicken.gameObject, blade);
+            Assert.False(chicken.gameObject.activeSelf);
+        }
+        level.SendEvent("GATE");
+        Assert.Equal("Bassan", level.ActiveStateName);
+        Assert.Equal(1f, ZalteVio.GetFloat(AchievementsManager.ACHIEVEMENT_FIND_ENCOUNTER, -1f));
+        Assert.Equal(0, ChickenCounter.GetGlobalCounter());
+    }
+}
