@@ -135,6 +135,7 @@ public class MenuTests : EngineTest
         finally
         {
             UnityEngine.InputSystem.InputSystem.RemoveDevice(pad);
+            EngineLoop.RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         }
     }
 }

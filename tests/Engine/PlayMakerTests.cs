@@ -106,6 +106,7 @@ public class PlayMakerTests : EngineTest
         manager.challengeModeConfig = ScriptableObject.CreateInstance<ChallengeModeConfig>();
         manager.survivalModeConfig = ScriptableObject.CreateInstance<SurvivalModeConfig>();
         manager.timeAttackModeConfig = ScriptableObject.CreateInstance<TimeAttackModeConfig>();
+        manager.gameSkinConfig = ScriptableObject.CreateInstance<GameSkinConfig>();
         configs.SetActive(true);
         StoryData.UnlockLevel("Chapter1Level1", true);
         GameConfig.SetActiveGameMode(GameMode.Story);
