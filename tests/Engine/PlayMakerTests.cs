@@ -53,7 +53,7 @@ public class PlayMakerTests : EngineTest
     }
 
     [Fact]
-    public void QuestFinishedByOneMachineReleasesTheOneWaitingForIt()
+    public void QuestFinishedInOneFsmReleasesTheFsmWaitingForIt()
     {
         var gate = NewFsm("gate");
         gate.Fsm.AddState("Closed", new FsmWaitForQuestFinish { questName = "bridge", IsQuestFinishedEvent = FsmEvent.GetFsmEvent("OPEN") })
