@@ -58,6 +58,7 @@ namespace SolvaVo.Ecs
 			// posed this frame.
 			AddLateUpdateComponentSystem(WEAPON_HITBOX_OWNER_HIT_SYSTEM);
 			AddLateUpdateComponentSystem(GAME_CHARACTER_SYSTEM);
+			AddLateUpdateComponentSystem(VISIBILITY_CULLING_SYSTEM);
 			AddLateUpdateComponentSystem(IK_HERO_SYSTEM);
 
 			// OnAwake runs only after every system is registered and placed in its tick lists, so
@@ -145,6 +146,7 @@ namespace SolvaVo.Ecs
 
 		void OnDestroy()
 		{
+			initialized = false;
 			foreach (MassComponentSystem massComponentSystem in componentSystems)
 			{
 				if (massComponentSystem != null)
@@ -158,7 +160,7 @@ namespace SolvaVo.Ecs
 
 		/// <summary>
 		/// Only sets a flag; touching Instance is what makes the singleton exist, and repeat calls
-		/// do nothing.
+		/// do nothing until it is destroyed.
 		/// </summary>
 		public static void Initialize()
 		{
