@@ -272,6 +272,110 @@ namespace HutongGames.PlayMaker
             }
         }
 
+        // What Instantiate does to a saved graph: the same states and transitions over copies of the
+        // actions and variables, with objects of the copied tree mapped to their copies.
+        internal Fsm CopyFor(MonoBehaviour owner)
+        {
+            var copy = new Fsm { Name = Name, Owner = owner, StartState = StartState, HandleFixedUpdate = HandleFixedUpdate, HandleLateUpdate = HandleLateUpdate };
+            Func<object, object> map = Counterparts(Owner.transform, owner.transform);
+            Variables.CopyTo(copy.Variables, v => CopyVariable(v, map));
+            foreach (var pair in globalTransitions)
+            {
+                copy.globalTransitions[pair.Key] = pair.Value;
+            }
+            foreach (var state in states)
+            {
+                var actions = Array.ConvertAll(state.Actions, a => CopyAction(a, map));
+                var added = copy.AddState(state.Name, actions);
+                foreach (var pair in state.Transitions)
+                {
+                    added.Transitions[pair.Key] = pair.Value;
+                }
+            }
+            return copy;
+        }
+
+        static readonly MethodInfo s_clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        static FsmStateAction CopyAction(FsmStateAction action, Func<object, object> map)
+        {
+            var copy = (FsmStateAction)s_clone.Invoke(action, null);
+            for (var t = action.GetType(); t != typeof(FsmStateAction); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    object value = field.GetValue(action);
+                    if (value is NamedVariable[] items)
+                    {
+                        field.SetValue(copy, Array.ConvertAll(items, v => CopyVariable(v, map)));
+                    }
+                    else if (value is NamedVariable variable)
+                    {
+                        field.SetValue(copy, CopyVariable(variable, map));
+                    }
+                    else if (value is FsmOwnerDefault ownerDefault)
+                    {
+                        field.SetValue(copy, new FsmOwnerDefault { OwnerOption = ownerDefault.OwnerOption, GameObject = (FsmGameObject)CopyVariable(ownerDefault.GameObject, map) });
+                    }
+                    else if (value is UnityEngine.Object)
+                    {
+                        field.SetValue(copy, map(value));
+                    }
+                }
+            }
+            return copy;
+        }
+
+        static NamedVariable CopyVariable(NamedVariable variable, Func<object, object> map)
+        {
+            if (variable == null)
+            {
+                return null;
+            }
+            var copy = (NamedVariable)s_clone.Invoke(variable, null);
+            var value = copy.GetType().GetProperty("Value");
+            if (value != null && typeof(UnityEngine.Object).IsAssignableFrom(value.PropertyType))
+            {
+                value.SetValue(copy, map(value.GetValue(copy)));
+            }
+            return copy;
+        }
+
+        // The instantiated top of the copy is the nearest ancestor named "(Clone)"; the original's is
+        // the ancestor at the same height. Objects under it map by their sibling path.
+        static Func<object, object> Counterparts(Transform from, Transform to)
+        {
+            Transform fromTop = from, toTop = to;
+            while (toTop != null && !toTop.name.EndsWith("(Clone)"))
+            {
+                toTop = toTop.parent;
+                fromTop = fromTop != null ? fromTop.parent : null;
+            }
+            return value =>
+            {
+                Transform t = value is GameObject go ? go.transform : value is Component c ? c.transform : null;
+                if (toTop == null || fromTop == null || t == null)
+                {
+                    return value;
+                }
+                var path = new List<int>();
+                for (; t != null && t != fromTop; t = t.parent)
+                {
+                    path.Insert(0, t.GetSiblingIndex());
+                }
+                if (t == null)
+                {
+                    return value;
+                }
+                Transform mapped = toTop;
+                foreach (int index in path)
+                {
+                    mapped = mapped.GetChild(index);
+                }
+                return value is GameObject ? (object)mapped.gameObject : mapped.GetComponent(value.GetType());
+            };
+        }
+
         object Resolve(object value, Type type)
         {
             var variable = value as NamedVariable;

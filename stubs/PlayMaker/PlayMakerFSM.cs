@@ -4,12 +4,25 @@ using UnityEngine;
 
 public class PlayMakerFSM : MonoBehaviour
 {
+    Fsm fsm;
+
     public PlayMakerFSM()
     {
-        Fsm = new Fsm { Owner = this, Name = "FSM" };
+        fsm = new Fsm { Owner = this, Name = "FSM" };
     }
 
-    public Fsm Fsm { get; }
+    // Instantiate copies the reference to the original's graph; the copy gets its own graph on first use.
+    public Fsm Fsm
+    {
+        get
+        {
+            if (fsm.Owner != this)
+            {
+                fsm = fsm.CopyFor(this);
+            }
+            return fsm;
+        }
+    }
     public string FsmName { get { return Fsm.Name; } set { Fsm.Name = value; } }
     public FsmVariables FsmVariables { get { return Fsm.Variables; } }
     public string ActiveStateName { get { return Fsm.ActiveStateName; } }

@@ -146,6 +146,11 @@ namespace HutongGames.PlayMaker
             return variable;
         }
 
+        internal void CopyTo(FsmVariables copy, Func<NamedVariable, NamedVariable> copyVariable)
+        {
+            copy.variables.AddRange(variables.ConvertAll(v => copyVariable(v)));
+        }
+
         public NamedVariable FindVariable(string name) { return variables.Find(v => v.Name == name); }
         public FsmFloat GetFsmFloat(string name) { return FindVariable(name) as FsmFloat; }
         public FsmInt GetFsmInt(string name) { return FindVariable(name) as FsmInt; }
