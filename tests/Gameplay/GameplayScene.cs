@@ -191,4 +191,32 @@ public abstract class GameplayTest : InputTest
         config.asset = new NetworkGameObjectAssetReference { asset = FlowScene.Prefab<Transform>(name) };
         return config;
     }
+
+    // A weapon's trigger collider, tagged as the hit colliders of the game are.
+    protected static Collider Blade(GameCharacter owner)
+    {
+        WeaponHitbox sword = Weapon(owner, 10f);
+        sword.gameObject.tag = "HitCollider";
+        return sword.HitBox = sword.gameObject.AddComponent<BoxCollider>();
+    }
+
+    // A flock of chickens under the level's chicken counter.
+    protected static LANSALIX.Chicken[] Flock(int count)
+    {
+        var chickens = new LANSALIX.Chicken[count];
+        FlowScene.Make<ChickenCounter>("Chickens", flock =>
+        {
+            for (int i = 0; i < count; i++)
+            {
+                var chicken = chickens[i] = FlowScene.Child<LANSALIX.Chicken>(flock, "Chicken" + i);
+                chicken.Anim = chicken.gameObject.AddComponent<Animator>();
+                chicken.AS = chicken.gameObject.AddComponent<SFX.SFXManagerSource>();
+                FlowScene.Set(chicken.AS, "Source", chicken.gameObject.AddComponent<AudioSource>());
+                chicken.Col = chicken.gameObject.AddComponent<SphereCollider>();
+                chicken.Rigid = chicken.gameObject.AddComponent<Rigidbody>();
+                chicken.IdleAnimations = new[] { "Peck" };
+            }
+        });
+        return chickens;
+    }
 }

@@ -145,31 +145,12 @@ public class PropTests : GameplayTest
         }
     }
 
-    static LANSALIX.Chicken Chicken(ChickenCounter flock, int i)
-    {
-        var chicken = FlowScene.Child<LANSALIX.Chicken>(flock, "Chicken" + i);
-        chicken.Anim = chicken.gameObject.AddComponent<Animator>();
-        chicken.AS = chicken.gameObject.AddComponent<SFX.SFXManagerSource>();
-        FlowScene.Set(chicken.AS, "Source", chicken.gameObject.AddComponent<AudioSource>());
-        chicken.Col = chicken.gameObject.AddComponent<SphereCollider>();
-        chicken.Rigid = chicken.gameObject.AddComponent<Rigidbody>();
-        chicken.IdleAnimations = new[] { "Peck" };
-        return chicken;
-    }
-
     [Fact]
     public void CuttingDownTenChickensUnlocksTheHiddenEncounter()
     {
         GameHud();
         var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var chickens = new LANSALIX.Chicken[10];
-        FlowScene.Make<ChickenCounter>("Chickens", flock =>
-        {
-            for (int i = 0; i < chickens.Length; i++)
-            {
-                chickens[i] = Chicken(flock, i);
-            }
-        });
+        LANSALIX.Chicken[] chickens = Flock(10);
         var level = new GameObject("Village").AddComponent<PlayMakerFSM>();
         level.Fsm.AddState("Roam").AddTransition("GATE", "Gate");
         level.Fsm.AddState("Gate", new FsmStartBassan { Success = FsmEvent.GetFsmEvent("BASSAN"), Failure = FsmEvent.GetFsmEvent("NO BASSAN") })
@@ -177,9 +158,7 @@ public class PropTests : GameplayTest
         level.Fsm.AddState("Bassan");
         EngineLoop.Frame();
 
-        WeaponHitbox sword = Weapon(hero, 10f);
-        sword.gameObject.tag = "HitCollider";
-        Collider blade = sword.gameObject.AddComponent<BoxCollider>();
+        Collider blade = Blade(hero);
         foreach (LANSALIX.Chicken chicken in chickens)
         {
             Touch(chicken.gameObject, blade);

@@ -46,13 +46,16 @@ public class TutorialTests : GameplayTest
     [Fact]
     public void HoldingSubmitPicksTheLayoutThenHoldingAgainReturnsToTheGame()
     {
-        GameHud();
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        GameHud(hero);
+        Assert.True(hero.CanBeControlled());
         GameObject leftAnalog = HoldSplash("TutorialControls_LeftAnalogButtons"), standard = HoldSplash("TutorialControls_Default");
         GameHudMenu.StartInGameMenuAction(LayoutSplash(leftAnalog, standard));
         EngineLoop.Run(2);
         var choice = Assert.IsType<TutorialControlsSelectionSplash>(MainMenuCanvas.ActiveMenu);
         Assert.Equal(0, choice.Buttons.CurrentId);
         Assert.True(choice.Descriptions[0].activeSelf);
+        Assert.False(hero.CanBeControlled());
 
         Pad.buttonSouth.SetValue(1f);
         EngineLoop.Run(60);
@@ -68,5 +71,6 @@ public class TutorialTests : GameplayTest
         Pad.buttonSouth.SetValue(1f);
         Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu == null, 180));
         Assert.False(controls.gameObject.activeSelf);
+        Assert.True(hero.CanBeControlled());
     }
 }
