@@ -120,7 +120,7 @@ public static class GameManager
 
     public static List<ITargetable> GetActivePlayerCharacters()
     {
-        return Select(activePlayers, t => t.Faction() == GameCharacter.PlayerMood.Player && t.IsActive());
+        return Select(activePlayers, t => t.Faction() == GameCharacter.PlayerMood.Player && t.IsActive() && t.IsAlive());
     }
 
     public static List<ITargetable> GetActiveEnemyCharacters()

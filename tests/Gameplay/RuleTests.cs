@@ -1,3 +1,4 @@
+using BrataDor.Utils;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using SolvaVo.FreeBlades;
@@ -27,5 +28,49 @@ public class RuleTests : GameplayTest
         Assert.Equal("", kappa.FSM.ActiveStateName);
         Assert.False(first.transform.Find("Eyes").gameObject.activeSelf);
         Assert.True(eyes.activeSelf);
+    }
+
+    // A cutscene that runs for a few seconds.
+    static CutsceneTimeline Hint(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        var cutscene = go.AddComponent<CutsceneTimeline>();
+        cutscene.timelines = new[] { new CutsceneTimeline.Timeline { factoryId = 60, gameObject = go, timelineEvents = new[] { new CutsceneTimeline.TimelineEvent { factoryId = 120, start = 5f } } } };
+        go.SetActive(true);
+        return cutscene;
+    }
+
+    [Fact]
+    public void AHeroOutOfHealthDiesAndLeavesTheFieldSoTheSwitchHintShowsUntilThePlayerSwitches()
+    {
+        var tetsuo = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var aiko = Character<GamePlayer>("Aiko", GameCharacter.PlayerMood.Player, new Vector3(2f, 0f, 0f));
+        aiko.playerName = GamePlayer.PlayerName.Aiko;
+        GameHud(tetsuo, aiko);
+        var enemy = Character<GameCharacter>("Oni", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        CutsceneTimeline show = Hint("Switch hint"), hide = Hint("Switch hint end");
+        FlowScene.Make<GamePlayerSwitchCharacterTutorialListener>("Switch tutorial", l =>
+        {
+            l.startCutscene = show;
+            l.stopCutscene = hide;
+        });
+        EngineLoop.Frame();
+        // the level's start cutscene parks the heroes nobody plays
+        aiko.SwitchHideStart();
+        aiko.SwitchHideEnd();
+
+        // the last-hit rule leaves him one blow from death
+        Hit(tetsuo, Weapon(enemy, 500f));
+        EngineLoop.RunUntil(() => !tetsuo.IsStagger(), 120);
+        Hit(tetsuo, Weapon(enemy, 500f));
+        Assert.False(tetsuo.IsAlive());
+        Assert.True(CutsceneBase.IsCutsceneRunning(show));
+        Pad.dpad.right.SetValue(1f);
+        EngineLoop.Run(2);
+        Assert.Same(aiko, Game.GetPlayerInput(0).controlledCharacter);
+        Assert.False(CutsceneBase.IsCutsceneRunning(show));
+        Assert.True(CutsceneBase.IsCutsceneRunning(hide));
+        Assert.True(ZalteVio.GetCloudBoolWithoutInit(GamePlayerSwitchCharacterTutorialListener.GamePlayerSwitchTutorialCompleted, false));
     }
 }

@@ -1068,13 +1068,10 @@ namespace SolvaVo.FreeBlades
             {
                 return;
             }
-            if (cut)
+            // A character without the death state it asks for (heroes, bosses) dies without the cut.
+            if (!(cut && StartBasicStateDeathCut()) && !StartBasicStateDeath())
             {
-                StartBasicStateDeathCut();
-            }
-            else
-            {
-                StartBasicStateDeath();
+                StartBasicStateDeathNoCut();
             }
         }
 
