@@ -254,6 +254,26 @@ public class LevelStartRuleTests : FlowTest
     }
 
     [Fact]
+    public void AtGameOverARestartConfirmedInItsPopupPlaysTheLevelAgain()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        PlayFirstLevel(pad);
+        GameManager.ActionGameOver();
+        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is GameOverMenu && MainMenuCanvas.AllowMenuInput, 120));
+        Assert.Equal(GameFlowFsm.FSM_STATE_GAME_OVER, GameFlowFsm.Instance.Fsm.ActiveStateName);
+        Assert.False(MainMenuCanvas.IsGameInput());
+
+        ((GameOverMenu)MainMenuCanvas.ActiveMenu).RestartLevel();
+        EngineLoop.Frame();
+        Assert.IsType<PopupMenu>(MainMenuCanvas.ActiveMenu);
+        FlowScene.Press(pad, p => p.buttonSouth);
+
+        Assert.True(EngineLoop.RunUntil(Playing, 600));
+        Assert.Equal(1, MainMenuCanvas.MenuCount());
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void ALevelsNextPartLoadsItsScenesAndUnloadsThoseItDoesNotKeep()
     {
         LevelFlowConfig flow = FlowScene.Flow(LevelFlowConfig.ConfigType.Story, "Part1");

@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
-using SolvaVo.Networking.Internal;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -60,6 +58,8 @@ public abstract class FlowTest : EngineTest
             { "loadingMenuAsset_", FlowScene.Prefab<LoadingMenu>("LoadingMenu") },
             { "summaryMenuAsset_", FlowScene.Prefab<ScoreMenu>("ScoreMenu") },
             { "challengeSummaryMenuAsset_", FlowScene.Prefab<StoryExtraSummaryMenu>("ChallengeSummaryMenu") },
+            { "gameOverMenuAsset_", FlowScene.Prefab<GameOverMenu>("GameOverMenu") },
+            { "popupMenuWithTwoButtonsAsset_", FlowScene.PopupPrefab() },
         });
         return party;
     }
