@@ -53,7 +53,7 @@ public class PlayMakerTests : EngineTest
     }
 
     [Fact]
-    public void QuestFinishedByOneMachineReleasesTheOneWaitingForIt()
+    public void QuestFinishedInOneFsmReleasesTheFsmWaitingForIt()
     {
         var gate = NewFsm("gate");
         gate.Fsm.AddState("Closed", new FsmWaitForQuestFinish { questName = "bridge", IsQuestFinishedEvent = FsmEvent.GetFsmEvent("OPEN") })
@@ -106,6 +106,7 @@ public class PlayMakerTests : EngineTest
         manager.challengeModeConfig = ScriptableObject.CreateInstance<ChallengeModeConfig>();
         manager.survivalModeConfig = ScriptableObject.CreateInstance<SurvivalModeConfig>();
         manager.timeAttackModeConfig = ScriptableObject.CreateInstance<TimeAttackModeConfig>();
+        manager.gameSkinConfig = ScriptableObject.CreateInstance<GameSkinConfig>();
         configs.SetActive(true);
         StoryData.UnlockLevel("Chapter1Level1", true);
         GameConfig.SetActiveGameMode(GameMode.Story);
