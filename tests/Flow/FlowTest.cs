@@ -114,8 +114,9 @@ public abstract class FlowTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
-        // The pad layer keeps devices in statics until a frame sees them go.
-        EngineLoop.RunUntil(() => BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        // The pad layer keeps devices in statics until its next check of the plugged pads sees them go.
+        List<BrataDor.InputControl.InputDevice> devices = FlowScene.Get<List<BrataDor.InputControl.InputDevice>>(typeof(BrataDor.InputControl.InputManager), "devices");
+        EngineLoop.RunUntil(() => devices.Count == 0 && BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
     }
 }
