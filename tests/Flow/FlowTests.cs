@@ -17,7 +17,7 @@ public class FlowTests : FlowTest
         FlowScene.Sounds();
         FlowScene.Levels();
         GameObject startMenu = FlowScene.StartMenuPrefab();
-        MainMenuCanvas canvas = FlowScene.MenuCanvas(new Dictionary<string, GameObject> { { "startMenuAsset_", startMenu } });
+        FlowScene.MenuCanvas(new Dictionary<string, GameObject> { { "startMenuAsset_", startMenu } });
 
         EngineLoop.Run(3);
 
@@ -33,13 +33,14 @@ public class FlowTests : FlowTest
         UnityEngine.InputSystem.Gamepad pad = Pad();
         Party party = MenuScene();
         EngineLoop.Run(5);
-        Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
+        StartMenu title = Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
+        Assert.Equal("v" + MassPack.BundleVersion(), title.VersionNumber.text);
         Assert.Equal(0, party.GetLocalPlayerCount());
 
         FlowScene.Press(pad, p => p.buttonSouth);
         Assert.Equal(1, party.GetLocalPlayerCount());
         Assert.True(party.members[0].IsControllerTypeLocal());
-        EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu, 200);
+        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu, 200));
 
         Assert.Equal(1, MainMenuCanvas.MenuCount());
         Assert.Empty(Exceptions);
