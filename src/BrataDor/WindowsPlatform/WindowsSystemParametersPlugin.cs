@@ -1,3 +1,4 @@
+// Plain stand-in for the Windows-only system-parameters plugin (no such system setting on this machine).
 namespace BrataDor.WindowsPlatform
 {
     /// <summary>
