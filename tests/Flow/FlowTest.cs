@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
-using SolvaVo.Networking.Internal;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -60,6 +58,8 @@ public abstract class FlowTest : EngineTest
             { "loadingMenuAsset_", FlowScene.Prefab<LoadingMenu>("LoadingMenu") },
             { "summaryMenuAsset_", FlowScene.Prefab<ScoreMenu>("ScoreMenu") },
             { "challengeSummaryMenuAsset_", FlowScene.Prefab<StoryExtraSummaryMenu>("ChallengeSummaryMenu") },
+            { "gameOverMenuAsset_", FlowScene.Prefab<GameOverMenu>("GameOverMenu") },
+            { "popupMenuWithTwoButtonsAsset_", FlowScene.PopupPrefab() },
         });
         return party;
     }
@@ -114,8 +114,9 @@ public abstract class FlowTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
-        // The pad layer keeps devices in statics until a frame sees them go.
-        EngineLoop.RunUntil(() => BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        // The pad layer keeps devices in statics until its next check of the plugged pads sees them go.
+        List<BrataDor.InputControl.InputDevice> devices = FlowScene.Get<List<BrataDor.InputControl.InputDevice>>(typeof(BrataDor.InputControl.InputManager), "devices");
+        EngineLoop.RunUntil(() => devices.Count == 0 && BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
     }
 }
