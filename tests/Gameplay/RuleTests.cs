@@ -73,4 +73,23 @@ public class RuleTests : GameplayTest
         Assert.True(CutsceneBase.IsCutsceneRunning(hide));
         Assert.True(ZalteVio.GetCloudBoolWithoutInit(GamePlayerSwitchCharacterTutorialListener.GamePlayerSwitchTutorialCompleted, false));
     }
+
+    [Fact]
+    public void AFallenEnemyLiesForItsDeathTimeThenStopsBlocking()
+    {
+        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero);
+        EngineLoop.Run(3);
+        Hit(kappa, Weapon(hero, 60f));
+        EngineLoop.RunUntil(() => !kappa.IsStagger(), 120);
+        Hit(kappa, Weapon(hero, 60f));
+        Assert.False(kappa.IsAlive());
+        float fell = Time.time;
+
+        EngineLoop.Run(60);
+        Assert.True(kappa.BodyCollider.enabled);
+        Assert.True(EngineLoop.RunUntil(() => !kappa.BodyCollider.enabled, 300));
+        Assert.InRange(Time.time - fell, kappa.DeadAfterTime, kappa.DeadAfterTime + 0.1f);
+        Assert.True(kappa.RigBody.isKinematic);
+    }
 }

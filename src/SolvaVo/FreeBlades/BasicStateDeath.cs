@@ -9,8 +9,7 @@ public class BasicStateDeath : GameCharacterBasicState {
 
     protected float timer;
     /// <summary>
-    /// The timer is reset on enter, but nothing here advances it. Death finishes once something
-    /// outside raises it above DeadAfterTime.
+    /// The timer is reset on enter; death finishes once it passes DeadAfterTime.
     /// </summary>
     protected float timerMax;
 
@@ -33,6 +32,7 @@ public class BasicStateDeath : GameCharacterBasicState {
     }
 
     public override void OnUpdate(float time) {
+        this.timer += time;
         if (this.timer > this.timerMax) {
             this.Owner.StartBasicStateDeathFinished();
         }
