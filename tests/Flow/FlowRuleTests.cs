@@ -171,7 +171,6 @@ public class MenuShellRuleTests : FlowTest
     [Fact]
     public void MenusStackByLayerOrderAndTheHighestLastShownIsOnTop()
     {
-        FlowScene.WithoutSteam();
         MainMenuCanvas canvas = FlowScene.MenuCanvas(new Dictionary<string, GameObject>());
         GameObject high = FlowScene.Prefab<StandardMenuView>("High", m => m.orderInLayer = 5);
         GameObject low = FlowScene.Prefab<StandardMenuView>("Low", m => m.orderInLayer = 1);
@@ -206,7 +205,7 @@ public class MenuShellRuleTests : FlowTest
         GameConfig.SetArcadeMode(true);
 
         MainMenuCanvas.StartLoadingMenuExitFromGameplayToMenu(MainMenuCanvas.ActiveMenu);
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is StartMenu && MainMenuCanvas.AllowMenuInput, 600));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is StartMenu && MainMenuCanvas.AllowMenuInput, 600));
 
         Assert.Equal(new[] { MainMenuCanvas.MAIN_MENU_SCENE_NAME }, LoadedScenes());
         Assert.Null(GameFlowFsm.Instance);
@@ -235,14 +234,14 @@ public class LevelStartRuleTests : FlowTest
         int succeeded = 0;
         Assert.True(MassNetworkManager.StartOfflineGameLevel(false, () => succeeded++, e => { }));
         Assert.False(MassNetworkManager.StartOfflineGameLevel(false, () => succeeded++, e => { }));
-        Assert.True(EngineLoop.RunUntil(() => succeeded == 1 && InLevel(), 600));
+        Assert.True(RunUntil(() => succeeded == 1 && InLevel(), 600));
         GameFlowFsm.RegisterActionLoadGame(onLoad);
         try
         {
             Assert.True(MassNetworkManager.StartOfflineGameLevel(true, () => succeeded++, e => { }));
-            Assert.True(EngineLoop.RunUntil(() => succeeded == 2 && InLevel(), 600));
+            Assert.True(RunUntil(() => succeeded == 2 && InLevel(), 600));
             Assert.True(MassNetworkManager.StartOfflineGameLevel(false, () => succeeded++, e => { }));
-            Assert.True(EngineLoop.RunUntil(() => succeeded == 3 && InLevel(), 600));
+            Assert.True(RunUntil(() => succeeded == 3 && InLevel(), 600));
         }
         finally
         {
@@ -259,7 +258,7 @@ public class LevelStartRuleTests : FlowTest
         UnityEngine.InputSystem.Gamepad pad = Pad();
         PlayFirstLevel(pad);
         GameManager.ActionGameOver();
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is GameOverMenu && MainMenuCanvas.AllowMenuInput, 120));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is GameOverMenu && MainMenuCanvas.AllowMenuInput, 120));
         Assert.Equal(GameFlowFsm.FSM_STATE_GAME_OVER, GameFlowFsm.Instance.Fsm.ActiveStateName);
         Assert.False(MainMenuCanvas.IsGameInput());
 
@@ -268,7 +267,7 @@ public class LevelStartRuleTests : FlowTest
         Assert.IsType<PopupMenu>(MainMenuCanvas.ActiveMenu);
         FlowScene.Press(pad, p => p.buttonSouth);
 
-        Assert.True(EngineLoop.RunUntil(Playing, 600));
+        Assert.True(RunUntil(Playing, 600));
         Assert.Equal(1, MainMenuCanvas.MenuCount());
         Assert.Empty(Exceptions);
     }
@@ -288,13 +287,13 @@ public class LevelStartRuleTests : FlowTest
             f.Fsm.AddState("Load", new FsmLoadLevelScenes { activeLevel = part, UnloadLevelsAfterLoad = true, FinishedEvent = FsmEvent.GetFsmEvent("LOADED") }).AddTransition("LOADED", "Done");
             f.Fsm.AddState("Done");
         });
-        Assert.True(EngineLoop.RunUntil(() => fsm.ActiveStateName == "Done", 120));
+        Assert.True(RunUntil(() => fsm.ActiveStateName == "Done", 120));
         Assert.Equal(new[] { FlowScene.Core, "Part1" }, LoadedScenes());
 
         flow.ResetActiveLevelProgress(1);
         part.Value = flow.GetActiveLevelNumber();
         fsm.SetState("Load");
-        Assert.True(EngineLoop.RunUntil(() => fsm.ActiveStateName == "Done", 120));
+        Assert.True(RunUntil(() => fsm.ActiveStateName == "Done", 120));
         Assert.Equal(new[] { FlowScene.Core, "Part2", "Part2_Gameplay" }, LoadedScenes());
         Assert.Equal("Part1_Quest", flow.GetLastFinishedQuestName());
         Assert.Empty(Exceptions);
@@ -313,13 +312,13 @@ public class PartyAndLobbyRuleTests : FlowTest
         Assert.Equal(2, party.GetLocalPlayerCount());
 
         pad2.selectButton.SetValue(1f);
-        EngineLoop.Run(30);
+        Run(30);
         pad2.selectButton.SetValue(0f);
-        EngineLoop.Run(2);
+        Run(2);
         Assert.Equal(2, party.GetLocalPlayerCount());
 
         pad2.selectButton.SetValue(1f);
-        EngineLoop.Run(65);
+        Run(65);
         pad2.selectButton.SetValue(0f);
         Assert.Equal(1, party.GetLocalPlayerCount());
         Assert.True(party.members[0].IsControllerTypeLocal());
@@ -344,11 +343,11 @@ public class PartyAndLobbyRuleTests : FlowTest
         Assert.Equal("2", lobby.TimerText.text);
 
         FlowScene.Press(pad, p => p.buttonEast);
-        EngineLoop.Run(1);
+        Run(1);
         Assert.False(lobby.Timer.activeSelf);
         Assert.False(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(0));
         FlowScene.Press(pad, p => p.buttonSouth);
-        EngineLoop.Run(1);
+        Run(1);
         Assert.Equal("5", lobby.TimerText.text);
         Assert.Empty(Exceptions);
     }
@@ -367,7 +366,7 @@ public class MapRuleTests : FlowTest
         StoryData.SetStoryLevelDiffculty(StoryData.LevelDifficultyNormal);
         Map(pad);
         FlowScene.Press(pad, p => p.buttonSouth);
-        EngineLoop.Run(2);
+        Run(2);
         MissionDescription mission = Assert.IsType<MissionDescription>(MainMenuCanvas.ActiveMenu);
         Assert.Equal("0", mission.HighscoreValue.text);
         Assert.True(mission.MedalionsCollected[StoryData.LevelDifficultyHard].activeSelf);

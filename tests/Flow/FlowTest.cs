@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrataDor.Utils;
@@ -36,6 +37,25 @@ public abstract class FlowTest : EngineTest
         return pad;
     }
 
+    // Frames as the host runs them. The shipped config starts Steam, whose licence check asks the game to quit;
+    // what these tests check runs behind that check, so unlike EngineLoop.Run they go on after a quit request.
+    protected static void Run(int frames)
+    {
+        for (int n = 0; n < frames; n++)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    protected static bool RunUntil(Func<bool> done, int maxFrames)
+    {
+        for (int n = 0; n < maxFrames && !done(); n++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
+    }
+
     protected static string[] LoadedScenes()
     {
         return Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name).ToArray();
@@ -44,11 +64,11 @@ public abstract class FlowTest : EngineTest
     // The menu scene with its menu prefabs, the title screen up.
     protected Party MenuScene()
     {
-        FlowScene.WithoutSteam();
         FlowScene.Input();
         Party party = FlowScene.PartyManager();
         FlowScene.Sounds();
         FlowScene.Levels();
+        Assert.False(EngineLoop.QuitRequested);
         FlowScene.MenuCanvas(new Dictionary<string, GameObject>
         {
             { "startMenuAsset_", FlowScene.StartMenuPrefab() },
@@ -61,15 +81,17 @@ public abstract class FlowTest : EngineTest
             { "gameOverMenuAsset_", FlowScene.Prefab<GameOverMenu>("GameOverMenu") },
             { "popupMenuWithTwoButtonsAsset_", FlowScene.PopupPrefab() },
         });
+        // The canvas starts MassPack, and with it Steam and its licence check.
+        Assert.True(EngineLoop.QuitRequested);
         return party;
     }
 
     // From the title screen to the map with a start press.
     protected MatchMenu Map(UnityEngine.InputSystem.Gamepad pad)
     {
-        EngineLoop.Run(5);
+        Run(5);
         FlowScene.Press(pad, p => p.buttonSouth);
-        EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu && MainMenuCanvas.AllowMenuInput, 200);
+        RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu && MainMenuCanvas.AllowMenuInput, 200);
         MatchMenu map = MatchMenu.Instance;
         // The level buttons call the map as the prefab's click events do.
         foreach (MapCategory.MapCategoryPage page in map.MapCategoryUi.Pages)
@@ -83,9 +105,9 @@ public abstract class FlowTest : EngineTest
     protected MatchLobbyMenu Lobby(Gamepad pad)
     {
         FlowScene.Press(pad, p => p.buttonSouth);
-        EngineLoop.Run(2);
+        Run(2);
         FlowScene.Press(pad, p => p.buttonSouth);
-        EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchLobbyMenu && MainMenuCanvas.AllowMenuInput, 200);
+        RunUntil(() => MainMenuCanvas.ActiveMenu is MatchLobbyMenu && MainMenuCanvas.AllowMenuInput, 200);
         return MatchLobbyMenu.Instance;
     }
 
@@ -103,7 +125,7 @@ public abstract class FlowTest : EngineTest
         GameConfig.SetActiveGameMode(GameMode.Story);
         StoryData.SetStoryLevel("Chapter0Level1");
         map.StartMatchLevel();
-        Assert.True(EngineLoop.RunUntil(Playing, 600));
+        Assert.True(RunUntil(Playing, 600));
     }
 
     public override void Dispose()
@@ -116,7 +138,7 @@ public abstract class FlowTest : EngineTest
         }
         // The pad layer keeps devices in statics until its next check of the plugged pads sees them go.
         List<BrataDor.InputControl.InputDevice> devices = FlowScene.Get<List<BrataDor.InputControl.InputDevice>>(typeof(BrataDor.InputControl.InputManager), "devices");
-        EngineLoop.RunUntil(() => devices.Count == 0 && BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        RunUntil(() => devices.Count == 0 && BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
     }
 }

@@ -11,7 +11,6 @@ public class FlowTests : FlowTest
     [Fact]
     public void MenuShellShowsTheTitleScreenAndSelectsTheSteamOnlineManager()
     {
-        FlowScene.WithoutSteam();
         FlowScene.Input();
         FlowScene.PartyManager();
         FlowScene.Sounds();
@@ -19,8 +18,9 @@ public class FlowTests : FlowTest
         GameObject startMenu = FlowScene.StartMenuPrefab();
         FlowScene.MenuCanvas(new Dictionary<string, GameObject> { { "startMenuAsset_", startMenu } });
 
-        EngineLoop.Run(3);
+        Run(3);
 
+        Assert.True(EngineLoop.QuitRequested);
         Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
         Assert.True(MainMenuCanvas.ActiveMenu.gameObject.activeInHierarchy);
         Assert.IsType<SteamOnlineNetworkManager>(OnlineNetworkManager.Instance);
@@ -32,7 +32,7 @@ public class FlowTests : FlowTest
     {
         UnityEngine.InputSystem.Gamepad pad = Pad();
         Party party = MenuScene();
-        EngineLoop.Run(5);
+        Run(5);
         StartMenu title = Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
         Assert.Equal("v" + MassPack.BundleVersion(), title.VersionNumber.text);
         Assert.Equal(0, party.GetLocalPlayerCount());
@@ -40,7 +40,7 @@ public class FlowTests : FlowTest
         FlowScene.Press(pad, p => p.buttonSouth);
         Assert.Equal(1, party.GetLocalPlayerCount());
         Assert.True(party.members[0].IsControllerTypeLocal());
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu, 200));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu, 200));
 
         Assert.Equal(1, MainMenuCanvas.MenuCount());
         Assert.Empty(Exceptions);
@@ -59,7 +59,7 @@ public class FlowTests : FlowTest
         Assert.Equal(new[] { true, true, false }, story.Take(3).Select(l => l.gameObject.activeSelf));
 
         FlowScene.Press(pad, p => p.buttonSouth);
-        EngineLoop.Run(2);
+        Run(2);
 
         MissionDescription mission = Assert.IsType<MissionDescription>(MainMenuCanvas.ActiveMenu);
         Assert.Equal("Chapter0Level1", map.Buttons.CurrentButton.GetComponent<MapLevel>().LevelKey);
@@ -90,18 +90,18 @@ public class FlowTests : FlowTest
 
         // The second player cannot take the hero already picked.
         FlowScene.Press(pad2, p => p.dpad.right);
-        EngineLoop.Run(40);
+        Run(40);
         FlowScene.Press(pad2, p => p.dpad.right);
         FlowScene.Press(pad2, p => p.buttonSouth);
         Assert.Equal(GamePlayer.PlayerName.Wilhelm, party.members[1].playerName);
         Assert.False(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(1));
 
-        EngineLoop.Run(40);
+        Run(40);
         FlowScene.Press(pad2, p => p.dpad.right);
         FlowScene.Press(pad2, p => p.buttonSouth);
         Assert.Equal(GamePlayer.PlayerName.Tetsuo, party.members[1].playerName);
         Assert.True(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(1));
-        EngineLoop.Run(2);
+        Run(2);
         Assert.True(lobby.Timer.activeSelf);
         Assert.Empty(Exceptions);
     }
@@ -132,14 +132,14 @@ public class FlowTests : FlowTest
         try
         {
             MainMenuCanvas.StartLoadingMenuRestartLevelFromGameplay(MainMenuCanvas.ActiveMenu);
-            Assert.True(EngineLoop.RunUntil(() => loads.Count > 0 && Playing(), 600));
+            Assert.True(RunUntil(() => loads.Count > 0 && Playing(), 600));
             Assert.Equal(new[] { true }, loads);
             Assert.Equal(new[] { FlowScene.Core, "Chapter0Level1_Area", "Chapter0Level1_Gameplay" }, LoadedScenes());
             // The level's gameplay scene comes back fresh; its art scene stays.
             Assert.NotEqual(gameplayScene, UnityEngine.SceneManagement.SceneManager.GetSceneByName("Chapter0Level1_Gameplay").handle);
 
             MainMenuCanvas.StartLoadingMenuExitFromGameplayToMenu(MainMenuCanvas.ActiveMenu);
-            Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu && MainMenuCanvas.AllowMenuInput, 600));
+            Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu && MainMenuCanvas.AllowMenuInput, 600));
         }
         finally
         {
@@ -159,14 +159,14 @@ public class FlowTests : FlowTest
         StoryData.SetStoryLevelDiffculty(StoryData.LevelDifficultyHard);
 
         GameHudMenu.StartGameSummaryMenu();
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is ScoreMenu && MainMenuCanvas.AllowMenuInput, 120));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is ScoreMenu && MainMenuCanvas.AllowMenuInput, 120));
         StoryData.LevelDataSave save = StoryData.GetLevelDataSave("Chapter0Level1");
         Assert.True(save.difficultySave[StoryData.LevelDifficultyHard].completed);
         Assert.False(save.difficultySave[StoryData.LevelDifficultyNormal].completed);
         Assert.False(StoryData.IsLevelUnlocked("Chapter1Level1"));
 
         ((ScoreMenu)MainMenuCanvas.ActiveMenu).NextLevel();
-        Assert.True(EngineLoop.RunUntil(() => Playing() && LoadedScenes().Contains("Chapter1Level1_Gameplay"), 600));
+        Assert.True(RunUntil(() => Playing() && LoadedScenes().Contains("Chapter1Level1_Gameplay"), 600));
 
         Assert.True(StoryData.IsLevelUnlocked("Chapter1Level1"));
         Assert.Equal("Chapter1Level1", StoryData.GetStoryLevel());
@@ -186,14 +186,14 @@ public class FlowTests : FlowTest
         StoryData.SetStoryExtraLevel("Challenge1", true);
 
         map.StartMatchLevel();
-        Assert.True(EngineLoop.RunUntil(() => ObjectiveManager.GetObjectiveWithId(FlowScene.Arena) != null, 600));
+        Assert.True(RunUntil(() => ObjectiveManager.GetObjectiveWithId(FlowScene.Arena) != null, 600));
         ObjectiveFloatCounter timer = (ObjectiveFloatCounter)ObjectiveManager.GetObjectiveWithId(FlowScene.Arena);
-        Assert.True(EngineLoop.RunUntil(() => timer.IsRunning(), 600));
-        EngineLoop.Run(60);
+        Assert.True(RunUntil(() => timer.IsRunning(), 600));
+        Run(60);
         Assert.InRange(timer.GetCounter(), 0.9f, 1.1f);
         Assert.False(StoryData.GetChallengeDataSave("Challenge1").mastered);
 
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is StoryExtraSummaryMenu, 600));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is StoryExtraSummaryMenu, 600));
         Assert.Equal(ObjectiveBase.State.SUCCESS, timer.GetState());
         Assert.Equal(3f, timer.GetCounter());
         Assert.Equal(new[] { FlowScene.Core, "Challenge1_Area", "Challenge1_Gameplay" }, LoadedScenes());
