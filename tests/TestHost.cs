@@ -20,6 +20,25 @@ public abstract class EngineTest : IDisposable
         EngineLoop.Reset();
     }
 
+    // Frames as the host runs them. The game's Steam start-up asks it to quit at the licence check, as shipped;
+    // what the tests check runs behind that check, so unlike EngineLoop.Run these go on after a quit request.
+    protected static void Run(int frames)
+    {
+        for (int n = 0; n < frames; n++)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    protected static bool RunUntil(Func<bool> done, int maxFrames)
+    {
+        for (int n = 0; n < maxFrames && !done(); n++)
+        {
+            EngineLoop.Frame();
+        }
+        return done();
+    }
+
     public virtual void Dispose()
     {
         EngineLoop.Reset();

@@ -107,19 +107,6 @@ public abstract class CutsceneTest : EngineTest
         return cutscene;
     }
 
-    /// <summary>
-    /// Frames until done. Unlike EngineLoop.RunUntil it goes on after a quit request: the text packs
-    /// start MassPack, whose Steam licence check asks the game to quit.
-    /// </summary>
-    protected static bool RunUntil(Func<bool> done, int maxFrames)
-    {
-        for (int n = 0; n < maxFrames && !done(); n++)
-        {
-            EngineLoop.Frame();
-        }
-        return done();
-    }
-
     protected static bool Play(CutsceneTimeline cutscene, int maxFrames)
     {
         return RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), maxFrames);

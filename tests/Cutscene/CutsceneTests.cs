@@ -107,7 +107,7 @@ public class CutsceneTests : CutsceneTest
             Track(GameObjectTrack, null, MoveEvent(MoveTo, 0f, 1f, Vector3.right)),
             Track(GameObjectTrack, lamp, Event(Enable, 0.5f, 0f)));
         CutsceneBase.StartCutscene(cutscene, door);
-        EngineLoop.Run(30);
+        Run(30);
 
         Object.Destroy(door);
 
@@ -131,7 +131,7 @@ public class CutsceneTests : CutsceneTest
         Assert.True(CutsceneBase.IsCutsceneFinished(scene));
         float stoppedAt = door.transform.position.x;
         Assert.InRange(stoppedAt, 0.2f, 0.3f);
-        EngineLoop.Run(90);
+        Run(90);
         Assert.Equal(stoppedAt, door.transform.position.x);
         Assert.False(lamp.activeSelf);
 
@@ -154,7 +154,7 @@ public class CutsceneTests : CutsceneTest
         go.SetActive(true);
         CutsceneBase.StartCutscene(cutscene, door);
 
-        EngineLoop.Run(200);
+        Run(200);
         Assert.True(CutsceneBase.IsCutsceneRunning(cutscene));
         AssertAt(new Vector3(3f, 0f, 0f), door);
     }

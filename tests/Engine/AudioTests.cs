@@ -22,7 +22,7 @@ public class AudioTests : EngineTest
         skin.sharedMesh = mesh;
         head.AddComponent<GameCharacterSimpleLipSync>().audioClip = clip;
         head.SetActive(true);
-        EngineLoop.Run(10);
+        Run(10);
 
         int jaw = mesh.GetBlendShapeIndex("blendShape4." + GameCharacterBlendShapeLocation.BlendShapeIdToName[3]);
         Assert.True(skin.GetBlendShapeWeight(jaw) > 50f);
@@ -47,7 +47,7 @@ public class AudioTests : EngineTest
 
         Assert.All(pool, s => Assert.True(s.isPlaying && s.AS.enabled && s.clip == clip));
         Assert.Equal(new[] { 0f, 1f }, new[] { pool[0].transform.position.x, pool[1].transform.position.x });
-        Assert.True(EngineLoop.RunUntil(() => !pool[0].isPlaying && !pool[0].AS.enabled, 600));
+        Assert.True(RunUntil(() => !pool[0].isPlaying && !pool[0].AS.enabled, 600));
         SFXManager.PlaySfxAtPosition(SFXManager.SfxType.Woosh, 1, new Vector3(5f, 0f, 0f));
         Assert.True(pool[0].isPlaying);
         Assert.Equal(5f, pool[0].transform.position.x);

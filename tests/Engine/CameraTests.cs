@@ -33,7 +33,7 @@ public class CameraTests : EngineTest
         float step = 2f * 10f * Mathf.Tan(30f * Mathf.Deg2Rad) * 0.05f;
         Assert.Equal(step, cam.transform.position.y, 4);
         Assert.Equal(0.05f, VirtualCameraShake.CameraShake, 4);
-        EngineLoop.Run(20);
+        Run(20);
         Assert.Equal(0f, VirtualCameraShake.CameraShake);
         float settled = cam.transform.position.y;
         Assert.Equal(12f * step, settled, 3);

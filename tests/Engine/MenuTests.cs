@@ -122,11 +122,11 @@ public class MenuTests : EngineTest
         var pad = UnityEngine.InputSystem.InputSystem.AddDevice<Gamepad>();
         try
         {
-            EngineLoop.Run(3);
+            Run(3);
             Assert.Equal(0, clicks);
 
             pad.buttonSouth.SetValue(1f);
-            EngineLoop.Run(3);
+            Run(3);
 
             Assert.Same(module, events.currentInputModule);
             Assert.Same(button.gameObject, events.currentSelectedGameObject);
@@ -135,7 +135,7 @@ public class MenuTests : EngineTest
         finally
         {
             UnityEngine.InputSystem.InputSystem.RemoveDevice(pad);
-            EngineLoop.RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+            RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         }
     }
 }

@@ -66,7 +66,7 @@ public class PlayMakerTests : EngineTest
         quest.gameObject.SetActive(true);
         gate.gameObject.SetActive(true);
 
-        EngineLoop.Run(5);
+        Run(5);
         Assert.True(QuestManager.IsQuestRunning("bridge"));
         Assert.Equal("Closed", gate.ActiveStateName);
 

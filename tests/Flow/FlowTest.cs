@@ -37,25 +37,6 @@ public abstract class FlowTest : EngineTest
         return pad;
     }
 
-    // Frames as the host runs them. The shipped config starts Steam, whose licence check asks the game to quit;
-    // what these tests check runs behind that check, so unlike EngineLoop.Run they go on after a quit request.
-    protected static void Run(int frames)
-    {
-        for (int n = 0; n < frames; n++)
-        {
-            EngineLoop.Frame();
-        }
-    }
-
-    protected static bool RunUntil(Func<bool> done, int maxFrames)
-    {
-        for (int n = 0; n < maxFrames && !done(); n++)
-        {
-            EngineLoop.Frame();
-        }
-        return done();
-    }
-
     protected static string[] LoadedScenes()
     {
         return Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name).ToArray();

@@ -56,7 +56,7 @@ public class BossTests : GameplayTest
         drillbot.FSM.Fsm.AddState("Fight");
         drillbot.FSM.Fsm.AddState(GameEnemyDrillbot.FSM_STATE_DIZZY);
         drillbot.gameObject.SetActive(true);
-        EngineLoop.Run(3);
+        Run(3);
 
         var intro = new GameObject("BossIntro");
         intro.SetActive(false);
@@ -71,7 +71,7 @@ public class BossTests : GameplayTest
         };
         intro.SetActive(true);
         CutsceneBase.StartCutscene(cutscene, intro);
-        Assert.True(EngineLoop.RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), 30));
+        Assert.True(RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), 30));
         GameCharacterMainHud bar = hud.GetComponentInChildren<GameCharacterMainHud>();
         Assert.Same(drillbot, bar.Targetable);
         Assert.Equal(1000f, bar.HeroInfo.CurrentValue);

@@ -61,7 +61,7 @@ public class EnemyTests : GameplayTest
         level.Fsm.AddState("Arena", new FsmRunSpawnManager { SpawnManagerGameObject = wave.gameObject, FinishedEvent = FsmEvent.GetFsmEvent("WAVE BEATEN") })
             .AddTransition("WAVE BEATEN", "Gate open");
         level.Fsm.AddState("Gate open");
-        EngineLoop.Run(3);
+        Run(3);
 
         Assert.Equal(3, GameManager.GetActiveEnemyCount());
         var enemies = GameManager.GetActiveEnemyCharacters().ConvertAll(t => (GameCharacter)t);
@@ -74,7 +74,7 @@ public class EnemyTests : GameplayTest
             Hit(enemy, sword);
         }
         Assert.Equal(0, GameManager.GetActiveEnemyCount());
-        Assert.True(EngineLoop.RunUntil(() => level.ActiveStateName == "Gate open", 10));
+        Assert.True(RunUntil(() => level.ActiveStateName == "Gate open", 10));
         Assert.True(wave.IsFinished());
     }
 
@@ -93,16 +93,16 @@ public class EnemyTests : GameplayTest
         kappa.gameObject.SetActive(true);
         var controller = kappa.GetComponent<AiController>();
         // the graph starts before the enemy has spawned and can be controlled
-        Assert.True(EngineLoop.RunUntil(controller.IsWaypointTarget, 60));
+        Assert.True(RunUntil(controller.IsWaypointTarget, 60));
 
         Vector3 waypoint = controller.GetWaypointTarget();
         Assert.InRange(Mathf.Abs(waypoint.x - 10f), 2f, 4f);
         Assert.InRange(Mathf.Abs(waypoint.z), 2f, 4f);
-        EngineLoop.Run(20);
+        Run(20);
         Assert.Equal(waypoint, controller.GetWaypointTarget());
 
         roam.ForceNewPosition.Value = true;
-        EngineLoop.Run(20);
+        Run(20);
         Assert.NotEqual(waypoint, controller.GetWaypointTarget());
     }
 }

@@ -8,6 +8,7 @@ using SolvaVo.Networking;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.InputSystem;
+using Xunit;
 
 /// <summary>
 /// A level as the Core_Gameplay scene and its level scenes hold it, built piece by piece on the
@@ -55,7 +56,6 @@ public abstract class GameplayTest : InputTest
     /// </summary>
     protected GameHudMenu GameHud(params GameCharacter[] heroes)
     {
-        FlowScene.WithoutSteam();
         FlowScene.Levels();
         BuildLevel(heroes);
         Game.gamePlayerScoreConfig.fastKillCount = 3;
@@ -74,9 +74,11 @@ public abstract class GameplayTest : InputTest
                 c.menuCanvas[i] = FlowScene.Child<Canvas>(c, "Canvas" + i);
             }
         });
+        // The canvas starts MassPack, and with it Steam and its licence check.
+        Assert.True(EngineLoop.QuitRequested);
         EngineLoop.Frame();
         var hud = (GameHudMenu)MainMenuCanvas.ShowMenu(MenuPrefab<GameHudMenu>("GameHudMenu"), null, true);
-        EngineLoop.Run(3);
+        Run(3);
         return hud;
     }
 
@@ -165,7 +167,7 @@ public abstract class GameplayTest : InputTest
             }
         };
         EngineLoop.OnFixedUpdate += step;
-        EngineLoop.RunUntil(() => steps > 1, 10);
+        RunUntil(() => steps > 1, 10);
         EngineLoop.OnFixedUpdate -= step;
     }
 

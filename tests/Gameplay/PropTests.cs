@@ -44,18 +44,18 @@ public class PropTests : GameplayTest
             hazardGroup = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = group.gameObject },
             anticipationTime = 0.5f, attackTime = 1f,
         });
-        EngineLoop.Run(2);
+        Run(2);
         Assert.True(group.IsInState(Hazard.State.Waiting));
         Touch(hero.gameObject, left.WeaponHitBox.HitBox);
         Assert.Equal(100f, hero.HP);
 
         level.SendEvent("ERUPT");
         Assert.True(group.IsInState(Hazard.State.Anticipation));
-        Assert.True(EngineLoop.RunUntil(() => group.IsInState(Hazard.State.Attacking), 40));
+        Assert.True(RunUntil(() => group.IsInState(Hazard.State.Attacking), 40));
         Touch(hero.gameObject, left.WeaponHitBox.HitBox);
         Assert.Equal(80f, hero.HP);
 
-        Assert.True(EngineLoop.RunUntil(() => group.IsInState(Hazard.State.Waiting), 70));
+        Assert.True(RunUntil(() => group.IsInState(Hazard.State.Waiting), 70));
         for (int i = 0; i < 60 && hero.IsStagger(); i++)
             EngineLoop.Frame();
         Touch(hero.gameObject, right.WeaponHitBox.HitBox);
@@ -95,9 +95,9 @@ public class PropTests : GameplayTest
         EngineLoop.Frame();
         Pad.buttonEast.SetValue(0f);
         Assert.True(lever.IsOccupant());
-        Assert.True(EngineLoop.RunUntil(() => bridge.transform.position.z > 0f, 60));
+        Assert.True(RunUntil(() => bridge.transform.position.z > 0f, 60));
         Assert.False(move.CanUse());
-        Assert.True(EngineLoop.RunUntil(() => move.CanUse(), 90));
+        Assert.True(RunUntil(() => move.CanUse(), 90));
         Assert.Equal(open.transform.position, bridge.transform.position);
         EngineLoop.Frame();
         Assert.False(move.Use());
@@ -132,10 +132,10 @@ public class PropTests : GameplayTest
             l.EnviroLoops = tiles;
         });
 
-        EngineLoop.Run(15);
+        Run(15);
         Assert.InRange(lift.LiftTransform.position.y, 9.7f, 9.95f);
         Assert.Equal(0.5f, lift.Chains.GetFloat("AnimSpeed"), 2);
-        Assert.True(EngineLoop.RunUntil(() => shaft.localPosition.y > 31f, 900));
+        Assert.True(RunUntil(() => shaft.localPosition.y > 31f, 900));
         Assert.Equal(8f, lift.LiftTransform.position.y);
         Assert.False(start.gameObject.activeSelf);
         Assert.Equal(1f, lift.Chains.GetFloat("AnimSpeed"));
@@ -212,10 +212,10 @@ public class PropTests : GameplayTest
         Assert.Equal(new Vector3(0f, 1f, 0.5f), arrow.transform.position);
         Assert.Equal(new Vector3(0f, 0f, 12f), arrow.GetVelocity());
 
-        EngineLoop.Run(5);
+        Run(5);
         Touch(hero.gameObject, arrow.HitCollider);
         Assert.Equal(85f, hero.HP);
         Assert.False(arrow.IsActive());
-        Assert.True(EngineLoop.RunUntil(() => !arrow.gameObject.activeSelf, 300));
+        Assert.True(RunUntil(() => !arrow.gameObject.activeSelf, 300));
     }
 }

@@ -23,7 +23,7 @@ public class RuleTests : GameplayTest
         GameObject first = PreloadManager.Spawn(kappa.gameObject), second = PreloadManager.Spawn(kappa.gameObject);
         first.SetActive(true);
         second.SetActive(true);
-        Assert.True(EngineLoop.RunUntil(() => first.GetComponent<PlayMakerFSM>().ActiveStateName == "Roam", 30));
+        Assert.True(RunUntil(() => first.GetComponent<PlayMakerFSM>().ActiveStateName == "Roam", 30));
         Assert.Equal("Roam", second.GetComponent<PlayMakerFSM>().ActiveStateName);
         Assert.Equal("", kappa.FSM.ActiveStateName);
         Assert.False(first.transform.Find("Eyes").gameObject.activeSelf);
@@ -62,12 +62,12 @@ public class RuleTests : GameplayTest
 
         // the last-hit rule leaves him one blow from death
         Hit(tetsuo, Weapon(enemy, 500f));
-        EngineLoop.RunUntil(() => !tetsuo.IsStagger(), 120);
+        RunUntil(() => !tetsuo.IsStagger(), 120);
         Hit(tetsuo, Weapon(enemy, 500f));
         Assert.False(tetsuo.IsAlive());
         Assert.True(CutsceneBase.IsCutsceneRunning(show));
         Pad.dpad.right.SetValue(1f);
-        EngineLoop.Run(2);
+        Run(2);
         Assert.Same(aiko, Game.GetPlayerInput(0).controlledCharacter);
         Assert.False(CutsceneBase.IsCutsceneRunning(show));
         Assert.True(CutsceneBase.IsCutsceneRunning(hide));
@@ -79,16 +79,16 @@ public class RuleTests : GameplayTest
     {
         var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
         var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero);
-        EngineLoop.Run(3);
+        Run(3);
         Hit(kappa, Weapon(hero, 60f));
-        EngineLoop.RunUntil(() => !kappa.IsStagger(), 120);
+        RunUntil(() => !kappa.IsStagger(), 120);
         Hit(kappa, Weapon(hero, 60f));
         Assert.False(kappa.IsAlive());
         float fell = Time.time;
 
-        EngineLoop.Run(60);
+        Run(60);
         Assert.True(kappa.BodyCollider.enabled);
-        Assert.True(EngineLoop.RunUntil(() => !kappa.BodyCollider.enabled, 300));
+        Assert.True(RunUntil(() => !kappa.BodyCollider.enabled, 300));
         Assert.InRange(Time.time - fell, kappa.DeadAfterTime, kappa.DeadAfterTime + 0.1f);
         Assert.True(kappa.RigBody.isKinematic);
     }

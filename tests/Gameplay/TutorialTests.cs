@@ -51,25 +51,25 @@ public class TutorialTests : GameplayTest
         Assert.True(hero.CanBeControlled());
         GameObject leftAnalog = HoldSplash("TutorialControls_LeftAnalogButtons"), standard = HoldSplash("TutorialControls_Default");
         GameHudMenu.StartInGameMenuAction(LayoutSplash(leftAnalog, standard));
-        EngineLoop.Run(2);
+        Run(2);
         var choice = Assert.IsType<TutorialControlsSelectionSplash>(MainMenuCanvas.ActiveMenu);
         Assert.Equal(0, choice.Buttons.CurrentId);
         Assert.True(choice.Descriptions[0].activeSelf);
         Assert.False(hero.CanBeControlled());
 
         Pad.buttonSouth.SetValue(1f);
-        EngineLoop.Run(60);
+        Run(60);
         Assert.InRange(choice.progressBars[0].fillAmount, 0.4f, 0.6f);
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu is TutorialHoldButton, 120));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is TutorialHoldButton, 120));
         Assert.Equal("TutorialControls_LeftAnalogButtons(Clone)", MainMenuCanvas.ActiveMenu.name);
         Assert.Equal(GamePadInputConfig.PadControlTypes.LeftAnalogButtons, InputModuleManager.GetGamePadControlsType(0));
 
         var controls = (TutorialHoldButton)MainMenuCanvas.ActiveMenu;
         Pad.buttonSouth.SetValue(0f);
-        EngineLoop.Run(30);
+        Run(30);
         Assert.Equal(0f, controls.progressBars[0].fillAmount);
         Pad.buttonSouth.SetValue(1f);
-        Assert.True(EngineLoop.RunUntil(() => MainMenuCanvas.ActiveMenu == null, 180));
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu == null, 180));
         Assert.False(controls.gameObject.activeSelf);
         Assert.True(hero.CanBeControlled());
     }

@@ -66,7 +66,7 @@ public class HudTests : LevelTest
         Assert.Equal(0f, bar.canvasGroup.alpha);
 
         Object.Destroy(kappa.gameObject);
-        EngineLoop.Run(2);
+        Run(2);
         Assert.True(bar == null);
         Assert.Null(Hud.GetDynamicHudElement(kappa.transform, GameCharacterHud.GAME_CHARACTER_HUD_LAYER));
     }
@@ -81,7 +81,7 @@ public class HudTests : LevelTest
         Vector3 before = marker.transform.localPosition;
 
         tetsuo.transform.position = new Vector3(3f, 0f, 0f);
-        EngineLoop.Run(10);
+        Run(10);
         Assert.True(marker.transform.localPosition.x > before.x);
         Assert.Same(marker, Hud.GetDynamicHudElement(tetsuo.transform, 1));
 
@@ -100,12 +100,12 @@ public class HudTests : LevelTest
         var bar = (GameCharacterHud)Hud.GetDynamicHudElement(kappa.transform, GameCharacterHud.GAME_CHARACTER_HUD_LAYER);
 
         kappa.SetHp(25f);
-        EngineLoop.Run(150);
+        Run(150);
         Assert.True(bar.canvasGroup.alpha > 0.99f);
         Assert.Equal(-120f, bar.Fill.offsetMax.x, 3);
 
         kappa.ForceKill();
-        EngineLoop.Run(90);
+        Run(90);
         Assert.Equal(0f, bar.canvasGroup.alpha);
         Assert.Equal(-160f, bar.Fill.offsetMax.x, 3);
     }

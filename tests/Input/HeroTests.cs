@@ -15,7 +15,7 @@ public class HeroTests : InputTest
         Assert.Same(hero, Game.GetPlayerInput(0).gameInput.Player);
 
         pad.leftStick.x.SetValue(1f);
-        Frames(30);
+        Run(30);
         Assert.True(hero.IsLocomotionStateWalk());
         Assert.InRange(hero.RigBody.velocity.z, 0.9f * hero.WalkMovement.speedMax, hero.WalkMovement.speedMax);
         Assert.Equal(0f, hero.transform.position.y);
@@ -26,7 +26,7 @@ public class HeroTests : InputTest
         EngineLoop.Frame();
         Assert.True(hero.Air());
         pad.buttonSouth.SetValue(1f);
-        Frames(12);
+        Run(12);
         Assert.True(hero.transform.position.y > 1f);
     }
 
@@ -40,23 +40,23 @@ public class HeroTests : InputTest
 
         pad.rightTrigger.SetValue(1f);
         float start = Time.time;
-        Frames(2);
+        Run(2);
         Assert.False(hero.IsLocomotionStateWalk());
         Assert.Equal(hero.Evade_Speed_Forward, hero.RigBody.velocity.z);
-        Assert.True(Until(hero.IsLocomotionStateWalk, 60));
+        Assert.True(RunUntil(hero.IsLocomotionStateWalk, 60));
         Assert.InRange(Time.time - start, hero.Evade_Time, hero.Evade_Time + 0.05f);
         Assert.Equal(0f, hero.RigBody.velocity.z, 3);
 
         pad.rightTrigger.SetValue(0f);
         EngineLoop.Frame();
         pad.rightTrigger.SetValue(1f);
-        Frames(2);
+        Run(2);
         Assert.True(hero.IsLocomotionStateWalk());
 
         pad.rightTrigger.SetValue(0f);
-        Frames(20);
+        Run(20);
         pad.rightTrigger.SetValue(1f);
-        Frames(2);
+        Run(2);
         Assert.False(hero.IsLocomotionStateWalk());
     }
 }

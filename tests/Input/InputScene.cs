@@ -56,30 +56,9 @@ public abstract class InputTest : EngineTest
         {
             InputSystem.RemoveDevice(pad);
         }
-        Until(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
+        RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
         Assert.True(faults.Count == 0, string.Join("\n", faults));
-    }
-
-    /// <summary>
-    /// Frames run on past a quit request: a local party signs in through the Steam stand-in, whose
-    /// licence check asks the game to quit.
-    /// </summary>
-    protected static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            EngineLoop.Frame();
-        }
-    }
-
-    protected static bool Until(System.Func<bool> done, int maxFrames)
-    {
-        for (int i = 0; i < maxFrames && !done(); i++)
-        {
-            EngineLoop.Frame();
-        }
-        return done();
     }
 
     static GamePadInputModule.ButtonConfig Pad(string name, params C[] input)
@@ -195,7 +174,7 @@ public abstract class InputTest : EngineTest
     protected static T Plug<T>() where T : Gamepad, new()
     {
         var pad = InputSystem.AddDevice<T>();
-        Assert.True(Until(() => Slot(pad) > 0, 90));
+        Assert.True(RunUntil(() => Slot(pad) > 0, 90));
         return pad;
     }
 

@@ -17,7 +17,7 @@ public class KeyboardTests : InputTest
     {
         BuildLevel();
         MassPartyManager.CreateLocalParty(4);
-        Frames(1);
+        Run(1);
         var input = Assert.IsType<GameInputKeyboardAndMouse>(Game.GetPlayerInput(0).gameInput);
         Assert.Equal(KeyCode.Space, InputModuleManager.GetKeyboardAndMouseKeyCode("Jump", 0, 4));
 

@@ -75,7 +75,7 @@ public class PadTests : InputTest
         Assert.Equal(0.8f, pad.lowFrequencyMotorSpeed);
         Assert.Equal(0.4f, pad.highFrequencyMotorSpeed);
         float start = Time.unscaledTime;
-        Assert.True(Until(() => pad.lowFrequencyMotorSpeed == 0f, 60));
+        Assert.True(RunUntil(() => pad.lowFrequencyMotorSpeed == 0f, 60));
         Assert.InRange(Time.unscaledTime - start, 0.45f, 0.55f);
         Assert.Equal(0f, pad.highFrequencyMotorSpeed);
 
@@ -90,12 +90,12 @@ public class PadTests : InputTest
         BuildLevel();
         var pad = Plug<DualSenseGamepadHID>();
         InputModuleManager.SetVibration(0, new InputDeviceVibrationConfig { time = 2f });
-        Frames(6);
+        Run(6);
         Assert.Equal(1f, pad.lowFrequencyMotorSpeed);
 
         InputModuleManager.SetColor(0, Color.red);
         Assert.Equal(Color.red, pad.lightBarColor);
-        Frames(2);
+        Run(2);
         Assert.Equal(0f, pad.lowFrequencyMotorSpeed);
     }
 
@@ -113,7 +113,7 @@ public class PadTests : InputTest
         Assert.Equal("Unknown Device (ArcadeStick)", unknown.Name);
 
         InputSystem.RemoveDevice(first);
-        Assert.True(Until(() => InputModuleManager.GetActivePadId(0) < 0, 90));
+        Assert.True(RunUntil(() => InputModuleManager.GetActivePadId(0) < 0, 90));
         Assert.Equal(0, Slot(first));
         Assert.Equal(2, InputModuleManager.GetActivePadId(1));
         Assert.Equal(3, InputModuleManager.GetActivePadId(2));

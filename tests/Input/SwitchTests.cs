@@ -22,7 +22,7 @@ public class SwitchTests : InputTest
         GameInputManager.RegisterEventSwitchPlayer(onSwitch);
 
         pad.dpad.right.SetValue(1f);
-        Frames(2);
+        Run(2);
         Assert.Equal(new GameCharacter[] { aiko }, switched);
         Assert.Same(aiko, player.controlledCharacter);
         Assert.Same(aiko, player.gameInput.Player);
@@ -40,7 +40,7 @@ public class SwitchTests : InputTest
         BuildLevel(tetsuo, aiko);
         MassPartyManager.CreateLocalParty(0);
         MassPartyManager.AddLocalPartyMemberFromController(1, false);
-        Frames(1);
+        Run(1);
         var first = Game.GetPlayerInput(0);
         var second = Game.GetPlayerInput(1);
         Assert.Same(tetsuo, first.controlledCharacter);
@@ -53,7 +53,7 @@ public class SwitchTests : InputTest
         GameInputManager.ChangeGameCharacterToSlot(0, 1, true);
         Assert.Same(tetsuo, first.controlledCharacter);
         Assert.Equal(1, first.requestId);
-        Assert.True(Until(() => first.requestId < 0, 240));
+        Assert.True(RunUntil(() => first.requestId < 0, 240));
         Assert.InRange(Time.time - asked, 2.9f, 3.2f);
 
         GameInputManager.ChangeGameCharacterToSlot(0, 1, true);
@@ -73,16 +73,16 @@ public class SwitchTests : InputTest
         var bichiko = Hero(GamePlayer.PlayerName.Bichiko, 4f);
         BuildLevel(tetsuo, aiko, bichiko);
         MassPartyManager.CreateLocalParty(0);
-        Frames(1);
+        Run(1);
         var player = Game.GetPlayerInput(0);
         aiko.SynchronizeHp(0f);
-        Frames(1);
+        Run(1);
 
         GameInputManager.ChangeGameCharacterToSlot(0, 1, true);
         Assert.Same(bichiko, player.controlledCharacter);
 
         tetsuo.SynchronizeHp(0f);
-        Frames(1);
+        Run(1);
         GameInputManager.ChangeGameCharacterToSlot(0, 0, true);
         Assert.Same(bichiko, player.controlledCharacter);
     }

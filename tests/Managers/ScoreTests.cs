@@ -69,11 +69,11 @@ public class ScoreTests : LevelTest
         int combo = -1;
         Score.RegisterActionSetComboCounter((counter, timer, timerMax) => combo = counter);
         Hits(3);
-        EngineLoop.Run(90);
+        Run(90);
         Assert.Equal(3, combo);
         Assert.Equal(1.5f, Score.PersonalStyleMultiplier());
 
-        EngineLoop.Run(150);
+        Run(150);
         Assert.Equal(0, combo);
         Assert.Equal(1f, Score.PersonalStyleMultiplier());
         Hits(1);
@@ -104,9 +104,9 @@ public class ScoreTests : LevelTest
         Assert.True(Score.IsRaged());
         Assert.Equal(100f, Score.GetRage());
 
-        EngineLoop.Run(360);
+        Run(360);
         Assert.InRange(Score.GetRage(), 50f, 80f);
-        EngineLoop.Run(150);
+        Run(150);
         Assert.Equal(0f, Score.GetRage());
     }
 

@@ -72,7 +72,7 @@ public class MusicTests : CutsceneTest
     public void ASynchronizedCrossfadeStartsTheNewLayerWhereTheOldOneIs()
     {
         MusicManager music = LevelMusic();
-        EngineLoop.Run(120);
+        Run(120);
         AudioSource level = music.Channels[0].Source, layer = music.Channels[1].Source;
         Assert.InRange(level.time, 1.9f, 2.1f);
 

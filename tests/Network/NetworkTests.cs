@@ -24,7 +24,7 @@ public class NetworkTests : EngineTest
     // sockets answer in real time, frames don't wait for them
     static bool RunUntil(Func<bool> done)
     {
-        return EngineLoop.RunUntil(() => { Thread.Sleep(1); return done(); }, 3000);
+        return RunUntil(() => { Thread.Sleep(1); return done(); }, 3000);
     }
 
     public override void Dispose()
