@@ -10,8 +10,7 @@ public class CombatTests : EngineTest
 {
     public CombatTests()
     {
-        // The game's systems singleton lives for the whole run; each test's fresh engine needs its own.
-        SolvaVo.Ecs.MassGameSystems.Instance.enabled = true;
+        _ = SolvaVo.Ecs.MassGameSystems.Instance;
         // The level's config manager, here without any game mode configs.
         new GameObject("Game configs").AddComponent<GameConfigManager>();
     }
@@ -69,12 +68,6 @@ public class CombatTests : EngineTest
         fx.SetActive(false);
         FXManager.Instance = fx.AddComponent<FXManager>();
         FXManager.Instance.StandardHitEffect = ScriptableObject.CreateInstance<HitEffect>();
-    }
-
-    public override void Dispose()
-    {
-        FXManager.Instance = null;
-        base.Dispose();
     }
 
     static WeaponHitbox NewHitbox(GameCharacter owner, float damage)

@@ -41,7 +41,6 @@ public abstract class CutsceneTest : EngineTest
 
     protected CutsceneTest()
     {
-        Debug.unityLogger.logEnabled = true;
         Application.logMessageReceived += OnLog;
         _ = MassGameSystems.Instance;
     }

@@ -6,7 +6,6 @@ public class AchievementTests : EngineTest
 {
     public AchievementTests()
     {
-        ZalteVio.DeleteAllFromAllTypes();
         SceneParts.Party();
         AchievementsManager.ResetAllAchievements();
     }

@@ -120,22 +120,14 @@ public class MenuTests : EngineTest
         events.firstSelectedGameObject = button.gameObject;
         root.SetActive(true);
         var pad = UnityEngine.InputSystem.InputSystem.AddDevice<Gamepad>();
-        try
-        {
-            Run(3);
-            Assert.Equal(0, clicks);
+        Run(3);
+        Assert.Equal(0, clicks);
 
-            pad.buttonSouth.SetValue(1f);
-            Run(3);
+        pad.buttonSouth.SetValue(1f);
+        Run(3);
 
-            Assert.Same(module, events.currentInputModule);
-            Assert.Same(button.gameObject, events.currentSelectedGameObject);
-            Assert.Equal(1, clicks);
-        }
-        finally
-        {
-            UnityEngine.InputSystem.InputSystem.RemoveDevice(pad);
-            RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
-        }
+        Assert.Same(module, events.currentInputModule);
+        Assert.Same(button.gameObject, events.currentSelectedGameObject);
+        Assert.Equal(1, clicks);
     }
 }

@@ -87,7 +87,6 @@ public class PlayMakerTests : EngineTest
     [Fact]
     public void StoryCheckpointBringsBackTheQuestsFinishedBeforeIt()
     {
-        ZalteVio.DeleteAllFromAllTypes();
         SceneParts.Party();
         var flow = ScriptableObject.CreateInstance<LevelFlowConfig>();
         flow.levelConfig = new[] { Part("gate"), Part("bridge"), Part("tower") };

@@ -11,7 +11,6 @@ public class SaveTests : EngineTest
     public SaveTests()
     {
         ZalteVioInstance.Init();
-        ZalteVio.DeleteAllFromAllTypes();
         File.Delete(SaveFolder.SaveFile);
     }
 

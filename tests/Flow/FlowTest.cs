@@ -11,14 +11,11 @@ using Xunit;
 public abstract class FlowTest : EngineTest
 {
     protected readonly List<string> Exceptions = new List<string>();
-    readonly List<Gamepad> pads = new List<Gamepad>();
 
     protected FlowTest()
     {
         Application.logMessageReceived += OnLog;
         ZalteVioInstance.Init();
-        ZalteVio.DeleteAllFromAllTypes();
-        FlowScene.FreshStatics();
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += FlowScene.CoreScene;
     }
 
@@ -30,11 +27,9 @@ public abstract class FlowTest : EngineTest
         }
     }
 
-    protected Gamepad Pad()
+    protected static Gamepad Pad()
     {
-        Gamepad pad = FlowScene.PlugPad();
-        pads.Add(pad);
-        return pad;
+        return InputSystem.AddDevice<Gamepad>();
     }
 
     protected static string[] LoadedScenes()
@@ -113,13 +108,6 @@ public abstract class FlowTest : EngineTest
     {
         Application.logMessageReceived -= OnLog;
         UnityEngine.SceneManagement.SceneManager.sceneLoaded -= FlowScene.CoreScene;
-        foreach (Gamepad pad in pads)
-        {
-            InputSystem.RemoveDevice(pad);
-        }
-        // The pad layer keeps devices in statics until its next check of the plugged pads sees them go.
-        List<BrataDor.InputControl.InputDevice> devices = FlowScene.Get<List<BrataDor.InputControl.InputDevice>>(typeof(BrataDor.InputControl.InputManager), "devices");
-        RunUntil(() => devices.Count == 0 && BrataDor.InputControl.InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
     }
 }

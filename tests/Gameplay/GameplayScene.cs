@@ -21,27 +21,6 @@ public abstract class GameplayTest : InputTest
     protected GameplayTest()
     {
         ZalteVioInstance.Init();
-        ZalteVio.DeleteAllFromAllTypes();
-        // The menu stack outlives its canvas in statics; a fresh process starts with none.
-        Fresh(typeof(MainMenuCanvas), "sortedMenuList", new List<CustomMenu>());
-        Fresh(typeof(MainMenuCanvas), "sortedTopMenu", null);
-    }
-
-    static void Fresh(Type type, string field, object value)
-    {
-        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
-    }
-
-    // Leaving the level takes its menus down, so the next test's canvas starts empty.
-    public override void Dispose()
-    {
-        if (MainMenuCanvas.Instance != null)
-        {
-            MainMenuCanvas.HideAllActiveMenus(null, null, null, true);
-        }
-        // A menu left up paused the game through the time scale statics.
-        TimeScaleManager.Reset();
-        base.Dispose();
     }
 
     // A menu prefab: its view with the canvas group it fades.

@@ -11,7 +11,6 @@ public class SettingsTests : EngineTest
     public SettingsTests()
     {
         ZalteVioInstance.Init();
-        ZalteVio.DeleteAllFromAllTypes();
         File.Delete(SaveFolder.SaveFile);
         Settings.InitSettings(Config("SettingsDefaultConfig"));
     }
@@ -60,7 +59,6 @@ public class SettingsTests : EngineTest
         Assert.Equal(1, changes);
         EngineLoop.Frame();
         string saved = File.ReadAllText(SaveFolder.SaveFile);
-        Settings.UnregisterSettingsChanged(changed);
 
         ZalteVio.DeleteAllFromAllTypes();
         Settings.InitSettings(null);

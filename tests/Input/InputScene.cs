@@ -38,7 +38,6 @@ public abstract class InputTest : EngineTest
     protected InputTest()
     {
         Application.logMessageReceived += OnLog;
-        ZalteVio.DeleteAllFromAllTypes();
     }
 
     void OnLog(string condition, string stackTrace, LogType type)
@@ -52,11 +51,6 @@ public abstract class InputTest : EngineTest
     public override void Dispose()
     {
         Application.logMessageReceived -= OnLog;
-        foreach (var pad in Gamepad.all)
-        {
-            InputSystem.RemoveDevice(pad);
-        }
-        RunUntil(() => InputManager.ActiveDevice == BrataDor.InputControl.InputDevice.Null, 120);
         base.Dispose();
         Assert.True(faults.Count == 0, string.Join("\n", faults));
     }

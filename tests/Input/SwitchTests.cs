@@ -29,7 +29,6 @@ public class SwitchTests : InputTest
         Assert.Equal(GamePlayer.PlayerName.Aiko, MassPartyManager.GetLocalParty().members[0].playerName);
         Assert.Same(player, GameInputManager.GetPlayerInputForGameCharacter(1));
         Assert.Null(GameInputManager.GetPlayerInputForGameCharacter(0));
-        GameInputManager.UnregisterEventSwitchPlayer(onSwitch);
     }
 
     [Fact]
@@ -62,7 +61,6 @@ public class SwitchTests : InputTest
         Assert.Same(tetsuo, second.controlledCharacter);
         Assert.Equal(-1, first.requestId);
         Assert.Equal(new[] { GameInputManager.SwitchRequestState.START, GameInputManager.SwitchRequestState.STOP, GameInputManager.SwitchRequestState.START, GameInputManager.SwitchRequestState.STOP }, requests);
-        GameInputManager.UnregisterEventSwitchRequest(onRequest);
     }
 
     [Fact]

@@ -12,7 +12,6 @@ public abstract class MiscTest : EngineTest
 
     protected MiscTest()
     {
-        Debug.unityLogger.logEnabled = true;
         Application.logMessageReceived += OnLog;
     }
 

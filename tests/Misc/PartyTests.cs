@@ -9,7 +9,6 @@ public class PartyTests : MiscTest
     public override void Dispose()
     {
         OnlineNetworkManager.Instance?.Shutdown();
-        Social.Active = null;
         base.Dispose();
     }
 

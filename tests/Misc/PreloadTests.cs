@@ -13,13 +13,6 @@ public class PreloadTests : MiscTest
         settingsChanges++;
     }
 
-    public override void Dispose()
-    {
-        Settings.UnregisterSettingsChanged(SettingsChanged);
-        Social.Active = null;
-        base.Dispose();
-    }
-
     static Transform Part(Transform parent, string name)
     {
         var part = new GameObject(name).transform;

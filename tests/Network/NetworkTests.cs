@@ -31,7 +31,6 @@ public class NetworkTests : EngineTest
     {
         BasicNetworkManager.singleton?.StopHost();
         OnlineNetworkManager.Instance?.Shutdown();
-        GameConfig.EnableGlobalGameInput();
         base.Dispose();
     }
 

@@ -59,14 +59,6 @@ public class SteamTests : EngineTest
         public void Authenticate(Action<bool> callback) { callback(true); }
     }
 
-    public override void Dispose()
-    {
-        ZalteVio.DeleteCloudLongKey(FreeBladesPlayerPrefsCloudComparer.CLOUD_COUNTER_ID);
-        Social.Active = null;
-        Application.systemLanguage = SystemLanguage.English;
-        base.Dispose();
-    }
-
     [Fact]
     public void SteamStartOutsideSteamQuitsTheGame()
     {
