@@ -14,14 +14,16 @@ using InputSystem = UnityEngine.InputSystem.InputSystem;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts every test on a fresh engine, with its own persistent-data folder.
+/// Starts every test on a fresh engine and game, with its own persistent-data folder; a logged fault fails it.
 /// </summary>
 public abstract class EngineTest : IDisposable
 {
     protected readonly string DataPath;
+    readonly System.Collections.Generic.List<string> faults = new System.Collections.Generic.List<string>();
 
     protected EngineTest()
     {
+        Application.logMessageReceived += OnLog;
         DataPath = Path.Combine(Path.GetTempPath(), "freeblades-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Application.persistentDataPath = DataPath;
@@ -121,9 +123,20 @@ public abstract class EngineTest : IDisposable
         return done();
     }
 
+    // What the frame loop catches from a component, or the game logs as an error, fails the test.
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception || type == LogType.Error)
+        {
+            faults.Add(condition + "\n" + stackTrace);
+        }
+    }
+
     public virtual void Dispose()
     {
+        Application.logMessageReceived -= OnLog;
         EngineLoop.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        Assert.True(faults.Count == 0, string.Join("\n", faults));
     }
 }

@@ -37,27 +37,9 @@ public abstract class CutsceneTest : EngineTest
     public const int MoveTo = 110, MoveBy = 140, Enable = 120, Subtitle = 0x32, Loop = 180, While = 450, Skip = 0x154;
     public const int StartCutscene = 190, StopCutscene = 200;
 
-    readonly List<string> faults = new List<string>();
-
     protected CutsceneTest()
     {
-        Application.logMessageReceived += OnLog;
         _ = MassGameSystems.Instance;
-    }
-
-    void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error)
-        {
-            faults.Add(condition);
-        }
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-        Assert.Empty(faults);
     }
 
     protected static CutsceneTimeline.TimelineEvent Event(int factoryId, float start, float length)

@@ -210,7 +210,6 @@ public class MenuShellRuleTests : FlowTest
         Assert.Equal(new[] { MainMenuCanvas.MAIN_MENU_SCENE_NAME }, LoadedScenes());
         Assert.Null(GameFlowFsm.Instance);
         Assert.Equal(0, MassPartyManager.GetLocalParty().GetLocalPlayerCount());
-        Assert.Empty(Exceptions);
     }
 }
 
@@ -249,7 +248,6 @@ public class LevelStartRuleTests : FlowTest
         }
         Assert.Equal(new[] { true, false }, loads);
         Assert.Equal(new[] { FlowScene.Core, "Chapter0Level1_Area", "Chapter0Level1_Gameplay" }, LoadedScenes());
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -269,7 +267,6 @@ public class LevelStartRuleTests : FlowTest
 
         Assert.True(RunUntil(Playing, 600));
         Assert.Equal(1, MainMenuCanvas.MenuCount());
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -296,7 +293,6 @@ public class LevelStartRuleTests : FlowTest
         Assert.True(RunUntil(() => fsm.ActiveStateName == "Done", 120));
         Assert.Equal(new[] { FlowScene.Core, "Part2", "Part2_Gameplay" }, LoadedScenes());
         Assert.Equal("Part1_Quest", flow.GetLastFinishedQuestName());
-        Assert.Empty(Exceptions);
     }
 }
 
@@ -322,7 +318,6 @@ public class PartyAndLobbyRuleTests : FlowTest
         pad2.selectButton.SetValue(0f);
         Assert.Equal(1, party.GetLocalPlayerCount());
         Assert.True(party.members[0].IsControllerTypeLocal());
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -349,7 +344,6 @@ public class PartyAndLobbyRuleTests : FlowTest
         FlowScene.Press(pad, p => p.buttonSouth);
         Run(1);
         Assert.Equal("5", lobby.TimerText.text);
-        Assert.Empty(Exceptions);
     }
 }
 
@@ -377,7 +371,6 @@ public class MapRuleTests : FlowTest
         Assert.Equal("1234", mission.HighscoreValue.text);
         Assert.True(mission.CoinsHigh[4].activeSelf);
         Assert.False(mission.CoinsMedium[4].activeSelf);
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -394,6 +387,5 @@ public class MapRuleTests : FlowTest
         Assert.Equal(1, map.MapCategoryUi.BtnGrp.CurrentId);
         Assert.Equal("Challenge1", map.Buttons.CurrentButton.GetComponent<MapLevel>().LevelKey);
         Assert.True(map.IsCurrentMapLevelActive());
-        Assert.Empty(Exceptions);
     }
 }

@@ -10,21 +10,11 @@ using Xunit;
 
 public abstract class FlowTest : EngineTest
 {
-    protected readonly List<string> Exceptions = new List<string>();
 
     protected FlowTest()
     {
-        Application.logMessageReceived += OnLog;
         ZalteVioInstance.Init();
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += FlowScene.CoreScene;
-    }
-
-    void OnLog(string text, string stack, LogType type)
-    {
-        if (type == LogType.Exception)
-        {
-            Exceptions.Add(text);
-        }
     }
 
     protected static Gamepad Pad()
@@ -106,7 +96,6 @@ public abstract class FlowTest : EngineTest
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= OnLog;
         UnityEngine.SceneManagement.SceneManager.sceneLoaded -= FlowScene.CoreScene;
         base.Dispose();
     }

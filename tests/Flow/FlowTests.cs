@@ -24,7 +24,6 @@ public class FlowTests : FlowTest
         Assert.IsType<StartMenu>(MainMenuCanvas.ActiveMenu);
         Assert.True(MainMenuCanvas.ActiveMenu.gameObject.activeInHierarchy);
         Assert.IsType<SteamOnlineNetworkManager>(OnlineNetworkManager.Instance);
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -43,7 +42,6 @@ public class FlowTests : FlowTest
         Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is MatchMenu, 200));
 
         Assert.Equal(1, MainMenuCanvas.MenuCount());
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -66,7 +64,6 @@ public class FlowTests : FlowTest
         Assert.True(mission.buttonPlay.activeSelf);
         Assert.False(mission.buttonContinue.activeSelf);
         Assert.True(mission.Difficulty.activeSelf);
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -103,7 +100,6 @@ public class FlowTests : FlowTest
         Assert.True(lobby.networkMatchLobbyMenu.IsPartyPlayerSelected(1));
         Run(2);
         Assert.True(lobby.Timer.activeSelf);
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -118,7 +114,6 @@ public class FlowTests : FlowTest
         Assert.True(MainMenuCanvas.IsGameInput());
         Assert.Null(MatchMenu.Instance);
         Assert.True(StoryData.IsLevelEntered("Chapter0Level1"));
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -148,7 +143,6 @@ public class FlowTests : FlowTest
         Assert.Equal(new[] { FlowScene.Core, "Chapter0Level1_Area" }, LoadedScenes());
         Assert.Equal(GameFlowFsm.FSM_STATE_MENU, GameFlowFsm.Instance.Fsm.ActiveStateName);
         Assert.False(MainMenuCanvas.IsGameInput());
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -172,7 +166,6 @@ public class FlowTests : FlowTest
         Assert.Equal("Chapter1Level1", StoryData.GetStoryLevel());
         Assert.Equal(new[] { FlowScene.Core, "Chapter1Level1_Area", "Chapter1Level1_Gameplay" }, LoadedScenes());
         Assert.Equal(StoryData.LevelDifficultyHard, StoryData.GetLevelDiffculty());
-        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -201,6 +194,5 @@ public class FlowTests : FlowTest
         StoryData.ChallengeDataSave save = StoryData.GetChallengeDataSave("Challenge1");
         Assert.True(save.completed && save.mastered && save.IsUnlocked());
         Assert.Equal(1, StoryData.GetMasteredCountCurrent());
-        Assert.Empty(Exceptions);
     }
 }

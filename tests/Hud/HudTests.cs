@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class HudTests : LevelTest
+public class HudTests : EngineTest
 {
     readonly Hud hud;
 

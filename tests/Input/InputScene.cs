@@ -33,28 +33,6 @@ public abstract class InputTest : EngineTest
     protected GamePadInputModule PadModule;
     protected GameInputManager Game;
 
-    readonly List<string> faults = new List<string>();
-
-    protected InputTest()
-    {
-        Application.logMessageReceived += OnLog;
-    }
-
-    void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error)
-        {
-            faults.Add(condition);
-        }
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-        Assert.True(faults.Count == 0, string.Join("\n", faults));
-    }
-
     static GamePadInputModule.ButtonConfig Pad(string name, params C[] input)
     {
         return new GamePadInputModule.ButtonConfig { name = name, Input = input };

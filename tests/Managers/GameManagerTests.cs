@@ -2,7 +2,7 @@ using SolvaVo.FreeBlades;
 using UnityEngine;
 using Xunit;
 
-public class GameManagerTests : LevelTest
+public class GameManagerTests : EngineTest
 {
     [Fact]
     public void TheNearestPlayerAndTheActiveEnemiesComeFromTheRegisteredCharacters()

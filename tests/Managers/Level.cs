@@ -5,34 +5,6 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A test in a level: any exception or error the game logs fails it.
-/// </summary>
-public abstract class LevelTest : EngineTest
-{
-    readonly List<string> faults = new List<string>();
-
-    protected LevelTest()
-    {
-        Application.logMessageReceived += OnLog;
-    }
-
-    void OnLog(string condition, string stackTrace, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error)
-        {
-            faults.Add(condition + "\n" + stackTrace);
-        }
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-        Assert.True(faults.Count == 0, string.Join("\n", faults));
-    }
-}
-
-/// <summary>
 /// Characters as their prefabs hold them: body, animator, colliders, buffs, HUD anchors and, for
 /// heroes, the commitment buffer.
 /// </summary>

@@ -5,7 +5,7 @@ using SolvaVo.MachineLearning;
 using UnityEngine;
 using Xunit;
 
-public class MachineLearningTests : LevelTest
+public class MachineLearningTests : EngineTest
 {
     MLComponent ml;
     PlayMakerFSM ai;

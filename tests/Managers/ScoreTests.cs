@@ -2,7 +2,7 @@ using SolvaVo.FreeBlades;
 using UnityEngine;
 using Xunit;
 
-public class ScoreTests : LevelTest
+public class ScoreTests : EngineTest
 {
     readonly GamePlayer tetsuo;
     readonly GameEnemy kappa;

@@ -4,7 +4,7 @@ using SolvaVo.Networking.Internal;
 using UnityEngine;
 using Xunit;
 
-public class PartyTests : MiscTest
+public class PartyTests : EngineTest
 {
     public override void Dispose()
     {

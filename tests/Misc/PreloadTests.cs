@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class PreloadTests : MiscTest
+public class PreloadTests : EngineTest
 {
     int settingsChanges;
 

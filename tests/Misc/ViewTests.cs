@@ -3,7 +3,7 @@ using SolvaVo.VirtualCamera;
 using UnityEngine;
 using Xunit;
 
-public class ViewTests : MiscTest
+public class ViewTests : EngineTest
 {
     static T SceneObject<T>(string name, Vector3 position, System.Action<T> setup = null) where T : Component
     {

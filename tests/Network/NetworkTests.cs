@@ -40,6 +40,7 @@ public class NetworkTests : EngineTest
         GameObject playerPrefab = new GameObject("FreeBladesNetworkPlayer");
         playerPrefab.AddComponent<NetworkIdentity>();
         playerPrefab.AddComponent<FreeBladesNetworkPlayer>();
+        Level.Party();
         StartManager(47801, playerPrefab);
         MirrorNetworkManager.StartHost();
         Assert.True(RunUntil(() => FreeBladesNetworkPlayer.GetConnectionId() != 0));
