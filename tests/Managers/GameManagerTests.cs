@@ -5,41 +5,29 @@ using Xunit;
 public class GameManagerTests : EngineTest
 {
     [Fact]
-    public void TheNearestPlayerAndTheActiveEnemiesComeFromTheRegisteredCharacters()
+    public void TheNearestPlayerAndTheActiveEnemiesAreTheLiveActiveRegisteredCharacters()
     {
         var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(0f, 0f, 10f));
         var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(0f, 0f, -3f));
-        var kappa = Level.Enemy(Vector3.zero);
-        EngineLoop.Frame();
-
-        Assert.Same(aiko, GameManager.GetNearestPlayerCharacter(kappa.transform.position));
-        Assert.Same(tetsuo, GameManager.GetNearestPlayerCharacter(new Vector3(0f, 0f, 8f)));
-        Assert.Equal(new ITargetable[] { kappa }, GameManager.GetActiveEnemyCharacters());
-
-        Object.Destroy(aiko.gameObject);
-        Object.Destroy(kappa.gameObject);
-        EngineLoop.Frame();
-        Assert.Same(tetsuo, GameManager.GetNearestPlayerCharacter(Vector3.zero));
-        Assert.Empty(GameManager.GetActiveEnemyCharacters());
-    }
-
-    [Fact]
-    public void DeadOrInactiveCharactersAreNeitherTheNearestPlayerNorCountedEnemies()
-    {
-        var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(0f, 0f, 10f));
-        var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(0f, 0f, 1f));
+        var bichiko = Level.Hero(GamePlayer.PlayerName.Bichiko, new Vector3(0f, 0f, 1f));
         var kappas = new[] { Level.Enemy(Vector3.zero), Level.Enemy(Vector3.right), Level.Enemy(Vector3.left) };
         EngineLoop.Frame();
+        Assert.Same(bichiko, GameManager.GetNearestPlayerCharacter(kappas[0].transform.position));
+        Assert.Same(tetsuo, GameManager.GetNearestPlayerCharacter(new Vector3(0f, 0f, 8f)));
         Assert.Equal(3, GameManager.GetActiveEnemyCount());
 
-        aiko.ForceKill();
+        bichiko.ForceKill();
+        Object.Destroy(aiko.gameObject);
         kappas[0].ForceKill();
         kappas[1].gameObject.SetActive(false);
         EngineLoop.Frame();
-
         Assert.Same(tetsuo, GameManager.GetNearestPlayerCharacter(Vector3.zero));
         Assert.Equal(new ITargetable[] { kappas[2] }, GameManager.GetActiveEnemyCharacters());
         Assert.Equal(1, GameManager.GetActiveEnemyCount());
+
+        Object.Destroy(kappas[2].gameObject);
+        EngineLoop.Frame();
+        Assert.Empty(GameManager.GetActiveEnemyCharacters());
     }
 
     [Fact]

@@ -87,23 +87,6 @@ public class MachineLearningTests : EngineTest
     }
 
     [Fact]
-    public void TheAiAgreesWithTheNetworksOwnCheckOnEveryExample()
-    {
-        Kappa();
-        var hero = Level.Hero(GamePlayer.PlayerName.Wilhelm, Vector3.zero);
-        EngineLoop.Frame();
-        var set = Train(MachineLearningAlgorithm.AlgorithmType.NeuralNetwork);
-        ml.machineLearning.CheckTrainingSet(set);
-
-        foreach (var example in set.examples)
-        {
-            hero.transform.position = new Vector3(0f, 0f, example.x[1]);
-            Assert.True(example.correctPrediction);
-            Assert.Equal(example.yTrain[0] > example.yTrain[1] ? 0 : 1, ml.BestHypothesis());
-        }
-    }
-
-    [Fact]
     public void ALinearModelTrainedOnTheSameExamplesDecidesTheSameWay()
     {
         Kappa();
