@@ -94,46 +94,14 @@ public abstract class CutsceneTest : EngineTest
     }
 
     /// <summary>
-    /// The level's input: the local party, the input modules with "Use" on E (pad: Action2) and the
-    /// game input manager, whose skip hold time is 1 s. A key press makes the keyboard the active
+    /// The level's input, whose skip hold time is 1 s. A key press makes the keyboard the active
     /// device, as a player at the keyboard has.
     /// </summary>
     protected static void BuildInput()
     {
-        var partyObject = new GameObject("Party");
-        partyObject.SetActive(false);
-        var party = partyObject.AddComponent<Party>();
-        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
-        party.networkParty = partyObject.AddComponent<NetworkParty>();
-        partyObject.AddComponent<MassPartyManager>().party = party;
-        partyObject.SetActive(true);
-
-        var go = new GameObject("InputModules");
-        go.SetActive(false);
-        go.AddComponent<EventSystem>();
-        var padLayout = ScriptableObject.CreateInstance<GamePadInputConfig>();
-        padLayout.buttonConfig = new[] { new GamePadInputModule.ButtonConfig { name = "Use", Input = new[] { InputControlType.Action2 } } };
-        var padUse = new GamePadInputModule.ButtonConfig();
-        padUse.OnValidate(padLayout.buttonConfig[0]);
-        go.AddComponent<GamePadInputModule>().customConfigs = new[]
-        {
-            new GamePadInputModule.CustomConfig { name = "default", defaultConfig = padLayout, buttonConfig = new[] { padUse } },
-        };
-        var keyLayout = ScriptableObject.CreateInstance<KeyboardAndMouseInputConfig>();
-        keyLayout.buttonConfig = new[] { new KeyboardAndMouseInputModule.ButtonConfig { name = "Use", Input = new[] { KeyCode.E } } };
-        var keyUse = new KeyboardAndMouseInputModule.ButtonConfig();
-        keyUse.CopyFrom(keyLayout.buttonConfig[0]);
-        go.AddComponent<KeyboardAndMouseInputModule>().customConfigs = new[]
-        {
-            new KeyboardAndMouseInputModule.CustomConfig { name = "default", defaultConfig = keyLayout, buttonConfig = new[] { keyUse } },
-        };
-        go.AddComponent<InputModuleManager>();
-        go.SetActive(true);
-
-        var manager = new GameObject("GameInputManager");
-        manager.SetActive(false);
-        manager.AddComponent<GameInputManager>();
-        manager.SetActive(true);
+        Level.Party();
+        Level.Input();
+        Level.Players();
         Input.SimulateKey(KeyCode.Q, true);
         EngineLoop.Frame();
         Input.SimulateKey(KeyCode.Q, false);

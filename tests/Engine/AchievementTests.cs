@@ -6,7 +6,7 @@ public class AchievementTests : EngineTest
 {
     public AchievementTests()
     {
-        SceneParts.Party();
+        Level.Party();
         AchievementsManager.ResetAllAchievements();
     }
 

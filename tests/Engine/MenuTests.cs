@@ -113,7 +113,7 @@ public class MenuTests : EngineTest
         } } };
         root.AddComponent<KeyboardAndMouseInputModule>().customConfigs = new[] { new KeyboardAndMouseInputModule.CustomConfig() };
         root.AddComponent<InputModuleManager>();
-        SceneParts.Party();
+        Level.Party();
         var button = new GameObject("play", typeof(RectTransform)).AddComponent<EnchancedButton>();
         int clicks = 0;
         button.onClick.AddListener(() => clicks++);

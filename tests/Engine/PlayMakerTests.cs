@@ -87,7 +87,7 @@ public class PlayMakerTests : EngineTest
     [Fact]
     public void StoryCheckpointBringsBackTheQuestsFinishedBeforeIt()
     {
-        SceneParts.Party();
+        Level.Party();
         var flow = ScriptableObject.CreateInstance<LevelFlowConfig>();
         flow.levelConfig = new[] { Part("gate"), Part("bridge"), Part("tower") };
         var story = ScriptableObject.CreateInstance<StoryModeConfig>();

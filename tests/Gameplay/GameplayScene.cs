@@ -37,8 +37,6 @@ public abstract class GameplayTest : InputTest
     {
         FlowScene.Levels();
         BuildLevel(heroes);
-        Game.gamePlayerScoreConfig.fastKillCount = 3;
-        Game.gamePlayerScoreConfig.fastKillTime = 2f;
         Pad = Plug<DualSenseGamepadHID>();
         MassPartyManager.CreateLocalParty(0);
         FlowScene.Make<MainMenuCanvas>("MainMenuCanvas", c =>

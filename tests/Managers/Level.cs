@@ -1,12 +1,14 @@
-using System.Collections.Generic;
+using BrataDor.InputControl;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
-using Xunit;
+using UnityEngine.EventSystems;
+using C = BrataDor.InputControl.InputControlType;
 
 /// <summary>
-/// Characters as their prefabs hold them: body, animator, colliders, buffs, HUD anchors and, for
-/// heroes, the commitment buffer.
+/// A level's scene parts: characters as their prefabs hold them (body, animator, colliders, buffs,
+/// HUD anchors and, for heroes, the commitment buffer), the local party, the input object and the
+/// game input manager.
 /// </summary>
 static class Level
 {
@@ -73,6 +75,97 @@ static class Level
         }
         TimeScaleManager.SetMenuTimeScale(1f);
         return party;
+    }
+
+    static GamePadInputModule.ButtonConfig Pad(string name, params C[] input)
+    {
+        return new GamePadInputModule.ButtonConfig { name = name, Input = input };
+    }
+
+    static KeyboardAndMouseInputModule.ButtonConfig Key(string name, params KeyCode[] input)
+    {
+        return new KeyboardAndMouseInputModule.ButtonConfig { name = name, Input = input };
+    }
+
+    static GamePadInputConfig PadLayout()
+    {
+        var config = ScriptableObject.CreateInstance<GamePadInputConfig>();
+        config.buttonConfig = new[]
+        {
+            Pad(ButtonInputType.Submit, C.Action1, C.None), Pad(ButtonInputType.Cancel, C.Action2, C.None),
+            Pad(ButtonInputType.MoveUp, C.DPadUp, C.LeftStickUp), Pad(ButtonInputType.MoveDown, C.DPadDown, C.LeftStickDown),
+            Pad(ButtonInputType.MoveLeft, C.DPadLeft, C.LeftStickLeft), Pad(ButtonInputType.MoveRight, C.DPadRight, C.LeftStickRight),
+            Pad("Jump", C.Action1, C.None), Pad("Dash", C.RightTrigger, C.None), Pad("Attack1", C.Action3, C.None),
+            Pad("Attack2", C.Action4, C.None), Pad("Guard", C.LeftTrigger, C.None), Pad("Rage", C.LeftStickButton, C.None),
+            Pad("Provocation", C.Select, C.None), Pad("Use", C.Action2, C.None),
+            Pad("Switch 1", C.DPadUp, C.None), Pad("Switch 2", C.DPadRight, C.None),
+            Pad("Switch 3", C.DPadDown, C.None), Pad("Switch 4", C.DPadLeft, C.None),
+        };
+        var faceButtons = new[] { new GamePadInputConfig.MappingInput { begin = C.LeftBumper, end = C.Action4 } };
+        config.mappingConfig = new[]
+        {
+            new GamePadInputConfig.MappingConfig { name = "Jump", inputs = faceButtons },
+            new GamePadInputConfig.MappingConfig { name = "Attack1", inputs = faceButtons },
+            new GamePadInputConfig.MappingConfig { name = "Attack2", inputs = faceButtons },
+        };
+        return config;
+    }
+
+    static KeyboardAndMouseInputConfig KeyboardLayout()
+    {
+        var config = ScriptableObject.CreateInstance<KeyboardAndMouseInputConfig>();
+        config.gameConfig.controlType = KeyboardAndMouseInputConfig.KeyboardControlTypes.Default;
+        config.buttonConfig = new[]
+        {
+            Key(ButtonInputType.Submit, KeyCode.Return), Key(ButtonInputType.Cancel, KeyCode.Escape),
+            Key(ButtonInputType.MoveUp, KeyCode.W), Key(ButtonInputType.MoveDown, KeyCode.S),
+            Key(ButtonInputType.MoveLeft, KeyCode.A), Key(ButtonInputType.MoveRight, KeyCode.D), Key("Use", KeyCode.E),
+            Key("Jump", KeyCode.Space, KeyCode.None), Key("Dash", KeyCode.LeftShift, KeyCode.None),
+            Key("Attack1", KeyCode.J, KeyCode.None), Key("Attack2", KeyCode.K, KeyCode.None),
+        };
+        config.mappingConfig = new[]
+        {
+            new KeyboardAndMouseInputConfig.MappingConfig { name = "Jump", inputs = new[] { new KeyboardAndMouseInputConfig.MappingInput { begin = KeyCode.A, end = KeyCode.Z } } },
+        };
+        return config;
+    }
+
+    /// <summary>
+    /// The level's input object: the event system and the pad and keyboard modules with their
+    /// layouts ("Use" on the pad's Action2 and on E), under the input module manager.
+    /// </summary>
+    public static GamePadInputModule Input()
+    {
+        var go = new GameObject("InputModules");
+        go.SetActive(false);
+        go.AddComponent<EventSystem>();
+        var padModule = go.AddComponent<GamePadInputModule>();
+        var padLayout = PadLayout();
+        var buttons = new GamePadInputModule.ButtonConfig[padLayout.buttonConfig.Length];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i] = new GamePadInputModule.ButtonConfig();
+            buttons[i].OnValidate(padLayout.buttonConfig[i]);
+        }
+        padModule.customConfigs = new[]
+        {
+            new GamePadInputModule.CustomConfig { name = "default", defaultConfig = padLayout, buttonConfig = buttons },
+        };
+        var keyboardModule = go.AddComponent<KeyboardAndMouseInputModule>();
+        var keyLayout = KeyboardLayout();
+        var keys = new KeyboardAndMouseInputModule.ButtonConfig[keyLayout.buttonConfig.Length];
+        for (int i = 0; i < keys.Length; i++)
+        {
+            keys[i] = new KeyboardAndMouseInputModule.ButtonConfig();
+            keys[i].CopyFrom(keyLayout.buttonConfig[i]);
+        }
+        keyboardModule.customConfigs = new[]
+        {
+            new KeyboardAndMouseInputModule.CustomConfig { name = "default", defaultConfig = keyLayout, buttonConfig = keys },
+        };
+        go.AddComponent<InputModuleManager>();
+        go.SetActive(true);
+        return padModule;
     }
 
     /// <summary>

@@ -12,27 +12,12 @@ public class PartyTests : EngineTest
         base.Dispose();
     }
 
-    static T SceneObject<T>(string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        if (component is MassPartyManager manager)
-        {
-            manager.party = go.AddComponent<Party>();
-            JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", manager.party);
-            manager.party.networkParty = go.AddComponent<NetworkParty>();
-        }
-        go.SetActive(true);
-        return component;
-    }
-
     [Fact]
     public void AnOnlinePartyOverSteamStopsAtTheSignInThatTheLicenceCheckPrevented()
     {
         FlowScene.Input();
-        SceneObject<MassNetworkManager>("MassNetworkManager");
-        SceneObject<MassPartyManager>("MassPartyManager");
+        FlowScene.Make<MassNetworkManager>("MassNetworkManager");
+        Level.Party();
         MassPartyManager.CreateLocalParty(0);
         MassNetworkManager.InitializeOnlineNetworkManager(MassNetworkManager.OnlineNetworkManagerType.Steam);
         Assert.IsType<SteamOnlineNetworkManager>(OnlineNetworkManager.Instance);
