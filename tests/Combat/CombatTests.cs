@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -6,47 +5,14 @@ using SolvaVo.FreeBlades;
 using UnityEngine;
 using Xunit;
 
-public class CombatTests : EngineTest
+public class CombatTests : GameplayTest
 {
     public CombatTests()
     {
-        _ = SolvaVo.Ecs.MassGameSystems.Instance;
-        // The level's config manager, here without any game mode configs.
-        new GameObject("Game configs").AddComponent<GameConfigManager>();
+        FlowScene.Levels();
     }
 
-    static T NewCharacter<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, Action<GameObject> setup = null) where T : GameCharacter
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.position = position;
-        go.AddComponent<BuffComponent>();
-        var character = go.AddComponent<T>();
-        go.AddComponent<FX.CharacterFxManager>();
-        character.SkinCuter = go.AddComponent<SkinCut>();
-        character.RigBody = go.AddComponent<Rigidbody>();
-        character.Anim = go.AddComponent<Animator>();
-        var capsule = go.AddComponent<CapsuleCollider>();
-        character.WalkCollider = capsule;
-        character.CharacterCollider = capsule;
-        var weapon = new GameObject(name + " sword");
-        weapon.transform.SetParent(go.transform);
-        character.WeaponHitBox = weapon.AddComponent<WeaponHitbox>();
-        character.WeaponHitBox.HitBox = weapon.AddComponent<BoxCollider>();
-        character.Mood = mood;
-        character.MaxHP = 100f;
-        character.MaxStamina = 100f;
-        character.GuardStamina_Max = 100f;
-        // No ground is simulated, so a landing height above the search distance keeps it standing.
-        character.LandHeight = 2f * GameCharacter.GroundSearchDistance;
-        character.AttacksKonfig = new GameObject(name + " attacks").AddComponent<AttacksConfig>();
-        character.AttacksKonfig.Attacks = new[] { NewAttack(1, "Slash"), NewAttack(2, "Cut") };
-        setup?.Invoke(go);
-        go.SetActive(true);
-        return character;
-    }
-
-    static AttacksConfig.Attack NewAttack(int id, string name)
+    static AttacksConfig.Attack Attack(int id, string name)
     {
         return new AttacksConfig.Attack
         {
@@ -61,52 +27,30 @@ public class CombatTests : EngineTest
         };
     }
 
-    // The level's effect manager, with the standard hit effects only (its particle pools stay ungenerated).
-    static void UseHitEffects()
+    // A fighter with its sword and two attacks, a slash and a cut.
+    static void Armed(GameCharacter character)
     {
-        var fx = new GameObject("FX");
-        fx.SetActive(false);
-        FXManager.Instance = fx.AddComponent<FXManager>();
-        FXManager.Instance.StandardHitEffect = ScriptableObject.CreateInstance<HitEffect>();
-    }
-
-    static WeaponHitbox NewHitbox(GameCharacter owner, float damage)
-    {
-        var hitbox = new GameObject(owner.name + " weapon").AddComponent<WeaponHitbox>();
-        hitbox.transform.SetParent(owner.transform);
-        hitbox.Owner = owner;
-        hitbox.Damage = damage;
-        hitbox.GuardDmg = damage;
-        hitbox.Stagger = 0.5f;
-        hitbox.HitEnemy = true;
-        hitbox.HitFxBloodId = -1;
-        return hitbox;
-    }
-
-    static void Hit(GameCharacter target, GameCharacter attacker, float damage)
-    {
-        WeaponHitboxOwnerHitSystem.Register(target, NewHitbox(attacker, damage));
-        EngineLoop.Frame();
+        character.WeaponHitBox = Blade(character).GetComponent<WeaponHitbox>();
+        character.AttacksKonfig.Attacks = new[] { Attack(1, "Slash"), Attack(2, "Cut") };
     }
 
     [Fact]
     public void AHitLowersTheHerosHealthAndStaggersHimUnlessHeGuards()
     {
-        var hero = NewCharacter<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var enemy = NewCharacter<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var enemy = Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        Effects();
         EngineLoop.Frame();
         Assert.Equal(100f, hero.HP);
-        UseHitEffects();
 
-        Hit(hero, enemy, 25f);
+        Hit(hero, Weapon(enemy, 25f));
         Assert.Equal(75f, hero.HP);
         Assert.True(hero.IsStagger());
 
-        for (int i = 0; i < 120 && hero.IsStagger(); i++)
-            EngineLoop.Frame();
+        Assert.True(RunUntil(() => !hero.IsStagger(), 120));
         Assert.True(hero.GuardHold(true));
         Assert.True(hero.IsGuardActive());
-        Hit(hero, enemy, 25f);
+        Hit(hero, Weapon(enemy, 25f));
         Assert.Equal(75f, hero.HP);
         Assert.True(hero.GuardStamina < hero.GuardStamina_Max);
     }
@@ -114,34 +58,33 @@ public class CombatTests : EngineTest
     [Fact]
     public void ADamageResistanceBuffHalvesTheDamageTaken()
     {
-        var hero = NewCharacter<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var enemy = NewCharacter<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var enemy = Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        Effects();
         EngineLoop.Frame();
-        UseHitEffects();
 
-        Hit(hero, enemy, 20f);
+        Hit(hero, Weapon(enemy, 20f));
         Assert.Equal(80f, hero.HP);
 
         BuffElement resistance = hero.buffComponent.AddBuffCached(Buff_CutDamageResistance.ID);
         resistance.f[Buff_DamageResistance.parameterFloatParameter] = 0.5f;
         resistance.f[Buff_DamageResistance.timerFloatParameter] = 10f;
-        Hit(hero, enemy, 20f);
+        Hit(hero, Weapon(enemy, 20f));
         Assert.Equal(70f, hero.HP);
     }
 
     [Fact]
     public void AnEnemyAiFindsTheHeroAndStartsAnAttackOnHim()
     {
-        var hero = NewCharacter<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, go => go.AddComponent<GamePlayerCommitmentBuffer>());
-        PlayMakerFSM fsm = null;
-        var enemy = NewCharacter<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 2f), go =>
+        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, parts: h => h.gameObject.AddComponent<GamePlayerCommitmentBuffer>());
+        var enemy = Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 2f), parts: e =>
         {
-            var commitment = go.AddComponent<GameEnemyCommitment>();
+            Armed(e);
             var config = new GameEnemyCommitment.DifficultyConfig { CommitmentWait = 2, CommitmentAttack = 1 };
-            commitment.difficultyConfig = new[] { config, config, config, config };
-            go.AddComponent<GameEnemyAiController>();
-            fsm = go.AddComponent<PlayMakerFSM>();
-            fsm.Fsm.AddState("Search", new AiSearchEnemy
+            e.gameObject.AddComponent<GameEnemyCommitment>().difficultyConfig = new[] { config, config, config, config };
+            // the graph starts before the enemy can be controlled, so it looks once it is up
+            e.FSM.Fsm.AddState("Wait", new AiWait { IdleTime = 0.1f, FinishEvent = FsmEvent.GetFsmEvent("DONE") }).AddTransition("DONE", "Search");
+            e.FSM.Fsm.AddState("Search", new AiSearchEnemy
             {
                 SeeArea = new Vector3(10f, 5f, 10f),
                 DistanceFromCharacters = 0.2f,
@@ -151,7 +94,7 @@ public class CombatTests : EngineTest
                 AttackEvent = FsmEvent.GetFsmEvent("ATTACK"),
                 FailEvent = FsmEvent.GetFsmEvent("FAIL"),
             }).AddTransition("ATTACK", "Attack").AddTransition("FAIL", "Idle");
-            fsm.Fsm.AddState("Attack", new AiAttack
+            e.FSM.Fsm.AddState("Attack", new AiAttack
             {
                 AttackId = 1,
                 Anticipation = 0.1f,
@@ -164,13 +107,11 @@ public class CombatTests : EngineTest
                 FinishedEvent = FsmEvent.GetFsmEvent("FINISHED"),
                 FailedEvent = FsmEvent.GetFsmEvent("FAIL"),
             }).AddTransition("FINISHED", "Idle").AddTransition("FAIL", "Idle");
-            fsm.Fsm.AddState("Idle");
+            e.FSM.Fsm.AddState("Idle");
         });
-        enemy.FSM = fsm;
-        EngineLoop.Frame();
+        Assert.True(RunUntil(() => enemy.FSM.ActiveStateName == "Attack", 30));
 
         var ai = enemy.GetComponent<GameEnemyAiController>();
-        Assert.Equal("Attack", fsm.ActiveStateName);
         Assert.Same(hero, ai.GetAttackTarget());
         Assert.True(ai.IsInAttackArea(enemy.transform.position, enemy.GetGroundPosition(), 0f));
         Assert.True(enemy.IsAttackActive());
@@ -180,8 +121,9 @@ public class CombatTests : EngineTest
     [Fact]
     public void AComboAdvancesToItsNextAttackOnlyInsideTheComboWindow()
     {
-        var hero = NewCharacter<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, go =>
+        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, parts: h =>
         {
+            Armed(h);
             var combo = new GameObject("Hero combos").AddComponent<ComboConfig>();
             combo.ComboSequences = new[]
             {
@@ -197,8 +139,8 @@ public class CombatTests : EngineTest
                     },
                 },
             };
-            combo.AttacksKonfig = go.GetComponent<GamePlayer>().AttacksKonfig;
-            go.GetComponent<GamePlayer>().ComboKonfig = combo;
+            combo.AttacksKonfig = h.AttacksKonfig;
+            h.ComboKonfig = combo;
         });
         EngineLoop.Frame();
         Assert.True(hero.ShowWeaponWarp());
@@ -220,8 +162,7 @@ public class CombatTests : EngineTest
         Assert.Equal(1, second);
         Assert.False(hero.CanStartNextComboHit());
 
-        for (int i = 0; i < 120 && !hero.CanStartNextComboHit(); i++)
-            EngineLoop.Frame();
+        Assert.True(RunUntil(hero.CanStartNextComboHit, 120));
         Assert.True(hero.IsAttackActive());
         float firstElapsed = hero.GetAttackTimerFromAttackStart();
         Assert.True(hero.BeginBuferedAttack(second, 0f, false, true));

@@ -61,9 +61,10 @@ public abstract class GameplayTest : InputTest
 
     /// <summary>
     /// A character as its prefab holds it: body, animator, colliders, buffs and attacks; an enemy
-    /// also has its navigation agent, AI controller and the PlayMaker graph that drives it.
+    /// also has its navigation agent, AI controller and the PlayMaker graph that drives it. The
+    /// parts of its kind are added before it wakes; a prefab stays asleep.
     /// </summary>
-    protected static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, bool prefab = false) where T : GameCharacter
+    protected static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, bool prefab = false, Action<T> parts = null) where T : GameCharacter
     {
         var go = new GameObject(name);
         go.SetActive(false);
@@ -99,6 +100,7 @@ public abstract class GameplayTest : InputTest
         character.LandHeight = 2f * GameCharacter.GroundSearchDistance;
         character.AttacksKonfig = new GameObject(name + " attacks").AddComponent<AttacksConfig>();
         character.AttacksKonfig.transform.SetParent(go.transform, false);
+        parts?.Invoke(character);
         if (!prefab)
         {
             go.SetActive(true);
