@@ -1,4 +1,3 @@
-using BrataDor.UnityVideoPlayer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;

@@ -37,8 +37,8 @@ public class CombatTests : GameplayTest
     [Fact]
     public void AHitLowersTheHerosHealthAndStaggersHimUnlessHeGuards()
     {
-        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var enemy = Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        var hero = Level.Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var enemy = Level.Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
         Effects();
         EngineLoop.Frame();
         Assert.Equal(100f, hero.HP);
@@ -58,8 +58,8 @@ public class CombatTests : GameplayTest
     [Fact]
     public void ADamageResistanceBuffHalvesTheDamageTaken()
     {
-        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var enemy = Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        var hero = Level.Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var enemy = Level.Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
         Effects();
         EngineLoop.Frame();
 
@@ -76,8 +76,8 @@ public class CombatTests : GameplayTest
     [Fact]
     public void AnEnemyAiFindsTheHeroAndStartsAnAttackOnHim()
     {
-        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, parts: h => h.gameObject.AddComponent<GamePlayerCommitmentBuffer>());
-        var enemy = Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 2f), parts: e =>
+        var hero = Level.Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, parts: h => h.gameObject.AddComponent<GamePlayerCommitmentBuffer>());
+        var enemy = Level.Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 2f), parts: e =>
         {
             Armed(e);
             var config = new GameEnemyCommitment.DifficultyConfig { CommitmentWait = 2, CommitmentAttack = 1 };
@@ -121,7 +121,7 @@ public class CombatTests : GameplayTest
     [Fact]
     public void AComboAdvancesToItsNextAttackOnlyInsideTheComboWindow()
     {
-        var hero = Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, parts: h =>
+        var hero = Level.Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, Vector3.zero, parts: h =>
         {
             Armed(h);
             var combo = new GameObject("Hero combos").AddComponent<ComboConfig>();

@@ -1,13 +1,8 @@
-using System;
-using System.Collections.Generic;
-using BrataDor.InputControl;
 using SolvaVo.Ecs;
 using SolvaVo.FreeBlades;
 using SolvaVo.FreeBlades.UI;
-using SolvaVo.Networking;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 

@@ -43,8 +43,8 @@ public class BossTests : GameplayTest
             h.bossMainHudPrefabs = new[] { BossBar() };
             h.BossMainHydsRectTransform = new[] { FlowScene.Child<RectTransform>(h, "BossSlot") };
         });
-        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
-        var drillbot = Character<GameEnemyDrillbot>("Drillbot", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
+        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var drillbot = Level.Character<GameEnemyDrillbot>("Drillbot", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
         drillbot.MaxHP = 1000f;
         var legs = new GameEnemyDrillbotLeg[4];
         for (int i = 0; i < legs.Length; i++)

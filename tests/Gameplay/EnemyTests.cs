@@ -10,7 +10,7 @@ public class EnemyTests : GameplayTest
     [Fact]
     public void TheEnemyManagerPoolsEnemiesAtStartAndGrowsWhenAllAreOut()
     {
-        var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
+        var kappa = Level.Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
         var manager = FlowScene.Make<EnemyManager>("EnemyManager", m =>
         {
             m.gameObject.AddComponent<SkinCutManager>().SkinCuts = new SkinCutManager.SkinCutSceleton[0];
@@ -42,8 +42,8 @@ public class EnemyTests : GameplayTest
     [Fact]
     public void ALevelGraphRunsASpawnWaveAndGoesOnOnceItIsBeaten()
     {
-        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
-        var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
+        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var kappa = Level.Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
         FlowScene.Make<PreloadManager>("GameCharacters", p =>
         {
             p.id = PreloadManager.GAME_CHARACTER_MANAGER_ID;
@@ -81,7 +81,7 @@ public class EnemyTests : GameplayTest
     [Fact]
     public void AnEnemyGraphPicksARoamingPointInItsAreaAndKeepsItUntilForced()
     {
-        var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, new Vector3(10f, 0f, 0f), prefab: true);
+        var kappa = Level.Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, new Vector3(10f, 0f, 0f), prefab: true);
         var ai = kappa.GetComponent<PlayMakerFSM>();
         var roam = new AiFindRandomWaypoint
         {

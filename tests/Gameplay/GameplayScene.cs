@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.Reflection;
 using BrataDor.Utils;
 using SolvaVo.AssetsManager;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.InputSystem;
 using Xunit;
 
@@ -39,73 +35,13 @@ public abstract class GameplayTest : InputTest
         BuildLevel(heroes);
         Pad = Plug<DualSenseGamepadHID>();
         MassPartyManager.CreateLocalParty(0);
-        FlowScene.Make<MainMenuCanvas>("MainMenuCanvas", c =>
-        {
-            c.startWithGameHud = true;
-            c.MenuPivot = new GameObject("MenuPivot");
-            c.MenuPivot.transform.SetParent(c.transform, false);
-            c.disabledCanvas = FlowScene.Child<RectTransform>(c, "Disabled");
-            c.menuCanvas = new Canvas[6];
-            for (int i = 0; i < c.menuCanvas.Length; i++)
-            {
-                c.menuCanvas[i] = FlowScene.Child<Canvas>(c, "Canvas" + i);
-            }
-        });
+        FlowScene.MenuCanvas(new System.Collections.Generic.Dictionary<string, GameObject>(), startWithGameHud: true);
         // The canvas starts MassPack, and with it Steam and its licence check.
         Assert.True(EngineLoop.QuitRequested);
         EngineLoop.Frame();
         var hud = (GameHudMenu)MainMenuCanvas.ShowMenu(MenuPrefab<GameHudMenu>("GameHudMenu"), null, true);
         Run(3);
         return hud;
-    }
-
-    /// <summary>
-    /// A character as its prefab holds it: body, animator, colliders, buffs and attacks; an enemy
-    /// also has its navigation agent, AI controller and the PlayMaker graph that drives it. The
-    /// parts of its kind are added before it wakes; a prefab stays asleep.
-    /// </summary>
-    protected static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, bool prefab = false, Action<T> parts = null) where T : GameCharacter
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        if (prefab)
-        {
-            UnityEngine.Object.DontDestroyOnLoad(go);
-        }
-        go.transform.position = position;
-        go.AddComponent<BuffComponent>();
-        if (mood == GameCharacter.PlayerMood.Enemy)
-        {
-            go.AddComponent<NavMeshAgent>();
-            go.AddComponent<PlayMakerFSM>().FsmName = "AI";
-            go.AddComponent<GameEnemyAiController>();
-        }
-        var character = go.AddComponent<T>();
-        character.FSM = go.GetComponent<PlayMakerFSM>();
-        character.id = name;
-        character.RigBody = go.AddComponent<Rigidbody>();
-        character.Anim = go.AddComponent<Animator>();
-        character.Agent = go.GetComponent<NavMeshAgent>();
-        character.SkinCuter = FlowScene.Child<SkinCut>(character, "Skin");
-        character.SkinCuter.gameObject.AddComponent<FX.CharacterFxManager>();
-        character.BodyCollider = go.AddComponent<BoxCollider>();
-        var capsule = go.AddComponent<CapsuleCollider>();
-        character.WalkCollider = capsule;
-        character.CharacterCollider = capsule;
-        character.Mood = mood;
-        character.MaxHP = 100f;
-        character.MaxStamina = 100f;
-        character.GuardStamina_Max = 100f;
-        // No ground is simulated, so a landing height above the search distance keeps it standing.
-        character.LandHeight = 2f * GameCharacter.GroundSearchDistance;
-        character.AttacksKonfig = new GameObject(name + " attacks").AddComponent<AttacksConfig>();
-        character.AttacksKonfig.transform.SetParent(go.transform, false);
-        parts?.Invoke(character);
-        if (!prefab)
-        {
-            go.SetActive(true);
-        }
-        return character;
     }
 
     // A weapon of the attacker, as its prefab holds it, that hits for the given damage.

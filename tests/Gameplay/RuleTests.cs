@@ -20,11 +20,11 @@ public class RuleTests : GameplayTest
     [Fact]
     public void AHeroOutOfHealthDiesAndLeavesTheFieldSoTheSwitchHintShowsUntilThePlayerSwitches()
     {
-        var tetsuo = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var aiko = Character<GamePlayer>("Aiko", GameCharacter.PlayerMood.Player, new Vector3(2f, 0f, 0f));
+        var tetsuo = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var aiko = Level.Character<GamePlayer>("Aiko", GameCharacter.PlayerMood.Player, new Vector3(2f, 0f, 0f));
         aiko.playerName = GamePlayer.PlayerName.Aiko;
         GameHud(tetsuo, aiko);
-        var enemy = Character<GameCharacter>("Oni", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
+        var enemy = Level.Character<GameCharacter>("Oni", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
         CutsceneTimeline show = Hint("Switch hint"), hide = Hint("Switch hint end");
         FlowScene.Make<GamePlayerSwitchCharacterTutorialListener>("Switch tutorial", l =>
         {
@@ -53,8 +53,8 @@ public class RuleTests : GameplayTest
     [Fact]
     public void AFallenEnemyLiesForItsDeathTimeThenStopsBlocking()
     {
-        var hero = Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
-        var kappa = Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero);
+        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var kappa = Level.Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero);
         Run(3);
         Hit(kappa, Weapon(hero, 60f));
         RunUntil(() => !kappa.IsStagger(), 120);

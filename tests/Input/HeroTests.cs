@@ -8,7 +8,7 @@ public class HeroTests : InputTest
     [Fact]
     public void ThePadStickWalksThePlayersHeroAndTheJumpButtonLiftsItOffAnEdge()
     {
-        var hero = Hero(GamePlayer.PlayerName.Tetsuo);
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         BuildLevel(hero);
         MassPartyManager.CreateLocalParty(0);
         var pad = Plug<DualSenseGamepadHID>();
@@ -33,7 +33,7 @@ public class HeroTests : InputTest
     [Fact]
     public void TheDashButtonEvadesTheHeroForTheEvadeTimeAndNotAgainUntilItsCooldownIsOver()
     {
-        var hero = Hero(GamePlayer.PlayerName.Tetsuo);
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         BuildLevel(hero);
         MassPartyManager.CreateLocalParty(0);
         var pad = Plug<DualSenseGamepadHID>();

@@ -10,8 +10,8 @@ public class SwitchTests : InputTest
     [Fact]
     public void TheSwitchButtonMovesThePlayerToTheHeroInThatSlot()
     {
-        var tetsuo = Hero(GamePlayer.PlayerName.Tetsuo);
-        var aiko = Hero(GamePlayer.PlayerName.Aiko, 2f);
+        var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(0f, 0f, 2f));
         BuildLevel(tetsuo, aiko);
         MassPartyManager.CreateLocalParty(0);
         var pad = Plug<DualSenseGamepadHID>();
@@ -34,8 +34,8 @@ public class SwitchTests : InputTest
     [Fact]
     public void AnAskForATakenHeroRunsOutUnlessItsPlayerAsksBackThenTheySwap()
     {
-        var tetsuo = Hero(GamePlayer.PlayerName.Tetsuo);
-        var aiko = Hero(GamePlayer.PlayerName.Aiko, 2f);
+        var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(0f, 0f, 2f));
         BuildLevel(tetsuo, aiko);
         MassPartyManager.CreateLocalParty(0);
         MassPartyManager.AddLocalPartyMemberFromController(1, false);
@@ -66,9 +66,9 @@ public class SwitchTests : InputTest
     [Fact]
     public void AskingForADeadHeroGivesTheNextFreeLivingOneAndNothingWhenNoneIsLeft()
     {
-        var tetsuo = Hero(GamePlayer.PlayerName.Tetsuo);
-        var aiko = Hero(GamePlayer.PlayerName.Aiko, 2f);
-        var bichiko = Hero(GamePlayer.PlayerName.Bichiko, 4f);
+        var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(0f, 0f, 2f));
+        var bichiko = Level.Hero(GamePlayer.PlayerName.Bichiko, new Vector3(0f, 0f, 4f));
         BuildLevel(tetsuo, aiko, bichiko);
         MassPartyManager.CreateLocalParty(0);
         Run(1);

@@ -1,7 +1,8 @@
-using BrataDor.InputControl;
+using System;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using C = BrataDor.InputControl.InputControlType;
 
@@ -12,46 +13,80 @@ using C = BrataDor.InputControl.InputControlType;
 /// </summary>
 static class Level
 {
-    static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 at) where T : GameCharacter
+    /// <summary>
+    /// A character as its prefab holds it: body and its colliders, animator, buffs, skin, HUD anchors,
+    /// attacks; an enemy also has its navigation agent, AI controller and the PlayMaker graph that
+    /// drives it. No ground is simulated, so landing heights above the ground search distance keep it
+    /// standing. The parts of its kind are added before it wakes; a prefab stays asleep.
+    /// </summary>
+    public static T Character<T>(string name, GameCharacter.PlayerMood mood, Vector3 position, bool prefab = false, Action<T> parts = null) where T : GameCharacter
     {
         var go = new GameObject(name);
         go.SetActive(false);
-        go.transform.position = at;
+        if (prefab)
+        {
+            UnityEngine.Object.DontDestroyOnLoad(go);
+        }
+        go.transform.position = position;
+        go.AddComponent<BuffComponent>();
+        if (mood == GameCharacter.PlayerMood.Enemy)
+        {
+            go.AddComponent<NavMeshAgent>();
+            go.AddComponent<PlayMakerFSM>().FsmName = "AI";
+            go.AddComponent<GameEnemyAiController>();
+        }
         var character = go.AddComponent<T>();
+        character.FSM = go.GetComponent<PlayMakerFSM>();
+        character.id = name;
         character.Mood = mood;
-        character.MaxHP = 100f;
-        character.CheckGround = LayerMask.GetMask("Ground");
         character.RigBody = go.AddComponent<Rigidbody>();
         character.Anim = go.AddComponent<Animator>();
+        character.Agent = go.GetComponent<NavMeshAgent>();
+        character.SkinCuter = FlowScene.Child<SkinCut>(character, "Skin");
+        character.SkinCuter.gameObject.AddComponent<FX.CharacterFxManager>();
         character.WalkCollider = go.AddComponent<CapsuleCollider>();
-        var body = new GameObject("Body");
-        body.transform.SetParent(go.transform, false);
-        character.CharacterCollider = body.AddComponent<CapsuleCollider>();
-        character.BodyCollider = body.AddComponent<BoxCollider>();
-        go.AddComponent<BuffComponent>();
+        var body = FlowScene.Child<CapsuleCollider>(character, "Body");
+        character.CharacterCollider = body;
+        character.BodyCollider = body.gameObject.AddComponent<BoxCollider>();
+        character.MaxHP = 100f;
+        character.MaxStamina = 100f;
+        character.GuardStamina_Max = 100f;
+        character.LandHeight = 2f * GameCharacter.GroundSearchDistance;
+        character.CheckGround = LayerMask.GetMask("Ground");
         character.hudOffsets = new[]
         {
             new GameCharacter.HudOffset { offset = new Vector3(0f, 2f, 0f) },
             new GameCharacter.HudOffset { offset = new Vector3(0f, 2.5f, 0f) },
         };
+        character.AttacksKonfig = FlowScene.Child<AttacksConfig>(character, name + " attacks");
+        parts?.Invoke(character);
+        go.SetActive(!prefab);
         return character;
     }
 
-    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 at)
+    /// <summary>
+    /// A hero with its commitment buffer and jump tuning.
+    /// </summary>
+    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 position, Action<GamePlayer> parts = null)
     {
-        var hero = Character<GamePlayer>(name.ToString(), GameCharacter.PlayerMood.Player, at);
-        hero.playerName = name;
-        hero.gameObject.AddComponent<GamePlayerCommitmentBuffer>();
-        hero.gameObject.SetActive(true);
-        return hero;
+        return Character<GamePlayer>(name.ToString(), GameCharacter.PlayerMood.Player, position, parts: hero =>
+        {
+            hero.playerName = name;
+            hero.gameObject.AddComponent<GamePlayerCommitmentBuffer>();
+            hero.Evade_LandHeight = hero.LandHeight;
+            hero.JumpSpeed = 10f;
+            hero.JumpSpeedMid = 8f;
+            hero.JumpSpeedEnd = 4f;
+            hero.JumpEndGravity = 30f;
+            hero.JumpMin = 0.1f;
+            hero.JumpMax = 0.3f;
+            parts?.Invoke(hero);
+        });
     }
 
-    public static GameEnemy Enemy(Vector3 at, System.Action<GameObject> parts = null)
+    public static GameEnemy Enemy(Vector3 position, Action<GameEnemy> parts = null)
     {
-        var enemy = Character<GameEnemy>("Kappa", GameCharacter.PlayerMood.Enemy, at);
-        parts?.Invoke(enemy.gameObject);
-        enemy.gameObject.SetActive(true);
-        return enemy;
+        return Character("Kappa", GameCharacter.PlayerMood.Enemy, position, parts: parts);
     }
 
     /// <summary>

@@ -13,15 +13,14 @@ public class MachineLearningTests : EngineTest
     // A kappa whose AI graph asks its learned model whether to attack or to approach the hero.
     GameEnemy Kappa(int events = 2)
     {
-        return Level.Enemy(Vector3.zero, go =>
+        return Level.Enemy(Vector3.zero, kappa =>
         {
-            ml = go.AddComponent<MLComponent>();
+            ml = kappa.gameObject.AddComponent<MLComponent>();
             ml.featureSet.features.Add(new Feature { name = "Enemy", id = (int)AiFeatureType.EnemyIsAvailable });
             ml.featureSet.features.Add(new Feature { name = "Distance", id = (int)AiFeatureType.EnemyDistanceZ });
             ml.hypothesisSet.hypothesis.Add(new Hypothesis { name = "Attack", id = (int)AiHypothesisType.Attack1 });
             ml.hypothesisSet.hypothesis.Add(new Hypothesis { name = "Approach", id = (int)AiHypothesisType.MoveToAttackArea });
-            ai = go.AddComponent<PlayMakerFSM>();
-            ai.FsmName = "AI";
+            ai = kappa.FSM;
             var decide = new FsmAiMachineLearning
             {
                 Events = new[] { FsmEvent.GetFsmEvent("ATTACK"), FsmEvent.GetFsmEvent("APPROACH") }[..events],

@@ -1,4 +1,3 @@
-using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using SolvaVo.Networking.Internal;
 using UnityEngine;
