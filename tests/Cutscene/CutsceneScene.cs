@@ -37,7 +37,7 @@ public abstract class CutsceneTest : EngineTest
         _ = MassGameSystems.Instance;
     }
 
-    protected static CutsceneTimeline.TimelineEvent Event(int factoryId, float start, float length)
+    public static CutsceneTimeline.TimelineEvent Event(int factoryId, float start, float length)
     {
         return new CutsceneTimeline.TimelineEvent { factoryId = factoryId, start = start, length = length };
     }
@@ -62,17 +62,17 @@ public abstract class CutsceneTest : EngineTest
         Assert.True(Vector3.Distance(expected, go.transform.position) < 1e-4f, go.name + " is at " + go.transform.position);
     }
 
-    protected static CutsceneTimeline.Timeline Track(int factoryId, GameObject gameObject, params CutsceneTimeline.TimelineEvent[] events)
+    public static CutsceneTimeline.Timeline Track(int factoryId, GameObject gameObject, params CutsceneTimeline.TimelineEvent[] events)
     {
         return new CutsceneTimeline.Timeline { factoryId = factoryId, gameObject = gameObject, timelineEvents = events };
     }
 
-    protected static CutsceneTimeline NewCutscene(params CutsceneTimeline.Timeline[] tracks)
+    public static CutsceneTimeline NewCutscene(params CutsceneTimeline.Timeline[] tracks)
     {
         return NewCutscene(CutsceneTimeline.TimelineTimeType.TimeDeltaTime, tracks);
     }
 
-    protected static CutsceneTimeline NewCutscene(CutsceneTimeline.TimelineTimeType timeType, params CutsceneTimeline.Timeline[] tracks)
+    public static CutsceneTimeline NewCutscene(CutsceneTimeline.TimelineTimeType timeType, params CutsceneTimeline.Timeline[] tracks)
     {
         var go = new GameObject("Cutscene");
         go.SetActive(false);

@@ -88,25 +88,8 @@ public class PlayMakerTests : EngineTest
     public void StoryCheckpointBringsBackTheQuestsFinishedBeforeIt()
     {
         Level.Party();
-        var flow = ScriptableObject.CreateInstance<LevelFlowConfig>();
-        flow.levelConfig = new[] { Part("gate"), Part("bridge"), Part("tower") };
-        var story = ScriptableObject.CreateInstance<StoryModeConfig>();
-        story.levelConfig = new[] { new StoryModeConfig.StoryLevelConfig
-        {
-            id = "Chapter1Level1", LevelFlow = flow,
-            Description = ScriptableObject.CreateInstance<LevelDescriptionConfig>(),
-            levelScoreboardConfig = ScriptableObject.CreateInstance<LevelScoreboardConfig>(),
-        } };
-        var configs = new GameObject("configs");
-        configs.SetActive(false);
-        var manager = configs.AddComponent<GameConfigManager>();
-        manager.storyModeConfig = story;
-        manager.loreModeConfig = ScriptableObject.CreateInstance<LoreModeConfig>();
-        manager.challengeModeConfig = ScriptableObject.CreateInstance<ChallengeModeConfig>();
-        manager.survivalModeConfig = ScriptableObject.CreateInstance<SurvivalModeConfig>();
-        manager.timeAttackModeConfig = ScriptableObject.CreateInstance<TimeAttackModeConfig>();
-        manager.gameSkinConfig = ScriptableObject.CreateInstance<GameSkinConfig>();
-        configs.SetActive(true);
+        FlowScene.Levels();
+        GameConfigManager.GetStoryLevelConfig("Chapter1Level1").LevelFlow.levelConfig = new[] { Part("gate"), Part("bridge"), Part("tower") };
         StoryData.UnlockLevel("Chapter1Level1", true);
         GameConfig.SetActiveGameMode(GameMode.Story);
         StoryData.SetStoryLevel("Chapter1Level1");

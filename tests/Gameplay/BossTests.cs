@@ -43,7 +43,7 @@ public class BossTests : GameplayTest
             h.bossMainHudPrefabs = new[] { BossBar() };
             h.BossMainHydsRectTransform = new[] { FlowScene.Child<RectTransform>(h, "BossSlot") };
         });
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(0f, 0f, -3f));
         var drillbot = Level.Character<GameEnemyDrillbot>("Drillbot", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
         drillbot.MaxHP = 1000f;
         var legs = new GameEnemyDrillbotLeg[4];
@@ -58,19 +58,8 @@ public class BossTests : GameplayTest
         drillbot.gameObject.SetActive(true);
         Run(3);
 
-        var intro = new GameObject("BossIntro");
-        intro.SetActive(false);
-        var cutscene = intro.AddComponent<CutsceneTimeline>();
-        cutscene.timelines = new[]
-        {
-            new CutsceneTimeline.Timeline
-            {
-                factoryId = 60, gameObject = drillbot.gameObject,
-                timelineEvents = new[] { new CutsceneTimeline.TimelineEvent { factoryId = CTE_TargetableAddBossMainHud_Factory.ID } },
-            },
-        };
-        intro.SetActive(true);
-        CutsceneBase.StartCutscene(cutscene, intro);
+        var cutscene = CutsceneTest.NewCutscene(CutsceneTest.Track(CutsceneTest.GameObjectTrack, drillbot.gameObject, CutsceneTest.Event(CTE_TargetableAddBossMainHud_Factory.ID, 0f, 0f)));
+        CutsceneBase.StartCutscene(cutscene, cutscene.gameObject);
         Assert.True(RunUntil(() => CutsceneBase.IsCutsceneFinished(cutscene), 30));
         GameCharacterMainHud bar = hud.GetComponentInChildren<GameCharacterMainHud>();
         Assert.Same(drillbot, bar.Targetable);

@@ -42,7 +42,7 @@ public class EnemyTests : GameplayTest
     [Fact]
     public void ALevelGraphRunsASpawnWaveAndGoesOnOnceItIsBeaten()
     {
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(0f, 0f, -3f));
         var kappa = Level.Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero, prefab: true);
         FlowScene.Make<PreloadManager>("GameCharacters", p =>
         {

@@ -34,7 +34,7 @@ public class PropTests : GameplayTest
     public void TheLevelGraphLightsAFirePitGroupThatBurnsTheHeroOnlyWhileAttacking()
     {
         Effects();
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         FirePit left = Pit("Pit L", new Vector3(-2f, 0f, 0f), 20f), right = Pit("Pit R", new Vector3(2f, 0f, 0f), 20f);
         var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { left, right }));
         var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
@@ -65,7 +65,7 @@ public class PropTests : GameplayTest
     [Fact]
     public void UsingTheSwitchSwingsTheBridgeAcrossAndFreesTheSwitchAgain()
     {
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         GameHud(hero);
         var bridge = new GameObject("Bridge");
         var open = new GameObject("Bridge open");
@@ -149,7 +149,7 @@ public class PropTests : GameplayTest
     public void CuttingDownTenChickensUnlocksTheHiddenEncounter()
     {
         GameHud();
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         LANSALIX.Chicken[] chickens = Flock(10);
         var level = new GameObject("Village").AddComponent<PlayMakerFSM>();
         level.Fsm.AddState("Roam").AddTransition("GATE", "Gate");
@@ -188,7 +188,7 @@ public class PropTests : GameplayTest
     public void ATrapShootsAnArrowThatSticksInTheHeroItHits()
     {
         Effects();
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, 6f));
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(0f, 0f, 6f));
         var muzzle = new GameObject("Muzzle");
         muzzle.transform.position = new Vector3(0f, 1f, 0f);
         var trap = FlowScene.Make<ProjectileSpawner>("Arrow trap", t =>

@@ -9,20 +9,14 @@ public class RuleTests : GameplayTest
     // A cutscene that runs for a few seconds.
     static CutsceneTimeline Hint(string name)
     {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var cutscene = go.AddComponent<CutsceneTimeline>();
-        cutscene.timelines = new[] { new CutsceneTimeline.Timeline { factoryId = 60, gameObject = go, timelineEvents = new[] { new CutsceneTimeline.TimelineEvent { factoryId = 120, start = 5f } } } };
-        go.SetActive(true);
-        return cutscene;
+        return CutsceneTest.NewCutscene(CutsceneTest.Track(CutsceneTest.GameObjectTrack, new GameObject(name), CutsceneTest.Event(CutsceneTest.Enable, 5f, 0f)));
     }
 
     [Fact]
     public void AHeroOutOfHealthDiesAndLeavesTheFieldSoTheSwitchHintShowsUntilThePlayerSwitches()
     {
-        var tetsuo = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
-        var aiko = Level.Character<GamePlayer>("Aiko", GameCharacter.PlayerMood.Player, new Vector3(2f, 0f, 0f));
-        aiko.playerName = GamePlayer.PlayerName.Aiko;
+        var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(2f, 0f, 0f));
         GameHud(tetsuo, aiko);
         var enemy = Level.Character<GameCharacter>("Oni", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 1f));
         CutsceneTimeline show = Hint("Switch hint"), hide = Hint("Switch hint end");
@@ -53,7 +47,7 @@ public class RuleTests : GameplayTest
     [Fact]
     public void AFallenEnemyLiesForItsDeathTimeThenStopsBlocking()
     {
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, new Vector3(0f, 0f, -3f));
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(0f, 0f, -3f));
         var kappa = Level.Character<GameEnemyKappa>("Kappa", GameCharacter.PlayerMood.Enemy, Vector3.zero);
         Run(3);
         Hit(kappa, Weapon(hero, 60f));

@@ -45,7 +45,7 @@ public class TutorialTests : GameplayTest
     [Fact]
     public void HoldingSubmitPicksTheLayoutThenHoldingAgainReturnsToTheGame()
     {
-        var hero = Level.Character<GamePlayer>("Tetsuo", GameCharacter.PlayerMood.Player, Vector3.zero);
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         GameHud(hero);
         Assert.True(hero.CanBeControlled());
         GameObject leftAnalog = HoldSplash("TutorialControls_LeftAnalogButtons"), standard = HoldSplash("TutorialControls_Default");

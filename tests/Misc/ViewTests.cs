@@ -5,20 +5,9 @@ using Xunit;
 
 public class ViewTests : EngineTest
 {
-    static T SceneObject<T>(string name, Vector3 position, System.Action<T> setup = null) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.position = position;
-        T component = go.AddComponent<T>();
-        setup?.Invoke(component);
-        go.SetActive(true);
-        return component;
-    }
-
     static Camera GameplayCamera()
     {
-        return SceneObject<Camera>("Main Camera", Vector3.zero, c =>
+        return FlowScene.Make<Camera>("Main Camera", c =>
         {
             c.fieldOfView = 60f;
             c.gameObject.AddComponent<MassVirtualCameraTarget>();
@@ -30,7 +19,7 @@ public class ViewTests : EngineTest
     {
         Camera camera = GameplayCamera();
         Transform hero = new GameObject("Hero").transform;
-        SceneObject<TargetVirtualCamera>("FollowCamera", Vector3.zero, v =>
+        FlowScene.Make<TargetVirtualCamera>("FollowCamera", v =>
         {
             v.transform.rotation = Quaternion.Euler(20f, 90f, 0f);
             v.target = hero;
@@ -51,13 +40,21 @@ public class ViewTests : EngineTest
         Assert.True(Quaternion.Angle(Quaternion.Euler(20f, 90f, 0f), camera.transform.rotation) < 0.01f);
     }
 
+    static CulledRenderer Culled(string name, float z)
+    {
+        return FlowScene.Make<CulledRenderer>(name, c =>
+        {
+            c.transform.position = new Vector3(0f, 0f, z);
+            c.gameObject.AddComponent<MeshRenderer>();
+        });
+    }
+
     [Fact]
     public void CullingSwitchesOffARendererOutsideTheGameplayCameraView()
     {
         _ = MassGameSystems.Instance;
         Camera camera = GameplayCamera();
-        CulledRenderer ahead = SceneObject<CulledRenderer>("Ahead", new Vector3(0f, 0f, 20f), c => c.gameObject.AddComponent<MeshRenderer>());
-        CulledRenderer behind = SceneObject<CulledRenderer>("Behind", new Vector3(0f, 0f, -20f), c => c.gameObject.AddComponent<MeshRenderer>());
+        CulledRenderer ahead = Culled("Ahead", 20f), behind = Culled("Behind", -20f);
         EngineLoop.Frame();
 
         Assert.True(ahead.Renderer.enabled);

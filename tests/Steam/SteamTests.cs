@@ -60,21 +60,14 @@ public class SteamTests : EngineTest
     }
 
     [Fact]
-    public void SteamStartOutsideSteamQuitsTheGame()
-    {
-        MassPack.Initialization();
-
-        Assert.True(EngineLoop.QuitRequested);
-        Assert.False(SteamManager.Initialized);
-    }
-
-    [Fact]
-    public void MassPackStartsAsASteamPcFromTheShippedConfig()
+    public void MassPackStartsAsASteamPcFromTheShippedConfigWhoseLicenceCheckQuitsTheGameOutsideSteam()
     {
         Application.systemLanguage = SystemLanguage.German;
         int resolutionChanges = 0;
 
         MassPack.Initialization();
+        Assert.True(EngineLoop.QuitRequested);
+        Assert.False(SteamManager.Initialized);
         MassPack.AddEventResolutionChange(() => resolutionChanges++);
         EngineLoop.Frame();
         Screen.SetResolution(1280, 720, FullScreenMode.Windowed);
