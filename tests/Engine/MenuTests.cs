@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using BrataDor.InputControl;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
@@ -102,23 +101,13 @@ public class MenuTests : EngineTest
     [Fact]
     public void PadButtonSubmitsTheSelectedButton()
     {
-        var root = new GameObject("events");
-        root.SetActive(false);
-        var events = root.AddComponent<EventSystem>();
-        var module = root.AddComponent<GamePadInputModule>();
-        module.customConfigs = new[] { new GamePadInputModule.CustomConfig { buttonConfig = new[]
-        {
-            new GamePadInputModule.ButtonConfig { name = "Submit", Input = new[] { InputControlType.Action1 } },
-            new GamePadInputModule.ButtonConfig { name = "Cancel", Input = new[] { InputControlType.Action2 } },
-        } } };
-        root.AddComponent<KeyboardAndMouseInputModule>().customConfigs = new[] { new KeyboardAndMouseInputModule.CustomConfig() };
-        root.AddComponent<InputModuleManager>();
         Level.Party();
+        GamePadInputModule module = Level.Input();
+        EventSystem events = module.GetComponent<EventSystem>();
         var button = new GameObject("play", typeof(RectTransform)).AddComponent<EnchancedButton>();
         int clicks = 0;
         button.onClick.AddListener(() => clicks++);
         events.firstSelectedGameObject = button.gameObject;
-        root.SetActive(true);
         var pad = UnityEngine.InputSystem.InputSystem.AddDevice<Gamepad>();
         Run(3);
         Assert.Equal(0, clicks);

@@ -47,7 +47,7 @@ public class SettingsTests : EngineTest
     [Fact]
     public void AValueChangedOnTheSettingsPageIsSavedAndReadBackThroughValues()
     {
-        FlowScene.Input();
+        Level.Input();
         Level.Party();
         int changes = 0;
         Action changed = () => changes++;
@@ -89,7 +89,7 @@ public class SettingsTests : EngineTest
     [Fact]
     public void TheRowOfAnOptionTheConfigDoesNotOfferIsHidden()
     {
-        FlowScene.Input();
+        Level.Input();
         Level.Party();
         var page = Page("Gameplay_Blood", "Gameplay_FootstepIk");
 

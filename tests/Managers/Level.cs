@@ -135,6 +135,8 @@ static class Level
             Pad("Provocation", C.Select, C.None), Pad("Use", C.Action2, C.None),
             Pad("Switch 1", C.DPadUp, C.None), Pad("Switch 2", C.DPadRight, C.None),
             Pad("Switch 3", C.DPadDown, C.None), Pad("Switch 4", C.DPadLeft, C.None),
+            Pad("Join", C.Start, C.None), Pad("Leave", C.Select, C.None),
+            Pad("Next Page", C.RightBumper, C.None), Pad("Previous Page", C.LeftBumper, C.None),
         };
         var faceButtons = new[] { new GamePadInputConfig.MappingInput { begin = C.LeftBumper, end = C.Action4 } };
         config.mappingConfig = new[]

@@ -14,7 +14,7 @@ public class PartyTests : EngineTest
     [Fact]
     public void AnOnlinePartyOverSteamStopsAtTheSignInThatTheLicenceCheckPrevented()
     {
-        FlowScene.Input();
+        Level.Input();
         FlowScene.Make<MassNetworkManager>("MassNetworkManager");
         Level.Party();
         MassPartyManager.CreateLocalParty(0);
