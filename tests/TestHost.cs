@@ -82,6 +82,7 @@ public abstract class EngineTest : IDisposable
         Fresh(typeof(UnityEngine.EventSystems.InputModuleManager), "defaultInputModuleType", InputModuleType.KeyboardAndMouse);
         Fresh(typeof(MassPackGameIcloud), "encryptedInput", "");
         ZalteVio.DeleteAllFromAllTypes();
+        File.Delete(SaveFolder.SaveFile);
         TimeScaleManager.Reset();
         GameConfig.EnableGlobalGameInput();
     }

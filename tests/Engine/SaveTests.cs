@@ -11,7 +11,6 @@ public class SaveTests : EngineTest
     public SaveTests()
     {
         ZalteVioInstance.Init();
-        File.Delete(SaveFolder.SaveFile);
     }
 
     public override void Dispose()

@@ -11,7 +11,6 @@ public class SettingsTests : EngineTest
     public SettingsTests()
     {
         ZalteVioInstance.Init();
-        File.Delete(SaveFolder.SaveFile);
         Settings.InitSettings(Config("SettingsDefaultConfig"));
     }
 
