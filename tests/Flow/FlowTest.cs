@@ -9,7 +9,6 @@ using Xunit;
 
 public abstract class FlowTest : EngineTest
 {
-
     protected FlowTest()
     {
         ZalteVioInstance.Init();
