@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,7 +20,7 @@ using InputSystem = UnityEngine.InputSystem.InputSystem;
 public abstract class EngineTest : IDisposable
 {
     protected readonly string DataPath;
-    readonly System.Collections.Generic.List<string> faults = new System.Collections.Generic.List<string>();
+    readonly List<string> faults = new List<string>();
 
     protected EngineTest()
     {
@@ -33,7 +34,7 @@ public abstract class EngineTest : IDisposable
 
     // Every static handler of the game's own types, and the instance of each of its singletons: a new process starts
     // with none, and those of destroyed objects stay.
-    static readonly FieldInfo[] Handlers = typeof(GameManager).Assembly.GetTypes()
+    static readonly FieldInfo[] HandlersAndSingletons = typeof(GameManager).Assembly.GetTypes()
         .Where(t => !t.ContainsGenericParameters && !t.Name.Contains('<'))
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
         .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))
@@ -67,7 +68,7 @@ public abstract class EngineTest : IDisposable
         {
             InputSystem.RemoveDevice(device);
         }
-        foreach (FieldInfo field in Handlers)
+        foreach (FieldInfo field in HandlersAndSingletons)
         {
             field.SetValue(null, null);
         }
