@@ -56,8 +56,7 @@ public class PropTests : GameplayTest
         Assert.Equal(80f, hero.HP);
 
         Assert.True(RunUntil(() => group.IsInState(Hazard.State.Waiting), 70));
-        for (int i = 0; i < 60 && hero.IsStagger(); i++)
-            EngineLoop.Frame();
+        Assert.True(RunUntil(() => !hero.IsStagger(), 60));
         Touch(hero.gameObject, right.WeaponHitBox.HitBox);
         Assert.Equal(80f, hero.HP);
     }

@@ -24,10 +24,7 @@ public class PartyTests : EngineTest
         int error = 0;
 
         Assert.True(MassPartyManager.CreateParty(MassPartyManager.PartyType.PUBLIC, 0, () => created = true, code => error = code));
-        for (int i = 0; i < 60 && error == 0 && !created; i++)
-        {
-            EngineLoop.Frame();
-        }
+        RunUntil(() => error != 0 || created, 60);
 
         // signing in starts Steam, whose licence check asks the game to quit; the failed sign-in answers 1000
         Assert.True(EngineLoop.QuitRequested);
