@@ -145,14 +145,7 @@ namespace FX
                 return;
             }
             int count = Mathf.Max(1, data.GenerateCount);
-            PartInstance.AllowForcedUse = data.AllowForcedUse;
-            PartInstance.isGore = data.isGore;
-            PartInstance.IsWorld = data.IsWorld;
-            PartInstance.AllowRotation = data.AllowRotation;
-            PartInstance.AllowParentRotation = data.AllowParentRotation;
-            PartInstance.MoveWithPivot = data.MoveWithPivot;
-            PartInstance.SfxType = data.PlayWithSfx_Type;
-            PartInstance.SfxId = data.PlayWithSfx_Id;
+            PartInstance = new FXManager.ParticleType(data);
             PartInstance.AvaiableParts = new ParticleData[count];
             PartInstance.AvaiablePartsTimes = data.IsWorld ? new int[count] : null;
             for (int i = 0; i < count; i++)
@@ -184,7 +177,7 @@ namespace FX
                 return null;
             }
             FXManager.ParticleType type = Particles[fxId];
-            ParticleData part = FXManager.PlayAvaiableParticle(type, pivot, position, type.AllowRotation ? rotation : Quaternion.identity, Vector3.one);
+            ParticleData part = FXManager.PlayAvaiableParticle(type, pivot, position, rotation, Vector3.one);
             if (part != null)
             {
                 played.RemoveAll(p => p.Value == part || p.Value == null || !p.Value.isPlaying);
@@ -459,7 +452,7 @@ namespace FX
                 return null;
             }
             Transform pivot = BuffParticlePivot(fx.PivotId);
-            ParticleData part = FXManager.PlayAvaiableParticle(fx.ParticleType, pivot, pivot.position, fx.ParticleType.AllowRotation ? pivot.rotation : Quaternion.identity, Vector3.one);
+            ParticleData part = FXManager.PlayAvaiableParticle(fx.ParticleType, pivot, pivot.position, pivot.rotation, Vector3.one);
             if (part != null && fx.IsRing && Gc != null)
             {
                 part.SetRadius(Gc.GetCharacterColliderRadius());
