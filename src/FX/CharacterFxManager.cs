@@ -523,8 +523,9 @@ namespace FX
             Color rim = Color.clear, fill = Color.clear, tint = Color.white;
             float fillLerp = 0f, fillRim = 0f;
             bool any = false;
-            foreach (BuffEffect effect in buffEffects.ToArray())
+            for (int i = 0; i < buffEffects.Count; i++)
             {
+                BuffEffect effect = buffEffects[i];
                 FXManager.BuffEffectConfig config = effect.Config;
                 effect.Time += deltaTime;
                 if (!effect.Started && effect.Time >= config.DelayFx)
@@ -534,6 +535,7 @@ namespace FX
                 if (config.Duration > 0f && effect.Time >= config.Duration)
                 {
                     EndBuffEffect(effect, true);
+                    i--;
                     continue;
                 }
                 if (config.RimEffect)
