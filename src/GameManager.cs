@@ -76,14 +76,14 @@ public static class GameManager
     /// <summary>
     /// A destroyed component compares equal to null through UnityEngine.Object, so it fails here.
     /// </summary>
-    public static bool IsValid(ITargetable targetable)
+    static bool IsPresent(object value)
     {
-        return targetable != null && (!(targetable is UnityEngine.Object o) || o != null);
+        return value != null && (!(value is UnityEngine.Object o) || o != null);
     }
 
-    static bool IsValid(IInitializedFaction faction)
+    public static bool IsValid(ITargetable targetable)
     {
-        return faction != null && (!(faction is UnityEngine.Object o) || o != null);
+        return IsPresent(targetable);
     }
 
     static bool IsActiveEnemy(ITargetable t)
@@ -175,7 +175,7 @@ public static class GameManager
     /// </summary>
     public static int GetActiveEnemyCount(string[] prefabGroup = null)
     {
-        factions.RemoveAll(f => !IsValid(f));
+        factions.RemoveAll(f => !IsPresent(f));
         int count = 0;
         for (int i = 0; i < factions.Count; i++)
         {
@@ -292,7 +292,7 @@ public static class GameManager
 
     public static List<IExternalAction> GetAllExternalAction()
     {
-        externalActions.RemoveAll(a => a == null || (a is UnityEngine.Object o && o == null));
+        externalActions.RemoveAll(a => !IsPresent(a));
         return externalActions;
     }
 
