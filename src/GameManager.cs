@@ -146,7 +146,7 @@ public static class GameManager
         foreach (ITargetable player in GetActivePlayerCharacters())
         {
             float distance = (player.GetPosition() - position).sqrMagnitude;
-            if (player.IsAlive() && distance < nearestDistance)
+            if (distance < nearestDistance)
             {
                 nearest = player;
                 nearestDistance = distance;
