@@ -195,43 +195,32 @@ namespace UnityEngine.EventSystems
                 return buttonConfigDictionary.TryGetValue(buttonInputType, out buttonId) ? buttonConfig[buttonId].Input : null;
             }
 
-            public bool ButtonHold(string buttonInputType)
+            bool AnyKey(string buttonInputType, Func<KeyCode, bool> test)
             {
                 KeyCode[] keys = GetKeys(buttonInputType);
                 if (keys != null)
                 {
                     foreach (KeyCode key in keys)
                     {
-                        if (key != KeyCode.None && UnityEngine.Input.GetKey(key)) return true;
+                        if (key != KeyCode.None && test(key)) return true;
                     }
                 }
                 return false;
+            }
+
+            public bool ButtonHold(string buttonInputType)
+            {
+                return AnyKey(buttonInputType, UnityEngine.Input.GetKey);
             }
 
             public bool ButtonPressed(string buttonInputType)
             {
-                KeyCode[] keys = GetKeys(buttonInputType);
-                if (keys != null)
-                {
-                    foreach (KeyCode key in keys)
-                    {
-                        if (key != KeyCode.None && UnityEngine.Input.GetKeyDown(key)) return true;
-                    }
-                }
-                return false;
+                return AnyKey(buttonInputType, UnityEngine.Input.GetKeyDown);
             }
 
             public bool ButtonReleased(string buttonInputType)
             {
-                KeyCode[] keys = GetKeys(buttonInputType);
-                if (keys != null)
-                {
-                    foreach (KeyCode key in keys)
-                    {
-                        if (key != KeyCode.None && UnityEngine.Input.GetKeyUp(key)) return true;
-                    }
-                }
-                return false;
+                return AnyKey(buttonInputType, UnityEngine.Input.GetKeyUp);
             }
 
             public KeyCode GetKeyCode(string inputKey, int inputKeyNumber)
