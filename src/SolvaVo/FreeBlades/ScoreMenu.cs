@@ -24,8 +24,6 @@ namespace SolvaVo.FreeBlades
         public Selectable nextLevelSelectable;
         public Selectable quitToDesktopSelectable;
 
-        const int PLAYER_NUMBER_MAX = 4;
-
         // The bar being filled: 0 group score, 1 damage taken, 2 when both are done.
         int barIndex = 2;
         bool lastLevel;
@@ -86,7 +84,7 @@ namespace SolvaVo.FreeBlades
             for (int slot = 0; gameInputManager != null && slot < gameInputManager.controllableCharacters.Length; slot++)
             {
                 GameInputManager.PlayerInput playerInput = GameInputManager.GetPlayerInputForGameCharacter(slot);
-                if (playerInput != null && playerInput.id < PLAYER_NUMBER_MAX && !players.Contains(playerInput))
+                if (playerInput != null && !players.Contains(playerInput))
                 {
                     players.Add(playerInput);
                 }
@@ -108,7 +106,7 @@ namespace SolvaVo.FreeBlades
             List<GameInputManager.PlayerInput> ranked = new List<GameInputManager.PlayerInput>(players);
             ranked.Sort((a, b) => highestBest ? points(b).CompareTo(points(a)) : points(a).CompareTo(points(b)));
             Party party = MassPartyManager.GetLocalParty();
-            for (int id = 0; id < PLAYER_NUMBER_MAX; id++)
+            for (int id = 0; id < Party.PARTY_MEMBER_NUMBER_MAX; id++)
             {
                 GameInputManager.PlayerInput playerInput = players.Find(p => p.id == id);
                 if (playerInput == null)
