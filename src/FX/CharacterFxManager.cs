@@ -591,13 +591,13 @@ namespace FX
         #region Hit effects
 
         /// <summary>
-        /// The character's hit-effect config (or the standard one) gives the value; a running buff
-        /// whose config overrides hit effects replaces it when its priority is at least as high.
+        /// The character's hit-effect config, if it has one, gives the value (none keeps the caller's);
+        /// a running buff whose config overrides hit effects replaces it when its priority is at least
+        /// as high.
         /// </summary>
         private void GetHitEffect(string key, ref int priority, ref int value, HitEffectGetter getter)
         {
-            HitEffect config = HitEffectConfig != null ? HitEffectConfig : (FXManager.InstanceOnDisable != null ? FXManager.InstanceOnDisable.StandardHitEffect : null);
-            getter(config, key, ref priority, ref value);
+            getter(HitEffectConfig, key, ref priority, ref value);
             foreach (BuffEffect effect in buffEffects)
             {
                 if (effect.Started && effect.Config.OverideHitEffect != null)
