@@ -50,7 +50,6 @@ namespace HutongGames.PlayMaker
     public class Fsm
     {
         readonly List<FsmState> states = new List<FsmState>();
-        readonly Dictionary<string, string> globalTransitions = new Dictionary<string, string>();
         FsmState next;
         int entered;
         bool busy, initialized, finishedSent;
@@ -81,8 +80,6 @@ namespace HutongGames.PlayMaker
             return state;
         }
 
-        public void AddGlobalTransition(string eventName, string toState) { globalTransitions[eventName] = toState; }
-
         public FsmState GetState(string name) { return states.Find(s => s.Name == name); }
 
         public GameObject GetOwnerDefaultTarget(FsmOwnerDefault ownerDefault)
@@ -102,13 +99,6 @@ namespace HutongGames.PlayMaker
             }
         }
 
-        public void Stop()
-        {
-            Exit();
-            ActiveState = null;
-            next = null;
-        }
-
         public void Event(FsmEvent fsmEvent)
         {
             if (fsmEvent != null)
@@ -124,7 +114,7 @@ namespace HutongGames.PlayMaker
             {
                 return;
             }
-            if (ActiveState.Transitions.TryGetValue(eventName, out toState) || globalTransitions.TryGetValue(eventName, out toState))
+            if (ActiveState.Transitions.TryGetValue(eventName, out toState))
             {
                 SetState(toState);
             }
@@ -274,15 +264,10 @@ namespace HutongGames.PlayMaker
 
         // What Instantiate does to a saved graph: the same states and transitions over copies of the
         // actions and variables, with objects of the copied tree mapped to their copies.
-        internal Fsm CopyFor(MonoBehaviour owner)
+        internal Fsm CopyFor(MonoBehaviour owner, Func<object, object> map)
         {
             var copy = new Fsm { Name = Name, Owner = owner, StartState = StartState, HandleFixedUpdate = HandleFixedUpdate, HandleLateUpdate = HandleLateUpdate };
-            Func<object, object> map = Counterparts(Owner.transform, owner.transform);
             Variables.CopyTo(copy.Variables, v => CopyVariable(v, map));
-            foreach (var pair in globalTransitions)
-            {
-                copy.globalTransitions[pair.Key] = pair.Value;
-            }
             foreach (var state in states)
             {
                 var actions = Array.ConvertAll(state.Actions, a => CopyAction(a, map));
@@ -339,41 +324,6 @@ namespace HutongGames.PlayMaker
                 value.SetValue(copy, map(value.GetValue(copy)));
             }
             return copy;
-        }
-
-        // The instantiated top of the copy is the nearest ancestor named "(Clone)"; the original's is
-        // the ancestor at the same height. Objects under it map by their sibling path.
-        static Func<object, object> Counterparts(Transform from, Transform to)
-        {
-            Transform fromTop = from, toTop = to;
-            while (toTop != null && !toTop.name.EndsWith("(Clone)"))
-            {
-                toTop = toTop.parent;
-                fromTop = fromTop != null ? fromTop.parent : null;
-            }
-            return value =>
-            {
-                Transform t = value is GameObject go ? go.transform : value is Component c ? c.transform : null;
-                if (toTop == null || fromTop == null || t == null)
-                {
-                    return value;
-                }
-                var path = new List<int>();
-                for (; t != null && t != fromTop; t = t.parent)
-                {
-                    path.Insert(0, t.GetSiblingIndex());
-                }
-                if (t == null)
-                {
-                    return value;
-                }
-                Transform mapped = toTop;
-                foreach (int index in path)
-                {
-                    mapped = mapped.GetChild(index);
-                }
-                return value is GameObject ? (object)mapped.gameObject : mapped.GetComponent(value.GetType());
-            };
         }
 
         object Resolve(object value, Type type)

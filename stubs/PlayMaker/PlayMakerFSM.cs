@@ -1,8 +1,9 @@
 // Stand-in for PlayMaker's PlayMakerFSM component (not the library): holds an Fsm and runs it from the MonoBehaviour life cycle.
+using System;
 using HutongGames.PlayMaker;
 using UnityEngine;
 
-public class PlayMakerFSM : MonoBehaviour
+public class PlayMakerFSM : MonoBehaviour, ICloned
 {
     Fsm fsm;
 
@@ -11,18 +12,7 @@ public class PlayMakerFSM : MonoBehaviour
         fsm = new Fsm { Owner = this, Name = "FSM" };
     }
 
-    // Instantiate copies the reference to the original's graph; the copy gets its own graph on first use.
-    public Fsm Fsm
-    {
-        get
-        {
-            if (fsm.Owner != this)
-            {
-                fsm = fsm.CopyFor(this);
-            }
-            return fsm;
-        }
-    }
+    public Fsm Fsm { get { return fsm; } }
     public string FsmName { get { return Fsm.Name; } set { Fsm.Name = value; } }
     public FsmVariables FsmVariables { get { return Fsm.Variables; } }
     public string ActiveStateName { get { return Fsm.ActiveStateName; } }
@@ -34,4 +24,7 @@ public class PlayMakerFSM : MonoBehaviour
     void Update() { Fsm.Update(); }
     void FixedUpdate() { Fsm.FixedUpdate(); }
     void LateUpdate() { Fsm.LateUpdate(); }
+
+    // Instantiate copies the reference to the original's graph; the copy takes its own here.
+    void ICloned.OnCloned(Func<object, object> map) { fsm = fsm.CopyFor(this, map); }
 }

@@ -83,17 +83,10 @@ namespace HutongGames.PlayMaker
         public FsmObject(string name) : base(name) { }
     }
 
-    public sealed class FsmArray : NamedVariable<object[]>
-    {
-        public FsmArray() { }
-        public FsmArray(string name) : base(name) { }
-    }
-
     public sealed class FsmEnum : NamedVariable<Enum>
     {
         public FsmEnum() { }
         public FsmEnum(string name) : base(name) { }
-        public Type EnumType { get { return Value != null ? Value.GetType() : null; } }
         public object RawValue { get { return Value; } }
         public static implicit operator FsmEnum(Enum value) { return new FsmEnum { Value = value }; }
     }
@@ -152,10 +145,8 @@ namespace HutongGames.PlayMaker
         }
 
         public NamedVariable FindVariable(string name) { return variables.Find(v => v.Name == name); }
-        public FsmFloat GetFsmFloat(string name) { return FindVariable(name) as FsmFloat; }
         public FsmInt GetFsmInt(string name) { return FindVariable(name) as FsmInt; }
         public FsmBool GetFsmBool(string name) { return FindVariable(name) as FsmBool; }
         public FsmString GetFsmString(string name) { return FindVariable(name) as FsmString; }
-        public FsmGameObject GetFsmGameObject(string name) { return FindVariable(name) as FsmGameObject; }
     }
 }

@@ -137,6 +137,12 @@ namespace UnityEngine
         }
     }
 
+    // A copied component that keeps more than its fields remaps itself once the tree is copied.
+    internal interface ICloned
+    {
+        void OnCloned(Func<object, object> map);
+    }
+
     internal static class Cloner
     {
         internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool posed, Vector3 pos, Quaternion rot)
@@ -154,8 +160,11 @@ namespace UnityEngine
                 return copy;
             }
             var go = CloneTree(srcGo, map);
-            foreach (var pair in map.ToArray())
+            var pairs = map.ToArray();
+            foreach (var pair in pairs)
                 if (pair.Key is Component c) Serial.CopyFields(c, pair.Value, map);
+            foreach (var pair in pairs)
+                if (pair.Value is ICloned copy) copy.OnCloned(o => o != null && map.TryGetValue(o, out var m) ? m : o);
             go.m_name = srcGo.m_name + "(Clone)";
             var t = go.transform;
             if (parent != null)
