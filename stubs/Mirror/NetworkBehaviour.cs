@@ -228,5 +228,20 @@ namespace Mirror.RemoteCalls
             invoker.function(target, reader, sender);
             return true;
         }
+
+        // a command or RPC message: the component of the spawned object it names runs the call
+        internal static void InvokeSpawned(uint netId, int componentIndex, int functionHash, bool isCommand, ArraySegment<byte> payload, NetworkConnectionToClient sender)
+        {
+            if (!NetworkIdentity.spawned.TryGetValue(netId, out NetworkIdentity identity) || identity == null)
+            {
+                Debug.LogWarning((isCommand ? "Command" : "RPC") + " for an object that is not spawned: netId " + netId);
+                return;
+            }
+            NetworkBehaviour[] behaviours = identity.NetworkBehaviours;
+            if (componentIndex >= 0 && componentIndex < behaviours.Length)
+            {
+                Invoke(functionHash, isCommand, behaviours[componentIndex], new NetworkReader(payload), sender);
+            }
+        }
     }
 }

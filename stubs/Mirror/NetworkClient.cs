@@ -13,7 +13,7 @@ namespace Mirror
     {
         enum State { Disconnected, Connecting, Connected }
 
-        static readonly Dictionary<ushort, Action<NetworkConnection, NetworkReader>> handlers = new Dictionary<ushort, Action<NetworkConnection, NetworkReader>>();
+        static readonly MessageHandlers handlers = new MessageHandlers();
         static State state;
 
         public static NetworkConnection connection { get; private set; }
@@ -106,12 +106,12 @@ namespace Mirror
 
         public static void RegisterHandler<T>(Action<NetworkConnection, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
         {
-            handlers[Serializers.MessageId(typeof(T))] = (conn, reader) => handler(conn, reader.Read<T>());
+            handlers.Register(handler);
         }
 
         public static void UnregisterHandler<T>() where T : struct, NetworkMessage
         {
-            handlers.Remove(Serializers.MessageId(typeof(T)));
+            handlers.Unregister<T>();
         }
 
         public static void Send<T>(T message, int channelId = Channels.Reliable) where T : struct, NetworkMessage
@@ -129,20 +129,14 @@ namespace Mirror
             RegisterHandler<SpawnMessage>((conn, msg) => ClientScene.OnSpawn(msg));
             RegisterHandler<ObjectDestroyMessage>((conn, msg) => ClientScene.DestroyObject(msg.netId));
             RegisterHandler<UpdateVarsMessage>((conn, msg) => ClientScene.OnUpdateVars(msg));
-            RegisterHandler<RpcMessage>((conn, msg) => ClientScene.OnRpc(msg));
+            RegisterHandler<RpcMessage>((conn, msg) => RemoteCallHelper.InvokeSpawned(msg.netId, msg.componentIndex, msg.functionHash, false, msg.payload, null));
             RegisterHandler<ChangeOwnerMessage>((conn, msg) => ClientScene.OnChangeOwner(msg));
             RegisterHandler<NetworkPongMessage>(NetworkTime.OnClientPong);
         }
 
         static void OnData(ArraySegment<byte> data)
         {
-            NetworkReader reader = new NetworkReader(data);
-            ushort id = reader.ReadUInt16();
-            if (handlers.TryGetValue(id, out Action<NetworkConnection, NetworkReader> handler))
-            {
-                handler(connection, reader);
-            }
-            else
+            if (!handlers.Handle(connection, data, out ushort id))
             {
                 Debug.LogWarning("NetworkClient: no handler for message id " + id);
             }
@@ -254,7 +248,7 @@ namespace Mirror
                 identity = SpawnNew(msg);
                 if (identity == null)
                 {
-                    Debug.LogError("Could not spawn netId " + msg.netId + ": no prefab or handler for asset " + msg.assetId + " / scene object " + msg.sceneId);
+                    Debug.LogError("Could not spawn netId " + msg.netId + ": no prefab or handler for asset " + msg.assetId);
                     return;
                 }
                 identity.transform.localPosition = msg.position;
@@ -301,11 +295,6 @@ namespace Mirror
             {
                 obj = UnityEngine.Object.Instantiate(prefab, msg.position, msg.rotation);
             }
-            else if (msg.sceneId != 0)
-            {
-                NetworkIdentity scene = UnityEngine.Object.FindObjectsOfType<NetworkIdentity>().FirstOrDefault(i => i.sceneId == msg.sceneId);
-                obj = scene != null ? scene.gameObject : null;
-            }
             if (obj == null)
             {
                 return null;
@@ -319,7 +308,7 @@ namespace Mirror
             return identity;
         }
 
-        // the local end of an object goes: unspawn handler, scene objects are hidden, others destroyed
+        // the local end of an object goes: to its unspawn handler, or destroyed
         public static void DestroyObject(uint netId)
         {
             if (!NetworkIdentity.spawned.TryGetValue(netId, out NetworkIdentity identity) || identity == null || identity.isServer)
@@ -327,22 +316,11 @@ namespace Mirror
                 return;
             }
             NetworkIdentity.spawned.Remove(netId);
-            if (identity.clientStarted)
-            {
-                identity.Call(b => b.OnStopClient());
-            }
-            if (localPlayer == identity)
-            {
-                localPlayer = null;
-            }
+            StopClient(identity);
             identity.Reset();
             if (unspawnHandlers.TryGetValue(identity.assetId, out UnSpawnDelegate handler) && handler != null)
             {
                 handler(identity.gameObject);
-            }
-            else if (identity.sceneId != 0)
-            {
-                identity.gameObject.SetActive(false);
             }
             else
             {
@@ -364,7 +342,7 @@ namespace Mirror
                 }
                 else if (identity.clientStarted)
                 {
-                    identity.Call(b => b.OnStopClient());
+                    StopClient(identity);
                     identity.clientStarted = false;
                     identity.isClient = false;
                     identity.isLocalPlayer = false;
@@ -374,25 +352,24 @@ namespace Mirror
             localPlayer = null;
         }
 
+        // the client side of an object stops: its behaviours hear it, and it is no longer the local player
+        internal static void StopClient(NetworkIdentity identity)
+        {
+            if (identity.clientStarted)
+            {
+                identity.Call(b => b.OnStopClient());
+            }
+            if (localPlayer == identity)
+            {
+                localPlayer = null;
+            }
+        }
+
         internal static void OnUpdateVars(UpdateVarsMessage msg)
         {
             if (NetworkIdentity.spawned.TryGetValue(msg.netId, out NetworkIdentity identity) && identity != null && !identity.isServer)
             {
                 identity.Deserialize(new NetworkReader(msg.payload), false);
-            }
-        }
-
-        internal static void OnRpc(RpcMessage msg)
-        {
-            if (!NetworkIdentity.spawned.TryGetValue(msg.netId, out NetworkIdentity identity) || identity == null)
-            {
-                Debug.LogWarning("RPC for an object that is not spawned: netId " + msg.netId);
-                return;
-            }
-            NetworkBehaviour[] behaviours = identity.NetworkBehaviours;
-            if (msg.componentIndex >= 0 && msg.componentIndex < behaviours.Length)
-            {
-                RemoteCallHelper.Invoke(msg.functionHash, false, behaviours[msg.componentIndex], new NetworkReader(msg.payload), null);
             }
         }
 

@@ -103,7 +103,6 @@ namespace Mirror
         public uint netId;
         public bool isLocalPlayer;
         public bool isOwner;
-        public ulong sceneId;
         public Guid assetId;
         public Vector3 position;
         public Quaternion rotation;

@@ -9,8 +9,6 @@ namespace Mirror
     {
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
 
-        public bool serverOnly;
-        public ulong sceneId;
         [SerializeField] string m_AssetId;
 
         internal bool serverStarted;
@@ -78,8 +76,8 @@ namespace Mirror
             previous.Send(new ChangeOwnerMessage { netId = netId, isOwner = false });
         }
 
-        // payload: a mask of the written components, then each one's bytes behind its length
-        internal void Serialize(NetworkWriter writer, bool initialState)
+        // payload: a mask of the written components, then each one's bytes behind its length; returns the mask
+        internal ulong Serialize(NetworkWriter writer, bool initialState)
         {
             NetworkBehaviour[] behaviours = NetworkBehaviours;
             ulong mask = 0;
@@ -116,6 +114,7 @@ namespace Mirror
                     behaviours[i].ClearAllDirtyBits();
                 }
             }
+            return mask;
         }
 
         internal void Deserialize(NetworkReader reader, bool initialState)

@@ -89,7 +89,6 @@ namespace Mirror
         {
             NetworkClient.OnConnectedEvent = OnClientConnect;
             NetworkClient.OnDisconnectedEvent = OnClientDisconnect;
-            RegisterPrefabs();
         }
 
         // the server stamps the same asset ids on the prefabs as the client does
@@ -115,7 +114,6 @@ namespace Mirror
                 return;
             }
             OnStartServer();
-            NetworkServer.SpawnObjects();
         }
 
         public void StartHost()
@@ -129,7 +127,6 @@ namespace Mirror
             NetworkClient.ConnectHost();
             OnStartHost();
             OnStartClient();
-            NetworkServer.SpawnObjects();
             NetworkClient.ConnectLocalServer();
         }
 
@@ -137,6 +134,7 @@ namespace Mirror
         {
             InitializeSingleton();
             RegisterClientMessages();
+            RegisterPrefabs();
             NetworkClient.Connect(networkAddress);
             if (NetworkClient.active)
             {

@@ -9,7 +9,7 @@ namespace Mirror
 {
     public static class NetworkServer
     {
-        static readonly Dictionary<ushort, Action<NetworkConnection, NetworkReader>> handlers = new Dictionary<ushort, Action<NetworkConnection, NetworkReader>>();
+        static readonly MessageHandlers handlers = new MessageHandlers();
         static uint nextNetId = 1;
 
         public static readonly Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
@@ -42,7 +42,7 @@ namespace Mirror
                 }
             }
             RegisterHandler<ReadyMessage>((conn, msg) => SetClientReady(conn));
-            RegisterHandler<CommandMessage>(OnCommand);
+            RegisterHandler<CommandMessage>((conn, msg) => RemoteCallHelper.InvokeSpawned(msg.netId, msg.componentIndex, msg.functionHash, true, msg.payload, conn as NetworkConnectionToClient));
             RegisterHandler<NetworkPingMessage>(NetworkTime.OnServerPing);
             active = true;
             NetworkLoop.Hook();
@@ -64,7 +64,7 @@ namespace Mirror
             {
                 if (identity != null && identity.isServer)
                 {
-                    DestroyObject(identity, identity.sceneId == 0);
+                    DestroyObject(identity, true);
                 }
             }
             active = false;
@@ -140,13 +140,7 @@ namespace Mirror
 
         internal static void OnData(NetworkConnection conn, ArraySegment<byte> data)
         {
-            NetworkReader reader = new NetworkReader(data);
-            ushort id = reader.ReadUInt16();
-            if (handlers.TryGetValue(id, out Action<NetworkConnection, NetworkReader> handler))
-            {
-                handler(conn, reader);
-            }
-            else
+            if (!handlers.Handle(conn, data, out ushort id))
             {
                 Debug.LogWarning("NetworkServer: no handler for message id " + id + " from " + conn);
             }
@@ -154,12 +148,12 @@ namespace Mirror
 
         public static void RegisterHandler<T>(Action<NetworkConnection, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage
         {
-            handlers[Serializers.MessageId(typeof(T))] = (conn, reader) => handler(conn, reader.Read<T>());
+            handlers.Register(handler);
         }
 
         public static void UnregisterHandler<T>() where T : struct, NetworkMessage
         {
-            handlers.Remove(Serializers.MessageId(typeof(T)));
+            handlers.Unregister<T>();
         }
 
         public static void SendToAll<T>(T message, int channelId = Channels.Reliable, bool sendToReadyOnly = false) where T : struct, NetworkMessage
@@ -182,7 +176,7 @@ namespace Mirror
             conn.isReady = true;
             foreach (NetworkIdentity identity in NetworkIdentity.spawned.Values.ToList())
             {
-                if (identity != null && identity.isServer && !identity.serverOnly)
+                if (identity != null && identity.isServer)
                 {
                     SendSpawnMessage(identity, conn);
                 }
@@ -239,10 +233,6 @@ namespace Mirror
             NetworkIdentity.spawned[identity.netId] = identity;
             identity.serverStarted = true;
             identity.Call(b => b.OnStartServer());
-            if (identity.serverOnly)
-            {
-                return;
-            }
             foreach (NetworkConnectionToClient conn in connections.Values.ToList())
             {
                 if (conn.isReady)
@@ -263,7 +253,6 @@ namespace Mirror
                     netId = identity.netId,
                     isLocalPlayer = conn.identity == identity,
                     isOwner = identity.connectionToClient == conn,
-                    sceneId = identity.sceneId,
                     assetId = identity.assetId,
                     position = transform.localPosition,
                     rotation = transform.localRotation,
@@ -273,32 +262,16 @@ namespace Mirror
             }
         }
 
+        // no object here carries a scene id, so there are no scene objects to spawn
         public static bool SpawnObjects()
         {
-            if (!active)
-            {
-                return false;
-            }
-            foreach (NetworkIdentity identity in UnityEngine.Object.FindObjectsOfType<NetworkIdentity>())
-            {
-                if (identity.sceneId != 0 && !identity.IsSpawned)
-                {
-                    Spawn(identity.gameObject);
-                }
-            }
-            return true;
+            return active;
         }
 
         public static void UnSpawn(GameObject obj)
         {
             NetworkIdentity identity = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
             DestroyObject(identity, false);
-        }
-
-        public static void Destroy(GameObject obj)
-        {
-            NetworkIdentity identity = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
-            DestroyObject(identity, true);
         }
 
         // clients drop the object; the server destroys its own or, without destroyServerObject, keeps it unspawned
@@ -318,33 +291,12 @@ namespace Mirror
                     conn.Send(message);
                 }
             }
-            if (identity.clientStarted)
-            {
-                identity.Call(b => b.OnStopClient());
-            }
-            if (identity.isLocalPlayer && ClientScene.localPlayer == identity)
-            {
-                ClientScene.localPlayer = null;
-            }
+            ClientScene.StopClient(identity);
             identity.Call(b => b.OnStopServer());
             identity.Reset();
             if (destroyServerObject)
             {
                 UnityEngine.Object.Destroy(identity.gameObject);
-            }
-        }
-
-        static void OnCommand(NetworkConnection conn, CommandMessage msg)
-        {
-            if (!NetworkIdentity.spawned.TryGetValue(msg.netId, out NetworkIdentity identity) || identity == null)
-            {
-                Debug.LogWarning("Command for an object that is not spawned: netId " + msg.netId);
-                return;
-            }
-            NetworkBehaviour[] behaviours = identity.NetworkBehaviours;
-            if (msg.componentIndex >= 0 && msg.componentIndex < behaviours.Length)
-            {
-                RemoteCallHelper.Invoke(msg.functionHash, true, behaviours[msg.componentIndex], new NetworkReader(msg.payload), conn as NetworkConnectionToClient);
             }
         }
 
@@ -357,17 +309,20 @@ namespace Mirror
             }
             foreach (NetworkIdentity identity in NetworkIdentity.spawned.Values.ToList())
             {
-                if (identity == null || !identity.isServer || !identity.NetworkBehaviours.Any(b => b.IsDirty()))
+                if (identity == null || !identity.isServer)
                 {
                     continue;
                 }
                 using (PooledNetworkWriter writer = NetworkWriterPool.GetWriter())
                 {
-                    identity.Serialize(writer, false);
+                    if (identity.Serialize(writer, false) == 0)
+                    {
+                        continue;
+                    }
                     UpdateVarsMessage message = new UpdateVarsMessage { netId = identity.netId, payload = writer.ToArraySegment() };
                     foreach (NetworkConnectionToClient conn in connections.Values.ToList())
                     {
-                        if (conn.isReady && conn != localConnection && !identity.serverOnly)
+                        if (conn.isReady && conn != localConnection)
                         {
                             conn.Send(message);
                         }
