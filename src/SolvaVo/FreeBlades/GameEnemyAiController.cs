@@ -639,10 +639,7 @@ namespace SolvaVo.FreeBlades
         public override bool CanAttackTarget(ITargetable gameCharacter)
         {
             GameCharacter player = Player;
-            if (gameCharacter == null || player == null || ReferenceEquals(gameCharacter, player))
-                return false;
-            Object unityObject = gameCharacter as Object;
-            if (unityObject as object != null && unityObject == null)
+            if (!GameManager.IsValid(gameCharacter) || player == null || ReferenceEquals(gameCharacter, player))
                 return false;
             return gameCharacter.IsActive() && gameCharacter.IsAlive() && player.IsEnemy(gameCharacter);
         }
@@ -1143,7 +1140,7 @@ namespace SolvaVo.FreeBlades
                 bool left = point.z < center.z;
                 if (left ? !canSetLeft : !canSetRight)
                     continue;
-                if (!IsPlaceFree(point, radius, collisions, distance))
+                if (!TargetableCommitmentBuffer.IsPlaceFree(Player, null, point, radius, collisions, distance))
                     continue;
                 Vector3 d = point - current;
                 d.y = 0f;
@@ -1168,28 +1165,6 @@ namespace SolvaVo.FreeBlades
                 return false;
             position = points[best];
             relative = position - center;
-            return true;
-        }
-
-        protected bool IsPlaceFree(Vector3 place, float radius, List<ITargetable> collisions, float distance)
-        {
-            if (collisions == null)
-                return true;
-            for (int i = 0; i < collisions.Count; i++)
-            {
-                ITargetable other = collisions[i];
-                if (other == null || ReferenceEquals(other, Player))
-                    continue;
-                Vector3 otherPosition = other.GetGroundPosition();
-                AiController otherAi = other.AiController;
-                if (otherAi != null && !otherAi.HasTargetNone())
-                    otherPosition = otherAi.GetPlayerTargetMovePosition();
-                Vector3 d = otherPosition - place;
-                d.y = 0f;
-                float minimum = distance + radius + other.GetCharacterColliderRadius();
-                if (d.sqrMagnitude < minimum * minimum)
-                    return false;
-            }
             return true;
         }
 
@@ -1249,12 +1224,7 @@ namespace SolvaVo.FreeBlades
 
         protected static CommitmentBuffer TargetBuffer(ITargetable gameCharacter)
         {
-            if (gameCharacter == null)
-                return null;
-            Object unityObject = gameCharacter as Object;
-            if (unityObject as object != null && unityObject == null)
-                return null;
-            return gameCharacter.CommitmentBuffer;
+            return GameManager.IsValid(gameCharacter) ? gameCharacter.CommitmentBuffer : null;
         }
         #endregion
 
@@ -1265,7 +1235,7 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         public override bool IsTargetPositionAvailable(Vector3 _targetPosition, float _distance)
         {
-            return IsPlaceFree(_targetPosition, Player.GetCharacterColliderRadius(), GetCollisionCharacters(), _distance);
+            return TargetableCommitmentBuffer.IsPlaceFree(Player, null, _targetPosition, Player.GetCharacterColliderRadius(), GetCollisionCharacters(), _distance);
         }
         #endregion
 

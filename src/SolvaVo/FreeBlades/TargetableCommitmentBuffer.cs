@@ -156,8 +156,7 @@ namespace SolvaVo.FreeBlades
             for (int i = list.Count - 1; i >= 0; i--)
             {
                 ITargetable enemy = list[i];
-                Object unityObject = enemy as Object;
-                if (enemy == null || (unityObject as object != null && unityObject == null) || !enemy.IsActive() || !enemy.CanBeControlled())
+                if (!GameManager.IsValid(enemy) || !enemy.IsActive() || !enemy.CanBeControlled())
                     list.RemoveAt(i);
             }
         }
@@ -168,11 +167,17 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         protected bool IsOnLeftSide(ITargetable enemy)
         {
-            Vector3 position = enemy.GetGroundPosition();
-            AiController ai = enemy.AiController;
+            return MovePosition(enemy).z < GetGroundPosition().z;
+        }
+
+        /// <summary> The place a character's AI walks to, or its ground position without an AI target. </summary>
+        public static Vector3 MovePosition(ITargetable character)
+        {
+            Vector3 position = character.GetGroundPosition();
+            AiController ai = character.AiController;
             if (ai != null && !ai.HasTargetNone())
                 position = ai.GetPlayerTargetMovePosition();
-            return position.z < GetGroundPosition().z;
+            return position;
         }
         #endregion
 
@@ -229,7 +234,7 @@ namespace SolvaVo.FreeBlades
             float radius = player.GetCharacterColliderRadius();
             bool currentLeft = current.z < center.z;
 
-            if (!forceNewPosition && (currentLeft ? canSetLeft : canSetRight) && IsInArea(ai, current, 0f, wait) && IsFree(player, current, radius, collisionCharacters, distance))
+            if (!forceNewPosition && (currentLeft ? canSetLeft : canSetRight) && IsInArea(ai, current, 0f, wait) && IsPlaceFree(player, Owner, current, radius, collisionCharacters, distance))
             {
                 position = current;
                 relativePosition = position - center;
@@ -260,7 +265,7 @@ namespace SolvaVo.FreeBlades
                         distance01 = preferFar ? 1f : 0.5f;
                     }
                     Vector3 candidate = SamplePosition(ai, left, distance01, spread, wait);
-                    if (IsFree(player, candidate, radius, collisionCharacters, distance))
+                    if (IsPlaceFree(player, Owner, candidate, radius, collisionCharacters, distance))
                     {
                         position = candidate;
                         relativePosition = position - center;
@@ -273,22 +278,18 @@ namespace SolvaVo.FreeBlades
 
         /// <summary>
         /// Free when no other character (nor the place its AI walks to) is closer on the ground
-        /// plane than distance plus both collider radii.
+        /// plane than distance plus both collider radii; self and owner (may be null) are skipped.
         /// </summary>
-        protected bool IsFree(GameCharacter player, Vector3 candidate, float radius, List<ITargetable> collisionCharacters, float distance)
+        public static bool IsPlaceFree(ITargetable self, ITargetable owner, Vector3 place, float radius, List<ITargetable> collisionCharacters, float distance)
         {
             if (collisionCharacters == null)
                 return true;
             for (int i = 0; i < collisionCharacters.Count; i++)
             {
                 ITargetable other = collisionCharacters[i];
-                if (other == null || ReferenceEquals(other, player) || ReferenceEquals(other, Owner))
+                if (other == null || ReferenceEquals(other, self) || ReferenceEquals(other, owner))
                     continue;
-                Vector3 otherPosition = other.GetGroundPosition();
-                AiController otherAi = other.AiController;
-                if (otherAi != null && !otherAi.HasTargetNone())
-                    otherPosition = otherAi.GetPlayerTargetMovePosition();
-                Vector3 offset = otherPosition - candidate;
+                Vector3 offset = MovePosition(other) - place;
                 offset.y = 0f;
                 float minimum = distance + radius + other.GetCharacterColliderRadius();
                 if (offset.sqrMagnitude < minimum * minimum)
