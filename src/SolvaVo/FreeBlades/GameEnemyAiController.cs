@@ -600,12 +600,8 @@ namespace SolvaVo.FreeBlades
         {
             if (target_ != null)
             {
-                CommitmentBuffer buffer = TargetBuffer(target_);
-                if (buffer != null && Player != null)
-                {
-                    buffer.RemoveAttackEnemy(Player);
-                    buffer.RemoveWaitEnemy(Player);
-                }
+                if (Player != null)
+                    LeaveBuffer(target_);
                 previousTarget_ = target_;
             }
             target_ = null;
@@ -847,36 +843,10 @@ namespace SolvaVo.FreeBlades
         private void SearchCandidates(float distance, bool forceNewPosition, bool randomPosition, bool preferFar, bool checkAttack, bool checkWait, bool checkSee, List<Vector3> attackPoints, List<Vector3> waitPoints, float pointRadius)
         {
             List<ITargetable> collisions = GetCollisionCharacters();
-            Vector3 position, relative;
-            bool left, right;
-            if (checkAttack)
-            {
-                for (int i = 0; i < candidates_.Count; i++)
-                {
-                    ITargetable candidate = candidates_[i];
-                    if (!CanSetTargetAttack(candidate, out left, out right))
-                        continue;
-                    bool found = attackPoints != null
-                        ? CanSetTargetAttackPositionInPoints(candidate, collisions, distance, forceNewPosition, randomPosition, attackPoints, pointRadius, out position, out relative, left, right)
-                        : CanSetTargetAttackPosition(candidate, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, left, right);
-                    if (found && SetTargetAttack(candidate, position, relative))
-                        return;
-                }
-            }
-            if (checkWait)
-            {
-                for (int i = 0; i < candidates_.Count; i++)
-                {
-                    ITargetable candidate = candidates_[i];
-                    if (!CanSetWaitForTargetAttack(candidate, out left, out right))
-                        continue;
-                    bool found = waitPoints != null
-                        ? CanSetWaitForTargetAttackPositionInPoints(candidate, collisions, distance, forceNewPosition, randomPosition, waitPoints, pointRadius, out position, out relative, left, right)
-                        : CanSetWaitForTargetAttackPosition(candidate, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, left, right);
-                    if (found && SetWaitForTargetAttack(candidate, position, relative))
-                        return;
-                }
-            }
+            if (checkAttack && CommitToFirstCandidate(false, collisions, distance, forceNewPosition, randomPosition, preferFar, attackPoints, pointRadius))
+                return;
+            if (checkWait && CommitToFirstCandidate(true, collisions, distance, forceNewPosition, randomPosition, preferFar, waitPoints, pointRadius))
+                return;
             if (checkSee)
             {
                 for (int i = 0; i < candidates_.Count; i++)
@@ -885,6 +855,28 @@ namespace SolvaVo.FreeBlades
                         return;
                 }
             }
+        }
+
+        /// <summary>
+        /// Commits to the first candidate that takes this AI as an attacker (wait false) or a
+        /// waiter (wait true) and has a free place for it, from points when given.
+        /// </summary>
+        private bool CommitToFirstCandidate(bool wait, List<ITargetable> collisions, float distance, bool forceNewPosition, bool randomPosition, bool preferFar, List<Vector3> points, float pointRadius)
+        {
+            Vector3 position, relative;
+            bool left, right;
+            for (int i = 0; i < candidates_.Count; i++)
+            {
+                ITargetable candidate = candidates_[i];
+                if (!CanCommit(candidate, wait, out left, out right))
+                    continue;
+                bool found = points != null
+                    ? FindPointPlace(candidate, collisions, distance, forceNewPosition, randomPosition, points, pointRadius, out position, out relative, left, right)
+                    : FindPlace(candidate, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, left, right, wait);
+                if (found && (wait ? SetWaitForTargetAttack(candidate, position, relative) : SetTargetAttack(candidate, position, relative)))
+                    return true;
+            }
+            return false;
         }
 
         private void CollectCandidates(Vector3 area, int[] priorityTags, bool provocatorOnly)
@@ -1056,24 +1048,12 @@ namespace SolvaVo.FreeBlades
 
         public override bool CanSetTargetAttack(ITargetable gameCharacter, out bool _canSetLeft, out bool _canSetRight)
         {
-            _canSetLeft = _canSetRight = false;
-            if (!CanAttackTarget(gameCharacter))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer == null)
-            {
-                _canSetLeft = _canSetRight = true;
-                return true;
-            }
-            return buffer.CanAddAttackEnemy(Player, out _canSetLeft, out _canSetRight);
+            return CanCommit(gameCharacter, false, out _canSetLeft, out _canSetRight);
         }
 
         public override bool CanSetTargetAttackPosition(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, bool _preferFarPosition, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
         {
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer != null)
-                return buffer.CanSetAttackPosition(this, gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
-            return DefaultPlace(gameCharacter, false, PreferredSide(gameCharacter, _canSetLeft, _canSetRight), out _targetPosition, out _targetRelativePosition) && (_canSetLeft || _canSetRight);
+            return FindPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight, false);
         }
 
         public override bool CanSetTargetAttackPositionInPoints(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, List<Vector3> AttackPointsList, float PointRadius, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
@@ -1091,29 +1071,48 @@ namespace SolvaVo.FreeBlades
 
         public override bool CanSetWaitForTargetAttack(ITargetable gameCharacter, out bool _canSetLeft, out bool _canSetRight)
         {
-            _canSetLeft = _canSetRight = false;
-            if (!CanAttackTarget(gameCharacter))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer == null)
-            {
-                _canSetLeft = _canSetRight = true;
-                return true;
-            }
-            return buffer.CanAddWaitEnemy(Player, out _canSetLeft, out _canSetRight);
+            return CanCommit(gameCharacter, true, out _canSetLeft, out _canSetRight);
         }
 
         public override bool CanSetWaitForTargetAttackPosition(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, bool _preferFarPosition, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
         {
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer != null)
-                return buffer.CanSetWaitPosition(this, gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
-            return DefaultPlace(gameCharacter, true, PreferredSide(gameCharacter, _canSetLeft, _canSetRight), out _targetPosition, out _targetRelativePosition) && (_canSetLeft || _canSetRight);
+            return FindPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight, true);
         }
 
         public override bool CanSetWaitForTargetAttackPositionInPoints(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, List<Vector3> WaitPointsList, float PointRadius, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
         {
             return FindPointPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, WaitPointsList, PointRadius, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
+        }
+
+        /// <summary>
+        /// Whether the target takes this AI as an attacker (wait false) or a waiter (wait true);
+        /// a target without a CommitmentBuffer takes it on both sides.
+        /// </summary>
+        private bool CanCommit(ITargetable gameCharacter, bool wait, out bool canSetLeft, out bool canSetRight)
+        {
+            canSetLeft = canSetRight = false;
+            if (!CanAttackTarget(gameCharacter))
+                return false;
+            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
+            if (buffer == null)
+            {
+                canSetLeft = canSetRight = true;
+                return true;
+            }
+            return wait
+                ? buffer.CanAddWaitEnemy(Player, out canSetLeft, out canSetRight)
+                : buffer.CanAddAttackEnemy(Player, out canSetLeft, out canSetRight);
+        }
+
+        /// <summary> An attack (wait false) or wait (wait true) place from the target's buffer, or the default one. </summary>
+        private bool FindPlace(ITargetable gameCharacter, List<ITargetable> collisions, float distance, bool forceNewPosition, bool randomPosition, bool preferFar, out Vector3 position, out Vector3 relative, bool canSetLeft, bool canSetRight, bool wait)
+        {
+            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
+            if (buffer != null)
+                return wait
+                    ? buffer.CanSetWaitPosition(this, gameCharacter, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, canSetLeft, canSetRight)
+                    : buffer.CanSetAttackPosition(this, gameCharacter, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, canSetLeft, canSetRight);
+            return DefaultPlace(gameCharacter, wait, PreferredSide(gameCharacter, canSetLeft, canSetRight), out position, out relative) && (canSetLeft || canSetRight);
         }
 
         /// <summary>
@@ -1199,14 +1198,7 @@ namespace SolvaVo.FreeBlades
             if (!ReferenceEquals(gameCharacter, target_))
                 CleanEnemyCommitment();
             else
-            {
-                CommitmentBuffer previousBuffer = TargetBuffer(gameCharacter);
-                if (previousBuffer != null)
-                {
-                    previousBuffer.RemoveAttackEnemy(Player);
-                    previousBuffer.RemoveWaitEnemy(Player);
-                }
-            }
+                LeaveBuffer(gameCharacter);
             target_ = gameCharacter;
             targetState_ = state;
             targetRelativePosition_ = relative;
@@ -1219,6 +1211,17 @@ namespace SolvaVo.FreeBlades
                     buffer.AddAttackEnemy(Player);
                 else if (state == TargetState.Wait)
                     buffer.AddWaitEnemy(Player);
+            }
+        }
+
+        /// <summary> Gives up this AI's attack or wait place in the target's buffer. </summary>
+        private void LeaveBuffer(ITargetable target)
+        {
+            CommitmentBuffer buffer = TargetBuffer(target);
+            if (buffer != null)
+            {
+                buffer.RemoveAttackEnemy(Player);
+                buffer.RemoveWaitEnemy(Player);
             }
         }
 
@@ -1411,22 +1414,12 @@ namespace SolvaVo.FreeBlades
 
         public override bool IsInAttackPos(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _distance)
         {
-            if (!HasTargetAttack())
-                return false;
-            Vector3 offset = _targetGroundPosition - PlayerTargetMovePosition_;
-            offset.y = 0f;
-            return offset.magnitude <= _distance;
+            return IsInPlace(_targetGroundPosition, _distance, false);
         }
 
         public override bool IsInAttackArea(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _border, bool _checkVaildTarget = true)
         {
-            ITargetable target = _checkVaildTarget ? GetAttackTarget() : GetTarget();
-            if (target == null || (_checkVaildTarget && !CanAttackTarget(target)))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(target);
-            if (buffer != null)
-                return buffer.IsInAttackArea(this, _targetPosition, _targetGroundPosition, _border);
-            return IsInBand(target, _targetGroundPosition, _border, false);
+            return IsInTargetArea(_targetPosition, _targetGroundPosition, _border, _checkVaildTarget, false);
         }
 
         public override Vector3 GetAttackPos()
@@ -1443,27 +1436,44 @@ namespace SolvaVo.FreeBlades
 
         public override bool IsInWaitPos(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _distance)
         {
-            if (!HasTargetWait())
-                return false;
-            Vector3 offset = _targetGroundPosition - PlayerTargetMovePosition_;
-            offset.y = 0f;
-            return offset.magnitude <= _distance;
+            return IsInPlace(_targetGroundPosition, _distance, true);
         }
 
         public override bool IsInWaitArea(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _border, bool _checkVaildTarget = true)
         {
-            ITargetable target = _checkVaildTarget ? GetWaitTarget() : GetTarget();
-            if (target == null || (_checkVaildTarget && !CanAttackTarget(target)))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(target);
-            if (buffer != null)
-                return buffer.IsInWaitArea(this, _targetPosition, _targetGroundPosition, _border);
-            return IsInBand(target, _targetGroundPosition, _border, true);
+            return IsInTargetArea(_targetPosition, _targetGroundPosition, _border, _checkVaildTarget, true);
         }
 
         public override Vector3 GetWaitPos()
         {
             return PlayerTargetMovePosition_;
+        }
+
+        /// <summary> Within distance of the attack (wait false) or wait (wait true) place this AI holds. </summary>
+        private bool IsInPlace(Vector3 groundPosition, float distance, bool wait)
+        {
+            if (!(wait ? HasTargetWait() : HasTargetAttack()))
+                return false;
+            Vector3 offset = groundPosition - PlayerTargetMovePosition_;
+            offset.y = 0f;
+            return offset.magnitude <= distance;
+        }
+
+        /// <summary>
+        /// In the attack (wait false) or wait (wait true) area of the target, asked of its buffer;
+        /// checkValidTarget needs a live target in that state, else any current target counts.
+        /// </summary>
+        private bool IsInTargetArea(Vector3 position, Vector3 groundPosition, float border, bool checkValidTarget, bool wait)
+        {
+            ITargetable target = checkValidTarget ? (wait ? GetWaitTarget() : GetAttackTarget()) : GetTarget();
+            if (target == null || (checkValidTarget && !CanAttackTarget(target)))
+                return false;
+            CommitmentBuffer buffer = TargetBuffer(target);
+            if (buffer != null)
+                return wait
+                    ? buffer.IsInWaitArea(this, position, groundPosition, border)
+                    : buffer.IsInAttackArea(this, position, groundPosition, border);
+            return IsInBand(target, groundPosition, border, wait);
         }
 
         /// <summary>
