@@ -857,10 +857,7 @@ namespace SolvaVo.FreeBlades
             }
         }
 
-        /// <summary>
-        /// Commits to the first candidate that takes this AI as an attacker (wait false) or a
-        /// waiter (wait true) and has a free place for it, from points when given.
-        /// </summary>
+        /// <summary> Commits to the first candidate with room and a free place to attack (or wait) from. </summary>
         private bool CommitToFirstCandidate(bool wait, List<ITargetable> collisions, float distance, bool forceNewPosition, bool randomPosition, bool preferFar, List<Vector3> points, float pointRadius)
         {
             Vector3 position, relative;
@@ -1084,10 +1081,7 @@ namespace SolvaVo.FreeBlades
             return FindPointPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, WaitPointsList, PointRadius, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
         }
 
-        /// <summary>
-        /// Whether the target takes this AI as an attacker (wait false) or a waiter (wait true);
-        /// a target without a CommitmentBuffer takes it on both sides.
-        /// </summary>
+        /// <summary> Whether the target takes this AI as an attacker (or, with wait, a waiter). </summary>
         private bool CanCommit(ITargetable gameCharacter, bool wait, out bool canSetLeft, out bool canSetRight)
         {
             canSetLeft = canSetRight = false;
@@ -1104,7 +1098,7 @@ namespace SolvaVo.FreeBlades
                 : buffer.CanAddAttackEnemy(Player, out canSetLeft, out canSetRight);
         }
 
-        /// <summary> An attack (wait false) or wait (wait true) place from the target's buffer, or the default one. </summary>
+        /// <summary> An attack (or wait) place from the target's buffer, else the default one. </summary>
         private bool FindPlace(ITargetable gameCharacter, List<ITargetable> collisions, float distance, bool forceNewPosition, bool randomPosition, bool preferFar, out Vector3 position, out Vector3 relative, bool canSetLeft, bool canSetRight, bool wait)
         {
             CommitmentBuffer buffer = TargetBuffer(gameCharacter);
@@ -1449,7 +1443,7 @@ namespace SolvaVo.FreeBlades
             return PlayerTargetMovePosition_;
         }
 
-        /// <summary> Within distance of the attack (wait false) or wait (wait true) place this AI holds. </summary>
+        /// <summary> Within distance of the attack (or wait) place this AI holds. </summary>
         private bool IsInPlace(Vector3 groundPosition, float distance, bool wait)
         {
             if (!(wait ? HasTargetWait() : HasTargetAttack()))
@@ -1459,10 +1453,7 @@ namespace SolvaVo.FreeBlades
             return offset.magnitude <= distance;
         }
 
-        /// <summary>
-        /// In the attack (wait false) or wait (wait true) area of the target, asked of its buffer;
-        /// checkValidTarget needs a live target in that state, else any current target counts.
-        /// </summary>
+        /// <summary> In the attack (or wait) area of the target, asked of its buffer when it has one. </summary>
         private bool IsInTargetArea(Vector3 position, Vector3 groundPosition, float border, bool checkValidTarget, bool wait)
         {
             ITargetable target = checkValidTarget ? (wait ? GetWaitTarget() : GetAttackTarget()) : GetTarget();

@@ -278,7 +278,7 @@ namespace SolvaVo.FreeBlades
 
         /// <summary>
         /// Free when no other character (nor the place its AI walks to) is closer on the ground
-        /// plane than distance plus both collider radii; self and owner (may be null) are skipped.
+        /// plane than distance plus both collider radii (self and owner, if given, do not count).
         /// </summary>
         public static bool IsPlaceFree(ITargetable self, ITargetable owner, Vector3 place, float radius, List<ITargetable> collisionCharacters, float distance)
         {
