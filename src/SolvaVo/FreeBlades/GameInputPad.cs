@@ -275,7 +275,7 @@ namespace SolvaVo.FreeBlades
 
 			ComboConfig.ComboType comboState = character.GetPlayerComboState();
 			int sequence = character.ComboKonfig.NextIsCombo(comboBuffer, comboConfigButtonId, comboState);
-			int attackId = character.ComboKonfig.GetNextCombo(comboBuffer, comboConfigButtonId, comboState, sequence < 0 ? 0 : sequence);
+			int attackId = character.ComboKonfig.GetNextCombo(comboBuffer, comboConfigButtonId, comboState, sequence);
 			if (sequence < 0)
 			{
 				comboBuffer.Clear();
