@@ -190,6 +190,18 @@ namespace SolvaVo.FreeBlades
             return lockFacingTarget_ && target_ != null && TargetSide(target_) >= 0;
         }
 
+        protected bool IsFacingLocked()
+        {
+            return IsLockedFacingLeft() || IsLockedFacingRight();
+        }
+
+        /// <summary> Turns to the target unless the facing is locked. </summary>
+        protected void FaceTargetUnlessLocked()
+        {
+            if (!IsFacingLocked() && target_ != null && !IsFacingTarget(target_))
+                FaceTarget(target_);
+        }
+
         public override void LockFacingTarget()
         {
             lockFacingTarget_ = true;
@@ -383,7 +395,7 @@ namespace SolvaVo.FreeBlades
                 return;
             }
             Player.SetMoveVelocity(free, GetSpeed());
-            Player.SetMoveDirectionLocked(IsLockedFacingLeft() || IsLockedFacingRight());
+            Player.SetMoveDirectionLocked(IsFacingLocked());
         }
 
         /// <summary>
@@ -487,7 +499,7 @@ namespace SolvaVo.FreeBlades
                 RunAgentNotMoving(_time);
                 return;
             }
-            bool isLocked = IsLockedFacingLeft() || IsLockedFacingRight();
+            bool isLocked = IsFacingLocked();
             // Slows down over the last 0.1 so it does not overshoot the place.
             Player.SetMoveVelocity(MovePos / length, GetSpeed() * Mathf.Clamp01(length * 10f));
             Player.SetMoveDirectionLocked(isLocked);
@@ -522,7 +534,7 @@ namespace SolvaVo.FreeBlades
                 return;
             }
             Player.SetMoveVelocity(direction.normalized, GetSpeed() * Mathf.Clamp01(length * 10f));
-            Player.SetMoveDirectionLocked(IsLockedFacingLeft() || IsLockedFacingRight());
+            Player.SetMoveDirectionLocked(IsFacingLocked());
         }
 
         protected void RunAgentNotMoving(float _time)
@@ -571,7 +583,8 @@ namespace SolvaVo.FreeBlades
                 for (int s = 0; s < 2; s++)
                 {
                     int side = s == 0 ? first : -first;
-                    Vector3 candidate = Quaternion.Euler(0f, side * step * CTE_GameCharacterMoveToTransformAvoidingObstacles.SONAR_ANGLE, 0f) * direction;
+                    // Entry i + 5 turns by i * SONAR_ANGLE; reading ObstacleCollisionLayerMask above filled it.
+                    Vector3 candidate = CTE_GameCharacterMoveToTransformAvoidingObstacles.sonarQuaternion[side * step + CTE_GameCharacterMoveToTransformAvoidingObstacles.SONAR_CHECK_NUMBER_MAX_DIV_2] * direction;
                     if (!IsBlocked(origin, candidate, distance, radius, mask))
                     {
                         turn = side;
@@ -1279,8 +1292,7 @@ namespace SolvaVo.FreeBlades
             if (steps == null || next >= steps.Length)
                 return;
             int attackId = combo.GetAttackId(steps[next].Id);
-            if (!IsLockedFacingLeft() && !IsLockedFacingRight() && target_ != null && !IsFacingTarget(target_))
-                FaceTarget(target_);
+            FaceTargetUnlessLocked();
             if (player.BeginBuferedAttack(attackId, 0f, false, true))
                 comboStep_ = next;
         }
@@ -1324,8 +1336,7 @@ namespace SolvaVo.FreeBlades
             }
 
             StopWalking();
-            if (!IsLockedFacingLeft() && !IsLockedFacingRight() && target_ != null && !IsFacingTarget(target_))
-                FaceTarget(target_);
+            FaceTargetUnlessLocked();
 
             player.SetAnticipation(Anticipation, true);
             if (!player.BeginBuferedAttack(_attackId, 0f, false, continued))
