@@ -290,10 +290,6 @@ namespace SolvaVo.FreeBlades
             {
                 return false;
             }
-            if (state == State.RUN)
-            {
-                StartState(Air() ? State.ANIMATION_END_FALL : State.ANIMATION_END_IDLE);
-            }
             StartNextLocomotionState();
             return true;
         }
