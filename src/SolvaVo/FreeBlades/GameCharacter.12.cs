@@ -658,11 +658,6 @@ namespace SolvaVo.FreeBlades
             SetRigidBodyVelocityXZ(Vector3.zero);
         }
 
-        public void ResetRigidBodyVelocityY()
-        {
-            SetRigidBodyVelocityY(Vector3.zero);
-        }
-
         /// <summary>
         /// Caps the ground speed at the walk maximum, e.g. after an evade.
         /// </summary>
