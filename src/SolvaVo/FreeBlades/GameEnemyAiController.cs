@@ -190,6 +190,18 @@ namespace SolvaVo.FreeBlades
             return lockFacingTarget_ && target_ != null && TargetSide(target_) >= 0;
         }
 
+        protected bool IsFacingLocked()
+        {
+            return IsLockedFacingLeft() || IsLockedFacingRight();
+        }
+
+        /// <summary> Turns to the target unless the facing is locked. </summary>
+        protected void FaceTargetUnlessLocked()
+        {
+            if (!IsFacingLocked() && target_ != null && !IsFacingTarget(target_))
+                FaceTarget(target_);
+        }
+
         public override void LockFacingTarget()
         {
             lockFacingTarget_ = true;
@@ -383,7 +395,7 @@ namespace SolvaVo.FreeBlades
                 return;
             }
             Player.SetMoveVelocity(free, GetSpeed());
-            Player.SetMoveDirectionLocked(IsLockedFacingLeft() || IsLockedFacingRight());
+            Player.SetMoveDirectionLocked(IsFacingLocked());
         }
 
         /// <summary>
@@ -487,7 +499,7 @@ namespace SolvaVo.FreeBlades
                 RunAgentNotMoving(_time);
                 return;
             }
-            bool isLocked = IsLockedFacingLeft() || IsLockedFacingRight();
+            bool isLocked = IsFacingLocked();
             // Slows down over the last 0.1 so it does not overshoot the place.
             Player.SetMoveVelocity(MovePos / length, GetSpeed() * Mathf.Clamp01(length * 10f));
             Player.SetMoveDirectionLocked(isLocked);
@@ -522,7 +534,7 @@ namespace SolvaVo.FreeBlades
                 return;
             }
             Player.SetMoveVelocity(direction.normalized, GetSpeed() * Mathf.Clamp01(length * 10f));
-            Player.SetMoveDirectionLocked(IsLockedFacingLeft() || IsLockedFacingRight());
+            Player.SetMoveDirectionLocked(IsFacingLocked());
         }
 
         protected void RunAgentNotMoving(float _time)
@@ -571,7 +583,8 @@ namespace SolvaVo.FreeBlades
                 for (int s = 0; s < 2; s++)
                 {
                     int side = s == 0 ? first : -first;
-                    Vector3 candidate = Quaternion.Euler(0f, side * step * CTE_GameCharacterMoveToTransformAvoidingObstacles.SONAR_ANGLE, 0f) * direction;
+                    // Entry i + 5 turns by i * SONAR_ANGLE; reading ObstacleCollisionLayerMask above filled it.
+                    Vector3 candidate = CTE_GameCharacterMoveToTransformAvoidingObstacles.sonarQuaternion[side * step + CTE_GameCharacterMoveToTransformAvoidingObstacles.SONAR_CHECK_NUMBER_MAX_DIV_2] * direction;
                     if (!IsBlocked(origin, candidate, distance, radius, mask))
                     {
                         turn = side;
@@ -600,12 +613,8 @@ namespace SolvaVo.FreeBlades
         {
             if (target_ != null)
             {
-                CommitmentBuffer buffer = TargetBuffer(target_);
-                if (buffer != null && Player != null)
-                {
-                    buffer.RemoveAttackEnemy(Player);
-                    buffer.RemoveWaitEnemy(Player);
-                }
+                if (Player != null)
+                    LeaveBuffer(target_);
                 previousTarget_ = target_;
             }
             target_ = null;
@@ -639,10 +648,7 @@ namespace SolvaVo.FreeBlades
         public override bool CanAttackTarget(ITargetable gameCharacter)
         {
             GameCharacter player = Player;
-            if (gameCharacter == null || player == null || ReferenceEquals(gameCharacter, player))
-                return false;
-            Object unityObject = gameCharacter as Object;
-            if (unityObject as object != null && unityObject == null)
+            if (!GameManager.IsValid(gameCharacter) || player == null || ReferenceEquals(gameCharacter, player))
                 return false;
             return gameCharacter.IsActive() && gameCharacter.IsAlive() && player.IsEnemy(gameCharacter);
         }
@@ -850,36 +856,10 @@ namespace SolvaVo.FreeBlades
         private void SearchCandidates(float distance, bool forceNewPosition, bool randomPosition, bool preferFar, bool checkAttack, bool checkWait, bool checkSee, List<Vector3> attackPoints, List<Vector3> waitPoints, float pointRadius)
         {
             List<ITargetable> collisions = GetCollisionCharacters();
-            Vector3 position, relative;
-            bool left, right;
-            if (checkAttack)
-            {
-                for (int i = 0; i < candidates_.Count; i++)
-                {
-                    ITargetable candidate = candidates_[i];
-                    if (!CanSetTargetAttack(candidate, out left, out right))
-                        continue;
-                    bool found = attackPoints != null
-                        ? CanSetTargetAttackPositionInPoints(candidate, collisions, distance, forceNewPosition, randomPosition, attackPoints, pointRadius, out position, out relative, left, right)
-                        : CanSetTargetAttackPosition(candidate, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, left, right);
-                    if (found && SetTargetAttack(candidate, position, relative))
-                        return;
-                }
-            }
-            if (checkWait)
-            {
-                for (int i = 0; i < candidates_.Count; i++)
-                {
-                    ITargetable candidate = candidates_[i];
-                    if (!CanSetWaitForTargetAttack(candidate, out left, out right))
-                        continue;
-                    bool found = waitPoints != null
-                        ? CanSetWaitForTargetAttackPositionInPoints(candidate, collisions, distance, forceNewPosition, randomPosition, waitPoints, pointRadius, out position, out relative, left, right)
-                        : CanSetWaitForTargetAttackPosition(candidate, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, left, right);
-                    if (found && SetWaitForTargetAttack(candidate, position, relative))
-                        return;
-                }
-            }
+            if (checkAttack && CommitToFirstCandidate(false, collisions, distance, forceNewPosition, randomPosition, preferFar, attackPoints, pointRadius))
+                return;
+            if (checkWait && CommitToFirstCandidate(true, collisions, distance, forceNewPosition, randomPosition, preferFar, waitPoints, pointRadius))
+                return;
             if (checkSee)
             {
                 for (int i = 0; i < candidates_.Count; i++)
@@ -888,6 +868,25 @@ namespace SolvaVo.FreeBlades
                         return;
                 }
             }
+        }
+
+        /// <summary> Commits to the first candidate with room and a free place to attack (or wait) from. </summary>
+        private bool CommitToFirstCandidate(bool wait, List<ITargetable> collisions, float distance, bool forceNewPosition, bool randomPosition, bool preferFar, List<Vector3> points, float pointRadius)
+        {
+            Vector3 position, relative;
+            bool left, right;
+            for (int i = 0; i < candidates_.Count; i++)
+            {
+                ITargetable candidate = candidates_[i];
+                if (!CanCommit(candidate, wait, out left, out right))
+                    continue;
+                bool found = points != null
+                    ? FindPointPlace(candidate, collisions, distance, forceNewPosition, randomPosition, points, pointRadius, out position, out relative, left, right)
+                    : FindPlace(candidate, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, left, right, wait);
+                if (found && (wait ? SetWaitForTargetAttack(candidate, position, relative) : SetTargetAttack(candidate, position, relative)))
+                    return true;
+            }
+            return false;
         }
 
         private void CollectCandidates(Vector3 area, int[] priorityTags, bool provocatorOnly)
@@ -1059,24 +1058,12 @@ namespace SolvaVo.FreeBlades
 
         public override bool CanSetTargetAttack(ITargetable gameCharacter, out bool _canSetLeft, out bool _canSetRight)
         {
-            _canSetLeft = _canSetRight = false;
-            if (!CanAttackTarget(gameCharacter))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer == null)
-            {
-                _canSetLeft = _canSetRight = true;
-                return true;
-            }
-            return buffer.CanAddAttackEnemy(Player, out _canSetLeft, out _canSetRight);
+            return CanCommit(gameCharacter, false, out _canSetLeft, out _canSetRight);
         }
 
         public override bool CanSetTargetAttackPosition(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, bool _preferFarPosition, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
         {
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer != null)
-                return buffer.CanSetAttackPosition(this, gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
-            return DefaultPlace(gameCharacter, false, PreferredSide(gameCharacter, _canSetLeft, _canSetRight), out _targetPosition, out _targetRelativePosition) && (_canSetLeft || _canSetRight);
+            return FindPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight, false);
         }
 
         public override bool CanSetTargetAttackPositionInPoints(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, List<Vector3> AttackPointsList, float PointRadius, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
@@ -1094,29 +1081,45 @@ namespace SolvaVo.FreeBlades
 
         public override bool CanSetWaitForTargetAttack(ITargetable gameCharacter, out bool _canSetLeft, out bool _canSetRight)
         {
-            _canSetLeft = _canSetRight = false;
-            if (!CanAttackTarget(gameCharacter))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer == null)
-            {
-                _canSetLeft = _canSetRight = true;
-                return true;
-            }
-            return buffer.CanAddWaitEnemy(Player, out _canSetLeft, out _canSetRight);
+            return CanCommit(gameCharacter, true, out _canSetLeft, out _canSetRight);
         }
 
         public override bool CanSetWaitForTargetAttackPosition(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, bool _preferFarPosition, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
         {
-            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
-            if (buffer != null)
-                return buffer.CanSetWaitPosition(this, gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
-            return DefaultPlace(gameCharacter, true, PreferredSide(gameCharacter, _canSetLeft, _canSetRight), out _targetPosition, out _targetRelativePosition) && (_canSetLeft || _canSetRight);
+            return FindPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, _preferFarPosition, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight, true);
         }
 
         public override bool CanSetWaitForTargetAttackPositionInPoints(ITargetable gameCharacter, List<ITargetable> _collisionCharacters, float _distance, bool _forceNewPosition, bool _randomTargetWaitPosition, List<Vector3> WaitPointsList, float PointRadius, out Vector3 _targetPosition, out Vector3 _targetRelativePosition, bool _canSetLeft, bool _canSetRight)
         {
             return FindPointPlace(gameCharacter, _collisionCharacters, _distance, _forceNewPosition, _randomTargetWaitPosition, WaitPointsList, PointRadius, out _targetPosition, out _targetRelativePosition, _canSetLeft, _canSetRight);
+        }
+
+        /// <summary> Whether the target takes this AI as an attacker (or, with wait, a waiter). </summary>
+        private bool CanCommit(ITargetable gameCharacter, bool wait, out bool canSetLeft, out bool canSetRight)
+        {
+            canSetLeft = canSetRight = false;
+            if (!CanAttackTarget(gameCharacter))
+                return false;
+            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
+            if (buffer == null)
+            {
+                canSetLeft = canSetRight = true;
+                return true;
+            }
+            return wait
+                ? buffer.CanAddWaitEnemy(Player, out canSetLeft, out canSetRight)
+                : buffer.CanAddAttackEnemy(Player, out canSetLeft, out canSetRight);
+        }
+
+        /// <summary> An attack (or wait) place from the target's buffer, else the default one. </summary>
+        private bool FindPlace(ITargetable gameCharacter, List<ITargetable> collisions, float distance, bool forceNewPosition, bool randomPosition, bool preferFar, out Vector3 position, out Vector3 relative, bool canSetLeft, bool canSetRight, bool wait)
+        {
+            CommitmentBuffer buffer = TargetBuffer(gameCharacter);
+            if (buffer != null)
+                return wait
+                    ? buffer.CanSetWaitPosition(this, gameCharacter, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, canSetLeft, canSetRight)
+                    : buffer.CanSetAttackPosition(this, gameCharacter, collisions, distance, forceNewPosition, randomPosition, preferFar, out position, out relative, canSetLeft, canSetRight);
+            return DefaultPlace(gameCharacter, wait, PreferredSide(gameCharacter, canSetLeft, canSetRight), out position, out relative) && (canSetLeft || canSetRight);
         }
 
         /// <summary>
@@ -1143,7 +1146,7 @@ namespace SolvaVo.FreeBlades
                 bool left = point.z < center.z;
                 if (left ? !canSetLeft : !canSetRight)
                     continue;
-                if (!IsPlaceFree(point, radius, collisions, distance))
+                if (!TargetableCommitmentBuffer.IsPlaceFree(Player, null, point, radius, collisions, distance))
                     continue;
                 Vector3 d = point - current;
                 d.y = 0f;
@@ -1168,28 +1171,6 @@ namespace SolvaVo.FreeBlades
                 return false;
             position = points[best];
             relative = position - center;
-            return true;
-        }
-
-        protected bool IsPlaceFree(Vector3 place, float radius, List<ITargetable> collisions, float distance)
-        {
-            if (collisions == null)
-                return true;
-            for (int i = 0; i < collisions.Count; i++)
-            {
-                ITargetable other = collisions[i];
-                if (other == null || ReferenceEquals(other, Player))
-                    continue;
-                Vector3 otherPosition = other.GetGroundPosition();
-                AiController otherAi = other.AiController;
-                if (otherAi != null && !otherAi.HasTargetNone())
-                    otherPosition = otherAi.GetPlayerTargetMovePosition();
-                Vector3 d = otherPosition - place;
-                d.y = 0f;
-                float minimum = distance + radius + other.GetCharacterColliderRadius();
-                if (d.sqrMagnitude < minimum * minimum)
-                    return false;
-            }
             return true;
         }
 
@@ -1224,14 +1205,7 @@ namespace SolvaVo.FreeBlades
             if (!ReferenceEquals(gameCharacter, target_))
                 CleanEnemyCommitment();
             else
-            {
-                CommitmentBuffer previousBuffer = TargetBuffer(gameCharacter);
-                if (previousBuffer != null)
-                {
-                    previousBuffer.RemoveAttackEnemy(Player);
-                    previousBuffer.RemoveWaitEnemy(Player);
-                }
-            }
+                LeaveBuffer(gameCharacter);
             target_ = gameCharacter;
             targetState_ = state;
             targetRelativePosition_ = relative;
@@ -1247,14 +1221,20 @@ namespace SolvaVo.FreeBlades
             }
         }
 
+        /// <summary> Gives up this AI's attack or wait place in the target's buffer. </summary>
+        private void LeaveBuffer(ITargetable target)
+        {
+            CommitmentBuffer buffer = TargetBuffer(target);
+            if (buffer != null)
+            {
+                buffer.RemoveAttackEnemy(Player);
+                buffer.RemoveWaitEnemy(Player);
+            }
+        }
+
         protected static CommitmentBuffer TargetBuffer(ITargetable gameCharacter)
         {
-            if (gameCharacter == null)
-                return null;
-            Object unityObject = gameCharacter as Object;
-            if (unityObject as object != null && unityObject == null)
-                return null;
-            return gameCharacter.CommitmentBuffer;
+            return GameManager.IsValid(gameCharacter) ? gameCharacter.CommitmentBuffer : null;
         }
         #endregion
 
@@ -1265,7 +1245,7 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         public override bool IsTargetPositionAvailable(Vector3 _targetPosition, float _distance)
         {
-            return IsPlaceFree(_targetPosition, Player.GetCharacterColliderRadius(), GetCollisionCharacters(), _distance);
+            return TargetableCommitmentBuffer.IsPlaceFree(Player, null, _targetPosition, Player.GetCharacterColliderRadius(), GetCollisionCharacters(), _distance);
         }
         #endregion
 
@@ -1312,8 +1292,7 @@ namespace SolvaVo.FreeBlades
             if (steps == null || next >= steps.Length)
                 return;
             int attackId = combo.GetAttackId(steps[next].Id);
-            if (!IsLockedFacingLeft() && !IsLockedFacingRight() && target_ != null && !IsFacingTarget(target_))
-                FaceTarget(target_);
+            FaceTargetUnlessLocked();
             if (player.BeginBuferedAttack(attackId, 0f, false, true))
                 comboStep_ = next;
         }
@@ -1357,8 +1336,7 @@ namespace SolvaVo.FreeBlades
             }
 
             StopWalking();
-            if (!IsLockedFacingLeft() && !IsLockedFacingRight() && target_ != null && !IsFacingTarget(target_))
-                FaceTarget(target_);
+            FaceTargetUnlessLocked();
 
             player.SetAnticipation(Anticipation, true);
             if (!player.BeginBuferedAttack(_attackId, 0f, false, continued))
@@ -1441,22 +1419,12 @@ namespace SolvaVo.FreeBlades
 
         public override bool IsInAttackPos(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _distance)
         {
-            if (!HasTargetAttack())
-                return false;
-            Vector3 offset = _targetGroundPosition - PlayerTargetMovePosition_;
-            offset.y = 0f;
-            return offset.magnitude <= _distance;
+            return IsInPlace(_targetGroundPosition, _distance, false);
         }
 
         public override bool IsInAttackArea(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _border, bool _checkVaildTarget = true)
         {
-            ITargetable target = _checkVaildTarget ? GetAttackTarget() : GetTarget();
-            if (target == null || (_checkVaildTarget && !CanAttackTarget(target)))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(target);
-            if (buffer != null)
-                return buffer.IsInAttackArea(this, _targetPosition, _targetGroundPosition, _border);
-            return IsInBand(target, _targetGroundPosition, _border, false);
+            return IsInTargetArea(_targetPosition, _targetGroundPosition, _border, _checkVaildTarget, false);
         }
 
         public override Vector3 GetAttackPos()
@@ -1473,27 +1441,41 @@ namespace SolvaVo.FreeBlades
 
         public override bool IsInWaitPos(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _distance)
         {
-            if (!HasTargetWait())
-                return false;
-            Vector3 offset = _targetGroundPosition - PlayerTargetMovePosition_;
-            offset.y = 0f;
-            return offset.magnitude <= _distance;
+            return IsInPlace(_targetGroundPosition, _distance, true);
         }
 
         public override bool IsInWaitArea(Vector3 _targetPosition, Vector3 _targetGroundPosition, float _border, bool _checkVaildTarget = true)
         {
-            ITargetable target = _checkVaildTarget ? GetWaitTarget() : GetTarget();
-            if (target == null || (_checkVaildTarget && !CanAttackTarget(target)))
-                return false;
-            CommitmentBuffer buffer = TargetBuffer(target);
-            if (buffer != null)
-                return buffer.IsInWaitArea(this, _targetPosition, _targetGroundPosition, _border);
-            return IsInBand(target, _targetGroundPosition, _border, true);
+            return IsInTargetArea(_targetPosition, _targetGroundPosition, _border, _checkVaildTarget, true);
         }
 
         public override Vector3 GetWaitPos()
         {
             return PlayerTargetMovePosition_;
+        }
+
+        /// <summary> Within distance of the attack (or wait) place this AI holds. </summary>
+        private bool IsInPlace(Vector3 groundPosition, float distance, bool wait)
+        {
+            if (!(wait ? HasTargetWait() : HasTargetAttack()))
+                return false;
+            Vector3 offset = groundPosition - PlayerTargetMovePosition_;
+            offset.y = 0f;
+            return offset.magnitude <= distance;
+        }
+
+        /// <summary> In the attack (or wait) area of the target, asked of its buffer when it has one. </summary>
+        private bool IsInTargetArea(Vector3 position, Vector3 groundPosition, float border, bool checkValidTarget, bool wait)
+        {
+            ITargetable target = checkValidTarget ? (wait ? GetWaitTarget() : GetAttackTarget()) : GetTarget();
+            if (target == null || (checkValidTarget && !CanAttackTarget(target)))
+                return false;
+            CommitmentBuffer buffer = TargetBuffer(target);
+            if (buffer != null)
+                return wait
+                    ? buffer.IsInWaitArea(this, position, groundPosition, border)
+                    : buffer.IsInAttackArea(this, position, groundPosition, border);
+            return IsInBand(target, groundPosition, border, wait);
         }
 
         /// <summary>
