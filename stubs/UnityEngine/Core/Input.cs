@@ -1,4 +1,4 @@
-// Stand-in for Unity's legacy Input and KeyCode (not the engine): nothing is pressed unless a test presses it with Input.SimulateKey/SimulateButton/SimulateAxis.
+// Stand-in for Unity's legacy Input and KeyCode (not the engine): nothing is pressed unless a test presses it with Input.SimulateKey.
 using System;
 using System.Collections.Generic;
 
@@ -28,9 +28,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
         static readonly List<(KeyCode key, bool down)> s_queue = new List<(KeyCode, bool)>();
-        static readonly HashSet<string> s_buttons = new HashSet<string>(), s_buttonsDown = new HashSet<string>(), s_buttonsUp = new HashSet<string>();
-        static readonly List<(string name, bool down)> s_buttonQueue = new List<(string, bool)>();
-        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
@@ -38,59 +35,32 @@ namespace UnityEngine
         public static Gyroscope gyro { get; } = new Gyroscope();
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static bool anyKey { get { return s_held.Count > 0 || s_buttons.Count > 0; } }
-        public static bool anyKeyDown { get { return s_down.Count > 0 || s_buttonsDown.Count > 0; } }
+        public static bool anyKey { get { return s_held.Count > 0; } }
+        public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
         public static void SimulateKey(KeyCode key, bool down) { s_queue.Add((key, down)); }
-        public static void SimulateButton(string buttonName, bool down) { s_buttonQueue.Add((buttonName, down)); }
-        public static void SimulateAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         internal static void Reset()
         {
             s_held.Clear(); s_down.Clear(); s_up.Clear(); s_queue.Clear();
-            s_buttons.Clear(); s_buttonsDown.Clear(); s_buttonsUp.Clear(); s_buttonQueue.Clear(); s_axes.Clear();
             mousePosition = Vector3.zero;
             mouseScrollDelta = Vector2.zero;
         }
 
         internal static void BeginFrame()
         {
-            s_down.Clear(); s_up.Clear(); s_buttonsDown.Clear(); s_buttonsUp.Clear();
+            s_down.Clear(); s_up.Clear();
             foreach (var (key, down) in s_queue)
                 if (down ? s_held.Add(key) : s_held.Remove(key)) (down ? s_down : s_up).Add(key);
-            foreach (var (name, down) in s_buttonQueue)
-                if (down ? s_buttons.Add(name) : s_buttons.Remove(name)) (down ? s_buttonsDown : s_buttonsUp).Add(name);
             s_queue.Clear();
-            s_buttonQueue.Clear();
-        }
-
-        static KeyCode Parse(string name)
-        {
-            name = name.Trim().ToLowerInvariant();
-            if (name.Length == 1 && char.IsLetterOrDigit(name[0])) return char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : (KeyCode)name[0];
-            var n = name.Replace(" ", "");
-            if (n == "enter" || n == "return") return KeyCode.Return;
-            if (n == "ctrl" || n == "leftctrl") return KeyCode.LeftControl;
-            if (n == "rightctrl") return KeyCode.RightControl;
-            if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
-            if (Enum.TryParse(n, true, out KeyCode k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
         }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Parse(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool GetButton(string buttonName) { return s_buttons.Contains(buttonName); }
-        public static bool GetButtonDown(string buttonName) { return s_buttonsDown.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return s_buttonsUp.Contains(buttonName); }
-        public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out var v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static string[] GetJoystickNames() { return new string[0]; }
     }
