@@ -207,6 +207,7 @@ namespace UnityEngine
         internal static void Pass(int phase)
         {
             s_pass++;
+            if (phase == Fixed && !s_all.Exists(co => co.m_wait is WaitForFixedUpdate)) return;
             foreach (var co in s_all.ToArray())
                 if (!co.m_done && Ready(co, phase)) Step(co);
         }
