@@ -82,7 +82,7 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0"; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static bool isFocused { get; internal set; } = true;
+        public static bool isFocused { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         sealed class Messages
         {
-            public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationFocus, OnApplicationPause;
+            public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit;
             public int Order;
         }
 
@@ -52,7 +52,6 @@ namespace UnityEngine
             Screen.Reset();
             QuitRequested = false;
             s_quitSent = false;
-            Application.isFocused = true;
         }
 
         public static void RunRuntimeInitializeMethods(Assembly assembly)
@@ -110,14 +109,6 @@ namespace UnityEngine
             finally { s_inFrame = false; }
         }
 
-        public static int Run(int maxFrames)
-        {
-            int n = 0;
-            while (n < maxFrames && !QuitRequested) { Frame(); n++; }
-            if (QuitRequested) Quit();
-            return n;
-        }
-
         public static bool RunUntil(Func<bool> done, int maxFrames)
         {
             for (int n = 0; n < maxFrames && !QuitRequested; n++)
@@ -127,12 +118,6 @@ namespace UnityEngine
             }
             if (QuitRequested) Quit();
             return done();
-        }
-
-        public static void SetApplicationFocus(bool focused)
-        {
-            Application.isFocused = focused;
-            foreach (var mb in Active()) { Call(Msg(mb.GetType()).OnApplicationFocus, mb, focused); Call(Msg(mb.GetType()).OnApplicationPause, mb, !focused); }
         }
 
         static bool s_quitSent;
@@ -184,7 +169,6 @@ namespace UnityEngine
                 Awake = FindMethod(t, "Awake", 0), OnEnable = FindMethod(t, "OnEnable", 0), Start = FindMethod(t, "Start", 0),
                 Update = FindMethod(t, "Update", 0), FixedUpdate = FindMethod(t, "FixedUpdate", 0), LateUpdate = FindMethod(t, "LateUpdate", 0),
                 OnDisable = FindMethod(t, "OnDisable", 0), OnDestroy = FindMethod(t, "OnDestroy", 0), OnApplicationQuit = FindMethod(t, "OnApplicationQuit", 0),
-                OnApplicationFocus = FindMethod(t, "OnApplicationFocus", 1), OnApplicationPause = FindMethod(t, "OnApplicationPause", 1),
                 Order = t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0,
             };
             s_msgs[t] = m;
