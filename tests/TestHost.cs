@@ -58,12 +58,9 @@ public abstract class EngineTest : IDisposable
         (typeof(BrataDor.SteamPlatform.SteamCloudManager), "enabled_"), (typeof(MassPackGameIcloud), "playerPrefsCloudHashtable"),
     };
 
-    // What a new process starts with: the engine's logging, platform, language and devices, and the game's statics.
+    // What a new process starts with beyond EngineLoop.Reset: the engine's input devices and the game's statics.
     static void FreshStart()
     {
-        Debug.unityLogger.logEnabled = true;
-        Social.Active = null;
-        Application.systemLanguage = SystemLanguage.English;
         foreach (var device in InputSystem.devices)
         {
             InputSystem.RemoveDevice(device);

@@ -52,6 +52,9 @@ namespace UnityEngine
             Screen.Reset();
             QuitRequested = false;
             s_quitSent = false;
+            Debug.unityLogger.logEnabled = true;
+            Social.Active = null;
+            Application.systemLanguage = SystemLanguage.English;
         }
 
         public static void RunRuntimeInitializeMethods(Assembly assembly)
