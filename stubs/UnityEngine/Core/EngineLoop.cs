@@ -104,9 +104,9 @@ namespace UnityEngine
                 Each(m => m.LateUpdate);
                 OnLateUpdate?.Invoke();
                 Coroutines.Pass(Coroutines.End);
-                var due = s_destroyQueue.FindAll(d => d.due <= Time.s_time + 1e-9);
-                s_destroyQueue.RemoveAll(d => d.due <= Time.s_time + 1e-9);
-                foreach (var d in due) DestroyNow(d.obj);
+                var due = new List<Object>();
+                s_destroyQueue.RemoveAll(d => { bool now = d.due <= Time.s_time + 1e-9; if (now) due.Add(d.obj); return now; });
+                foreach (var obj in due) DestroyNow(obj);
                 SceneManager.ProcessPending();
             }
             finally { s_inFrame = false; }
@@ -191,6 +191,13 @@ namespace UnityEngine
             return s_methods[key] = found;
         }
 
+        // A message taking the value if one is given, else one taking none; failing that, the other kind.
+        internal static MethodInfo FindMessage(Type type, string name, object value)
+        {
+            int args = value == null ? 0 : 1;
+            return FindMethod(type, name, args) ?? FindMethod(type, name, 1 - args);
+        }
+
         internal static object Call(MethodInfo m, object target, params object[] args)
         {
             if (m == null) return null;
@@ -200,8 +207,7 @@ namespace UnityEngine
 
         internal static bool CallNamed(MonoBehaviour mb, string name, object value)
         {
-            var t = mb.GetType();
-            var m = value != null ? FindMethod(t, name, 1) ?? FindMethod(t, name, 0) : FindMethod(t, name, 0) ?? FindMethod(t, name, 1);
+            var m = FindMessage(mb.GetType(), name, value);
             if (m == null) return false;
             if (m.GetParameters().Length == 0) Call(m, mb);
             else Call(m, mb, value);
@@ -261,7 +267,7 @@ namespace UnityEngine
         {
             var list = new List<GameObject>();
             Subtree(go, list, true);
-            var mbs = list.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList();
+            var mbs = Behaviours(list);
             // Objects switched on together wake in script execution order, then hierarchy order.
             if (nowActive) mbs = mbs.OrderBy(mb => Msg(mb.GetType()).Order).ToList();
             foreach (var mb in mbs)
@@ -284,8 +290,8 @@ namespace UnityEngine
                     var list = new List<GameObject>();
                     Subtree(go, list, false);
                     foreach (var g in list) g.m_dying = true;
-                    var mbs = list.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList();
-                    foreach (var mb in mbs) { mb.m_dying = true; if (mb.m_on) { mb.m_on = false; Call(Msg(mb.GetType()).OnDisable, mb); } }
+                    var mbs = Behaviours(list);
+                    foreach (var mb in mbs) { mb.m_dying = true; SwitchOff(mb); }
                     foreach (var mb in mbs) Forget(mb);
                     if (go.transform.m_parent != null) go.transform.m_parent.m_children.Remove(go.transform);
                     else SceneManager.RemoveRoot(go);
@@ -302,7 +308,7 @@ namespace UnityEngine
                 case Component c:
                     if (c is MonoBehaviour m)
                     {
-                        if (m.m_on) { m.m_on = false; Call(Msg(m.GetType()).OnDisable, m); }
+                        SwitchOff(m);
                         Forget(m);
                     }
                     c.m_go.m_components.Remove(c);
@@ -328,9 +334,18 @@ namespace UnityEngine
         {
             var list = new List<GameObject>();
             foreach (var root in roots) Subtree(root, list, false);
-            foreach (var mb in list.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList())
-                if (mb.m_on && !mb.m_dying) { mb.m_on = false; Call(Msg(mb.GetType()).OnDisable, mb); }
+            foreach (var mb in Behaviours(list))
+                if (!mb.m_dying) SwitchOff(mb);
             foreach (var root in roots) DestroyNow(root);
+        }
+
+        static List<MonoBehaviour> Behaviours(List<GameObject> list) { return list.SelectMany(g => g.m_components.OfType<MonoBehaviour>()).ToList(); }
+
+        static void SwitchOff(MonoBehaviour mb)
+        {
+            if (!mb.m_on) return;
+            mb.m_on = false;
+            Call(Msg(mb.GetType()).OnDisable, mb);
         }
 
         static void Forget(MonoBehaviour mb)
@@ -342,11 +357,11 @@ namespace UnityEngine
             if (i >= 0) s_behaviours.RemoveAt(i);
         }
 
-        internal static Object[] Typed(List<Object> list, Type type)
+        internal static T[] Typed<T>(List<T> list, Type type) where T : Object
         {
-            var arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), list.Count);
-            for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
-            return (Object[])arr;
+            var arr = (T[])Array.CreateInstance(typeof(T).IsAssignableFrom(type) ? type : typeof(T), list.Count);
+            list.CopyTo(arr);
+            return arr;
         }
 
         internal static List<Object> FindAll(Type type, bool inactive, bool first)

@@ -131,14 +131,7 @@ namespace UnityEngine
         T One<T>(int dir, bool inactive) { var l = new List<T>(); Gather(typeof(T), dir, inactive, true, l); return l.Count > 0 ? l[0] : default; }
         T[] All<T>(int dir, bool inactive) { var l = new List<T>(); Gather(typeof(T), dir, inactive, false, l); return l.ToArray(); }
         Component OneT(Type t, int dir, bool inactive) { var l = new List<Component>(); Gather(t, dir, inactive, true, l); return l.Count > 0 ? l[0] : null; }
-        Component[] AllT(Type t, int dir, bool inactive)
-        {
-            var l = new List<Component>();
-            Gather(t, dir, inactive, false, l);
-            var arr = (Component[])Array.CreateInstance(typeof(Component).IsAssignableFrom(t) ? t : typeof(Component), l.Count);
-            l.CopyTo(arr);
-            return arr;
-        }
+        Component[] AllT(Type t, int dir, bool inactive) { var l = new List<Component>(); Gather(t, dir, inactive, false, l); return EngineLoop.Typed(l, t); }
 
         public T[] GetComponents<T>() { return All<T>(0, true); }
         public void GetComponents<T>(List<T> results) { results.Clear(); Gather(typeof(T), 0, true, false, results); }
