@@ -51,7 +51,7 @@ namespace UnityEngine.EventSystems
             }
             foreach (Component c in target.GetComponents<Component>())
             {
-                if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled))
+                if (c is T handler && Behaviour.Counts(c))
                 {
                     list.Add(handler);
                 }

@@ -128,7 +128,7 @@ namespace UnityEngine.UI
                 bool ignore = false;
                 foreach (ILayoutIgnorer ignorer in child.GetComponents<ILayoutIgnorer>())
                 {
-                    ignore |= (!(ignorer is Behaviour b) || b.isActiveAndEnabled) && ignorer.ignoreLayout;
+                    ignore |= Behaviour.Counts(ignorer) && ignorer.ignoreLayout;
                 }
                 if (!ignore)
                 {
@@ -297,7 +297,7 @@ namespace UnityEngine.UI
             int priority = int.MinValue;
             foreach (ILayoutElement e in rect.GetComponents<ILayoutElement>())
             {
-                if (e is Behaviour b && !b.isActiveAndEnabled)
+                if (!Behaviour.Counts(e))
                 {
                     continue;
                 }
@@ -332,11 +332,6 @@ namespace UnityEngine.UI
             }
         }
 
-        private static bool Active(Component c)
-        {
-            return !(c is Behaviour b) || b.isActiveAndEnabled;
-        }
-
         private static void CalculateInputs(RectTransform rect, int axis)
         {
             if (rect == null || !rect.gameObject.activeInHierarchy)
@@ -349,7 +344,7 @@ namespace UnityEngine.UI
             }
             foreach (Component c in rect.GetComponents<Component>())
             {
-                if (c is ILayoutElement e && Active(c))
+                if (c is ILayoutElement e && Behaviour.Counts(c))
                 {
                     if (axis == 0)
                     {
@@ -372,7 +367,7 @@ namespace UnityEngine.UI
             var controllers = new List<ILayoutController>();
             foreach (Component c in rect.GetComponents<Component>())
             {
-                if (c is ILayoutController lc && Active(c))
+                if (c is ILayoutController lc && Behaviour.Counts(c))
                 {
                     controllers.Insert(c is ILayoutSelfController ? 0 : controllers.Count, lc);
                 }

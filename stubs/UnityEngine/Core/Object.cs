@@ -156,5 +156,8 @@ namespace UnityEngine
         }
 
         public bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
+
+        // A component counts unless it is a disabled Behaviour.
+        internal static bool Counts(object component) { return !(component is Behaviour b) || b.isActiveAndEnabled; }
     }
 }
