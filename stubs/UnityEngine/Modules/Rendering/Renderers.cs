@@ -59,12 +59,8 @@ namespace UnityEngine
 
         internal static Bounds MeshBounds(Mesh mesh, Matrix4x4 m)
         {
-            if (mesh == null) return new Bounds(m.MultiplyPoint3x4(Vector3.zero), Vector3.zero);
-            Bounds b = mesh.bounds;
-            Vector3 c = m.MultiplyPoint3x4(b.center), e = b.extents;
-            Vector3 x = m.MultiplyVector(new Vector3(e.x, 0, 0)), y = m.MultiplyVector(new Vector3(0, e.y, 0)), z = m.MultiplyVector(new Vector3(0, 0, e.z));
-            Vector3 ext = new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x), Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y), Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
-            return new Bounds(c, ext * 2f);
+            Bounds b = mesh != null ? mesh.bounds : new Bounds();
+            return Collider.WorldBox(m, b.center, b.size);
         }
     }
 
