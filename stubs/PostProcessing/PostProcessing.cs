@@ -40,9 +40,7 @@ namespace UnityEngine.Rendering.PostProcessing
     [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
     [Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
     [Serializable] public sealed class Vector2Parameter : ParameterOverride<Vector2> { }
-    [Serializable] public sealed class Vector3Parameter : ParameterOverride<Vector3> { }
     [Serializable] public sealed class Vector4Parameter : ParameterOverride<Vector4> { }
-    [Serializable] public sealed class TextureParameter : ParameterOverride<Texture> { }
     [Serializable] public sealed class SplineParameter : ParameterOverride<Spline> { }
 
     [Serializable]
@@ -144,7 +142,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public sealed class PostProcessVolume : MonoBehaviour
     {
         public PostProcessProfile sharedProfile;
-        public bool isGlobal;
         public float weight = 1f;
         public float priority;
         private PostProcessProfile m_InternalProfile;

@@ -42,7 +42,7 @@ namespace UnityEngine.InputSystem.Controls
             return m_Value;
         }
 
-        public virtual void SetValue(float value)
+        public void SetValue(float value)
         {
             m_Value = value;
         }
@@ -55,20 +55,7 @@ namespace UnityEngine.InputSystem.Controls
 
     public class ButtonControl : AxisControl
     {
-        private int m_PressFrame = -1;
-
         public bool isPressed { get { return IsPressed(); } }
-        public bool wasPressedThisFrame { get { return m_PressFrame == Time.frameCount; } }
-
-        public override void SetValue(float value)
-        {
-            bool was = isPressed;
-            base.SetValue(value);
-            if (isPressed && !was)
-            {
-                m_PressFrame = Time.frameCount;
-            }
-        }
     }
 
     public class DpadControl : InputControl

@@ -101,7 +101,6 @@ namespace UnityEngine.UI
         private Vector2 m_TotalFlexibleSize;
 
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; } }
         protected RectTransform rectTransform { get { return transform as RectTransform; } }
         protected List<RectTransform> rectChildren { get { return m_RectChildren; } }
 

@@ -71,7 +71,6 @@ namespace UnityEngine.UI
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
         private bool isPointerInside;
         private bool isPointerDown;
         private bool hasSelection;
@@ -81,7 +80,6 @@ namespace UnityEngine.UI
 
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Animator animator { get { return GetComponent<Animator>(); } }
 
         public bool interactable
@@ -163,23 +161,8 @@ namespace UnityEngine.UI
             }
         }
 
-        // Colour tint of the target graphic.
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-            if (m_TargetGraphic == null || !gameObject.activeInHierarchy)
-            {
-                return;
-            }
-            Color c;
-            switch (state)
-            {
-                case SelectionState.Highlighted: c = m_Colors.highlightedColor; break;
-                case SelectionState.Pressed: c = m_Colors.pressedColor; break;
-                case SelectionState.Selected: c = m_Colors.selectedColor; break;
-                case SelectionState.Disabled: c = m_Colors.disabledColor; break;
-                default: c = m_Colors.normalColor; break;
-            }
-            m_TargetGraphic.CrossFadeColor(c, instant ? 0f : m_Colors.fadeDuration, true, true);
         }
 
         // The nearest interactable selectable whose centre lies in the given world direction.

@@ -64,11 +64,3 @@ namespace UnityStandardAssets.CinematicEffects
     {
     }
 }
-
-namespace UnityEngine.CinematicEffects
-{
-    // Only imported by a using directive.
-    public static class CinematicEffectsNamespace
-    {
-    }
-}

@@ -76,15 +76,11 @@ namespace UnityEngine
             set { s_persistent = value; }
         }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0"; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static bool isFocused { get { return true; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void Quit() { EngineLoop.RequestQuit(); }
         public static void Quit(int exitCode) { EngineLoop.RequestQuit(); }
@@ -104,11 +100,8 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         internal static void Reset() { SetResolution(1920, 1080, FullScreenMode.FullScreenWindow); }
-        public static float dpi { get { return 96f; } }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static bool fullScreen { get { return fullScreenMode != FullScreenMode.Windowed; } set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; } }
         public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static Resolution[] resolutions
         {
             get
@@ -158,8 +151,6 @@ namespace UnityEngine
         public static Display main { get { return displays[0]; } }
         public int renderingWidth { get { return Screen.width; } }
         public int renderingHeight { get { return Screen.height; } }
-        public int systemWidth { get { return Screen.width; } }
-        public int systemHeight { get { return Screen.height; } }
         public void Activate() { }
     }
 }

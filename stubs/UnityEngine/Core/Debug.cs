@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static Logger unityLogger { get; } = new Logger();
-        public static bool isDebugBuild { get { return false; } }
 
         static void Write(LogType type, object message)
         {

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> m_Calls = new List<Delegate>();
 
         public int GetPersistentEventCount() { return 0; }
-        public string GetPersistentMethodName(int index) { return ""; }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         protected void Add(Delegate call) { if (call != null) m_Calls.Add(call); }
         protected void Remove(Delegate call) { m_Calls.Remove(call); }
         protected Delegate[] Calls() { return m_Calls.ToArray(); }

@@ -234,17 +234,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var s in SceneManager.AllScenes())
-                foreach (var root in s.roots)
-                {
-                    var hit = root.FirstActive(g => g.tag == tag);
-                    if (hit != null) return hit;
-                }
-            return null;
-        }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var res = new List<GameObject>();

@@ -10,18 +10,13 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
         public Vector3 gravity { get { return Vector3.zero; } }
-        public Vector3 userAcceleration { get { return Vector3.zero; } }
-        public Vector3 rotationRate { get { return Vector3.zero; } }
-        public Quaternion attitude { get { return Quaternion.identity; } }
     }
 
     public static class Input
@@ -34,7 +29,6 @@ namespace UnityEngine
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static Gyroscope gyro { get; } = new Gyroscope();
         public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
         public static bool anyKey { get { return s_held.Count > 0; } }
         public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
@@ -60,7 +54,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static string[] GetJoystickNames() { return new string[0]; }
     }

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         internal bool m_awoken, m_on, m_started, m_startQueued;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
@@ -27,7 +25,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_owner == this) Coroutines.Finish(routine, false); }
         public void StopCoroutine(IEnumerator routine) { Coroutines.StopWhere(c => c.m_owner == this && c.m_root == routine); }
         public void StopCoroutine(string methodName) { Coroutines.StopWhere(c => c.m_owner == this && c.m_method == methodName); }
-        public void StopAllCoroutines() { Coroutines.StopWhere(c => c.m_owner == this); }
 
         public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }

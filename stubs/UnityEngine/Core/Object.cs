@@ -19,7 +19,6 @@ namespace UnityEngine
         }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return m_id; }
         internal void NewId() { m_id = ++s_nextId; m_destroyed = m_dying = false; }
         internal Object MemberwiseCloneObject() { var c = (Object)MemberwiseClone(); c.NewId(); return c; }
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }

@@ -109,7 +109,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { return s_loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return EngineLoop.BuildScenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(CreationScene.handle); }
         public static Scene GetSceneAt(int index) { return new Scene(s_loaded[index].handle); }
         public static Scene GetSceneByName(string name)
@@ -121,14 +120,6 @@ namespace UnityEngine.SceneManagement
         {
             var s = s_loaded.FirstOrDefault(d => d.buildIndex == buildIndex);
             return s != null ? new Scene(s.handle) : default;
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            var s = Lookup(scene.handle);
-            if (s == null || !s.loaded || s == s_ddol) return false;
-            SetActive(s);
-            return true;
         }
 
         static void SetActive(SceneData s)

@@ -79,7 +79,6 @@ namespace UnityEngine
         }
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation) { this.localPosition = localPosition; this.localRotation = localRotation; }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
@@ -150,8 +149,6 @@ namespace UnityEngine
             if (p != null) EngineLoop.CallAll(p.m_go, "OnTransformChildrenChanged", false);
             if (was != m_go.activeInHierarchy) EngineLoop.ActivationChanged(m_go, !was);
         }
-
-        public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null, true); }
 
         public Transform Find(string n)
         {

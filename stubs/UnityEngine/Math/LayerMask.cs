@@ -13,8 +13,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? table[layer] ?? "" : ""; }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName))

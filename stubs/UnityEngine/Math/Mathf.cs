@@ -27,7 +27,6 @@ namespace UnityEngine
         public static float Log(float f) { return MathF.Log(f); }
         public static float Log(float f, float p) { return MathF.Log(f, p); }
         public static float Log10(float f) { return MathF.Log10(f); }
-        public static float Ceil(float f) { return MathF.Ceiling(f); }
         public static float Floor(float f) { return MathF.Floor(f); }
         public static float Round(float f) { return MathF.Round(f); }
         public static int CeilToInt(float f) { return (int)MathF.Ceiling(f); }
@@ -85,7 +84,6 @@ namespace UnityEngine
 
         public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-        public static float PingPong(float t, float length) { return length - Abs(Repeat(t, length * 2f) - length); }
 
         public static float DeltaAngle(float current, float target)
         {
@@ -93,17 +91,9 @@ namespace UnityEngine
             return delta > 180f ? delta - 360f : delta;
         }
 
-        public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
-
         public static float MoveTowards(float current, float target, float maxDelta)
         {
             return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        }
-
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float delta = DeltaAngle(current, target);
-            return -maxDelta < delta && delta < maxDelta ? target : MoveTowards(current, current + delta, maxDelta);
         }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
@@ -140,15 +130,6 @@ namespace UnityEngine
         public static float LinearToGammaSpace(float value)
         {
             return value <= 0.0031308f ? value * 12.92f : 1.055f * Pow(value, 1f / 2.4f) - 0.055f;
-        }
-
-        public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
-
-        public static int NextPowerOfTwo(int value)
-        {
-            int p = 1;
-            while (p < value) { p <<= 1; }
-            return p;
         }
 
         private static readonly int[] perm = MakePermutation();

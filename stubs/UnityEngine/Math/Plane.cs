@@ -24,10 +24,8 @@ namespace UnityEngine
 
         public Plane flipped { get { return new Plane { normal = -normal, distance = -distance }; } }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
         public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(normal, point) + distance; }
         public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
-        public Vector3 ClosestPointOnPlane(Vector3 point) { return point - normal * GetDistanceToPoint(point); }
 
         public bool Raycast(Ray ray, out float enter)
         {

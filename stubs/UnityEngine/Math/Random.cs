@@ -53,17 +53,6 @@ namespace UnityEngine
             }
         }
 
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f), angle = value * 2f * MathF.PI, r = MathF.Sqrt(1f - z * z);
-                return new Vector3(MathF.Cos(angle) * r, MathF.Sin(angle) * r, z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * MathF.Cbrt(value); } }
-
         public static Quaternion rotation
         {
             get

@@ -1,6 +1,4 @@
 // Stand-in for Unity's colliders and physics data types (not the engine): sizes kept; bounds, ClosestPoint and Collider.Raycast computed on the one shape.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Collider : Component
@@ -261,8 +259,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
-
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool autoSyncTransforms { get; set; }
 
@@ -271,11 +267,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) { return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) { hitInfo = new RaycastHit(); return false; }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-        {
-            if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
-            else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
-        }
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
     }
 
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }

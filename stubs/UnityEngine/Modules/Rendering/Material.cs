@@ -4,7 +4,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    // Property values by id, shared by Material, MaterialPropertyBlock and the Shader globals. Lists, so that Instantiate copies them.
+    // Property values by id, shared by Material and MaterialPropertyBlock. Lists, so that Instantiate copies them.
     [System.Serializable]
     internal sealed class PropertyStore
     {
@@ -126,7 +126,6 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-        static readonly PropertyStore globals = new PropertyStore();
 
         Shader(string name) { this.name = name; }
 
@@ -148,14 +147,11 @@ namespace UnityEngine
             }
         }
 
-        public static void SetGlobalFloat(string name, float value) { globals.Set(PropertyToID(name), value); }
-        public static void SetGlobalFloat(int nameID, float value) { globals.Set(nameID, value); }
-        public static float GetGlobalFloat(int nameID) { return globals.GetFloat(nameID); }
-        public static void SetGlobalVector(string name, Vector4 value) { globals.Set(PropertyToID(name), value); }
-        public static void SetGlobalVector(int nameID, Vector4 value) { globals.Set(nameID, value); }
-        public static Vector4 GetGlobalVector(int nameID) { return globals.GetVector(nameID); }
-        public static void SetGlobalMatrix(string name, Matrix4x4 value) { globals.Set(PropertyToID(name), value); }
-        public static void SetGlobalMatrix(int nameID, Matrix4x4 value) { globals.Set(nameID, value); }
+        public static void SetGlobalFloat(string name, float value) { }
+        public static void SetGlobalFloat(int nameID, float value) { }
+        public static void SetGlobalVector(string name, Vector4 value) { }
+        public static void SetGlobalVector(int nameID, Vector4 value) { }
+        public static void SetGlobalMatrix(int nameID, Matrix4x4 value) { }
     }
 
     public sealed class ShaderVariantCollection : Object

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Mesh and BoneWeight (not the engine): vertex data, sub-meshes, skin weights and blend shapes held for real; normals and bounds recalculated for real.
+// Stand-in for Unity's Mesh and BoneWeight (not the engine): vertex data, sub-meshes, skin weights and blend shapes held for real; bounds recalculated for real.
 using System;
 using System.Collections.Generic;
 
@@ -149,24 +149,6 @@ namespace UnityEngine
             Vector3 min = verts[0], max = verts[0];
             foreach (Vector3 v in verts) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
             bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        // Area-weighted face normals summed per vertex.
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[verts.Length];
-            for (int s = 0; s < subs.Length; s++)
-            {
-                if (topology[s] != MeshTopology.Triangles) continue;
-                int[] t = subs[s];
-                for (int i = 0; i + 2 < t.Length; i += 3)
-                {
-                    Vector3 f = Vector3.Cross(verts[t[i + 1]] - verts[t[i]], verts[t[i + 2]] - verts[t[i]]);
-                    n[t[i]] += f; n[t[i + 1]] += f; n[t[i + 2]] += f;
-                }
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            norms = n;
         }
     }
 
