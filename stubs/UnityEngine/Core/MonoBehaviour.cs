@@ -9,13 +9,11 @@ namespace UnityEngine
     {
         internal bool m_awoken, m_on, m_started, m_startQueued;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var m = EngineLoop.FindMethod(GetType(), methodName, value == null ? 0 : 1) ?? EngineLoop.FindMethod(GetType(), methodName, 1 - (value == null ? 0 : 1));
+            var m = EngineLoop.FindMessage(GetType(), methodName, value);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
@@ -27,7 +25,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_owner == this) Coroutines.Finish(routine, false); }
         public void StopCoroutine(IEnumerator routine) { Coroutines.StopWhere(c => c.m_owner == this && c.m_root == routine); }
         public void StopCoroutine(string methodName) { Coroutines.StopWhere(c => c.m_owner == this && c.m_method == methodName); }
-        public void StopAllCoroutines() { Coroutines.StopWhere(c => c.m_owner == this); }
 
         public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
@@ -207,6 +204,7 @@ namespace UnityEngine
         internal static void Pass(int phase)
         {
             s_pass++;
+            if (phase == Fixed && !s_all.Exists(co => co.m_wait is WaitForFixedUpdate)) return;
             foreach (var co in s_all.ToArray())
                 if (!co.m_done && Ready(co, phase)) Step(co);
         }

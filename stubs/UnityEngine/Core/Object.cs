@@ -19,7 +19,6 @@ namespace UnityEngine
         }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return m_id; }
         internal void NewId() { m_id = ++s_nextId; m_destroyed = m_dying = false; }
         internal Object MemberwiseCloneObject() { var c = (Object)MemberwiseClone(); c.NewId(); return c; }
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
@@ -156,5 +155,8 @@ namespace UnityEngine
         }
 
         public bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
+
+        // A component counts unless it is a disabled Behaviour.
+        internal static bool Counts(object component) { return !(component is Behaviour b) || b.isActiveAndEnabled; }
     }
 }
