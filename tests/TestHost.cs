@@ -104,7 +104,7 @@ public abstract class EngineTest : IDisposable
     }
 
     // Frames as the host runs them. The game's Steam start-up asks it to quit at the licence check, as shipped;
-    // what the tests check runs behind that check, so unlike EngineLoop.Run these go on after a quit request.
+    // what the tests check runs behind that check, so unlike EngineLoop.RunUntil these go on after a quit request.
     protected static void Run(int frames)
     {
         for (int n = 0; n < frames; n++)
