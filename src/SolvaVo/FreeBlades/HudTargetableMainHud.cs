@@ -11,14 +11,12 @@ namespace SolvaVo.FreeBlades
     {
         public HeroInfoBar HeroInfo;
 
-        IHudTargetable target;
         float health;
 
         public void SetHudTargetable(IHudTargetable targetable)
         {
             // -1 lies below every fraction, so the first standard update always counts as a change.
             health = -1f;
-            target = targetable;
         }
 
         public void SetName(string Name)

@@ -61,10 +61,7 @@ namespace SolvaVo.FreeBlades
             }
             foreach (GameObject o in objects)
             {
-                if (o != null)
-                {
-                    o.SetActive(active);
-                }
+                MassUtils.SetActive(o, active);
             }
         }
     }
