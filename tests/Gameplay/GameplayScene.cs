@@ -47,8 +47,7 @@ public abstract class GameplayTest : InputTest
     // A weapon of the attacker, as its prefab holds it, that hits for the given damage.
     protected static WeaponHitbox Weapon(GameCharacter owner, float damage)
     {
-        var hitbox = new GameObject(owner.name + " weapon").AddComponent<WeaponHitbox>();
-        hitbox.transform.SetParent(owner.transform, false);
+        var hitbox = FlowScene.Child<WeaponHitbox>(owner, owner.name + " weapon");
         hitbox.Owner = owner;
         hitbox.Damage = damage;
         hitbox.GuardDmg = damage;

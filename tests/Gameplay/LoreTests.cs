@@ -12,8 +12,7 @@ public class LoreTests : GameplayTest
         var button = FlowScene.Make<EnchancedButton>("Entry " + loreId);
         var lore = button.gameObject.AddComponent<LoreButton>();
         lore.button = button;
-        lore.usedGameObject = new GameObject("Read mark");
-        lore.usedGameObject.transform.SetParent(lore.transform, false);
+        lore.usedGameObject = FlowScene.Obj(lore, "Read mark");
         button.onClick.AddListener(lore.Press);
         return lore;
     }

@@ -124,8 +124,7 @@ public class PropTests : GameplayTest
             l.EnviroBegin = start = FlowScene.Child<Transform>(l, "Shaft top");
             for (int i = 0; i < tiles.Length; i++)
             {
-                tiles[i] = new GameObject("Tile" + i).transform;
-                tiles[i].SetParent(shaft, false);
+                tiles[i] = FlowScene.Obj(shaft, "Tile" + i).transform;
                 tiles[i].localPosition = Vector3.down * (10f * i);
             }
             l.EnviroLoops = tiles;

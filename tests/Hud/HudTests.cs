@@ -19,8 +19,7 @@ public class HudTests : EngineTest
         hud.hudCanvas.worldCamera.orthographic = true;
         hud.gameplayCamera = new GameObject("GameplayCamera").AddComponent<Camera>();
         hud.gameplayCamera.transform.position = new Vector3(0f, 2f, -10f);
-        hud.dynamicHudParent = new GameObject("Dynamic").AddComponent<RectTransform>();
-        hud.dynamicHudParent.SetParent(go.transform, false);
+        hud.dynamicHudParent = FlowScene.Child<RectTransform>(hud, "Dynamic");
         hud.gameCharacterHudPrefabs = new[] { HealthBar() };
         go.SetActive(true);
     }
@@ -32,16 +31,12 @@ public class HudTests : EngineTest
         go.AddComponent<RectTransform>().sizeDelta = new Vector2(160f, 20f);
         var bar = go.AddComponent<GameCharacterHud>();
         bar.canvasGroup = go.AddComponent<CanvasGroup>();
-        bar.Mask = new GameObject("Mask").AddComponent<RectTransform>();
+        bar.Mask = FlowScene.Child<RectTransform>(bar, "Mask");
         bar.Mask.sizeDelta = new Vector2(160f, 20f);
-        bar.Mask.SetParent(go.transform, false);
-        bar.Fill = new GameObject("Fill").AddComponent<RectTransform>();
-        bar.Fill.SetParent(bar.Mask, false);
+        bar.Fill = FlowScene.Child<RectTransform>(bar.Mask, "Fill");
         bar.FillImg = bar.Fill.gameObject.AddComponent<Image>();
-        bar.Death = new GameObject("Death");
-        bar.Death.transform.SetParent(go.transform, false);
-        bar.buffImage = new GameObject("Buff").AddComponent<Image>();
-        bar.buffImage.transform.SetParent(go.transform, false);
+        bar.Death = FlowScene.Obj(bar, "Death");
+        bar.buffImage = FlowScene.Child<Image>(bar, "Buff");
         return go;
     }
 

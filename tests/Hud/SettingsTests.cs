@@ -30,8 +30,7 @@ public class SettingsTests : EngineTest
         settings.bindings = new Settings.Binding[values.Length];
         for (int i = 0; i < values.Length; i++)
         {
-            var row = new GameObject(values[i]);
-            row.transform.SetParent(go.transform, false);
+            var row = FlowScene.Obj(settings, values[i]);
             var field = row.AddComponent<SettingsToggleField>();
             field.toggle = row.AddComponent<Toggle>();
             field.toggle.onValueChanged.AddListener(on => field.ValueChanged(true));

@@ -13,13 +13,6 @@ public class PreloadTests : EngineTest
         settingsChanges++;
     }
 
-    static Transform Part(Transform parent, string name)
-    {
-        var part = new GameObject(name).transform;
-        part.SetParent(parent, false);
-        return part;
-    }
-
     [Fact]
     public void PreloadReadiesSaveAndSettingsThenQuitsAtTheSteamLicenceCheck()
     {
@@ -30,9 +23,9 @@ public class PreloadTests : EngineTest
         var scene = new GameObject("PreloadMenu");
         scene.SetActive(false);
         var preload = scene.AddComponent<PreloadMenu>();
-        preload.Fill = Part(scene.transform, "Fill");
-        preload.GlowPivot = Part(preload.Fill, "GlowPivot");
-        preload.Glow = Part(scene.transform, "Glow");
+        preload.Fill = FlowScene.Obj(preload, "Fill").transform;
+        preload.GlowPivot = FlowScene.Obj(preload.Fill, "GlowPivot").transform;
+        preload.Glow = FlowScene.Obj(preload, "Glow").transform;
         preload.SettingsDefaultConfig = Resources.Load<SettingsConfig>("Settings/SettingsDefaultConfig");
         preload.SettingsSteamDeck = Resources.Load<SettingsConfig>("Settings/SettingsSteamDeck");
         preload.nextSceneName = "multiplayer_menu";
