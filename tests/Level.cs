@@ -95,13 +95,12 @@ static class Level
     /// </summary>
     public static Party Party(params GamePlayer.PlayerName[] heroes)
     {
-        var go = new GameObject("Party");
-        go.SetActive(false);
-        var party = go.AddComponent<Party>();
-        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
-        party.networkParty = go.AddComponent<NetworkParty>();
-        go.AddComponent<MassPartyManager>().party = party;
-        go.SetActive(true);
+        var party = FlowScene.Make<Party>("Party", p =>
+        {
+            JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", p);
+            p.networkParty = p.gameObject.AddComponent<NetworkParty>();
+            p.gameObject.AddComponent<MassPartyManager>().party = p;
+        });
         for (int i = 0; i < heroes.Length; i++)
         {
             party.members[i].controllerType = PartyMember.ControllerType.LOCAL_PLAYER;
@@ -211,15 +210,13 @@ static class Level
     /// </summary>
     public static GameInputManager Players(params GameCharacter[] heroes)
     {
-        var go = new GameObject("GameInputManager");
-        go.SetActive(false);
-        var manager = go.AddComponent<GameInputManager>();
-        manager.controllableCharacters = heroes;
-        manager.gamePlayerScoreConfig = ScriptableObject.CreateInstance<GamePlayerScoreConfig>();
-        JsonUtility.FromJsonOverwrite("{\"comboScore\":[{\"comboCounter\":3,\"multiplier\":2},{\"comboCounter\":10,\"multiplier\":3}],"
-            + "\"fastKillCount\":3,\"fastKillTime\":2}", manager.gamePlayerScoreConfig);
-        manager.personalStyleConfig = ScriptableObject.CreateInstance<PersonalStyleConfig>();
-        go.SetActive(true);
-        return manager;
+        return FlowScene.Make<GameInputManager>("GameInputManager", manager =>
+        {
+            manager.controllableCharacters = heroes;
+            manager.gamePlayerScoreConfig = ScriptableObject.CreateInstance<GamePlayerScoreConfig>();
+            JsonUtility.FromJsonOverwrite("{\"comboScore\":[{\"comboCounter\":3,\"multiplier\":2},{\"comboCounter\":10,\"multiplier\":3}],"
+                + "\"fastKillCount\":3,\"fastKillTime\":2}", manager.gamePlayerScoreConfig);
+            manager.personalStyleConfig = ScriptableObject.CreateInstance<PersonalStyleConfig>();
+        });
     }
 }

@@ -74,13 +74,11 @@ public abstract class CutsceneTest : EngineTest
 
     public static CutsceneTimeline NewCutscene(CutsceneTimeline.TimelineTimeType timeType, params CutsceneTimeline.Timeline[] tracks)
     {
-        var go = new GameObject("Cutscene");
-        go.SetActive(false);
-        var cutscene = go.AddComponent<CutsceneTimeline>();
-        cutscene.timeType = timeType;
-        cutscene.timelines = tracks;
-        go.SetActive(true);
-        return cutscene;
+        return FlowScene.Make<CutsceneTimeline>("Cutscene", cutscene =>
+        {
+            cutscene.timeType = timeType;
+            cutscene.timelines = tracks;
+        });
     }
 
     protected static bool Play(CutsceneTimeline cutscene, int maxFrames)

@@ -35,12 +35,11 @@ public class AudioTests : EngineTest
         var clip = AudioClip.Create("woosh", 4800, 1, 48000, false);
         var sfx = ScriptableObject.CreateInstance<SFXManagerClip>();
         sfx.Clips = new[] { clip };
-        var go = new GameObject("sfx");
-        go.SetActive(false);
-        var manager = go.AddComponent<SFXManager>();
-        manager.Woosh.ClipAssets = new[] { sfx };
-        manager.Woosh.MaxAvaiableSources = 2;
-        go.SetActive(true);
+        var manager = FlowScene.Make<SFXManager>("sfx", m =>
+        {
+            m.Woosh.ClipAssets = new[] { sfx };
+            m.Woosh.MaxAvaiableSources = 2;
+        });
         var pool = manager.Woosh.AvaiableSources;
 
         for (int i = 0; i < 3; i++) SFXManager.PlaySfxAtPosition(SFXManager.SfxType.Woosh, 1, new Vector3(i, 0f, 0f));

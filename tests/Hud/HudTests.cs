@@ -11,17 +11,16 @@ public class HudTests : EngineTest
     // heroes and the health bar prefab for standard characters.
     public HudTests()
     {
-        var go = new GameObject("Hud");
-        go.SetActive(false);
-        hud = go.AddComponent<Hud>();
-        hud.hudCanvas = go.AddComponent<Canvas>();
-        hud.hudCanvas.worldCamera = new GameObject("HudCamera").AddComponent<Camera>();
-        hud.hudCanvas.worldCamera.orthographic = true;
-        hud.gameplayCamera = new GameObject("GameplayCamera").AddComponent<Camera>();
-        hud.gameplayCamera.transform.position = new Vector3(0f, 2f, -10f);
-        hud.dynamicHudParent = FlowScene.Child<RectTransform>(hud, "Dynamic");
-        hud.gameCharacterHudPrefabs = new[] { HealthBar() };
-        go.SetActive(true);
+        hud = FlowScene.Make<Hud>("Hud", h =>
+        {
+            h.hudCanvas = h.gameObject.AddComponent<Canvas>();
+            h.hudCanvas.worldCamera = new GameObject("HudCamera").AddComponent<Camera>();
+            h.hudCanvas.worldCamera.orthographic = true;
+            h.gameplayCamera = new GameObject("GameplayCamera").AddComponent<Camera>();
+            h.gameplayCamera.transform.position = new Vector3(0f, 2f, -10f);
+            h.dynamicHudParent = FlowScene.Child<RectTransform>(h, "Dynamic");
+            h.gameCharacterHudPrefabs = new[] { HealthBar() };
+        });
     }
 
     static GameObject HealthBar()

@@ -22,24 +22,22 @@ public class SettingsTests : EngineTest
     // A settings page with one toggle row per value, wired as the menu prefab wires it.
     static Settings Page(params string[] values)
     {
-        var go = new GameObject("Settings");
-        go.SetActive(false);
-        var settings = go.AddComponent<Settings>();
-        var group = go.AddComponent<ButtonsGroup>();
-        group.Buttons = new EnchancedButton[values.Length];
-        settings.bindings = new Settings.Binding[values.Length];
-        for (int i = 0; i < values.Length; i++)
+        return FlowScene.Make<Settings>("Settings", settings =>
         {
-            var row = FlowScene.Obj(settings, values[i]);
-            var field = row.AddComponent<SettingsToggleField>();
-            field.toggle = row.AddComponent<Toggle>();
-            field.toggle.onValueChanged.AddListener(on => field.ValueChanged(true));
-            group.Buttons[i] = field.btn = row.AddComponent<EnchancedButton>();
-            settings.bindings[i] = new Settings.Binding { field = field, value = values[i] };
-        }
-        settings.pageFields = new[] { group };
-        go.SetActive(true);
-        return settings;
+            var group = settings.gameObject.AddComponent<ButtonsGroup>();
+            group.Buttons = new EnchancedButton[values.Length];
+            settings.bindings = new Settings.Binding[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                var row = FlowScene.Obj(settings, values[i]);
+                var field = row.AddComponent<SettingsToggleField>();
+                field.toggle = row.AddComponent<Toggle>();
+                field.toggle.onValueChanged.AddListener(on => field.ValueChanged(true));
+                group.Buttons[i] = field.btn = row.AddComponent<EnchancedButton>();
+                settings.bindings[i] = new Settings.Binding { field = field, value = values[i] };
+            }
+            settings.pageFields = new[] { group };
+        });
     }
 
     [Fact]

@@ -66,10 +66,8 @@ public class PadTests : InputTest
     {
         BuildLevel();
         var pad = Plug<DualSenseGamepadHID>();
-        var go = new GameObject("Vibrations");
-        go.SetActive(false);
-        JsonUtility.FromJsonOverwrite("{\"configs\":[{\"name\":\"hit\",\"vibration\":{\"time\":0.5,\"pcPs5\":{\"leftMotor\":0.8,\"rightMotor\":0.4}}}]}", go.AddComponent<VibrationConfigManager>());
-        go.SetActive(true);
+        FlowScene.Make<VibrationConfigManager>("Vibrations", v =>
+            JsonUtility.FromJsonOverwrite("{\"configs\":[{\"name\":\"hit\",\"vibration\":{\"time\":0.5,\"pcPs5\":{\"leftMotor\":0.8,\"rightMotor\":0.4}}}]}", v));
 
         VibrationConfigManager.SetVibration("hit", 0);
         Assert.Equal(0.8f, pad.lowFrequencyMotorSpeed);

@@ -13,11 +13,7 @@ public class ScoreTests : EngineTest
     public ScoreTests()
     {
         Level.Party(GamePlayer.PlayerName.Tetsuo);
-        var tricks = new GameObject("GroupStyle");
-        tricks.SetActive(false);
-        tricks.AddComponent<KillAt1HpGroupStyleListener>();
-        JsonUtility.FromJsonOverwrite("{\"id\":\"KillAt1Hp\",\"score\":5}", tricks.GetComponent<KillAt1HpGroupStyleListener>());
-        tricks.SetActive(true);
+        FlowScene.Make<KillAt1HpGroupStyleListener>("GroupStyle", l => JsonUtility.FromJsonOverwrite("{\"id\":\"KillAt1Hp\",\"score\":5}", l));
         tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         kappa = Level.Enemy(Vector3.forward);
         kappa.scorePerHealth = 400;

@@ -20,16 +20,15 @@ public class MusicTests : CutsceneTest
     // The level's music manager, two channels, playing the level theme on the first.
     static MusicManager LevelMusic()
     {
-        var go = new GameObject("MusicManager");
-        go.SetActive(false);
-        var music = go.AddComponent<MusicManager>();
-        music.Mixer = new AudioMixer();
-        music.Channels = new[]
+        var music = FlowScene.Make<MusicManager>("MusicManager", m =>
         {
-            new MusicManager.MusicChannel { Source = go.AddComponent<AudioSource>() },
-            new MusicManager.MusicChannel { Source = go.AddComponent<AudioSource>() },
-        };
-        go.SetActive(true);
+            m.Mixer = new AudioMixer();
+            m.Channels = new[]
+            {
+                new MusicManager.MusicChannel { Source = m.gameObject.AddComponent<AudioSource>() },
+                new MusicManager.MusicChannel { Source = m.gameObject.AddComponent<AudioSource>() },
+            };
+        });
         MusicManager.PlayAssetStatic(Theme("Level"));
         return music;
     }
