@@ -67,7 +67,7 @@ static class Level
     /// <summary>
     /// A hero with its commitment buffer and jump tuning.
     /// </summary>
-    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 position, Action<GamePlayer> parts = null)
+    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 position)
     {
         return Character<GamePlayer>(name.ToString(), GameCharacter.PlayerMood.Player, position, parts: hero =>
         {
@@ -80,7 +80,6 @@ static class Level
             hero.JumpEndGravity = 30f;
             hero.JumpMin = 0.1f;
             hero.JumpMax = 0.3f;
-            parts?.Invoke(hero);
         });
     }
 
