@@ -30,10 +30,7 @@ public class ScoreTests : EngineTest
     public void ComboHitsTurnStylePointsIntoPlayerAndGroupScore()
     {
         Assert.Same(tetsuo, players.GetPlayerInput(0).controlledCharacter);
-        for (int hit = 0; hit < 4; hit++)
-        {
-            tetsuo.EventHitTarget(kappa, 10f);
-        }
+        Hits(4);
 
         Assert.Equal(1.5f, Score.PersonalStyleMultiplier());
         Assert.Equal(2, Score.GetScore());
