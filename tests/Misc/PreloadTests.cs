@@ -16,7 +16,6 @@ public class PreloadTests : EngineTest
     [Fact]
     public void PreloadReadiesSaveAndSettingsThenQuitsAtTheSteamLicenceCheck()
     {
-        Application.systemLanguage = SystemLanguage.English;
         Settings.RegisterSettingsChanged(SettingsChanged);
         Assert.True(Program.Boot(600));
         Debug.unityLogger.logEnabled = true;
