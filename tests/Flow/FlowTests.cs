@@ -11,12 +11,7 @@ public class FlowTests : FlowTest
     [Fact]
     public void MenuShellShowsTheTitleScreenAndSelectsTheSteamOnlineManager()
     {
-        FlowScene.Input();
-        FlowScene.PartyManager();
-        FlowScene.Sounds();
-        FlowScene.Levels();
-        GameObject startMenu = FlowScene.StartMenuPrefab();
-        FlowScene.MenuCanvas(new Dictionary<string, GameObject> { { "startMenuAsset_", startMenu } });
+        MenuScene();
 
         Run(3);
 
