@@ -1,5 +1,4 @@
 using SolvaVo.FreeBlades;
-using SolvaVo.Networking;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +8,7 @@ public class HeroTests : InputTest
     public void ThePadStickWalksThePlayersHeroAndTheJumpButtonLiftsItOffAnEdge()
     {
         var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
-        BuildLevel(hero);
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad(hero);
         Assert.Same(hero, Game.GetPlayerInput(0).gameInput.Player);
 
         pad.leftStick.x.SetValue(1f);
@@ -34,9 +31,7 @@ public class HeroTests : InputTest
     public void TheDashButtonEvadesTheHeroForTheEvadeTimeAndNotAgainUntilItsCooldownIsOver()
     {
         var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
-        BuildLevel(hero);
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad(hero);
 
         pad.rightTrigger.SetValue(1f);
         float start = Time.time;

@@ -1,5 +1,6 @@
 using BrataDor.InputControl;
 using SolvaVo.FreeBlades;
+using SolvaVo.Networking;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
@@ -38,6 +39,16 @@ public abstract class InputTest : EngineTest
         PadModule = Level.Input();
         Game = Level.Players(heroes);
         EngineLoop.Frame();
+    }
+
+    /// <summary>
+    /// The level over the given heroes and a local party of one, playing on a plugged pad.
+    /// </summary>
+    protected DualSenseGamepadHID PlayOnPad(params GameCharacter[] heroes)
+    {
+        BuildLevel(heroes);
+        MassPartyManager.CreateLocalParty(0);
+        return Plug<DualSenseGamepadHID>();
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using BrataDor.InputControl;
 using SolvaVo.FreeBlades;
-using SolvaVo.Networking;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
@@ -11,9 +10,7 @@ public class PadTests : InputTest
     [Fact]
     public void APluggedPadGetsItsProfileAndItsJumpReachesThePlayersGameInput()
     {
-        BuildLevel();
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad();
         var device = InputManager.GetJoystickInputDeviceById(1);
         Assert.Same(pad, device.gamepad);
         Assert.IsType<PlayStation5WinInputSystemProfile>(device.Profile);
@@ -38,9 +35,7 @@ public class PadTests : InputTest
     [Fact]
     public void ARemappedPadButtonJumpsThePlayerAndLeavesTheActionItCameFrom()
     {
-        BuildLevel();
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad();
         var input = (GameInputPad)Game.GetPlayerInput(0).gameInput;
 
         pad.startButton.SetValue(1f);

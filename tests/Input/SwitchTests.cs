@@ -12,9 +12,7 @@ public class SwitchTests : InputTest
     {
         var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
         var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(0f, 0f, 2f));
-        BuildLevel(tetsuo, aiko);
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad(tetsuo, aiko);
         var player = Game.GetPlayerInput(0);
         Assert.Same(tetsuo, player.controlledCharacter);
         var switched = new List<GameCharacter>();
