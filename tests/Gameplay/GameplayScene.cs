@@ -108,12 +108,18 @@ public abstract class GameplayTest : InputTest
         return config;
     }
 
-    // A weapon's trigger collider, tagged as the hit colliders of the game are.
+    // A hitbox given its trigger collider, tagged as the hit colliders of the game are.
+    protected static WeaponHitbox Trigger(WeaponHitbox hitbox)
+    {
+        hitbox.gameObject.tag = "HitCollider";
+        hitbox.HitBox = hitbox.gameObject.AddComponent<BoxCollider>();
+        return hitbox;
+    }
+
+    // A weapon's trigger collider.
     protected static Collider Blade(GameCharacter owner)
     {
-        WeaponHitbox sword = Weapon(owner, 10f);
-        sword.gameObject.tag = "HitCollider";
-        return sword.HitBox = sword.gameObject.AddComponent<BoxCollider>();
+        return Trigger(Weapon(owner, 10f)).HitBox;
     }
 
     // A flock of chickens under the level's chicken counter.

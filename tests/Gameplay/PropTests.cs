@@ -24,9 +24,7 @@ public class PropTests : GameplayTest
             pit.HitData.Stagger = 0.5f;
             pit.HitData.HitBloodFXid = -1;
             pit.HitData.HitAlly = true;
-            pit.WeaponHitBox = FlowScene.Child<WeaponHitbox>(pit, "Flames");
-            pit.WeaponHitBox.gameObject.tag = "HitCollider";
-            pit.WeaponHitBox.HitBox = pit.WeaponHitBox.gameObject.AddComponent<BoxCollider>();
+            pit.WeaponHitBox = Trigger(FlowScene.Child<WeaponHitbox>(pit, "Flames"));
         });
     }
 
@@ -176,9 +174,8 @@ public class PropTests : GameplayTest
             a.gameObject.AddComponent<BuffComponent>();
             a.Rigidbody = a.gameObject.AddComponent<Rigidbody>();
             a.GroundCollider = a.gameObject.AddComponent<CapsuleCollider>();
-            a.WeaponHitBox = FlowScene.Child<WeaponHitbox>(a, "Tip");
-            a.WeaponHitBox.gameObject.tag = "HitCollider";
-            a.HitCollider = a.WeaponHitBox.HitBox = a.WeaponHitBox.gameObject.AddComponent<BoxCollider>();
+            a.WeaponHitBox = Trigger(FlowScene.Child<WeaponHitbox>(a, "Tip"));
+            a.HitCollider = a.WeaponHitBox.HitBox;
         });
     }
 
