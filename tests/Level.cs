@@ -67,7 +67,7 @@ static class Level
     /// <summary>
     /// A hero with its commitment buffer and jump tuning.
     /// </summary>
-    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 position, Action<GamePlayer> parts = null)
+    public static GamePlayer Hero(GamePlayer.PlayerName name, Vector3 position)
     {
         return Character<GamePlayer>(name.ToString(), GameCharacter.PlayerMood.Player, position, parts: hero =>
         {
@@ -80,7 +80,6 @@ static class Level
             hero.JumpEndGravity = 30f;
             hero.JumpMin = 0.1f;
             hero.JumpMax = 0.3f;
-            parts?.Invoke(hero);
         });
     }
 
@@ -95,13 +94,12 @@ static class Level
     /// </summary>
     public static Party Party(params GamePlayer.PlayerName[] heroes)
     {
-        var go = new GameObject("Party");
-        go.SetActive(false);
-        var party = go.AddComponent<Party>();
-        JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", party);
-        party.networkParty = go.AddComponent<NetworkParty>();
-        go.AddComponent<MassPartyManager>().party = party;
-        go.SetActive(true);
+        var party = FlowScene.Make<Party>("Party", p =>
+        {
+            JsonUtility.FromJsonOverwrite("{\"members\":[{},{},{},{}]}", p);
+            p.networkParty = p.gameObject.AddComponent<NetworkParty>();
+            p.gameObject.AddComponent<MassPartyManager>().party = p;
+        });
         for (int i = 0; i < heroes.Length; i++)
         {
             party.members[i].controllerType = PartyMember.ControllerType.LOCAL_PLAYER;
@@ -211,15 +209,13 @@ static class Level
     /// </summary>
     public static GameInputManager Players(params GameCharacter[] heroes)
     {
-        var go = new GameObject("GameInputManager");
-        go.SetActive(false);
-        var manager = go.AddComponent<GameInputManager>();
-        manager.controllableCharacters = heroes;
-        manager.gamePlayerScoreConfig = ScriptableObject.CreateInstance<GamePlayerScoreConfig>();
-        JsonUtility.FromJsonOverwrite("{\"comboScore\":[{\"comboCounter\":3,\"multiplier\":2},{\"comboCounter\":10,\"multiplier\":3}],"
-            + "\"fastKillCount\":3,\"fastKillTime\":2}", manager.gamePlayerScoreConfig);
-        manager.personalStyleConfig = ScriptableObject.CreateInstance<PersonalStyleConfig>();
-        go.SetActive(true);
-        return manager;
+        return FlowScene.Make<GameInputManager>("GameInputManager", manager =>
+        {
+            manager.controllableCharacters = heroes;
+            manager.gamePlayerScoreConfig = ScriptableObject.CreateInstance<GamePlayerScoreConfig>();
+            JsonUtility.FromJsonOverwrite("{\"comboScore\":[{\"comboCounter\":3,\"multiplier\":2},{\"comboCounter\":10,\"multiplier\":3}],"
+                + "\"fastKillCount\":3,\"fastKillTime\":2}", manager.gamePlayerScoreConfig);
+            manager.personalStyleConfig = ScriptableObject.CreateInstance<PersonalStyleConfig>();
+        });
     }
 }

@@ -1,6 +1,5 @@
 using BrataDor.InputControl;
 using SolvaVo.FreeBlades;
-using SolvaVo.Networking;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
@@ -11,9 +10,7 @@ public class PadTests : InputTest
     [Fact]
     public void APluggedPadGetsItsProfileAndItsJumpReachesThePlayersGameInput()
     {
-        BuildLevel();
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad();
         var device = InputManager.GetJoystickInputDeviceById(1);
         Assert.Same(pad, device.gamepad);
         Assert.IsType<PlayStation5WinInputSystemProfile>(device.Profile);
@@ -38,9 +35,7 @@ public class PadTests : InputTest
     [Fact]
     public void ARemappedPadButtonJumpsThePlayerAndLeavesTheActionItCameFrom()
     {
-        BuildLevel();
-        MassPartyManager.CreateLocalParty(0);
-        var pad = Plug<DualSenseGamepadHID>();
+        var pad = PlayOnPad();
         var input = (GameInputPad)Game.GetPlayerInput(0).gameInput;
 
         pad.startButton.SetValue(1f);
@@ -66,10 +61,8 @@ public class PadTests : InputTest
     {
         BuildLevel();
         var pad = Plug<DualSenseGamepadHID>();
-        var go = new GameObject("Vibrations");
-        go.SetActive(false);
-        JsonUtility.FromJsonOverwrite("{\"configs\":[{\"name\":\"hit\",\"vibration\":{\"time\":0.5,\"pcPs5\":{\"leftMotor\":0.8,\"rightMotor\":0.4}}}]}", go.AddComponent<VibrationConfigManager>());
-        go.SetActive(true);
+        FlowScene.Make<VibrationConfigManager>("Vibrations", v =>
+            JsonUtility.FromJsonOverwrite("{\"configs\":[{\"name\":\"hit\",\"vibration\":{\"time\":0.5,\"pcPs5\":{\"leftMotor\":0.8,\"rightMotor\":0.4}}}]}", v));
 
         VibrationConfigManager.SetVibration("hit", 0);
         Assert.Equal(0.8f, pad.lowFrequencyMotorSpeed);
