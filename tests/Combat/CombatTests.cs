@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using SolvaVo.FreeBlades;
@@ -46,6 +45,9 @@ public class CombatTests : GameplayTest
         Hit(hero, Weapon(enemy, 25f));
         Assert.Equal(75f, hero.HP);
         Assert.True(hero.IsStagger());
+        // the weapon's hit has no hit-stop
+        EngineLoop.Frame();
+        Assert.Equal(1f, hero.GetAnimationSpeed());
 
         Assert.True(RunUntil(() => !hero.IsStagger(), 120));
         Assert.True(hero.GuardHold(true));
@@ -142,32 +144,28 @@ public class CombatTests : GameplayTest
             combo.AttacksKonfig = h.AttacksKonfig;
             h.ComboKonfig = combo;
         });
-        EngineLoop.Frame();
+        var pad = PlayOnPad(hero);
         Assert.True(hero.ShowWeaponWarp());
         EngineLoop.Frame();
         Assert.True(hero.WeaponActive());
-        ComboConfig config = hero.ComboKonfig;
-        var pressed = new List<ComboConfig.ComboAttack>();
-        int button = ComboConfig.BUTTON_ID_HORIZONTAL_DIRECTION;
 
-        hero.RefreshPlayerComboStateReset();
-        int first = config.GetNextCombo(pressed, button, hero.GetPlayerComboState(), 0);
-        Assert.Equal(0, first);
-        Assert.True(hero.BeginBuferedAttack(first, 0f, false, false));
-        pressed.Add(new ComboConfig.ComboAttack { Id = first, ButtonId = button });
-
-        int sequence = config.NextIsCombo(pressed, button, hero.GetPlayerComboState());
-        Assert.Equal(0, sequence);
-        int second = config.GetNextCombo(pressed, button, hero.GetPlayerComboState(), sequence);
-        Assert.Equal(1, second);
-        Assert.False(hero.CanStartNextComboHit());
-
-        Assert.True(RunUntil(hero.CanStartNextComboHit, 120));
-        Assert.True(hero.IsAttackActive());
-        float firstElapsed = hero.GetAttackTimerFromAttackStart();
-        Assert.True(hero.BeginBuferedAttack(second, 0f, false, true));
+        pad.buttonWest.SetValue(1f);
         EngineLoop.Frame();
         Assert.True(hero.IsAttackActive());
-        Assert.True(hero.GetAttackTimerFromAttackStart() < firstElapsed);
+        Assert.True(hero.IsCurrentAttackWithId(0));
+
+        pad.buttonWest.SetValue(0f);
+        EngineLoop.Frame();
+        float firstElapsed = hero.GetAttackTimerFromAttackStart();
+        pad.buttonWest.SetValue(1f);
+        EngineLoop.Frame();
+        Assert.True(hero.IsCurrentAttackWithId(0));
+        Assert.True(hero.GetAttackTimerFromAttackStart() > firstElapsed);
+
+        pad.buttonWest.SetValue(0f);
+        Assert.True(RunUntil(hero.CanStartNextComboHit, 120));
+        pad.buttonWest.SetValue(1f);
+        EngineLoop.Frame();
+        Assert.True(hero.IsCurrentAttackWithId(1));
     }
 }

@@ -830,9 +830,9 @@ namespace SolvaVo.FreeBlades
 
 		protected void AddStopframe(float time, float stopframeMultiply)
 		{
-			// A multiplier of 1 means there is no slowdown, so it clears every stop frame field,
-			// including any pending wait.
-			if (stopframeMultiply == 1f)
+			// A multiplier of 1 means there is no slowdown, and a time of 0 no stop frame, so either
+			// clears every stop frame field, including any pending wait.
+			if (stopframeMultiply == 1f || time <= 0f)
 			{
 				RemoveStopframe();
 				return;

@@ -107,7 +107,7 @@ namespace SolvaVo.FreeBlades
 
 		protected override void UseComboConfigSpin(bool clockwise)
 		{
-			bool air = Player != null && Player.GetPlayerComboState().Air;
+			bool air = Player != null && RefreshComboState(Player).Air;
 			StartComboAttack(air ? ComboConfig.BUTTON_ID_AIR_SPINNING : ComboConfig.BUTTON_ID_SPINNING);
 		}
 
@@ -189,10 +189,9 @@ namespace SolvaVo.FreeBlades
 				attackStick = move;
 			}
 
-			bool air = character.GetPlayerComboState().Air;
 			if (buttonAttack1DownCache)
 			{
-				UseComboConfigButton(GetAttackButtonId(attackStick, air));
+				UseComboConfigButton(GetAttackButtonId(attackStick, RefreshComboState(character).Air));
 			}
 			if (buttonAttack2DownCache)
 			{
@@ -257,8 +256,18 @@ namespace SolvaVo.FreeBlades
 		}
 
 		/// <summary>
+		/// The character's combo state refreshed as the AI refreshes it before it picks an attack.
+		/// </summary>
+		static ComboConfig.ComboType RefreshComboState(GameCharacter character)
+		{
+			if (character.IsAttackActive()) character.RefreshPlayerComboStateAttack();
+			else character.RefreshPlayerComboStateReset();
+			return character.GetPlayerComboState();
+		}
+
+		/// <summary>
 		/// Starts the attack that the character's combo config gives for the button: the next step
-		/// of the running combo, or a first attack once no attack is running.
+		/// of the running combo once its combo window is open, or a first attack once no attack is running.
 		/// </summary>
 		void StartComboAttack(int comboConfigButtonId)
 		{
@@ -272,8 +281,12 @@ namespace SolvaVo.FreeBlades
 			{
 				comboBuffer.Clear();
 			}
+			else if (!character.CanStartNextComboHit())
+			{
+				return;
+			}
 
-			ComboConfig.ComboType comboState = character.GetPlayerComboState();
+			ComboConfig.ComboType comboState = RefreshComboState(character);
 			int sequence = character.ComboKonfig.NextIsCombo(comboBuffer, comboConfigButtonId, comboState);
 			int attackId = character.ComboKonfig.GetNextCombo(comboBuffer, comboConfigButtonId, comboState, sequence);
 			if (sequence < 0)
