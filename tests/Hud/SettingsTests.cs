@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using BrataDor.Utils;
 using SolvaVo.FreeBlades;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class SettingsTests : EngineTest
+public class SettingsTests : InputTest
 {
     public SettingsTests()
     {
@@ -83,13 +85,48 @@ public class SettingsTests : EngineTest
     }
 
     [Fact]
-    public void TheRowOfAnOptionTheConfigDoesNotOfferIsHidden()
+    public void EachOptionOfTheShippedConfigHasARowShownOnlyWhenOffered()
     {
         Level.Input();
         Level.Party();
-        var page = Page("Gameplay_Blood", "Gameplay_FootstepIk");
+        var rows = new List<string>();
+        var offered = new List<bool>();
+        SettingsConfig config = Config("SettingsDefaultConfig");
+        foreach (FieldInfo group in typeof(SettingsConfig).GetFields())
+        {
+            foreach (FieldInfo entry in group.FieldType.GetFields())
+            {
+                if (entry.FieldType.GetField("Value") != null)
+                {
+                    rows.Add(group.Name + "_" + entry.Name);
+                    offered.Add((bool)entry.FieldType.GetField("Avaiable").GetValue(entry.GetValue(group.GetValue(config))));
+                }
+            }
+        }
+        var page = Page(rows.ToArray());
 
-        Assert.True(page.bindings[0].field.gameObject.activeSelf);
-        Assert.False(page.bindings[1].field.gameObject.activeSelf);
+        for (int i = 0; i < rows.Count; i++)
+        {
+            Assert.Equal(offered[i], page.bindings[i].field.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheVibrationRowSwitchesThePlayersRumbleOffAndOnAndComesBackAfterAReload()
+    {
+        var pad = PlayOnPad();
+        FlowScene.Make<VibrationConfigManager>("Vibrations", v =>
+            JsonUtility.FromJsonOverwrite("{\"configs\":[{\"name\":\"hit\",\"vibration\":{\"pcPs5\":{\"leftMotor\":0.8}}}]}", v));
+        var page = Page("Controls_Vibrations");
+
+        page.Submit();
+        VibrationConfigManager.SetVibration("hit", 0);
+        Assert.Equal(0f, pad.lowFrequencyMotorSpeed);
+        Settings.InitSettings(null);
+        Assert.False(Settings.Values.Controls_Vibrations);
+
+        page.Submit();
+        VibrationConfigManager.SetVibration("hit", 0);
+        Assert.Equal(0.8f, pad.lowFrequencyMotorSpeed);
     }
 }

@@ -22,18 +22,39 @@ namespace SolvaVo.FreeBlades
         public class SettingsValues
         {
             public string Gameplay_Language;
+            public string Gameplay_VoLanguage;
             public bool Gameplay_Blood;
             public bool Gameplay_Subtitles;
+            public bool Gameplay_Analytics;
             public bool Gameplay_Tutorials;
             public bool Gameplay_MomentumAttackReady;
             public bool Gameplay_MomentumAttackDirections;
             public bool Gameplay_ParryAttackDirections;
             public bool Gameplay_FootstepIk;
+            public int Video_Resolution;
             public int Video_FullscreenMode;
+            public bool Video_VSync;
+            public int Video_Brightness;
             public bool Video_AA;
+            public int Video_Shadows;
+            public int Video_Textures;
+            public int Video_Aniso;
+            public bool Video_VolumetricLight;
+            public bool Video_SunShafts;
+            public bool Video_AO;
+            public int Video_Bloom;
+            public bool Video_Reflections;
             public int Video_HeroShadows;
             public bool Video_HeroCloths;
+            public bool Controls_Vibrations;
+            public bool Controls_SwapAnalogs;
+            public bool Controls_SwapAnalogWithDpad;
             public bool Controls_SwapXO;
+            public bool Controls_InvertMouseY;
+            public int Controls_MouseSensitivity;
+            public int Controls_BlockSensitivity;
+            public bool Controls_AimDirectionHudMouse;
+            public bool Controls_AimDirectionHudPad;
 
             /// <summary>
             /// The config's defaults, overwritten by whatever was saved for the options it offers.
@@ -80,6 +101,14 @@ namespace SolvaVo.FreeBlades
                 Screen.fullScreenMode = (FullScreenMode)Video_FullscreenMode;
                 CameraSettings.SetAAQuality(Video_AA ? 1 : 0);
                 InputModuleManager.ReverseSubmitCancel(Controls_SwapXO);
+                Party party = MassPartyManager.GetLocalPartyOnDisable();
+                for (int i = 0; party != null && i < party.members.Length; i++)
+                {
+                    if (party.members[i].IsControllerTypeLocal())
+                    {
+                        InputModuleManager.SetGamePadBoolGameParameter(GamePadInputConfig.BoolGameParameter.Vibration, Controls_Vibrations, party.members[i].controllerId);
+                    }
+                }
                 settingsChanged?.Invoke();
             }
         }
