@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using SolvaVo.FreeBlades;
+using SolvaVo.Networking;
 using UnityEngine;
 using Xunit;
 
-public class ScoreTests : EngineTest
+public class ScoreTests : InputTest
 {
     readonly GamePlayer tetsuo;
     readonly GameEnemy kappa;
@@ -39,13 +41,41 @@ public class ScoreTests : EngineTest
     }
 
     [Fact]
-    public void AKillAtOneHealthPointAwardsTheTricksPointsToTheGroup()
+    public void AKillAtOneHealthPointAwardsTheTricksPointsToTheGroupAndTheEndScreenShowsThemAsTeamEffort()
     {
+        Hits(6);
         tetsuo.SetHp(1f);
         kappa.SetHp(0f);
         tetsuo.EventHitTarget(kappa, 10f);
+        Assert.True(Score.GetScore() > 0);
+        Assert.Equal(Score.GetScore() + 5, GameInputManager.GetGroupScore());
 
-        Assert.Equal(5, GameInputManager.GetGroupScore());
+        ScoreBarField bar = EndScreen();
+        StoryData.LevelDataSave save = StoryData.GetLevelDataSave("Chapter0Level1");
+        Assert.Equal(save.difficultySave[StoryData.GetLevelDiffculty()].groupScore.ToString(), bar.TotalPoints.text);
+        Assert.Equal("Team effort", bar.PlayerNames[Party.PARTY_MEMBER_NUMBER_MAX].text);
+        Assert.Equal("5", bar.PlayerScores[Party.PARTY_MEMBER_NUMBER_MAX].text);
+    }
+
+    // The first story level ends on a pad (the canvas drops a player with no controller): the game HUD gives way to the
+    // end screen, whose score bar counts up to its total.
+    ScoreBarField EndScreen()
+    {
+        Level.Input();
+        Plug<DualSenseGamepadHID>();
+        FlowScene.Levels();
+        StoryData.SetStoryLevel("Chapter0Level1");
+        FlowScene.Sounds();
+        FlowScene.MenuCanvas(new Dictionary<string, GameObject>
+        {
+            { "summaryMenuAsset_", FlowScene.Prefab<ScoreMenu>("ScoreMenu", m => m.groupScoreBar = FlowScene.ScoreBar(m, "GroupScore")) },
+        }, startWithGameHud: true);
+        EngineLoop.Frame();
+        MainMenuCanvas.ShowMenu(FlowScene.Prefab<GameHudMenu>("GameHudMenu"), null, true);
+        Run(3);
+        GameHudMenu.StartGameSummaryMenu();
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is ScoreMenu menu && menu.groupScoreBar.RequiredPoints.gameObject.activeSelf, 300));
+        return ((ScoreMenu)MainMenuCanvas.ActiveMenu).groupScoreBar;
     }
 
     void Hits(int count)

@@ -94,7 +94,8 @@ namespace SolvaVo.FreeBlades
 
         /// <summary>
         /// One row per player id; a row's place is its rank, best first (highest score, or least
-        /// damage when highestBest is false).
+        /// damage when highestBest is false). A row after the players' shows, as the team effort,
+        /// what no player earned (the group's style tricks), so the rows add up to the result.
         /// </summary>
         static void InitBar(ScoreBarField bar, StoryData.LevelCompletedResult.ResultInt result, bool highestBest, List<GameInputManager.PlayerInput> players, System.Func<GameInputManager.PlayerInput, int> points)
         {
@@ -106,6 +107,7 @@ namespace SolvaVo.FreeBlades
             List<GameInputManager.PlayerInput> ranked = new List<GameInputManager.PlayerInput>(players);
             ranked.Sort((a, b) => highestBest ? points(b).CompareTo(points(a)) : points(a).CompareTo(points(b)));
             Party party = MassPartyManager.GetLocalParty();
+            int teamPoints = result.currentValue;
             for (int id = 0; id < Party.PARTY_MEMBER_NUMBER_MAX; id++)
             {
                 GameInputManager.PlayerInput playerInput = players.Find(p => p.id == id);
@@ -116,6 +118,11 @@ namespace SolvaVo.FreeBlades
                 }
                 string name = party != null ? party.GetPlatformDisplayName(id) : "P" + (id + 1);
                 bar.InitPlayer(id, points(playerInput), name, true, ranked.IndexOf(playerInput));
+                teamPoints -= points(playerInput);
+            }
+            if (bar.PlayerFill.Length > Party.PARTY_MEMBER_NUMBER_MAX)
+            {
+                bar.InitPlayer(Party.PARTY_MEMBER_NUMBER_MAX, teamPoints, MassText.Text(MassTextCache.MENU_PACK_ID, MassTextCache.MENU_SUMMARY_TEAM_EFFORT_ID), teamPoints > 0, ranked.Count);
             }
             bar.Init(result.currentValue, result.newBest, result.bestValue, result.isMastered, result.newMastered, result.masterValue, highestBest);
         }
