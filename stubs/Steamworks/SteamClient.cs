@@ -13,7 +13,7 @@ namespace Steamworks
     {
         public static string GetFriendPersonaName(CSteamID steamIDFriend)
         {
-            return steamIDFriend.m_SteamID == SteamUser.GetSteamID().m_SteamID ? "Player" : "";
+            return steamIDFriend.m_SteamID == SteamUser.GetSteamID().m_SteamID ? "Player" : SteamStore.Current.names.TryGetValue(steamIDFriend.m_SteamID, out string name) ? name : "[unknown]";
         }
 
         public static void ActivateGameOverlay(string pchDialog)

@@ -1,4 +1,4 @@
-// Stand-in for the Steam client's local data (not the platform service): stats, achievements, leaderboards and cloud files kept under persistentDataPath/Steam.
+// Stand-in for the Steam client's local data (not the platform service): stats, achievements, leaderboards with their players' names and cloud files kept under persistentDataPath/Steam.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -11,6 +11,7 @@ namespace Steamworks
         public Dictionary<string, float> floatStats { get; set; } = new Dictionary<string, float>();
         public Dictionary<string, bool> achievements { get; set; } = new Dictionary<string, bool>();
         public Dictionary<string, Dictionary<ulong, int>> leaderboards { get; set; } = new Dictionary<string, Dictionary<ulong, int>>();
+        public Dictionary<ulong, string> names { get; set; } = new Dictionary<ulong, string>();
 
         static SteamStore current;
         static string currentFolder;

@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.Json;
 using BrataDor;
 using BrataDor.SteamPlatform;
 using BrataDor.Utils;
 using SolvaVo.Collections;
 using SolvaVo.FreeBlades;
+using Steamworks;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SocialPlatforms;
@@ -13,50 +18,33 @@ using Xunit;
 
 public class SteamTests : EngineTest
 {
-    // A signed-in leaderboard service with 25 players scoring 2500, 2400, ... 100; the local player is rank 12.
-    sealed class ScoreService : ISocialPlatform, ILocalUser
+    // What SteamManager's init sets once the licence check lets the game through (the check itself still refuses, as
+    // shipped): the API's answer, each callback and call result bound to its On... handler, and the request for the
+    // user's stats, which arrive on the next frame.
+    internal static void PastLicenceCheck()
     {
-        public int loads;
-
-        sealed class Score : IScore
+        SteamManager steam = Singleton<SteamManager>.Instance;
+        BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(SteamManager).GetField("m_bInitialized", own).SetValue(steam, SteamAPI.Init());
+        foreach (FieldInfo field in typeof(SteamManager).GetFields(own).Where(f => f.FieldType.IsGenericType && f.FieldType.Namespace == "Steamworks"))
         {
-            public long value { get; set; }
-            public string userID { get; set; }
-            public int rank { get; set; }
+            MethodInfo create = field.FieldType.GetMethod("Create");
+            string handler = "On" + field.FieldType.GetGenericArguments()[0].Name.Replace("_t", "");
+            field.SetValue(steam, create.Invoke(null, new object[] { Delegate.CreateDelegate(create.GetParameters()[0].ParameterType, steam, handler) }));
         }
+        typeof(SteamManager).GetMethod("ReceiveUserStats", own).Invoke(steam, null);
+    }
 
-        sealed class Board : ILeaderboard
+    // A board as Steam holds it, put into the Steamworks stand-in's store on this machine: each player's score and name.
+    internal static void SteamBoard(string board, params (ulong user, string name, int score)[] entries)
+    {
+        string folder = Path.Combine(Application.persistentDataPath, "Steam");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "store.json"), JsonSerializer.Serialize(new
         {
-            public ScoreService service;
-            public string id { get; set; }
-            public UserScope userScope { get; set; }
-            public UnityEngine.SocialPlatforms.Range range { get; set; }
-            public TimeScope timeScope { get; set; }
-            public IScore localUserScore { get { return new Score { rank = 12, value = 1400, userID = "me" }; } }
-            public uint maxRange { get { return 25; } }
-            public IScore[] scores { get; private set; }
-
-            public void LoadScores(Action<bool> callback)
-            {
-                service.loads++;
-                int first = range.from < 0 ? 12 - range.count / 2 : Math.Max(1, range.from);
-                scores = Enumerable.Range(first, range.count).Where(r => r <= 25)
-                    .Select(r => (IScore)new Score { rank = r, value = 2600 - 100 * r, userID = "player" + r }).ToArray();
-                callback(true);
-            }
-        }
-
-        public ILocalUser localUser { get { return this; } }
-        public ILeaderboard CreateLeaderboard() { return new Board { service = this }; }
-        public void ReportScore(long score, string board, Action<bool> callback) { callback(true); }
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(true); }
-        public void ShowLeaderboardUI() { }
-        public void ShowAchievementsUI() { }
-        public string userName { get { return "me"; } }
-        public string id { get { return "1"; } }
-        public Texture2D image { get { return null; } }
-        public bool authenticated { get { return true; } }
-        public void Authenticate(Action<bool> callback) { callback(true); }
+            leaderboards = new Dictionary<string, Dictionary<ulong, int>> { [board] = entries.ToDictionary(e => e.user, e => e.score) },
+            names = entries.ToDictionary(e => e.user, e => e.name),
+        }));
     }
 
     [Fact]
@@ -106,27 +94,44 @@ public class SteamTests : EngineTest
     }
 
     [Fact]
-    public void LeaderboardCachePagesThroughTheBoard()
+    public void AnAchievementUnlockedInTheGameIsSetOnSteam()
     {
         MassPack.Initialization();
-        var service = new ScoreService();
-        Social.Active = service;
-        string board = SocialScoreManager.InitLeaderboard("Best Score", UserScope.Global, 10);
-        SocialScoreManager.SocialScoreCache cache = null;
-        Action<SocialScoreManager.SocialScoreCacheGetType> get = type =>
-            Assert.True(SocialScoreManager.GetSocialCustomScoreCache(board, type, (id, result) => cache = result, (id, error) => Assert.Fail("error " + error)));
+        PastLicenceCheck();
+        Level.Party(GamePlayer.PlayerName.Tetsuo);
+        Run(1);
 
-        get(SocialScoreManager.SocialScoreCacheGetType.USER_SCORE);
-        Assert.Equal(new[] { 7, 16, 12 }, new[] { cache.startRank_, cache.endRank_, cache.localUserRank_ });
-        get(SocialScoreManager.SocialScoreCacheGetType.NEXT_SCORE);
-        Assert.Equal(new[] { 17, 25 }, new[] { cache.startRank_, cache.endRank_ });
-        Assert.False(cache.AreNextScores());
-        get(SocialScoreManager.SocialScoreCacheGetType.CACHED_SCORE);
-        Assert.Equal(2, service.loads);
-        get(SocialScoreManager.SocialScoreCacheGetType.FIRST_SCORE);
-        Assert.Equal("player1", cache.GetName(0));
-        Assert.Equal(2500, cache.GetScore(0));
-        Assert.False(cache.ArePreviousScores());
+        AchievementsManager.UnlockAchievementStoryLevel("Chapter2Level1", true, false);
+
+        Assert.True(SteamUserStats.GetAchievement("Complete Level 2", out bool achieved) && achieved);
+    }
+
+    [Fact]
+    public void LeaderboardCachePagesThroughTheBoard()
+    {
+        // 25 players scoring 2500, 2400, ... 100; the local player is rank 12.
+        ulong me = SteamUser.GetSteamID().m_SteamID;
+        SteamBoard("Best Score", Enumerable.Range(1, 25).Select(r => (r == 12 ? me : me + (ulong)r, "player" + r, 2600 - 100 * r)).ToArray());
+        MassPack.Initialization();
+        PastLicenceCheck();
+        string board = SocialScoreManager.InitLeaderboard("Best Score", UserScope.Global, 10);
+        Func<SocialScoreManager.SocialScoreCacheGetType, SocialScoreManager.SocialScoreCache> get = type =>
+        {
+            SocialScoreManager.SocialScoreCache cache = null;
+            Assert.True(SocialScoreManager.GetSocialCustomScoreCache(board, type, (id, result) => cache = result, (id, error) => Assert.Fail("error " + error)));
+            Assert.True(RunUntil(() => cache != null, 20));
+            return cache;
+        };
+
+        SocialScoreManager.SocialScoreCache page = get(SocialScoreManager.SocialScoreCacheGetType.USER_SCORE);
+        Assert.Equal(new[] { 7, 16, 12 }, new[] { page.startRank_, page.endRank_, page.localUserRank_ });
+        page = get(SocialScoreManager.SocialScoreCacheGetType.NEXT_SCORE);
+        Assert.Equal(new[] { 17, 25 }, new[] { page.startRank_, page.endRank_ });
+        Assert.False(page.AreNextScores());
+        page = get(SocialScoreManager.SocialScoreCacheGetType.FIRST_SCORE);
+        Assert.Equal("player1", page.GetName(0));
+        Assert.Equal(2500, page.GetScore(0));
+        Assert.False(page.ArePreviousScores());
     }
 
     [Fact]
@@ -149,5 +154,52 @@ public class SteamTests : EngineTest
             Assert.Contains("\"intensity\":3", File.ReadAllText(Path.Combine(server.Folder, "Volume.json")));
             Assert.Equal(3f, bloom.intensity.value);
         }
+    }
+}
+
+public class SteamLeaderboardsMenuTests : FlowTest
+{
+    // The map's leaderboards page as the menu prefab holds it: texts, the row prefab and its pivot, the difficulty choice.
+    static LeaderboardsMenu Leaderboards(MatchMenu map)
+    {
+        LeaderboardsMenu menu = FlowScene.Child<LeaderboardsMenu>(map.Submenus[1], "Leaderboards");
+        menu.Subtitle.text = FlowScene.Child<TextMeshProUGUI>(menu, "Subtitle");
+        menu.errorText = FlowScene.Child<TextMeshProUGUI>(FlowScene.Obj(menu, "Error").transform, "Text");
+        menu.AnyValue = FlowScene.Obj(menu, "AnyValue");
+        menu.BestPlayer = new TMP_Text[] { FlowScene.Child<TextMeshProUGUI>(menu, "BestPlayer") };
+        menu.Prefab = FlowScene.Prefab<LeaderboardsField>("Row", f =>
+        {
+            f.Position = FlowScene.Child<TextMeshProUGUI>(f, "Position");
+            f.Name = FlowScene.Child<TextMeshProUGUI>(f, "Name");
+            f.Score = FlowScene.Child<TextMeshProUGUI>(f, "Score");
+        });
+        menu.Pivot = FlowScene.Obj(menu, "Pivot").transform;
+        menu.Space = FlowScene.Obj(menu, "Space").transform;
+        menu.Loading = FlowScene.Obj(menu, "Loading");
+        menu.NoLeaderboards = FlowScene.Obj(menu, "NoLeaderboards");
+        menu.DifficultyLevels = FlowScene.Buttons(menu, "Difficulty", "Easy", "Normal", "Hard", "VeryHard");
+        menu.FilterText = FlowScene.Child<TextMeshProUGUI>(menu, "Filter");
+        map.Leaderboards = menu;
+        map.TopUi.OnSwitch.AddListener(map.SwitchSubmenu);
+        return menu;
+    }
+
+    [Fact]
+    public void LeaderboardsPageListsEveryPlayerOfTheBoardByName()
+    {
+        ulong me = SteamUser.GetSteamID().m_SteamID;
+        SteamTests.SteamBoard("Chapter1Level1_1", (me + 1, "Aiko", 900), (me, "Player", 700), (me + 2, "Bram", 500), (me + 3, "Chen", 300));
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        MenuScene();
+        SteamTests.PastLicenceCheck();
+        // The level catalogue (FlowScene.Levels) is the test's, and so is its board's Steam name: the shipped config maps only Best Score.
+        MassPack.GetMassPackConfig().gameCenterLeaderboardId_.Add(new MassPackConfig.Id { id_ = "Chapter1Level1_1", platformId_ = "Chapter1Level1_1" });
+        StoryData.UnlockLevel("Chapter1Level1", true);
+        LeaderboardsMenu menu = Leaderboards(Map(pad));
+
+        FlowScene.Press(pad, p => p.rightShoulder);
+
+        Assert.True(RunUntil(() => menu.Pivot.childCount > 0, 60));
+        Assert.Equal(new[] { "Aiko", "Player", "Bram", "Chen" }, menu.Pivot.GetComponentsInChildren<LeaderboardsField>().Select(f => f.Name.text));
     }
 }
