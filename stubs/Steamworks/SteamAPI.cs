@@ -42,7 +42,8 @@ namespace Steamworks
             return handle;
         }
 
-        internal static void Post<T>(T data)
+        // a callback from Steam, such as one a test posts in Steam's place
+        public static void Post<T>(T data)
         {
             pending.Add(() => Callback<T>.Deliver(data));
         }

@@ -19,6 +19,20 @@ namespace Steamworks
         public static void ActivateGameOverlay(string pchDialog)
         {
         }
+
+        // the lobby whose invite dialog was opened last
+        public static CSteamID InvitedLobby { get; private set; }
+
+        public static void ActivateGameOverlayInviteDialog(CSteamID steamIDLobby)
+        {
+            InvitedLobby = steamIDLobby;
+        }
+    }
+
+    // Steam's answer to an invite accepted in its overlay.
+    public struct GameLobbyJoinRequested_t
+    {
+        public CSteamID m_steamIDLobby;
     }
 
     public static class SteamUtils

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SolvaVo.FreeBlades;
 using Steamworks;
 
 namespace SolvaVo.Networking.Internal
@@ -20,12 +21,14 @@ namespace SolvaVo.Networking.Internal
         private const string PortKey = "port";
 
         private CSteamID lobby = CSteamID.Nil;
+        private CSteamID invitedLobby = CSteamID.Nil;
         private bool requestCanceled;
         private MassPartyManager.PartyType createPartyType;
         private int createCrossplay;
         private CallResult<LobbyCreated_t> lobbyCreated;
         private CallResult<LobbyEnter_t> lobbyEntered;
         private CallResult<LobbyMatchList_t> lobbyMatchList;
+        private Callback<GameLobbyJoinRequested_t> lobbyJoinRequested;
 
         public override void Initialize()
         {
@@ -33,6 +36,7 @@ namespace SolvaVo.Networking.Internal
             lobbyCreated = lobbyCreated ?? CallResult<LobbyCreated_t>.Create(OnLobbyCreated);
             lobbyEntered = lobbyEntered ?? CallResult<LobbyEnter_t>.Create(OnLobbyEntered);
             lobbyMatchList = lobbyMatchList ?? CallResult<LobbyMatchList_t>.Create(OnLobbyMatchList);
+            lobbyJoinRequested = lobbyJoinRequested ?? Callback<GameLobbyJoinRequested_t>.Create(OnLobbyJoinRequested);
             // peers reach the host at the address its lobby publishes
             MirrorNetworkManager.SetTransportType(MirrorNetworkManager.TransportType.TelepathyTransport);
         }
@@ -87,13 +91,27 @@ namespace SolvaVo.Networking.Internal
             }
         }
 
+        /// <summary>
+        /// Steam asks to join a lobby when an invite is accepted; the menu joins it from the
+        /// notification.
+        /// </summary>
+        private void OnLobbyJoinRequested(GameLobbyJoinRequested_t request)
+        {
+            invitedLobby = request.m_steamIDLobby;
+            SendMessage(15, new InviteReceivedEngineMessage());
+            JoinPartyNotificationAction();
+        }
+
         public override bool _IsJoinPartyInviteNotification()
         {
-            return false;
+            return invitedLobby.m_SteamID != 0;
         }
 
         public override void _JoinPartyFromNotification()
         {
+            string key_id = invitedLobby.ToString();
+            invitedLobby = CSteamID.Nil;
+            MainMenuCanvas.InviteJoinParty(key_id);
         }
 
         protected override void _MatchmakerCreateParty(int controllerId, MassPartyManager.PartyType partyType, int crossplay)
@@ -321,11 +339,19 @@ namespace SolvaVo.Networking.Internal
         }
 
         /// <summary>
-        /// Steam invites go through the overlay, which this machine does not have.
+        /// Steam invites go through the overlay's invite dialog for the lobby.
         /// </summary>
         protected override void _MatchmakerInviteFriendsToParty(int controllerId)
         {
-            SendMessage(48, new ErrorEngineMessage(ServerErrorCode.ERROR_CODE_NOT_IMPLEMENTED));
+            if (InLobby())
+            {
+                SteamFriends.ActivateGameOverlayInviteDialog(lobby);
+                SendMessage(49, new EmptyEngineMessage());
+            }
+            else
+            {
+                SendMessage(48, new ErrorEngineMessage(ServerErrorCode.ERROR_CODE_CONNECTION_FAILURE));
+            }
         }
 
         protected override void _CancelMatchmakerInviteFriendsToParty(int controllerId)

@@ -1,0 +1,56 @@
+using System.Linq;
+using System.Reflection;
+using BrataDor.SteamPlatform;
+using SolvaVo.FreeBlades;
+using SolvaVo.Networking;
+using SolvaVo.Networking.Internal;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+public class SteamInviteTests : FlowTest
+{
+    static readonly FieldInfo EverInitialized = typeof(SteamManager).GetField("s_EverInialized", BindingFlags.Static | BindingFlags.NonPublic);
+
+    public override void Dispose()
+    {
+        Mirror.BasicNetworkManager.singleton?.StopHost();
+        OnlineNetworkManager.Instance?.Shutdown();
+        EverInitialized.SetValue(null, false);
+        base.Dispose();
+    }
+
+    [Fact]
+    public void AnInviteFromALobbyOpensSteamsInviteDialogAndAJoinRequestTakesTheMenuToJoinThatLobby()
+    {
+        UnityEngine.InputSystem.Gamepad pad = Pad();
+        MenuScene();
+        // The menu scene's one-button popup and its network manager, which hosts over Telepathy.
+        PopupMenu popup = FlowScene.PopupPrefab().GetComponent<PopupMenu>();
+        popup.buttons = popup.buttons.Take(1).ToArray();
+        FlowScene.Set(MainMenuCanvas.Instance, "popupMenuWithOneButtonAsset_", FlowScene.Asset(popup.gameObject));
+        MirrorNetworkManager.LocalAddressProbeHost = "127.0.0.1";
+        FlowScene.Make<FreeBladesNetworkManager>("NetworkManager", m => { m.gameObject.AddComponent<Mirror.TelepathyTransport>(); m.autoCreatePlayer = false; });
+        // What passing the licence check would leave: Steam up, once a process.
+        EverInitialized.SetValue(null, true);
+        FlowScene.Set(SteamManager.Instance, "m_bInitialized", true);
+        Map(pad);
+        bool created = false, invited = false;
+        int error = 0;
+
+        Assert.True(MassPartyManager.CreateParty(MassPartyManager.PartyType.PUBLIC, 0, () => created = true, code => error = code));
+        Assert.True(RunUntil(() => created, 600), "create party error " + error);
+        Assert.True(MassPartyManager.InviteFriendsToParty(() => invited = true, code => error = code));
+        Assert.True(RunUntil(() => invited, 10), "invite error " + error);
+        // Steam's invite dialog opened for the party's lobby, which this machine is in.
+        Assert.Equal(1, SteamMatchmaking.GetNumLobbyMembers(SteamFriends.InvitedLobby));
+
+        // A friend accepts in Steam's overlay: Steam asks the game to join that lobby.
+        SteamAPI.Post(new GameLobbyJoinRequested_t { m_steamIDLobby = SteamFriends.InvitedLobby });
+        Assert.True(RunUntil(() => MainMenuCanvas.ActiveMenu is PopupMenu, 60));
+        PopupMenu join = (PopupMenu)MainMenuCanvas.ActiveMenu;
+        Assert.Equal(MassText.Text(MassTextCache.PARTY_PACK_ID, MassTextCache.PARTY_JOIN_PARTY), join.texts[0].text.text);
+        Assert.Equal(MassText.Text(MassTextCache.SYSTEM_PACK_ID, MassTextCache.SYSTEM_CONNECTING_PROGRESS), join.texts[1].text.text);
+        Assert.False(OnlineNetworkManager.IsJoinPartyInviteNotification());
+    }
+}
