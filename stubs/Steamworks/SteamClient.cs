@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's SteamUser, SteamFriends and SteamUtils (not the platform service): one signed-in local user, no overlay, no Steam Deck.
+// Stand-in for Steamworks.NET's SteamUser, SteamFriends and SteamUtils (not the platform service): one signed-in local user, an overlay that only records the lobby of its invite dialog, no Steam Deck.
 namespace Steamworks
 {
     public static class SteamUser
