@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's SteamUser, SteamFriends and SteamUtils (not the platform service): one signed-in local user, no overlay, no Steam Deck.
+// Stand-in for Steamworks.NET's SteamUser, SteamFriends and SteamUtils (not the platform service): one signed-in local user, an overlay that only records the lobby of its invite dialog, no Steam Deck.
 namespace Steamworks
 {
     public static class SteamUser
@@ -19,6 +19,20 @@ namespace Steamworks
         public static void ActivateGameOverlay(string pchDialog)
         {
         }
+
+        // the lobby whose invite dialog was opened last
+        public static CSteamID InvitedLobby { get; private set; }
+
+        public static void ActivateGameOverlayInviteDialog(CSteamID steamIDLobby)
+        {
+            InvitedLobby = steamIDLobby;
+        }
+    }
+
+    // Steam's answer to an invite accepted in its overlay.
+    public struct GameLobbyJoinRequested_t
+    {
+        public CSteamID m_steamIDLobby;
     }
 
     public static class SteamUtils
