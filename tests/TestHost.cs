@@ -55,7 +55,7 @@ public abstract class EngineTest : IDisposable
         (typeof(EnemyManager), "EnemysDictionary"), (typeof(SFX.MusicManager), "SourcesToAudiomixer"), (typeof(LevelFlowConfig), "current"),
         (typeof(Settings), "config"), (typeof(MassText), "languageDirectories"), (typeof(MassPack), "randomControllerName"),
         (typeof(LANSALIX.SceneLightingManager), "TaskBuffored"), (typeof(MirrorNetworkManager), "CurrentTransportType"),
-        (typeof(BrataDor.SteamPlatform.SteamCloudManager), "enabled_"), (typeof(MassPackGameIcloud), "playerPrefsCloudHashtable"),
+        (typeof(BrataDor.SteamPlatform.SteamCloudManager), "enabled_"), (typeof(BrataDor.SteamPlatform.SteamManager), "s_EverInialized"), (typeof(MassPackGameIcloud), "playerPrefsCloudHashtable"),
     };
 
     // What a new process starts with beyond EngineLoop.Reset: the engine's input devices and the game's statics.

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Reflection;
-using BrataDor.SteamPlatform;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking;
 using SolvaVo.Networking.Internal;
@@ -10,13 +8,10 @@ using Xunit;
 
 public class SteamInviteTests : FlowTest
 {
-    static readonly FieldInfo EverInitialized = typeof(SteamManager).GetField("s_EverInialized", BindingFlags.Static | BindingFlags.NonPublic);
-
     public override void Dispose()
     {
         Mirror.BasicNetworkManager.singleton?.StopHost();
         OnlineNetworkManager.Instance?.Shutdown();
-        EverInitialized.SetValue(null, false);
         base.Dispose();
     }
 
@@ -31,9 +26,7 @@ public class SteamInviteTests : FlowTest
         FlowScene.Set(MainMenuCanvas.Instance, "popupMenuWithOneButtonAsset_", FlowScene.Asset(popup.gameObject));
         MirrorNetworkManager.LocalAddressProbeHost = "127.0.0.1";
         FlowScene.Make<FreeBladesNetworkManager>("NetworkManager", m => { m.gameObject.AddComponent<Mirror.TelepathyTransport>(); m.autoCreatePlayer = false; });
-        // What passing the licence check would leave: Steam up, once a process.
-        EverInitialized.SetValue(null, true);
-        FlowScene.Set(SteamManager.Instance, "m_bInitialized", true);
+        SteamTests.PastLicenceCheck();
         Map(pad);
         bool created = false, invited = false;
         int error = 0;

@@ -19,13 +19,14 @@ using Xunit;
 public class SteamTests : EngineTest
 {
     // What SteamManager's init sets once the licence check lets the game through (the check itself still refuses, as
-    // shipped): the API's answer, each callback and call result bound to its On... handler, and the request for the
-    // user's stats, which arrive on the next frame.
+    // shipped): the API's answer and its once-a-process flag, each callback and call result bound to its On... handler,
+    // and the request for the user's stats, which arrive on the next frame.
     internal static void PastLicenceCheck()
     {
         SteamManager steam = Singleton<SteamManager>.Instance;
         BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
         typeof(SteamManager).GetField("m_bInitialized", own).SetValue(steam, SteamAPI.Init());
+        typeof(SteamManager).GetField("s_EverInialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         foreach (FieldInfo field in typeof(SteamManager).GetFields(own).Where(f => f.FieldType.IsGenericType && f.FieldType.Namespace == "Steamworks"))
         {
             MethodInfo create = field.FieldType.GetMethod("Create");
