@@ -14,14 +14,15 @@ public class BlendshapeActivate : MonoBehaviour
 	}
 
 	/// <summary>
-	/// lastValue is not reset here, so after re-enabling, the object keeps this state until the
-	/// next threshold crossing.
+	/// lastValue is reset here, so after re-enabling, the first frame applies the state for the
+	/// current weight.
 	/// </summary>
 	private void OnDisable()
 	{
 		for (int i = 0; i < Objects.Length; i++)
 		{
 			Objects[i].Obj.SetActive(Objects[i].ActiveOnDissable);
+			Objects[i].ResetLastValue();
 		}
 	}
 
@@ -35,6 +36,11 @@ public class BlendshapeActivate : MonoBehaviour
 		public bool ActiveOnDissable;
 		public GameObject Obj;
 		float lastValue = -1f;
+
+		internal void ResetLastValue()
+		{
+			lastValue = -1f;
+		}
 
 		public void Execute()
 		{
