@@ -553,7 +553,7 @@ public class SmartController: MonoBehaviour {
             {
                swipeEnded_ = true;
             }
-            EventEndMove(lastTouchPosition_, firstTouchPosition_, startTouchTimer_ - Time.time);
+            EventEndMove(lastTouchPosition_, firstTouchPosition_, Time.time - startTouchTimer_);
          }
       }
    }
@@ -618,7 +618,7 @@ public class SmartController: MonoBehaviour {
                swipeEnded_ = true;
                EventSwipe(swipeSpeedAverage_);
             }
-            EventEndMove(lastTouchPosition_, firstTouchPosition_, startTouchTimer_ - Time.time);
+            EventEndMove(lastTouchPosition_, firstTouchPosition_, Time.time - startTouchTimer_);
          }
       }
    }
@@ -707,7 +707,7 @@ public class SmartController: MonoBehaviour {
                      swipeEnded_ = true;
                      EventSwipe(swipeSpeedAverage_);
                   }
-                  EventEndMove(lastTouchPosition_, firstTouchPosition_, startTouchTimer_ - Time.time);
+                  EventEndMove(lastTouchPosition_, firstTouchPosition_, Time.time - startTouchTimer_);
                   return;
                }
             }
