@@ -258,7 +258,7 @@ namespace BrataDor.InputControl
 
         public InputDevice GetJoystickInputDevice(int _joystickNumber)
         {
-            if (_joystickNumber > 0 && _joystickNumber < devices.Count)
+            if (_joystickNumber >= 0 && _joystickNumber < devices.Count)
             {
                 return devices[_joystickNumber];
             }
