@@ -572,10 +572,10 @@ namespace BrataDor.UnityVideoPlayer
             int textureHeight = texture.height;
 
             // Anchors run from 0 to 1 across the movie, and the sprite pivot is its bottom-left
-            // corner. Example: anchor 0 gives x = -MOVIE_WIDTH/2, the left edge. Y is negated, so
-            // anchor 0 is the top edge.
+            // corner. Example: anchor 0 gives x = -MOVIE_WIDTH/2, the left edge. Y is negated and
+            // the image height subtracted, so anchor 0 puts the image's top at the top edge.
             float xPos = ((float)MOVIE_WIDTH - width) * _anchorX - MOVIE_WIDTH * 0.5f;
-            float yPos = -(((float)MOVIE_HEIGHT - height) * _anchorY - MOVIE_HEIGHT * 0.5f);
+            float yPos = -(((float)MOVIE_HEIGHT - height) * _anchorY - MOVIE_HEIGHT * 0.5f) - height;
 
             // Pixels per unit of 1/scale makes the sprite's world size equal to its texture size
             // times scale.
