@@ -232,6 +232,7 @@ public class DissolveManager : MonoBehaviour
 
                         if (NoFound)
                         {
+                            Instance.Sfx = true;
                             SFXManager.PlaySfxAtPosition(SFXManager.SfxType.Dissolve, 1, Instance.SfxPos);
                         }
                     }
