@@ -97,7 +97,7 @@ public class DynamicPlatform : MonoBehaviour
             if (hit.collider.gameObject != gameObject)
                 return -1;
 
-            if (hit.triangleIndex * 3 >= MeshFil.sharedMesh.uv4.Length)
+            if (hit.triangleIndex * 3 >= hit.collider.GetComponent<MeshCollider>().sharedMesh.triangles.Length)
                 return -1;
 
             Vector3 bcoord = hit.barycentricCoordinate;
@@ -120,11 +120,11 @@ public class DynamicPlatform : MonoBehaviour
 
             int minId = 0;
 
-            // Each channel is compared only with the one before it, e.g. r 0.9, g 0.1, b 0.2 gives
-            // 2.
-            if (pixel.g > pixel.r) minId = 1;
-            if (pixel.b > pixel.g) minId = 2;
-            if (pixel.a > pixel.b) minId = 3;
+            // Each channel is compared with the largest one so far, e.g. r 0.9, g 0.1, b 0.2 gives
+            // 0.
+            if (pixel.g > pixel[minId]) minId = 1;
+            if (pixel.b > pixel[minId]) minId = 2;
+            if (pixel.a > pixel[minId]) minId = 3;
 
             // Result 0 to 3 is a colour channel index; -1 means no surface was found.
             return minId;
