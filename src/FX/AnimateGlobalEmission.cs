@@ -27,6 +27,7 @@ namespace FX
         private void OnDisable()
         {
             Shader.SetGlobalFloat(GLOBALEMISSION, 0.0f);
+            LastValue = 1.0f;
         }
     }
 }
