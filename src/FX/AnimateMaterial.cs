@@ -214,6 +214,7 @@ namespace FX
             for (int i = 0; i < MaterialAnimations.Length; i++)
             {
                 MaterialAnimations[i].Active = false;
+                emission = false;
 
                 for (int x = 0; x < MaterialAnimations[i].ColorValues.Length; x++)
                 {
@@ -230,10 +231,11 @@ namespace FX
                     emission |= MaterialAnimations[i].FloatValues[x].Key.ToLower().Contains("emit");
                 }
 
-                // Emission is enabled on material slot i, the animation index, not its MaterialId.
-                if (i < mat.Length && mat[i] != null)
+                // Emission is enabled on the animation's MaterialId slot when it drives an emission property.
+                int matId = MaterialAnimations[i].MaterialId;
+                if (emission && matId < mat.Length && mat[matId] != null)
                 {
-                    mat[i].EnableKeyword("_EMISSION");
+                    mat[matId].EnableKeyword("_EMISSION");
                 }
             }
 
