@@ -207,9 +207,9 @@ namespace FX
             if (Trails.Length > 0)
                 for (int i = 0; i < Trails.Length; i++)
                     Trails[i].Stop(StopBehavior);
-            // For objects that ignore disable on finish, OnStop is raised here, because
-            // OnParticleSystemStopped may return before releasing.
-            if (IgnoreDisableOnFinish && OnStop.GetPersistentEventCount() > 0)
+            // For objects that ignore disable on finish, OnStop is raised here when the stop path
+            // below is not run at once, because OnParticleSystemStopped may return before releasing.
+            if (IgnoreDisableOnFinish && !(ForceDisableOnStop || StopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) && OnStop.GetPersistentEventCount() > 0)
             {
                 OnStop.Invoke();
             }
@@ -351,7 +351,9 @@ namespace FX
             em.SetBursts(ar);
 
             // Restarts so the new bursts apply from the start of the cycle.
+            IsStarting = true;
             Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
+            IsStarting = false;
             Play();
         }
 
