@@ -238,7 +238,7 @@ public class ParticleTrailRenderer : MonoBehaviour
         }
         if (HasVelocity)
         {
-            if (StopEmmiting && 1 - (TrailTimer - Times[TimesCount - 1]) >= Lifetime)
+            if (StopEmmiting && (TrailTimer / Lifetime - Times[TimesCount - 1]) >= 1)
             {
                 CleanRendering();
                 return true;
@@ -362,9 +362,10 @@ public class ParticleTrailRenderer : MonoBehaviour
     private void OnDestroy()
     {
         CleanRendering();
-        // Drops entries Unity reports as destroyed; this instance compares equal to null in
-        // OnDestroy, so it is among them.
-        Trails.Remove(null);
+        if (SharedMesh)
+            Destroy(SharedMesh);
+        // Drops this instance from the set of active trails.
+        Trails.Remove(this);
     }
 }
 }
