@@ -166,7 +166,7 @@ public class FXManager : SingletonDestroyable<FXManager>
                         Blood.Part.gameObject.SetActive(true);
                         Blood.Part.Clear();
                     }
-                    var Rotation = Instance.Offset_LocalRotation * Quaternion.Inverse(Instance.Connect.rotation);
+                    var Rotation = Instance.Connect.rotation * Instance.Offset_LocalRotation;
 
                     NewParams.velocity = Rotation * Vector3.forward * Mathf.Lerp(Blood.Part.main.startSpeed.constantMin, Blood.Part.main.startSpeed.constantMax, UnityEngine.Random.Range(0f, 1f));
                     var Position = Instance.Connect.TransformPoint(Instance.Offset_LocalPosition);
@@ -742,7 +742,7 @@ public class FXManager : SingletonDestroyable<FXManager>
         for (int i = 0; i < ParticleGroups.Length; i++)
         {
 			if (ParticleGroups[i].Particles.Length == 0) {
-				return;
+				continue;
 			}
             for (int j = 0; j < ParticleGroups[i].Particles.Length; j++)
             {
@@ -818,6 +818,7 @@ public class FXManager : SingletonDestroyable<FXManager>
         {
             var Ptype = LightFX[i];
             GenerateAvaiableParts(ref Ptype);
+            LightFX[i] = Ptype;
         }
 
         // Buff particles must be generated while AllGeneratedParticleTypes still exists, because
