@@ -18,13 +18,24 @@ public class FixParticleSystemRandomSeed : MonoBehaviour
         }
     }
     
+    private void Awake()
+    {
+        RandomParticleSystem();
+    }
+
     private void RandomParticleSystem()
     {
         var particleSystem = ParticleSystem;
         if (particleSystem != null)
         {
+            // The seed can only be set while the system is stopped, so a playing system is restarted.
+            bool wasPlaying = particleSystem.isPlaying;
+            if (wasPlaying)
+                particleSystem.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
             // Seed is drawn from 1 to 9999, since Random.Range with ints excludes the upper bound.
             particleSystem.randomSeed = (uint)Random.Range(1, 10000);
+            if (wasPlaying)
+                particleSystem.Play(true);
         }
     }
 }
