@@ -309,7 +309,6 @@ public class GameCharacterFaceAnimation : MonoBehaviour
 			{
 				spectrumData[i] = 0.0f;
 			}
-			return;
 		}
 		else
 		{
@@ -367,13 +366,12 @@ public class GameCharacterFaceAnimation : MonoBehaviour
 		fLow = Mathf.Clamp (fLow, 20, fMax); // limit low...
 		fHigh = Mathf.Clamp (fHigh, fLow, fMax); // and high frequencies
 
-		int n1 = Mathf.FloorToInt(fLow * spectrumDataSize / fMax);
-		int n2 = Mathf.FloorToInt(fHigh * spectrumDataSize / fMax);
+		int n1 = Mathf.Min(Mathf.FloorToInt(fLow * spectrumDataSize / fMax), spectrumDataSize - 1);
+		int n2 = Mathf.Min(Mathf.FloorToInt(fHigh * spectrumDataSize / fMax), spectrumDataSize - 1);
 		 
 		float sum = 0;
 		// average the volumes of frequencies fLow to fHigh
 		for (int i = n1; i <= n2; i++) {
-			// If fHigh reaches fMax, n2 equals spectrumDataSize and indexes one past the array.
 			sum += spectrumData[i] ;
 		}
 		return sum / (n2 - n1 + 1);
