@@ -191,8 +191,8 @@ public class GameCharacterSimpleLipSync : MonoBehaviour
 		fLow = Mathf.Clamp (fLow, 20, fMax); // limit low...
 		fHigh = Mathf.Clamp (fHigh, fLow, fMax); // and high frequencies
 
-		int n1 = Mathf.FloorToInt(fLow * spectrumDataSize / fMax);
-		int n2 = Mathf.FloorToInt(fHigh * spectrumDataSize / fMax);
+		int n1 = Mathf.Min(Mathf.FloorToInt(fLow * spectrumDataSize / fMax), spectrumDataSize - 1);
+		int n2 = Mathf.Min(Mathf.FloorToInt(fHigh * spectrumDataSize / fMax), spectrumDataSize - 1);
 		 
 		float sum = 0;
 		// average the volumes of frequencies fLow to fHigh
