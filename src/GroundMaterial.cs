@@ -30,20 +30,23 @@ public class GroundMaterial : MonoBehaviour
     {
         RemoveVisible();
     }
+    private Camera visibleCamera;
     void AddVisible()
     {
         if (IsReflection)
         {
-            // Camera.current is the camera currently rendering, so registration is per camera that
-            // sees this object.
-            WaterReflectionRenderer.AddReflectionObject(Camera.current, this, RenderHeros);
+            // Camera.current is the camera currently rendering; it is remembered so that removal
+            // uses the same camera the object was registered with.
+            visibleCamera = Camera.current;
+            WaterReflectionRenderer.AddReflectionObject(visibleCamera, this, RenderHeros);
         }
     }
     void RemoveVisible()
     {
         if (IsReflection)
         {
-            WaterReflectionRenderer.RemoveReflectionObject(Camera.current, this, RenderHeros);
+            WaterReflectionRenderer.RemoveReflectionObject(visibleCamera, this, RenderHeros);
+            visibleCamera = null;
         }
     }
 }
