@@ -157,6 +157,10 @@ public class GroupStyleListElement : MonoBehaviour
 
         yield return StartCoroutine(RepositionCoroutine(startPos, currentPos, slideOverTime, repositionCallback));
         ShowState = false;
+        if(hideCoroutine != null)
+        {
+            StopCoroutine(hideCoroutine);
+        }
         // The fade handle is stored so Override can stop it and restart it.
         yield return hideCoroutine = StartCoroutine(HideCoroutine(showOverTime, 0.5f, hideCallback));
     }
