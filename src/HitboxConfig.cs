@@ -46,7 +46,7 @@ public class HitboxConfig : MonoBehaviour
         // Rolls the box about its own axis by Rotation_Z degrees after it has been aimed.
         trans.RotateAround(
             trans.position, 
-            forward, 
+            trans.forward, 
             HitBoxCoords[HitboxId].Rotation_Z);
 
         Hitbox.SetHitBoxSize
@@ -73,7 +73,7 @@ public class HitboxConfig : MonoBehaviour
         var trans = Hitbox.transform;
         trans.localPosition = (Start + End) / 2;
         trans.localRotation = Quaternion.LookRotation(forward, Vector3.up);
-        trans.RotateAround(trans.position, forward, Mathf.Lerp(HitBoxCoords[HitboxId].Rotation_Z, HitBoxCoords[HitboxId2].Rotation_Z, lerp));
+        trans.RotateAround(trans.position, trans.forward, Mathf.Lerp(HitBoxCoords[HitboxId].Rotation_Z, HitBoxCoords[HitboxId2].Rotation_Z, lerp));
 
         Hitbox.SetHitBoxSize(
             lerp < 0.5f ? HitboxNumber : HitboxNumber2,
