@@ -30,6 +30,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			DoAttributeGet();
+			Finish();
 		}
 	
 		void DoAttributeGet()
