@@ -37,7 +37,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             AiController = Fsm.GameObject.GetComponent<AiController>();
             // Without an AiController the character counts as not idle.
-            if (AiController != null)
+            if (AiController != null && AiController.GetPlayer() != null)
             {
                 if (AiController.GetPlayer().IsIdle())
                 {
