@@ -38,7 +38,7 @@ namespace HutongGames.PlayMaker.Actions
             {
                 // The 0f and false arguments are passed as fixed values for every use of this
                 // action.
-                if (AiController.IsInAttackArea(AiController.transform.position, AiController.GetPlayer().GetCachedGroundPosition(),0f, false))
+                if (AiController.GetPlayer() != null && AiController.IsInAttackArea(AiController.transform.position, AiController.GetPlayer().GetCachedGroundPosition(),0f, false))
                 {
                     StartFsm(NearEvent);
                 }
