@@ -32,7 +32,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			AiController=Fsm.GameObject.GetComponent<SolvaVo.FreeBlades.AiController>();
-			if(AiController!=null)
+			if(AiController!=null && AiController.GetPlayer()!=null)
 			{
 				if(AiController.IsInWaitArea(AiController.transform.position,AiController.GetPlayer().GetCachedGroundPosition(),0.0f,false))
 					StartFsm(NearEvent);
