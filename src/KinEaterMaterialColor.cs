@@ -72,8 +72,8 @@ public class KinEaterMaterialColor : MonoBehaviour
     {
         // Example: progress1 0.2 and progress2 0.6 give s 0.8, m1 0.25 and m2 0.75.
         float s = progress1 + progress2;
-        float m1 = progress1 / s;
-        float m2 = progress2 / s;
+        float m1 = s != 0f ? progress1 / s : 0.5f;
+        float m2 = s != 0f ? progress2 / s : 0.5f;
 
         SetMaterial(
             parametersStart.blendColor.Blend(parametersEnd1.blendColor, progress1, blend) * m1 + parametersStart.blendColor.Blend(parametersEnd2.blendColor, progress2, blend) * m2,
