@@ -54,6 +54,7 @@ public class BirdGroup : MonoBehaviour
 	private void OnDisable()
 	{
 		BirdGroups.Remove(this);
+		Initialised = false;
 	}
 
 	public static void StartEvent(GameObject SourceObject, AnimationCurve DistanceCurve, StaticCutComponent.EventTypes EventType)
