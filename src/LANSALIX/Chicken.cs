@@ -42,6 +42,7 @@ namespace LANSALIX
 		public string DeathSfx = "ChickenDeath";
 		public EnterTriggerCutscene ETC;
 		public bool IsDead { get; private set; } = false;
+		private bool WasKinematic;
 
 		private void Start()
 		{
@@ -50,6 +51,11 @@ namespace LANSALIX
 
 		public void ResetBird()
 		{
+			if (IsDead)
+			{
+				Rigid.isKinematic = WasKinematic;
+				Col.enabled = true;
+			}
 			IsDead = false;
 
 			NavMeshHit hit;
@@ -219,6 +225,7 @@ namespace LANSALIX
                 if (!string.IsNullOrEmpty(DeathSfx)) SceneFxManager.PlaySfx(DeathSfx, transform);
                 // The body is stopped and the collider disabled before deactivating, so later hits
                 // don't count again.
+                WasKinematic = Rigid.isKinematic;
                 Rigid.isKinematic = true;
                 Rigid.velocity = Vector3.zero;
 				Col.enabled = false;
