@@ -154,8 +154,11 @@ namespace LANSALIX
 
                 // Stripping the materials stops the renderer drawing the tree itself. The renderer
                 // stays enabled, so visibility callbacks still fire and the instanced batch does
-                // the drawing.
-                Rend.sharedMaterials = new Material[0];
+                // the drawing. Only done in play mode, so edit mode never saves the stripped renderer.
+                if (Application.isPlaying)
+                {
+                    Rend.sharedMaterials = new Material[0];
+                }
             }
 
             LocalToWorld = transform.localToWorldMatrix;
