@@ -69,7 +69,7 @@ namespace LANSALIX
                 // A Video_HeroShadows setting of 2 or more forces true: FullShadows false with a
                 // setting of 2 still draws full shadows.
                 _FullShadows = value || Settings.Values.Video_HeroShadows >= 2;
-                if(oldValue != value)
+                if(oldValue != _FullShadows)
                     OnFullShadowsChange?.Invoke();
             }
         }
@@ -148,6 +148,16 @@ namespace LANSALIX
             {
                 // Replays a refresh requested before this manager could run one.
                 UpdateVolumesTask();
+            }
+        }
+
+        private void OnDisable()
+        {
+            // Disabling stops this object's coroutines, so a running refresh is replayed on enable.
+            if (Current == this && UpdatingVolumesTask != null)
+            {
+                UpdatingVolumesTask = null;
+                TaskBuffored = true;
             }
         }
 
