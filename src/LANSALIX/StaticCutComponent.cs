@@ -14,7 +14,7 @@ namespace LANSALIX
     {
         /// <summary>
         /// Registry of enabled instances so StartEvent can reach every prop without a scene search;
-        /// entries are added in Start and removed in OnDisable.
+        /// entries are added in Start and OnEnable and removed in OnDisable.
         /// </summary>
         static HashSet<StaticCutComponent> AllStaticCutComponents = new HashSet<StaticCutComponent>();
         public float RequiredDestroyForce = 0.5f;
@@ -94,6 +94,11 @@ namespace LANSALIX
                 AddChild(Childs[I]);
             }
 
+            RegisterComponent();
+        }
+
+        void OnEnable()
+        {
             RegisterComponent();
         }
 
@@ -411,6 +416,8 @@ namespace LANSALIX
 
                 CutCount = 0;
                 Activated = false;
+                BakedStatic = false;
+                CancelInvoke("BakeStatic");
 
                 if (DissolveInstance != null)
                 {
@@ -487,7 +494,11 @@ namespace LANSALIX
                     case EventTypes.Explosion:
                         if (scc.DestroyAtExplosion)
                         {
-                            scc.ActivateByExplosion(TargetPosition, Strengh, MaxCurveTime);
+                            // Props beyond the curve's reach get zero strength and are skipped.
+                            if (Strengh <= 0)
+                                break;
+
+                            scc.ActivateByExplosion(SourceObject.transform.position, Strengh, MaxCurveTime);
                         }
                         break;
                     case EventTypes.Knockdown:
