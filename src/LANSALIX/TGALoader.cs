@@ -26,7 +26,9 @@ namespace LANSALIX
 
             using (BinaryReader r = new BinaryReader(TGAStream))
             {
-                // Skip some header info we don't care about.
+                // Read the image ID length, then skip some header info we don't care about.
+                r.BaseStream.Seek(0, SeekOrigin.Begin);
+                int idLength = r.ReadByte();
                 r.BaseStream.Seek(12, SeekOrigin.Begin);
 
                 // Dimensions sit at byte offset 12 as little-endian 16-bit values. A value above
@@ -35,8 +37,8 @@ namespace LANSALIX
                 short height = r.ReadInt16();
                 int bitDepth = r.ReadByte();
 
-                // Skip a byte of header information we don't care about.
-                r.BaseStream.Seek(1, SeekOrigin.Current);
+                // Skip a byte of header information and the image ID field.
+                r.BaseStream.Seek(1 + idLength, SeekOrigin.Current);
 
                 // The pixel array and the texture are sized from the header alone. Data that ends
                 // early throws EndOfStreamException.
