@@ -256,9 +256,11 @@ public class MassInputConfigDevice
             return buttonId;
         }
         
-        // TryGetValue sets buttonId to 0 when the name is missing, so an unknown name resolves to
-        // the first ButtonConfig entry rather than -1.
-        ButtonNameMap.TryGetValue(Name, out buttonId);
+        // TryGetValue sets buttonId to 0 when the name is missing, so an unknown name is mapped
+        // back to -1 here.
+        if(!ButtonNameMap.TryGetValue(Name, out buttonId)){
+            return -1;
+        }
         return buttonId;
     }
 
