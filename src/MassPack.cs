@@ -3030,7 +3030,7 @@ public class MassPack : SolvaVo.Collections.Singleton<MassPack>
 
 	public static bool IsInternetConnection()
 	{
-		return MassPack.GetIpv4() != "127.0.0.1";
+		return NetworkInterface.GetIsNetworkAvailable() && MassPack.GetIpv4() != "127.0.0.1";
 	}
 
 	public static bool IsWifiInternetConnection()
