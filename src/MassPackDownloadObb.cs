@@ -26,6 +26,7 @@ public class MassPackDownloadObb : MonoBehaviour {
 				if ( !task.IsSuccessful ) {
 					Debug.Log( string.Format( "Async call failed with error: {0}",
 						task.Error ) );
+					StartNextScene();
 					return;
 				}
 
