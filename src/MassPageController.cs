@@ -447,18 +447,18 @@ public class MassPageController : MonoBehaviour
 					}
 
 					_localPosition = pages_[currentPage_].anchoredPosition;
-					if (_localPosition.x < -_rect.width * 0.5F)
+					if (targetPage_ != forceTargetPage_ && _localPosition.x < -_rect.width * 0.5F)
 					{
 						ChangePage(targetPage_ + 1);
 					}
-					else if (_localPosition.x > (_rect.width * 0.5F))
+					else if (targetPage_ != forceTargetPage_ && _localPosition.x > (_rect.width * 0.5F))
 					{
 						ChangePage(targetPage_ - 1);
 					}
 
 					// After the last step, the normal smooth return finishes the move once within
 					// a quarter width.
-					if (targetPage_ == forceTargetPage_ && Mathf.Abs(_localPosition.x - viewRect.anchoredPosition.x) <= (_rect.width * 0.25F ))
+					if (targetPage_ == forceTargetPage_ && (Mathf.Abs(_localPosition.x - viewRect.anchoredPosition.x) <= (_rect.width * 0.25F ) || Mathf.Abs(pages_[targetPage_].anchoredPosition.x - viewRect.anchoredPosition.x) <= (_rect.width * 0.25F)))
 					{
 						StartState(State.RETURN_TO_POSITION);
 					}
