@@ -381,12 +381,12 @@ public class MassText : Singleton<MassText>
     }
 
     /// <summary>
-    /// Guards indices and the texts array but not a null entry for a pack whose file failed to
+    /// Guards indices, the texts array and a null entry for a pack whose file failed to
     /// load.
     /// </summary>
     private bool _IsTextCorrect(int packId, int textId)
     {
-        return packId >= 0 && textId >= 0 && texts != null && packId < texts.Length && textId < texts[packId].Length;
+        return packId >= 0 && textId >= 0 && texts != null && packId < texts.Length && texts[packId] != null && textId < texts[packId].Length;
     }
 
     public static string Text(int packId, int textId)
