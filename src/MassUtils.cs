@@ -833,7 +833,7 @@ public class MassUtils
 
 	public static T GetObjectOfTypeSlow<T>() where T : UnityEngine.Object
 	{
-		Object[] _objects = Resources.FindObjectsOfTypeAll(typeof(T)) as T[];
+		Object[] _objects = Resources.FindObjectsOfTypeAll(typeof(T));
 
 		if (_objects.Length > 0)
 		{
