@@ -106,7 +106,7 @@ namespace Mirror
         /// </summary>
         public bool IsEqual(GameSynchronizationMessage msg)
         {
-            if (state != msg.state)
+            if (state != msg.state || option != msg.option)
                 return false;
 
             switch (state)
