@@ -15,6 +15,10 @@ public class PlatformChains : MonoBehaviour {
 	public bool Finished;
 	bool SfxPlayed;
 
+	void Start () {
+		lastPos = transform.position;
+	}
+
 	void LateUpdate () {
 
 		var dt = Time.deltaTime;
