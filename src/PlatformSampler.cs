@@ -18,8 +18,8 @@ public class PlatformSampler : MonoBehaviour
     public SFXManagerSource Source;
 
     /// <summary>
-    /// Indexed by event type: 0 small step, 1 big step, 2 to 17 jumps, lands, dash, attacks and
-    /// knockdown, 19 to 28 extras. Slot 18 is never used by the shown handlers, and the Extra
+    /// Indexed by event type: 0 small step, 1 big step, 2 to 18 jumps, lands, dash, attacks and
+    /// knockdown, 19 to 28 extras. The Extra
     /// events use indices 19 to 28, so the array must be grown to at least 29 or those events will
     /// index out of range.
     /// </summary>
@@ -415,8 +415,8 @@ public class PlatformSampler : MonoBehaviour
 
     public virtual void KnockdownLandBig(int Pivot = 0)
     {
-        // Shares type 17 with KnockdownLandSmall, so the two use the same pivots and cooldown.
-        RunEventOfType(17, Pivot);
+        // Uses type 18, with its own pivots and cooldown separate from KnockdownLandSmall.
+        RunEventOfType(18, Pivot);
     }
 
     public virtual void Extra01(int Pivot = 0)
