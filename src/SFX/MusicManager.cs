@@ -484,9 +484,9 @@ namespace SFX
 
                 Source.time = StartTime;
 
-                // The weight is forced to 1 here, after PlayAsset has set 0 for a crossfade start;
-                // the caller's weight does not survive Start.
-                Weight = 1.0f;
+                // The weight set by the caller is kept, so a crossfade start stays silent;
+                // only the volume is refreshed for the new set.
+                UpdateVolume();
                 Source.Play();
             }
             /// <summary>
