@@ -144,6 +144,7 @@ namespace SFX {
 			Source.time = 0f;
 			Source.Play();
 			StartFinishCorroutine(clip.length);
+			if (ReverbFilter && clip.length > 0.5f / 1f) StartUpdateTask();
 			Paused = false;
 		}
 		Coroutine OnFinishPlayingTask;
@@ -171,7 +172,7 @@ namespace SFX {
 
 		IEnumerator OnFinishPlaying() {
 			yield return FinishPlaytime;
-			while (Source.isPlaying) {
+			while (Source.isPlaying || Paused) {
 				yield return new WaitForSeconds(0.25f);
 			}
 
