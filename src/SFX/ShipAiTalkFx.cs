@@ -62,11 +62,11 @@ namespace SFX {
 			var mainmodule = part.main;
 			mainmodule.startColor = col;
 			// Only the first 16 particles are held in the buffer.
-			part.GetParticles(Particles);
-			for (int i = 0; i < part.particleCount; i++) {
+			int count = part.GetParticles(Particles);
+			for (int i = 0; i < count; i++) {
 				Particles[i].startColor = col;
 			}
-			part.SetParticles(Particles, part.particleCount);
+			part.SetParticles(Particles, count);
 		}
 	}
 }
