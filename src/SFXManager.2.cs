@@ -524,6 +524,10 @@ public class SFXManager : MonoBehaviour
     /// </summary>
     public static void PlayAnimationEventSound(int FxType, DynamicPlatform.MaterialType groundType, int id, Transform pivot)
     {
+        if (Instance == null)
+        {
+            return;
+        }
         SFXManagerClip temp = GetSfxForId(FxType, groundType, id);
 
         if (temp != null)
