@@ -85,7 +85,7 @@ public class SFXManagerZone : MonoBehaviour
             LfReference = Zone.LFReference;
             Diffusion = Zone.diffusion;
             Density = Zone.density;
-            Lerp = 0;
+            Lerp = 1;
         }
 
         public void Blend(AudioReverbZone Zone, float lerp)
@@ -108,8 +108,7 @@ public class SFXManagerZone : MonoBehaviour
 
         public void Assign(AudioReverbFilter Filter)
         {
-            // With no weight at all, whether from a default zone (weight 0) or no zone in range,
-            // the filter keeps its current values.
+            // With no weight at all, the filter keeps its current values.
             if (Lerp <= 0)
                 return;
 
@@ -164,9 +163,8 @@ public class SFXManagerZone : MonoBehaviour
         bool IsValueOk = false;
         if (Default != null)
         {
-            // The default zone seeds the sums with its own values but adds no weight. Once any
-            // zone is in range, those values are divided by that zone's weight as if they were
-            // blended too.
+            // The default zone seeds the sums with its own values at a weight of 1, so it is
+            // blended with any zone in range like any other zone.
             ReverbValuesHold.SetDefault(Default);
             IsValueOk = true;
         }
