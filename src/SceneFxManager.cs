@@ -144,10 +144,10 @@ public class SceneFxManager : MonoBehaviour
             return null;
         }
         ParticleData res = null;
-        // With exactly one manager, Current is used directly instead of the list.
+        // With exactly one manager, Current is used directly, or the listed manager when Current is null.
         if (SceneManagersCount == 1)
         {
-            res = Current.PlayFx(key, pivot);
+            res = (Current == null ? SceneManagers[0] : Current).PlayFx(key, pivot);
         }
         else
         {
@@ -271,7 +271,7 @@ public class SceneFxManager : MonoBehaviour
 
         if (SceneManagersCount == 1)
         {
-            return Current.PlayDecalLocal(Key, pivot);
+            return (Current == null ? SceneManagers[0] : Current).PlayDecalLocal(Key, pivot);
         }
         else
         {
