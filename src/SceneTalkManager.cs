@@ -195,7 +195,7 @@ public class SceneTalkManager : MonoBehaviour
 
             // The talk ends when its audio stops. It then releases its global mode and the
             // dialogue renderer.
-            if (!audioSource.isPlaying)
+            if (!audioSource || !audioSource.isPlaying)
             {
                 if (priority == TalkPriority.OneShot)
                 {
@@ -262,6 +262,24 @@ public class SceneTalkManager : MonoBehaviour
     {
         if (globalTalkMode == priority)
         {
+            if (priority == TalkPriority.OneShot || priority == TalkPriority.Interrupt)
+            {
+                // The stopping talk is still in the map, so more than one means another still plays.
+                int playing = 0;
+                foreach (CurrentTalk talk in currentTargetTalks.Values)
+                {
+                    if (talk.priority == priority)
+                    {
+                        playing++;
+                    }
+                }
+
+                if (playing > 1)
+                {
+                    return;
+                }
+            }
+
             globalTalkMode = TalkPriority.None;
         }
     }
