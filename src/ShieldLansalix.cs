@@ -87,7 +87,7 @@ public class ShieldLansalix : MonoBehaviour
         Active = false;
         InvokeLerp = 0;
         CancelInvoke();
-        InvokeRepeating("StartUpdate", 0f, InvokeDeltaTime);
+        InvokeRepeating("KillUpdate", 0f, InvokeDeltaTime);
     }
 
     public bool IsActive()
@@ -132,7 +132,7 @@ public class ShieldLansalix : MonoBehaviour
 
     private void KillUpdate()
     {
-        InvokeLerp -= InvokeDeltaTime;
+        InvokeLerp += InvokeDeltaTime * DestroySpeed;
         UpdateKill(InvokeLerp);
         if (InvokeLerp >= 1f)
         {
