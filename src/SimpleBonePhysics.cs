@@ -49,6 +49,8 @@ public class SimpleBonePhysics : MonoBehaviour
 
 	private int AnimationCurveNameHash = -1;
 
+	private bool HasAnimationCurveHash;
+
 	private float lerp = 1f;
 
 	private void Start()
@@ -69,6 +71,7 @@ public class SimpleBonePhysics : MonoBehaviour
 		if (!string.IsNullOrEmpty(AnimationCurveName) && Anim)
 		{
 			AnimationCurveNameHash = Animator.StringToHash(AnimationCurveName);
+			HasAnimationCurveHash = true;
 		}
 	}
 
@@ -103,9 +106,9 @@ public class SimpleBonePhysics : MonoBehaviour
 		// differently from calm ones.
 		Force -= Force * (Mathf.Lerp(Drag, DragAcceleration, magnitude) * Time.deltaTime);
 		Point += Force;
-		// The hash stays -1 unless a curve name and Animator were set on enable; the game
+		// The hash is only used once a curve name and Animator were set on enable; the game
 		// character takes priority over the Animator.
-		if (AnimationCurveNameHash >= 0)
+		if (HasAnimationCurveHash)
 		{
 			if (gc)
 			{
