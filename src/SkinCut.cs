@@ -817,7 +817,7 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 			if (!this.Anim.isInitialized)
 			{
 				this.Anim.Rebind();
-				yield return new WaitWhile(() => this.Anim.isInitialized);
+				yield return new WaitWhile(() => !this.Anim.isInitialized);
 			}
 		}
 		this.preloadCoroutine = null;
