@@ -35,6 +35,7 @@ public class SkinCut_Mesh : MonoBehaviour
     const int MAXIMUM_INDICES_COUNT = 32768;
     const int MAXIMUM_SUBMESH_COUNT = 3;
     static Coroutine GenerateCuttedMesheshCoroutine;
+    static Thread WorkerThread;
     static int SplitTriangles = 0;
     static int[] NewConnectionVerts;
     public static Connection[] NewConnections_Stay;
@@ -66,9 +67,9 @@ public class SkinCut_Mesh : MonoBehaviour
             if (CurrentSkin != null)
             {
                 // The head entry is dropped without building objects when it is null, or when the
-                // object is being dissolved and isn't marked to stay.
-                if (Buffor[0] == null) Buffor.RemoveAt(0);
-                else if (!DissolveManager.HasDissolveWithId(Buffor[0].skin.DissolveInstanceId) && !Buffor[0].skin.AssignStayHere) Buffor.RemoveAt(0);
+                // object's dissolve no longer runs and it isn't marked to stay.
+                if (Buffor[0] == null) { ClearUnussedMeshes(); Buffor.RemoveAt(0); }
+                else if (!DissolveManager.HasDissolveWithId(Buffor[0].skin.DissolveInstanceId) && !Buffor[0].skin.AssignStayHere) { ClearUnussedMeshes(); Buffor.RemoveAt(0); }
                 else
                 {
                     Buffor[0].skin.SkinCutBuffored = false;
@@ -135,6 +136,7 @@ public class SkinCut_Mesh : MonoBehaviour
                 {
                     Instance.StopCoroutine(GenerateCuttedMesheshCoroutine);
                     GenerateCuttedMesheshCoroutine = null;
+                    if (WorkerThread != null && WorkerThread.IsAlive) WorkerThread.Join();
                 }
                 FinishBuffored();
             }
@@ -212,7 +214,7 @@ public class SkinCut_Mesh : MonoBehaviour
         {
             // Exceptions on the worker are caught by GlobalHandler, so a failed cut ends the
             // thread quietly. AnythingCutted then stays false and the object is rebuilt uncut.
-            Thread _threadWork = new Thread(new ParameterizedThreadStart((o) => GlobalHandler(ThreadWork)));
+            Thread _threadWork = WorkerThread = new Thread(new ParameterizedThreadStart((o) => GlobalHandler(ThreadWork)));
             _threadWork.Priority = System.Threading.ThreadPriority.BelowNormal;
             _threadWork.IsBackground = true;
             _threadWork.Start();
@@ -563,6 +565,8 @@ public class SkinCut_Mesh : MonoBehaviour
                     MP.ConnectionVertId = new int[MP.Verts.Count];
                     if (CurrentSkin.skin.CutCount == 0)
                         NewConnectionVerts = CurrentSkin.skin.SkinCutInfo.Data.ConnectionVertexes[p].Vertexes;
+                    else if (CurrentSkin.skin.Connections[p] == null)
+                        NewConnectionVerts = new int[0];
                     else
                         NewConnectionVerts = CurrentSkin.skin.Connections[p].ConnectionVertexes;
                     // i is the shared static loop counter left by the TestVertex reset above. It
@@ -1054,12 +1058,12 @@ public class SkinCut_Mesh : MonoBehaviour
         {
             NewPoint1 = R1.GetPoint(dist1);
 
-            // DistLerp is the fraction of the edge from its start to the hit. When Inverted, the
-            // ray starts at the High vertex, so the value is flipped to always measure from High.
+            // DistLerp is the fraction of the edge from its start to the hit. When not Inverted, the
+            // ray starts at the Low vertex, so the value is flipped to always measure from High.
             // For example, a hit 0.3 of the way from High gives DistLerp 0.3, and the UV blends
             // 0.7 of High with 0.3 of Low.
             DistLerp = dist1 / (Norm1_magnitude);
-            if (Inverted) DistLerp = 1 - DistLerp;
+            if (!Inverted) DistLerp = 1 - DistLerp;
             OneMinusDistLerp = (1 - DistLerp);
 
             NewUv1 = currentModelPeace.Uvs[High1] * OneMinusDistLerp + currentModelPeace.Uvs[Low] * DistLerp;
@@ -1075,7 +1079,7 @@ public class SkinCut_Mesh : MonoBehaviour
             NewPoint2 = R2.GetPoint(dist2);
 
             DistLerp = dist2 / (Norm2_magnitude);
-            if (Inverted) DistLerp = 1 - DistLerp;
+            if (!Inverted) DistLerp = 1 - DistLerp;
             OneMinusDistLerp = (1 - DistLerp);
 
             NewUv2 = currentModelPeace.Uvs[High2] * OneMinusDistLerp + currentModelPeace.Uvs[Low] * DistLerp;
@@ -1460,6 +1464,8 @@ public class SkinCut_Mesh : MonoBehaviour
         public void FillData(MeshData BakedMesh, Mesh NewStay, Mesh NewCutoff, int totalSubmesh = 2, int VertexCount = 0)
         {
             HasBeenCutted = false;
+            Stay_Connected = false;
+            Cutoff_Connected = false;
             if (BakedMesh == null || BakedMesh.Source == null || VertexCount <= 0)
             {
                 Empty = true;
@@ -1508,6 +1514,8 @@ public class SkinCut_Mesh : MonoBehaviour
         public void FillData(MeshData StaticMesh, Mesh NewStay, Mesh NewCutoff, bool BakeStatic, int VertexCount = 0)
         {
             HasBeenCutted = false;
+            Stay_Connected = false;
+            Cutoff_Connected = false;
             if (StaticMesh == null || StaticMesh.Source == null || VertexCount <= 0)
             {
                 Empty = true;
