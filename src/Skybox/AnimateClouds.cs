@@ -73,7 +73,10 @@ namespace Skybox
                 if(MatInstanced)
                 {
                     MatInstanced = false;
+                    Material inst = Rend.sharedMaterial;
                     Rend.sharedMaterial = SharedMat;
+                    if (inst != SharedMat)
+                        { Destroy(inst); }
                 }
             }
         }
