@@ -74,7 +74,7 @@ namespace Skybox
                 Pivot.localScale = Vector3.one * Mathf.Lerp(1f, screenHeight * ScreenScale, Paralax);
 
                 // At Paralax 1 the Pivot sits where the camera ray meets the plane.
-                Pivot.localPosition = Vector3.Lerp(Vector3.one, transform.InverseTransformPoint(r.GetPoint(enter)), Paralax);
+                Pivot.localPosition = Vector3.Lerp(Vector3.zero, transform.InverseTransformPoint(r.GetPoint(enter)), Paralax);
             }
         }
 
