@@ -58,8 +58,8 @@ namespace Skybox
         void OnPreCull()
         {
             
-            Shader.SetGlobalMatrix(WorldToCamera, Tr.localToWorldMatrix);
-            Shader.SetGlobalMatrix(CameraToWorld, Tr.worldToLocalMatrix);
+            Shader.SetGlobalMatrix(WorldToCamera, Tr.worldToLocalMatrix);
+            Shader.SetGlobalMatrix(CameraToWorld, Tr.localToWorldMatrix);
 
             BlobShadowDecal.RenderBloobs();
 
