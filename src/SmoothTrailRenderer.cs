@@ -300,8 +300,12 @@ public class SmoothTrailRenderer : MonoBehaviour {
 			trailElement.isVisible = 1.0f;
 		}
 
-		// Appends at the tail; there is no length check against trailSize_, so one point is added
-		// per update.
+		// Appends at the tail, one point per update; when the ring is full the oldest point is
+		// dropped first.
+		if (trailLength_ >= trailSize_) {
+			trailStart_ = (trailStart_ + 1) % trailSize_;
+			trailLength_--;
+		}
 		int io = (trailStart_ + trailLength_) % trailSize_;
 		trailList_[io] = trailElement;
 		trailLength_++;
