@@ -20,9 +20,9 @@ namespace SolvaVo.COM
 
         public override Vector3 CenterOfMass()
         {
-            // The collider center is rotated but not scaled by lossyScale, so with a non-unit
-            // scale this point differs from the collider's own world center.
-            return transform.position + transform.rotation * center;
+            // The collider center is transformed by position, rotation and scale, so this
+            // point matches the collider's own world center.
+            return transform.TransformPoint(center);
         }
 
         public override float Mass()
