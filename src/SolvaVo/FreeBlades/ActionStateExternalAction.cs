@@ -18,7 +18,7 @@ public class ActionStateExternalAction : GameCharacterActionState {
     public override bool CanBeControlled() {
         // Blocks movement and new actions. Returning true keeps the current action controlling the
         // facing direction.
-        return false;
+        return true;
     }
 
     public override bool CanStartExternalAction(IExternalAction externalAction) {
