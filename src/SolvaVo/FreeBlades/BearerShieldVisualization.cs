@@ -61,6 +61,7 @@ namespace SolvaVo.FreeBlades
         private void Reset(bool on)
         {
             ClearEffects();
+            CancelInvoke();
             if (on)
             {
                 Destroyed = 0f;
@@ -69,6 +70,7 @@ namespace SolvaVo.FreeBlades
                 Rend.enabled = true;
                 // The inactivate value is cleared before the scale update so a shield shown right
                 // after a hide does not stay dissolved.
+                Rend.material.SetFloat(SHADER_Activate, 1f);
                 Rend.material.SetFloat(SHADER_Inactivate, 0f);
                 UpdateShow(InvokeLerp);
                 Rend.material.SetFloat(SHADER_Destroy, Destroyed);
@@ -79,6 +81,7 @@ namespace SolvaVo.FreeBlades
                 Destroyed = 1f;
                 Active = false;
                 InvokeLerp = 0f;
+                UpdateCloths(InvokeLerp);
             }
         }
 
