@@ -70,6 +70,7 @@ namespace SolvaVo.FreeBlades
             {
                 case State.Waiting:
                     StopAllCutscenes();
+                    StopSlideEffects();
                     // GetCharacter returns false on the frame it first finds the player, so
                     // Sliding starts one frame later at the earliest.
                     if (GetCharacter())
@@ -90,9 +91,10 @@ namespace SolvaVo.FreeBlades
 
                 case State.Death:
                     BoardRb.isKinematic = false;
+                    StopSlideEffects();
                     // The board is thrown upward and backward in local terms as physics takes
                     // over.
-                    BoardRb.velocity = new Vector3(0, 10, -10);
+                    BoardRb.velocity = BoardRb.transform.TransformDirection(new Vector3(0, 10, -10));
                     for (int i = 0; i < Parent.Weapon.Length; i++)
                     {
                         Parent.Weapon[i].Ragdoll(false);
@@ -232,8 +234,19 @@ namespace SolvaVo.FreeBlades
             CutsceneBase.StopCutscene(DeathCutscene);
         }
 
+        void StopSlideEffects()
+        {
+            if (SlideFx)
+                SlideFx.Stop(true, ParticleSystemStopBehavior.StopEmitting);
+            if (SlideSfx)
+                SlideSfx.Stop(true);
+            SlideFx = null;
+            SlideSfx = null;
+        }
+
         void Clear()
         {
+            StopSlideEffects();
             // Restores the pivot offset and layer weights only if a player was ever found.
             if (Parent != null)
             {
