@@ -80,12 +80,13 @@ namespace SolvaVo.FreeBlades
         protected virtual bool RefreshBuffAdditive(Buff _buff) { return false; }
         protected virtual bool RefreshBuffOverlay(Buff _buff) { return false; }
         /// <summary>
-        /// EXTEND pushes the elapsed time forward by the incoming buff's full duration and always
+        /// EXTEND lengthens a timed buff's total duration by the incoming buff's full duration and always
         /// reports the merge as handled.
         /// </summary>
         protected virtual bool RefreshBuffExtend(Buff _buff)
         {
-            this.time += _buff.timeMax;
+            if (this.timeMax >= 0f)
+                this.timeMax += _buff.timeMax;
             return true;
         }
 
