@@ -119,7 +119,7 @@ namespace SolvaVo.FreeBlades {
 							hitInfo.f[Buff_HitInfo.timerFloatParameter] = buff.f[hitInfoTimerFloatParameter];
 							hitInfo.i[Buff_HitInfo.damageTypeIntParameter] = damageType;
 							hitInfo.g[Buff_HitInfo.targetGameObjectParameter] = targetGameObject;
-							hitInfo.DoStart(target.buffTarget);
+							hitInfo.DoStart(ownerBuffComponent.buffTarget);
 						}
 					}
 				}
