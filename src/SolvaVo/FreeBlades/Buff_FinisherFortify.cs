@@ -80,7 +80,6 @@ namespace SolvaVo.FreeBlades
         {
             if (receiver.f[FinisherTimerFloatParameter] != buff.f[FinisherTimerFloatParameter]) return true;
             if (receiver.i[FinisherUseNumberIntParameter] != buff.i[FinisherUseNumberIntParameter]) return true;
-            if (receiver.i[FinisherFxIdIntParameter] != buff.i[FinisherFxIdIntParameter]) return true;
 
             if (receiver.f[FinisherCutDamageResistanceFloatParameter] != buff.f[FinisherCutDamageResistanceFloatParameter]) return true;
 
