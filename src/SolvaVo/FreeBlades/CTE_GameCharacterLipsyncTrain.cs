@@ -88,9 +88,9 @@ namespace SolvaVo.FreeBlades
                     }
                 }
 
-                // An empty string gives phonemeLength 0, and the division below then yields a
-                // non-positive or NaN time. Either way the `<= 0` test rejects it, or NaN passes
-                // and RunEvent indexes an empty array.
+                // An empty string gives phonemeLength 0, and the division below then yields an
+                // infinite, non-positive or NaN time, so the test below rejects an empty string
+                // as well as a time `<= 0`.
                 phonemeLength = phonemeString.Length;
                 phonemeId = new int[phonemeLength];
                 for (int i = 0; i < phonemeLength; i++) {
@@ -104,7 +104,7 @@ namespace SolvaVo.FreeBlades
                 // Time per letter after reserving phonemeLength+1 crossfades. For example, length
                 // 1.0 with "ABC": (1.0 - 4*0.01)/3 = 0.32.
                 phonemeTime = (length - ((phonemeLength + 1) * crossfadeTime)) / phonemeLength;
-                if (phonemeTime <= 0.0f) {
+                if (phonemeLength == 0 || phonemeTime <= 0.0f) {
                     return true;
                 }
                 
