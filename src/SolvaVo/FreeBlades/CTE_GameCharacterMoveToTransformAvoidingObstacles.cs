@@ -179,15 +179,15 @@ namespace SolvaVo.FreeBlades
 
                 angle = i * SONAR_ANGLE;
                 worldDirection = sonarQuaternion[i + SONAR_CHECK_NUMBER_MAX_DIV_2] * direction;
+                float probeDistance = _centerDistance;
                 if (Physics.Raycast(position + _radius * worldDirection, worldDirection, out hitInfo
                                     , _centerDistance, _ObstacleCollisionLayerMask, QueryTriggerInteraction.Ignore))
                 {
-                    // The reach shrinks to each hit distance and carries over to the next probes,
-                    // which can never see farther than an earlier hit.
-                    _centerDistance = hitInfo.distance;
+                    // The reach of this probe shrinks to its own hit distance.
+                    probeDistance = hitInfo.distance;
                 }
-                averageAngle += (_centerDistance * angle);
-                averageDistance += _centerDistance;
+                averageAngle += (probeDistance * angle);
+                averageDistance += probeDistance;
             }
 
             // If every probe hits at distance zero, this divides by zero.
