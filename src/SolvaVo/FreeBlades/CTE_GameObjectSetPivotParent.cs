@@ -27,8 +27,6 @@ namespace SolvaVo.FreeBlades
         public override void ResetEvent(GameObject ownerGameObject)
         {
             activeTargetGameObject = null;
-
-            pivot = 0;
         }
 
         /// <summary>
