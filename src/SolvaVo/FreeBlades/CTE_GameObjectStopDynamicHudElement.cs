@@ -56,7 +56,7 @@ namespace SolvaVo.FreeBlades
 
         public override bool SkipEvent(CutsceneTimeline cutsceneTimeline, CutsceneTimeline.Timeline timeline, bool IsRunning)
         {
-            if (!IsRunning)
+            if (!IsRunning && Init(cutsceneTimeline, timeline))
                 return true;
 
             HideHudElement(true);
