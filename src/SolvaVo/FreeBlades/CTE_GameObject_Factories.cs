@@ -1119,7 +1119,6 @@ namespace SolvaVo.FreeBlades
         public override void ResetEvent(GameObject ownerGameObject)
         {
             activeTargetGameObject = null;
-            pivot = 0;
         }
 
         public override bool StartEvent(CutsceneTimeline cutsceneTimeline, CutsceneTimeline.Timeline timeline, float start, float length)
