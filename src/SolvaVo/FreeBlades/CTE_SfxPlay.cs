@@ -132,7 +132,7 @@ namespace SolvaVo.FreeBlades
             else
             {
                 if (gameObject != null)
-                    SFXManager.PlayFxSfx(FxType, SfxId, gameObject.transform);
+                    SFXManager.PlaySfxAtPosition(this.Type, this.SfxId, gameObject.transform.position, 0);
                 else
                     SFXManager.PlaySfxAtPosition(this.Type, this.SfxId, position, 0);
             }
