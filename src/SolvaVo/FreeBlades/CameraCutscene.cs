@@ -108,14 +108,15 @@ namespace SolvaVo.FreeBlades
         }
 
         public static void OnChildDeserializeAll (NetworkReader reader) {
-            CameraCutsceneMode globalGameCutsceneModeSocket = (CameraCutsceneMode)reader.ReadByte();
+            byte modeByte = reader.ReadByte();
+            CameraCutsceneMode globalGameCutsceneModeSocket = modeByte == unchecked((byte)CameraCutsceneMode.NONE) ? CameraCutsceneMode.NONE : (CameraCutsceneMode)modeByte;
             bool globalShowSocket = reader.ReadBoolean();
 
             // Remote state is applied with zero duration, so joining clients snap to it.
             if(globalShowSocket) {
                 Show(0, globalGameCutsceneModeSocket);
             } else {
-                Hide(0, globalGameCutsceneModeSocket);
+                Hide(0, globalGameCutsceneModeSocket == CameraCutsceneMode.NONE ? CameraCutsceneMode.ALL : globalGameCutsceneModeSocket);
             }
 
         }
