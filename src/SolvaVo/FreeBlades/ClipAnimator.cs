@@ -171,6 +171,12 @@ namespace SolvaVo.FreeBlades
 				// its current input without reconnecting.
 				if (currentActiveInput >= 0 && (!activePlayable.IsValid() || playable.Equals(activePlayable)))
 				{
+					var otherInput = (currentActiveInput + 1) % 2;
+					mixerPlayable.SetInputWeight(otherInput, 0f);
+					if (mixerPlayable.GetInput(otherInput).IsValid())
+					{
+						m_Graph.Disconnect(mixerPlayable, otherInput);
+					}
 					mixerPlayable.SetInputWeight(currentActiveInput, 1f);
 					playable.SetTime(time);
 					playable.SetSpeed(speed);
@@ -190,6 +196,10 @@ namespace SolvaVo.FreeBlades
 					// 0.
 					currentActiveInput++;
 					currentActiveInput %= 2;
+					if (mixerPlayable.GetInput(currentActiveInput).IsValid())
+					{
+						m_Graph.Disconnect(mixerPlayable, currentActiveInput);
+					}
 					m_Graph.Connect(playable, 0, mixerPlayable, currentActiveInput);
 					mixerPlayable.SetInputWeight(currentActiveInput, 1f);
 					playable.SetTime(time);
@@ -214,6 +224,12 @@ namespace SolvaVo.FreeBlades
 				{
 					if (!activePlayable.IsValid() || playable.Equals(activePlayable))
 					{
+						var otherInput = (currentActiveInput + 1) % 2;
+						mixerPlayable.SetInputWeight(otherInput, 0f);
+						if (mixerPlayable.GetInput(otherInput).IsValid())
+						{
+							m_Graph.Disconnect(mixerPlayable, otherInput);
+						}
 						mixerPlayable.SetInputWeight(currentActiveInput, 1f);
 						playable.SetTime(time);
 						playable.SetSpeed(speed);
@@ -225,9 +241,13 @@ namespace SolvaVo.FreeBlades
 					else
 					{
 						// The input being switched to may still hold the clip from an unfinished
-						// earlier fade; it is not disconnected here before Connect.
+						// earlier fade; it is disconnected here before Connect.
 						currentActiveInput++;
 						currentActiveInput %= 2;
+						if (mixerPlayable.GetInput(currentActiveInput).IsValid())
+						{
+							m_Graph.Disconnect(mixerPlayable, currentActiveInput);
+						}
 						m_Graph.Connect(playable, 0, mixerPlayable, currentActiveInput);
 						mixerPlayable.SetInputWeight(currentActiveInput, 0f);
 						playable.SetTime(time);
