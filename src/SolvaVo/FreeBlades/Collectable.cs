@@ -398,9 +398,10 @@ namespace SolvaVo.FreeBlades
 
         void SetPhysicsData()
         {
-            // Falls back to radius 1 when there is no sphere collider; physicsMaxSpeed then keeps
-            // its previous value, or 0 on a fresh object.
+            // Falls back to radius 1 when there is no sphere collider; physicsMaxSpeed then uses
+            // that fallback radius.
             physicsRadius = 1.0f;
+            physicsMaxSpeed = 2.0f * physicsRadius / 0.016666668f;
 
             if (physicsCollider != null)
             {
