@@ -19,10 +19,11 @@ namespace SolvaVo.FreeBlades
             var attacker = target.buffComponent.GetComponent<GameCharacter>();
             if (parryType == 1)
             {
-                // The first type 1 parry only starts the timer and is not recorded in repeatDict.
+                // The first type 1 parry starts the timer and is recorded in repeatDict.
                 if (timeLimitComponent.TimeStartStamp == 0)
                 {
                     timeLimitComponent.SetStartTimeStamp();
+                    repeatDict[gameCharacter] = attacker;
                     return;
                 }
                 // A character's first recorded parry is compared with the attackers that other
@@ -46,10 +47,22 @@ namespace SolvaVo.FreeBlades
                 }
                 else
                 {
-                    // Later parries by a recorded character only update which attacker it last
-                    // parried.
+                    // A later parry of a new attacker by a recorded character is compared with the
+                    // attackers that other characters have parried, then updates which attacker it
+                    // last parried.
                     if (repeatDict[gameCharacter] != attacker)
                     {
+                        if (repeatDict.ContainsValue(attacker))
+                        {
+                            if (timeLimitComponent.CheckTime())
+                            {
+                                Success();
+                            }
+                            else
+                            {
+                                Fail();
+                            }
+                        }
                         repeatDict[gameCharacter] = attacker;                  
                     }
                 }
