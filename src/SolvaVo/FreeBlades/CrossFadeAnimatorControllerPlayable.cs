@@ -248,11 +248,12 @@ namespace SolvaVo.FreeBlades
         }
 
         /// <summary>
-        /// A new playable is created each time without destroying the previous one. The mixer input
-        /// is simply reconnected to the new one.
+        /// The previous playable is disconnected and destroyed before a new one is created. The
+        /// mixer input is then connected to the new one.
         /// </summary>
         public void SetMainAnimatorController(RuntimeAnimatorController mainController)
         {
+            RemoveMainInput();
             mainPlayable = AnimatorControllerPlayable.Create(mixerGraph, mainController);
             mainAnimatorController = mainController;
             SetMainInput(mainPlayable);
@@ -305,7 +306,7 @@ namespace SolvaVo.FreeBlades
             {
                 return false;
             }
-            return this.externalPlayable[externalNumber].IsValid();
+            return this.externalPlayable[externalNumber].IsValid() && !this.externalPlayable[externalNumber].IsDone();
         }
 
         /// <summary>

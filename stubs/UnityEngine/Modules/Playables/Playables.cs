@@ -156,6 +156,7 @@ namespace UnityEngine.Playables
         public static void Pause<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.state = PlayState.Paused; }
         public static PlayState GetPlayState<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null ? n.state : PlayState.Paused; }
         public static void SetDone<U>(this U playable, bool value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.done = value; }
+        public static bool IsDone<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null && n.done; }
         public static void SetTime<U>(this U playable, double value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.time = value; }
         public static double GetTime<U>(this U playable) where U : struct, IPlayable { PlayableNode n = N(playable); return n != null ? n.time : 0.0; }
         public static void SetSpeed<U>(this U playable, double value) where U : struct, IPlayable { PlayableNode n = N(playable); if (n != null) n.speed = value; }
