@@ -121,6 +121,7 @@ namespace SolvaVo.FreeBlades
             // Create receives the Animator before its controller is cleared, so it can still see
             // the Animator as set up in the editor.
             animationPlayable = CrossFadeAnimatorControllerPlayable.Create(Anim, mainAnimator, externalPlayableNumberMax);
+            InitAnimatorParameters(Anim);
             // Clears the controller so only the playable graph drives the Animator and the two do
             // not fight over the pose.
             Anim.runtimeAnimatorController = null;
@@ -134,6 +135,7 @@ namespace SolvaVo.FreeBlades
         {
             externalPlayableNumberMax = crossfadeAnimator.externalPlayableNumberMax;
             animationPlayable = CrossFadeAnimatorControllerPlayable.Create(Anim, crossfadeAnimator, externalPlayableNumberMax);
+            InitAnimatorParameters(Anim);
             Anim.runtimeAnimatorController = null;
         }
 
