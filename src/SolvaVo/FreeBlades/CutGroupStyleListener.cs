@@ -34,6 +34,10 @@ namespace SolvaVo.FreeBlades
                         {
                             Success();
                         }
+                        else
+                        {
+                            Fail();
+                        }
                     }
                     else
                     {
