@@ -25,8 +25,8 @@ namespace SolvaVo.FreeBlades
 		public override void SkipCutscene()
 		{
 			base.SkipCutscene();
-			// A skip resets the inner cutscene and does not finish it.
-			Current?.ResetCutscene();
+			// The skip is forwarded to the inner cutscene.
+			Current?.SkipCutscene();
 		}
 
 		public override bool IsSkipped()
