@@ -160,6 +160,7 @@ namespace SolvaVo.FreeBlades
         {
             previous = null;
             next = null;
+            removed = false;
             this.position = position;
             this.offset = offset;
             this.offsetId = offsetId;
