@@ -82,13 +82,16 @@ namespace SolvaVo.FreeBlades
                 // StopExternalAction releases occupants, since those calls need GetOccupant.
                 case State.END:
                     ActionExternal(ACTION_EXTERNAL_COMPLETED, GetOccupant());
-                    GameCharacter gameCharacter2 = GetGameCharacter();
-                    if (gameCharacter2 != null)
+                    if (GetOccupant() != null)
                     {
-                        gameCharacter2.StartLocomotionStateWalk();
+                        GameCharacter gameCharacter2 = GetGameCharacter();
+                        if (gameCharacter2 != null)
+                        {
+                            gameCharacter2.StartLocomotionStateWalk();
+                        }
+                        GetOccupant().StopExternalAnimatorController(useAnimation.externalNumber);
+                        RefreshFacingDirection();
                     }
-                    GetOccupant().StopExternalAnimatorController(useAnimation.externalNumber);
-                    RefreshFacingDirection();
                     StopExternalAction();
                     break;
             }
