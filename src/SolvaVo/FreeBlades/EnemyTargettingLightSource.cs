@@ -233,9 +233,9 @@ namespace SolvaVo.FreeBlades
 		{
 			if (lightRay == null)
 			{
-				// Built once; Owner must be set or GetComponent throws here, while a missing
-				// component leaves plain light behaviour.
-				lightRay = new EnemyTargettingLightRay(this, Owner.GetComponent<IWeaponHitboxOwner>());
+				// Built once; a missing Owner or a missing component leaves plain light
+				// behaviour.
+				lightRay = new EnemyTargettingLightRay(this, Owner != null ? Owner.GetComponent<IWeaponHitboxOwner>() : null);
 			}
 			lightRay.Reset();
 		}
