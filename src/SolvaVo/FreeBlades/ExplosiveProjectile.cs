@@ -217,6 +217,10 @@ namespace SolvaVo.FreeBlades
 
 		protected void StartState( State _state )
 		{
+			if ( state == State.RUN )
+			{
+				runTimer -= timer;
+			}
 			timer = 0;
 			state = _state;
 
