@@ -107,7 +107,7 @@ namespace SolvaVo.FreeBlades
             {
                 // The Unity null check is also true for destroyed objects, which is how dead users
                 // are found.
-                if (occupants[occupantId] == null)
+                if (occupants[occupantId] == null || (occupants[occupantId] is UnityEngine.Object unityObject && unityObject == null))
                 {
                     occupants.RemoveAt(occupantId);
                 }
