@@ -265,6 +265,10 @@ namespace SolvaVo.FreeBlades
 
         void OnEnable()
         {
+            // A disable stops the waiting coroutine, so its wait state cannot finish on its own.
+            if (findPartyState == FIND_PARTY_STATE_WAIT_FOR_QUEUE_END)
+                StartFindPartyState(FIND_PARTY_STATE_INVALID);
+
             RefreshMenuOnStart();
         }
 
