@@ -442,6 +442,14 @@ namespace SolvaVo.FreeBlades
             }
             string[] splitArray = message.Split(',');
             int id = MassUtils.GetIntValueFromString(splitArray[0]);
+            if (splitArray.Length < 2)
+            {
+                for (int i = 0, size = instances.Count; i < size; i++)
+                {
+                    instances[i].synchronizeStateArray[id] = SYNC_STATE_SYNCHRONIZED;
+                }
+                return;
+            }
             int connectionId = MassUtils.GetIntValueFromString(splitArray[1]);
             for (int i = 0, size = instances.Count; i < size; i++)
             {
