@@ -334,9 +334,8 @@ namespace SolvaVo.FreeBlades
 		private bool ReviveProgress(float hp)
 		{
 			float currentHpHealer = healerGameCharacter.HP;
-			// This check only triggers for a negative hp argument. Positive transfers never push
-			// the healer below the floor through this branch.
-			if ((currentHpHealer + hp) < minimumHpValue)
+			// Limits the transfer so the healer never drops below the floor.
+			if ((currentHpHealer - hp) < minimumHpValue)
 			{
 				hp = Mathf.Max(0, currentHpHealer - minimumHpValue);
 			}
