@@ -615,9 +615,9 @@ namespace SolvaVo.FreeBlades {
 
         //parry
         public int CheckParryConditions() {
-            // Attack id 0 and below never parry, so the first configured attack cannot lead into a
-            // parry follow-up.
-            if (ActiveAttackId <= 0) {
+            // Negative attack ids mean no active attack, so they never lead into a parry
+            // follow-up.
+            if (ActiveAttackId < 0) {
                 return -1;
             }
             int a = ActiveAttackId;
