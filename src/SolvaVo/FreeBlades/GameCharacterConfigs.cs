@@ -46,16 +46,21 @@ namespace SolvaVo.FreeBlades
         }
 
         private static bool initialized = false;
+        private static GameCharacterConfigs initializedFor;
         /// <summary>
-        /// Runs _Initialize once per process. The static flag stays true even if the singleton is
-        /// destroyed and recreated.
+        /// Runs _Initialize once per singleton instance, again if the singleton is destroyed and
+        /// recreated.
         /// </summary>
         private static void Initialize()
         {
-            if (!initialized)
+            var inst = Collections.SingletonDestroyable<GameCharacterConfigs>.Instance;
+            if (!initialized || initializedFor != inst)
             {
-                Collections.SingletonDestroyable<GameCharacterConfigs>.Instance._Initialize();
+                if (!ReferenceEquals(initializedFor, null))
+                    BasicNetworkManager.UnregisterSetCustomPrefabs(initializedFor.SetCustomPrefabs);
+                inst._Initialize();
                 initialized = true;
+                initializedFor = inst;
             }
         }
         private void _Initialize()
@@ -97,9 +102,9 @@ namespace SolvaVo.FreeBlades
                 if (this_.AttackConfigInstances[this_.GcConfigs[id].AcId] == null)
                 {
                     var scene = this_.AttackConfigPrefabs[this_.GcConfigs[id].AcId].scene;
-                    // This stores the prefab reference itself, so every character sharing an AcId
+                    // This stores one instance per AcId, so every character sharing an AcId
                     // gets the same component.
-                    this_.AttackConfigInstances[this_.GcConfigs[id].AcId] = this_.AttackConfigPrefabs[this_.GcConfigs[id].AcId];
+                    this_.AttackConfigInstances[this_.GcConfigs[id].AcId] = Instantiate(this_.AttackConfigPrefabs[this_.GcConfigs[id].AcId], tr);
                 }
                 this_.GcConfigs[id].Ac = this_.AttackConfigInstances[this_.GcConfigs[id].AcId].GetComponent<AttacksConfig>();
             }
@@ -108,7 +113,7 @@ namespace SolvaVo.FreeBlades
                 if (this_.ComboConfigInstances[this_.GcConfigs[id].CcId] == null)
                 {
                     var scene = this_.ComboConfigPrefabs[this_.GcConfigs[id].CcId].scene;
-                    this_.ComboConfigInstances[this_.GcConfigs[id].CcId] = this_.ComboConfigPrefabs[this_.GcConfigs[id].CcId];
+                    this_.ComboConfigInstances[this_.GcConfigs[id].CcId] = Instantiate(this_.ComboConfigPrefabs[this_.GcConfigs[id].CcId], tr);
                 }
                 this_.GcConfigs[id].Cc = this_.ComboConfigInstances[this_.GcConfigs[id].CcId].GetComponent<ComboConfig>();
             }    
