@@ -475,9 +475,7 @@ namespace SolvaVo.FreeBlades
             Owner.RigBody.useGravity = true;
             Owner.transform.localScale = Vector3.one;
             Owner.transform.localRotation = Quaternion.identity;
-            // Once detached it no longer has a parent, so it is marked to survive scene loads on
-            // its own.
-            Object.DontDestroyOnLoad(Owner.gameObject);
+            // Once detached it stays a root object of its mount's scene and unloads with it.
             return base.StartKnockdown(Coop);
         }
     }
