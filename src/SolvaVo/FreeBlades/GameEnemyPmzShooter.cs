@@ -12,7 +12,7 @@ namespace SolvaVo.FreeBlades
         /// Found lazily on first use and cached; it stays null if no child has a ShooterShield, and
         /// the callers check for that.
         /// </summary>
-        private ShooterShield shooterShield { get { if (shooterShield_ == null) shooterShield_ = GetComponentInChildren<ShooterShield>(); return shooterShield_; }  }
+        private ShooterShield shooterShield { get { if (shooterShield_ == null) shooterShield_ = GetComponentInChildren<ShooterShield>(true); return shooterShield_; }  }
 
         /// <summary>
         /// Action IDs 10 and 11 toggle the single shield, matching the shield bearer's codes for
