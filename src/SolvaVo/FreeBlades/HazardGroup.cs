@@ -29,14 +29,20 @@ namespace SolvaVo.FreeBlades
             if(!initialized)
             {
                 // Built once from the hazards array. Entries that do not implement IHazardGroup
-                // become null here.
+                // are left out here.
                 System.Array.Resize(ref ihazards, hazards.Length);
+                int count = 0;
                 for(int i = 0, j = hazards.Length; i < j; i ++)
                 {
                     // Built on the first call to any of the methods below; changes to hazards
                     // after that are not picked up.
-                    ihazards[i] = hazards[i] as IHazardGroup;
+                    IHazardGroup ihazard = hazards[i] as IHazardGroup;
+                    if(ihazard != null)
+                    {
+                        ihazards[count++] = ihazard;
+                    }
                 }
+                System.Array.Resize(ref ihazards, count);
 
                 initialized = true;
             }
