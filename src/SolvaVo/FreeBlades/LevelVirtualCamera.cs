@@ -174,7 +174,7 @@ namespace SolvaVo.FreeBlades
 
 			var cameraRotation = transform.rotation;
 
-			var currentFOVVertical = currentFOV * 0.5f;
+			var currentFOVVertical = fieldOfView * 0.5f;
 			// Horizontal half-angle is built from the configured fieldOfView, not the reduced one,
 			// together with the clamped aspect.
 			var currentFOVHorizontal = Mathf.Atan(Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * cameraAspect) * Mathf.Rad2Deg;
