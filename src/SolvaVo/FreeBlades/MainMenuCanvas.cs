@@ -207,7 +207,7 @@ namespace SolvaVo.FreeBlades {
         }
 
         private void _StartReadIcloud() {
-            readIcloudDoneAtLeastOnce = true;
+            _RefreshIcloud(true, false);
         }
 
         public static void RefreshIcloud(bool read, bool write) {
