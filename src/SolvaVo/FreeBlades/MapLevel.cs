@@ -236,7 +236,7 @@ namespace SolvaVo.FreeBlades
         }
 
         /// <summary>
-        /// Static listeners are told when any marker is shown or hidden by Init.
+        /// Static listeners are told when any marker is shown or hidden by Init or Set.
         /// </summary>
         private static System.Action<MapLevel, bool> setActiveActions;
 
@@ -374,7 +374,10 @@ namespace SolvaVo.FreeBlades
         public void Set(bool active, string Name, string Best, Sprite Rating)
         {
             _Active = active;
-            gameObject.SetActive(active);
+            if (MassUtils.SetActive(gameObject, active))
+            {
+                SetActiveAction(this, active);
+            }
             LevelName.text = Name;
 
             SetGameobjectArrayActive(DotActive, active);
