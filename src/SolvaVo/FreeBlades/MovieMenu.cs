@@ -94,6 +94,7 @@ namespace SolvaVo.FreeBlades
 
 		public void Back()
 		{
+			movieStarted = false;
 			AudioListener.volume = 1f;
 			// The background menu is shown first, then the transition goes from this movie to the
 			// menu in FromMenuAsset.
