@@ -774,7 +774,7 @@ namespace SolvaVo.FreeBlades
         void SendPosition(Vector3 value, float rtt)
         {
             networkSendPosition.position = value;
-            networkReceivedPosition.velocity = Vector3.zero;
+            networkSendPosition.velocity = Vector3.zero;
             networkSendPosition.rtt = rtt;
             networkSendPosition.messageTimeMiliseconds = GetActiveTimeInMiliseconds();
             networkSendPosition.lastUpdateTime = 0;
