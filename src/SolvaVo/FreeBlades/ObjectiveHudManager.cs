@@ -300,7 +300,7 @@ public class ObjectiveHudManager : MonoBehaviour
         {
             // Destroyed elements compare equal to null, so their action is dropped without an end
             // call.
-            if(currentAction.objectiveElement == null)
+            if(currentAction.objectiveElement == null || (currentAction.objectiveElement is UnityEngine.Object unityObject && unityObject == null))
             {
                 currentAction = null;
             }
