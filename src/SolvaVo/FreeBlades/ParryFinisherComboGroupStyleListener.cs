@@ -64,8 +64,8 @@ namespace SolvaVo.FreeBlades
 
             if (!playerTimers.ContainsKey(gameCharacter))
             {
-                // The timer starts at 0, not at timeLimit.
-                playerTimers.Add(gameCharacter, 0);
+                // The timer starts at timeLimit.
+                playerTimers.Add(gameCharacter, timeLimit);
             }
 
             if (waitingList.Contains(gameCharacter))
@@ -78,8 +78,8 @@ namespace SolvaVo.FreeBlades
         {
             base.OnUpdate(time);
 
-            // The loop stops before index 0, so the first entry is never decremented or removed.
-            for(int i = playerTimers.Count-1; i > 0; --i)
+            // The loop runs down to index 0, so every entry is decremented and removed on expiry.
+            for(int i = playerTimers.Count-1; i >= 0; --i)
             {
                 var playerTimer = playerTimers.ElementAt(i);
                 GameCharacter player = playerTimer.Key;
@@ -91,6 +91,7 @@ namespace SolvaVo.FreeBlades
                 if(playerTimer.Value <= 0f)
                 {
                     playerTimers.Remove(player);
+                    playersHits.Remove(player);
                 }
 
             }
