@@ -841,7 +841,8 @@ namespace SolvaVo.FreeBlades
             // The owner is sent as its network child reference so the receiving peer can resolve
             // it back to a live object; the field order written here must match the read order in
             // OnChildDeserializeAll exactly.
-            NetworkChild.NetworkWrite(writer, Owner.buffComponent.NetworkChild);
+            var ownerBuffs = Owner != null ? Owner.buffComponent : null;
+            NetworkChild.NetworkWrite(writer, ownerBuffs != null ? ownerBuffs.NetworkChild : null);
             writer.WriteSingle(HorizontalAngle);
             writer.WriteSingle(Speed);
             writer.WriteBoolean(FacingRight);
