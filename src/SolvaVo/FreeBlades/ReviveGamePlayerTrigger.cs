@@ -218,6 +218,7 @@ namespace SolvaVo.FreeBlades
 				case State.REVIVING_START:
 
 					healerGameCharacter = stateStarter;
+					transferredHp = 0.0f;
 					healerGameCharacterIsRemote = GamePlayer.IsRemotePlayer(healerGameCharacter);
 
 					// Clears every occupant prompt so only the healer's progress bar stays visible
@@ -389,7 +390,7 @@ namespace SolvaVo.FreeBlades
 			float healerCurrentHp = healerGameCharacter.HP;
 			// Example: MaxHP 100, minimumHp 0.0625 keeps 6.25; a healer at 10 asked for 20 gives
 			// only 3.75.
-			if (healerCurrentHp + hp < minHp)
+			if (healerCurrentHp - hp < minHp)
 			{
 				hp = Mathf.Max(0.0f, healerCurrentHp - minHp);
 			}
