@@ -146,8 +146,8 @@ namespace SolvaVo.FreeBlades
         }
         /// <summary>
         /// Picks a new member only when there is no selection or the selected slot has no
-        /// controller or no active player. An index past the end of members returns without a
-        /// change.
+        /// controller or no active, living player. An index past the end of members returns without
+        /// a change.
         /// </summary>
         private void RefreshRandomPartyMember(Party party)
         {
@@ -166,7 +166,7 @@ namespace SolvaVo.FreeBlades
                 {
                     needRefresh = true;
                 }
-                else if (selectedGamePlayer == null || !selectedGamePlayer.IsActive() || !selectedGamePlayer.IsActive())
+                else if (selectedGamePlayer == null || !selectedGamePlayer.IsActive() || !selectedGamePlayer.IsAlive())
                 {
                     needRefresh = true;
                 }
