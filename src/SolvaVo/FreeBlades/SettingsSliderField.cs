@@ -88,9 +88,8 @@ namespace SolvaVo.FreeBlades
 				_isChanging = true;
 				if (slider)
 				{
-					// Scales by maxValue rather than the range, so the inverse of the getter holds
-					// only when minValue is 0.
-					slider.value = slider.minValue + Mathf.RoundToInt(value * slider.maxValue);
+					// Scales by the range, so it is the inverse of the getter.
+					slider.value = slider.minValue + Mathf.RoundToInt(value * (slider.maxValue - slider.minValue));
 				}
 				UpdatePreview();
 				_isChanging = false;
