@@ -65,8 +65,8 @@ namespace SolvaVo.FreeBlades
         }
         public virtual void DestroyShield()
         {
-            // Any state moves straight to DISABLED here. DYING is never used by this path.
-            StartState(State.DISABLED);
+            // Any state moves to DYING here, which then moves to DEAD after dyingTime.
+            StartState(State.DYING);
         }
 
         protected override void DoUpdate(float _time)
