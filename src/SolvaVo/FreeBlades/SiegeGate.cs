@@ -34,6 +34,7 @@ namespace SolvaVo.FreeBlades
         public string id;
         bool isDestroyed = false;
         protected bool initialized = false;
+        bool hpSynchronized = false;
 
         protected BuffComponent buffComponent_;
         public BuffComponent buffComponent
@@ -193,15 +194,16 @@ namespace SolvaVo.FreeBlades
         }
 
         /// <summary>
-        /// Runs only once. HP is reset to MaxHP here, so an HP set in the inspector is overwritten
-        /// at start.
+        /// Runs only once. HP is reset to MaxHP here unless a network snapshot already set it, so
+        /// an HP set in the inspector is overwritten at start.
         /// </summary>
         public void Initialize()
         {
             if (!initialized)
             {
                 AddCharacter();
-                HP = MaxHP;
+                if (!hpSynchronized)
+                    HP = MaxHP;
                 initialized = true;
             }
         }
@@ -379,7 +381,7 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         public int ScorePerHealth()
         {
-            return (int)(scorePerHealth * buffComponent.ModifyFloatParameter(BuffParameter.ScorePerHealth, 1.0f, this, this));
+            return (int)(scorePerHealth * GetBuffModifyFloatParameter(BuffParameter.ScorePerHealth, 1.0f, this, this));
         }
 
         private Action<float, HpChangeTypes> actionSetHealth_;
@@ -1059,6 +1061,7 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         public void OnChildDeserializeAll(NetworkReader reader)
         {
+            hpSynchronized = true;
             SynchronizeHp(reader.ReadSingle(), HpChangeTypes.Reset);
         }
 
