@@ -9,11 +9,6 @@ namespace SolvaVo.FreeBlades
     public class SpawnClimbNode : SpawnNode
     {
         public EASpawnClimb spawnClimbAction = null;
-        /// <summary>
-        /// Only one pending user is held, so with several spawns in one call only the last one
-        /// registered is kept here when the callback runs.
-        /// </summary>
-        private ExternalActionUser externalActionUser = null;
 
         public override int Spawn(SynchronizationType synchronization, GameObject prefab, int count)
         {
@@ -31,16 +26,26 @@ namespace SolvaVo.FreeBlades
                         return activated;
                     }
                     GameObject spawned = PreloadManager.Spawn(prefab);
-                    MassUtils.SetActive(spawned, true);
-                    spawned.transform.position = spawnClimbAction.climbStartPoint.position;
-                    spawned.transform.rotation = spawnClimbAction.climbStartPoint.rotation;
 
                     if (spawned != null)
                     {
-                        externalActionUser = spawned.GetComponent<ExternalActionUser>();
-                        if (externalActionUser != null)
+                        MassUtils.SetActive(spawned, true);
+                        spawned.transform.position = spawnClimbAction.climbStartPoint.position;
+                        spawned.transform.rotation = spawnClimbAction.climbStartPoint.rotation;
+                        ExternalActionUser user = spawned.GetComponent<ExternalActionUser>();
+                        if (user != null)
                         {
-                            externalActionUser.RegisterActionUserInitializationFinished(InitializationFinished);
+                            // Unregisters first so the callback runs once. The climb starts only
+                            // if both sides accept it.
+                            void OnUserInitialized()
+                            {
+                                user.UnregisterActionUserInitializationFinished(OnUserInitialized);
+                                if (user.CanStartExternalAction(spawnClimbAction) && spawnClimbAction.StartExternalAction(user))
+                                {
+                                    user.StartExternalAction(spawnClimbAction);
+                                }
+                            }
+                            user.RegisterActionUserInitializationFinished(OnUserInitialized);
                         }
                         spawned.SetActive(true);
                     }
@@ -52,19 +57,6 @@ namespace SolvaVo.FreeBlades
                 return activated;
             }
             return activated;
-        }
-        /// <summary>
-        /// Unregisters first so the callback runs once. The climb starts only if both sides accept
-        /// it.
-        /// </summary>
-        private void InitializationFinished()
-        {
-            externalActionUser.UnregisterActionUserInitializationFinished(InitializationFinished);
-            if (externalActionUser.CanStartExternalAction(spawnClimbAction) && spawnClimbAction.StartExternalAction(externalActionUser))
-            {
-                externalActionUser.StartExternalAction(spawnClimbAction);
-            }
-            externalActionUser = null;
         }
         private void OnDrawGizmos()
         {
