@@ -19,6 +19,10 @@ namespace SolvaVo.FreeBlades
                     Vector2 offset = UnityEngine.Random.insideUnitCircle * spawnRadius;
                     Vector3 position = new Vector3(offset.x, 0.0f, offset.y);
                     GameObject spawned = PreloadManager.Spawn(prefab);
+                    if (spawned == null)
+                    {
+                        continue;
+                    }
                     MassUtils.SetActive(spawned, true);
                     spawned.transform.position = transform.position + position;
                     spawned.transform.rotation = Quaternion.identity;
