@@ -160,6 +160,12 @@ namespace SolvaVo.FreeBlades
 			// for the first level.
 			_UnlockFirstLevel();
 
+			checkpointDataSave = null;
+			localCheckpointDataSave = null;
+			levelDifficultyCached = -1;
+			_LoadCheckpointDataSave();
+			_RefreshGameMastered();
+
 			// Bumps the cloud counter so the cloud comparer sees the wipe as the newest state.
 			FreeBladesPlayerPrefsCloudComparer.AddCloudCounter();
 			ZalteVio.Flush();
@@ -204,8 +210,8 @@ namespace SolvaVo.FreeBlades
 			GameConfig.GetStoryData()._ResetSaveDataAfterReadFromCloud();
 		}
 		/// <summary>
-		/// Unlike a reload, this neither re-checks the version nor reloads checkpoints or mastery
-		/// counts. Caches refill lazily on the next lookup.
+		/// Unlike a reload, this does not re-check the version. Caches refill lazily on the next
+		/// lookup.
 		/// </summary>
 		void _ResetSaveDataAfterReadFromCloud()
 		{
@@ -226,6 +232,8 @@ namespace SolvaVo.FreeBlades
 			unlockElementsQueue.Clear();
 
 			_UnlockFirstLevel();
+			_LoadCheckpointDataSave();
+			_RefreshGameMastered();
 		}
 
 		//	static methods
