@@ -31,6 +31,8 @@ namespace SolvaVo.FreeBlades
 				return false;
 			}
 
+			int previousMoveTarget = activeMoveTarget;
+
 			switch (moveType)
 			{
 				case MoveType.LOOP:
@@ -49,6 +51,7 @@ namespace SolvaVo.FreeBlades
 			}
 			else
 			{
+				activeMoveTarget = previousMoveTarget;
 				return false;
 			}
 		}
