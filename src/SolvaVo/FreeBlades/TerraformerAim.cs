@@ -98,6 +98,10 @@ namespace SolvaVo.FreeBlades
 
         void SetTargetAiming()
         {
+            if (target == null)
+            {
+                return;
+            }
             Vector3 targetAim = target.position - startAim.position;
 
             // Maps the offset from the aim start into -1..1. Example: range -1..1 and an offset x
