@@ -122,6 +122,11 @@ namespace SolvaVo.FreeBlades
 		{
 			GamePlayer gp = gamePlayer;
 
+			if (gp == null)
+			{
+				return;
+			}
+
 			gp.RegisterActionStartGuardBlock(OnGuardStateStart);
 			gp.RegisterActionStopGuardBlock(OnGuardStateStop);
 		}
@@ -129,6 +134,11 @@ namespace SolvaVo.FreeBlades
 		private void RemoveListeners()
 		{
 			GamePlayer gp = gamePlayer;
+
+			if (gp == null)
+			{
+				return;
+			}
 
 			gp.UnregisterActionStartGuardBlock(OnGuardStateStart);
 			gp.UnregisterActionStopGuardBlock(OnGuardStateStop);
