@@ -210,6 +210,32 @@ namespace SolvaVo.FreeBlades.UI
                     }
                 }
 
+                //  pozostały górny stack dostaje nowy procent
+                if (endStackCount > 0)
+                {
+                    if (immediate)
+                    {
+                        currentActionParameter = endStackCount - 1;
+                        currentActionPercent = percent;
+                        StartBuffStackChangePercent(immediate);
+                    }
+                    else
+                    {
+                        actionQueue.AddLast(new ActionItem()
+                        {
+                            action = (parameter, percent) =>
+                            {
+                                currentActionParameter = parameter;
+                                currentActionPercent = percent;
+                                StartBuffStackChangePercent(immediate);
+                                actionQueueRunning = null;
+                            },
+                            parameter = endStackCount - 1,
+                            percent = percent
+                        });
+                    }
+                }
+
                 //  po wyłączeniu buffa linię tą wyłączamy
                 if (endStackCount == 0)
                 {
