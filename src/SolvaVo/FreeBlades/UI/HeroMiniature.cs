@@ -48,11 +48,12 @@ namespace SolvaVo.FreeBlades.UI
 
 		public void StopSwitchPrompt(int PlayerID)
 		{
-			if (this.switchPromptPlayerActive[PlayerID])
+			bool wasActive = this.switchPromptPlayerActive[PlayerID];
+			this.switchPromptPlayerActive[PlayerID] = false;
+			if (wasActive && Array.IndexOf(this.switchPromptPlayerActive, true) < 0)
 			{
 				this.StopSwitchPromptVisualization(PlayerID);
 			}
-			this.switchPromptPlayerActive[PlayerID] = false;
 		}
 
 		private void StartSwitchPromptVisualization(int PlayerID)
@@ -74,7 +75,7 @@ namespace SolvaVo.FreeBlades.UI
 		/// </summary>
 		public void SetPlayer(int PlayerID, GameCharacter gc, float HpNormalized)
 		{
-			if (this.gameCharacter)
+			if (this.gameCharacter && gc != null)
 			{
 				this.gameCharacter.UnregisterActionSetHealth(new Action<float, HpChangeTypes>(this.ActionSetHealth));
 				this.gameCharacter.UnregisterControlEnableChange(new Action<GameCharacter, bool>(this.ControlChangedAction));
