@@ -45,8 +45,13 @@ namespace SolvaVo.FreeBlades.UI
             AddGameInputManagerListeners();
         }
 
+        void OnDisable()
+        {
+            RemoveGameInputManagerListeners();
+        }
+
         /// <summary>
-        /// Listeners are added on every enable but only removed on destroy.
+        /// Listeners are added on every enable and removed on disable and on destroy.
         /// </summary>
         public void OnDestroy()
         {
