@@ -153,7 +153,7 @@ namespace SolvaVo.FreeBlades.UI
             {
                 // Advances by DeltaTime / Length, for example 0.05 s over a 0.25 s Length gives
                 // +0.2. StopUpdate clamps an overshoot back to 1 before the pose is evaluated.
-                Lerp += DeltaTime / Length;
+                if (DeltaTime != 0f) Lerp += DeltaTime / Length;
                 if (Lerp >= 1f)
                 {
                     StopUpdate();
@@ -161,7 +161,7 @@ namespace SolvaVo.FreeBlades.UI
             }
             else if(!Showing)
             {
-                Lerp -= DeltaTime / Length;
+                if (DeltaTime != 0f) Lerp -= DeltaTime / Length;
                 if (Lerp <= 0f)
                 {
                     StopUpdate();
