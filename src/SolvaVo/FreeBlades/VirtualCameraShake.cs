@@ -191,6 +191,10 @@ namespace SolvaVo.FreeBlades
                     {
                         SetShaderValue(cameraShakeValue);
                     }
+                    else
+                    {
+                        ShaderValue = cameraShakeValue;
+                    }
                 }
             }
             else if (0.0f != VirtualCameraShake.CameraShake)
@@ -207,6 +211,10 @@ namespace SolvaVo.FreeBlades
                 {
                     SetShaderValue(0.0f);
                 }
+                else
+                {
+                    ShaderValue = 0.0f;
+                }
             }
         }
 
@@ -216,7 +224,7 @@ namespace SolvaVo.FreeBlades
             // IsFinished need not call Finish.
             bool result = this.timer >= this.timerMax;
 
-            if (result && VirtualCameraShake.CameraShake != 0.0f)
+            if (result && config != null && VirtualCameraShake.CameraShake != 0.0f)
             {
                 if (config.UseSfx(type) && CameraShakeSfx.StopCameraShake != null)
                 {
@@ -229,6 +237,10 @@ namespace SolvaVo.FreeBlades
                 if (config.UseShader(type))
                 {
                     SetShaderValue(0.0f);
+                }
+                else
+                {
+                    ShaderValue = 0.0f;
                 }
             }
             return result;
@@ -236,7 +248,7 @@ namespace SolvaVo.FreeBlades
 
         public override void Finish()
         {
-            if (VirtualCameraShake.CameraShake != 0.0f)
+            if (config != null && VirtualCameraShake.CameraShake != 0.0f)
             {
                 if (config.UseSfx(type) && CameraShakeSfx.StopCameraShake != null)
                 {
@@ -249,6 +261,10 @@ namespace SolvaVo.FreeBlades
                 if (config.UseShader(type))
                 {
                     SetShaderValue(0.0f);
+                }
+                else
+                {
+                    ShaderValue = 0.0f;
                 }
             }
         }
