@@ -181,7 +181,7 @@ namespace SolvaVo.LipSyncLearning
 			// so the best cost never rises.
 			if (bestGeneticPopulation.cost < geneticPopulation [0].cost) {
 				geneticPopulation.RemoveAt(geneticPopulation.Count - 1);
-				geneticPopulation.Insert(0, bestGeneticPopulation);
+				geneticPopulation.Insert(0, new GeneticPopulation(bestGeneticPopulation));
 			} else {
 				bestGeneticPopulation = new GeneticPopulation(geneticPopulation[0]);
 			}
