@@ -168,7 +168,7 @@ namespace SolvaVo.MachineLearning
             if (bestGeneticPopulation.cost < geneticPopulation[0].cost)
             {
                 geneticPopulation.RemoveAt(geneticPopulation.Count - 1);
-                geneticPopulation.Insert(0, bestGeneticPopulation);
+                geneticPopulation.Insert(0, new GeneticPopulation(bestGeneticPopulation));
             }
             else
             {
