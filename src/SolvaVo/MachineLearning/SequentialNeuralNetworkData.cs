@@ -394,6 +394,7 @@ namespace SolvaVo.MachineLearning
                             yC = j + yYc;
                             for (i = 0; i < yLength; i++)
                             {
+                                outputF[j] += yYColumn[yF] * outputH[i];
                                 yF += yXMultiplier;
                                 outputI[j] += yYColumn[yI] * outputH[i];
                                 yI += yXMultiplier;
@@ -448,6 +449,7 @@ namespace SolvaVo.MachineLearning
                             yC = j + yYc;
                             for (i = 0; i < yLength; i++)
                             {
+                                outputF[j] += yYColumn[yF] * outputH[i];
                                 yF += yXMultiplier;
                                 outputI[j] += yYColumn[yI] * outputH[i];
                                 yI += yXMultiplier;
