@@ -729,12 +729,12 @@ namespace SolvaVo.Networking.Internal
         }
 
         /// <summary>
-        /// Only a connected client counts as cancellable. A client still connecting gets message 15
-        /// and is not stopped.
+        /// An active client, connected or still connecting, counts as cancellable and is stopped.
+        /// Otherwise message 15 is sent.
         /// </summary>
         private void _CancelStartClient()
         {
-            if (_IsClientConnected())
+            if (_IsClient())
             {
                 MassStopClient();
 
