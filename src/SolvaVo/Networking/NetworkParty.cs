@@ -97,7 +97,10 @@ namespace SolvaVo.Networking
 			party.NetworkSerialize(writer, ref pos, initialState);
 			// Dirty flags are cleared only after writing, so changes made during serialization are
 			// not lost before this point.
-			party.NetworkResetDirty();
+			if (!initialState)
+			{
+				party.NetworkResetDirty();
+			}
 			return writeData;
 		}
 
@@ -344,7 +347,7 @@ namespace SolvaVo.Networking
 		/// </summary>
 		void OnChangeStoryLevelDifficulty(byte onlineStoryLevelDifficultyOld, byte onlineStoryLevelDifficulty)
         {
-			if (this.onlineStoryLevelDifficulty != onlineStoryLevelDifficulty)
+			if (onlineStoryLevelDifficultyOld != onlineStoryLevelDifficulty)
 			{
 				this.onlineStoryLevelDifficulty = onlineStoryLevelDifficulty;
 				StoryData.SetStoryLevelDiffculty(onlineStoryLevelDifficulty);
