@@ -10,17 +10,17 @@ namespace SolvaVo.Networking
     public class NetworkPartyController : MassDontDestroyOnLoadNetworkBehaviour
     {
         NetworkParty networkParty;
-        [SyncVar]
+        [SyncVar(hook = nameof(OnChangeId))]
         public byte id;
-        [SyncVar]
+        [SyncVar(hook = nameof(OnChangeControllerId))]
         public int controllerId;
-        [SyncVar]
+        [SyncVar(hook = nameof(OnChangePlatformType))]
         public int platformType;
-        [SyncVar]
+        [SyncVar(hook = nameof(OnChangePlatformId))]
         public string platformId;
-        [SyncVar]
+        [SyncVar(hook = nameof(OnChangePlatformName))]
         public string platformName;
-        [SyncVar]
+        [SyncVar(hook = nameof(OnChangePlayerName))]
         public byte playerName;
 
 		public void SetNetworkParty(NetworkParty networkParty, byte id)
@@ -88,40 +88,40 @@ namespace SolvaVo.Networking
 		}
 
 		/// <summary>
-		/// These one-argument handlers copy the new value and push it into the local party member
+		/// These hooks copy the new value and push it into the local party member
 		/// at index id. id must be a valid member index.
 		/// </summary>
-		void OnChangeId(byte id)
+		void OnChangeId(byte idOld, byte id)
         {
 			this.id = id;
 			RefreshData();
 		}
 
-		void OnChangeControllerId(int controllerId)
+		void OnChangeControllerId(int controllerIdOld, int controllerId)
 		{
 			this.controllerId = controllerId;
 			RefreshData();
 		}
 
-		void OnChangePlatformType(int platformType)
+		void OnChangePlatformType(int platformTypeOld, int platformType)
 		{
 			this.platformType = platformType;
 			RefreshData();
 		}
 
-		void OnChangePlatformId(string platformId)
+		void OnChangePlatformId(string platformIdOld, string platformId)
 		{
 			this.platformId = platformId;
 			RefreshData();
 		}
 
-		void OnChangePlatformName(string platformName)
+		void OnChangePlatformName(string platformNameOld, string platformName)
 		{
 			this.platformName = platformName;
 			RefreshData();
 		}
 
-		void OnChangePlayerName(byte playerName)
+		void OnChangePlayerName(byte playerNameOld, byte playerName)
 		{
 			this.playerName = playerName;
 			RefreshData();
