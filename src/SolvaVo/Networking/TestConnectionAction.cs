@@ -19,9 +19,11 @@ namespace SolvaVo.Networking
         private NetworkStream recvStm;
 
         private bool Socket_Thread_Flag = true;
+        private int ServerPort;
 
         public TestConnectionAction(int serverPort)
         {
+            ServerPort = serverPort;
         }
 
         public override string Info()
@@ -36,6 +38,11 @@ namespace SolvaVo.Networking
 
         public override void CancelAction()
         {
+            Socket_Thread_Flag = false;
+            if (client != null)
+                client.Close();
+            if (SeverSocket != null)
+                SeverSocket.Close();
         }
 
         void SocketInit()
@@ -48,20 +55,29 @@ namespace SolvaVo.Networking
         }
         void Dowrk()
         {
-            //创建监听套接字
-            SeverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            try
+            {
+                //创建监听套接字
+                SeverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
-            //绑定IP和端口
-            ipep = new IPEndPoint(IPAddress.Any, 9999);
-            // The first listener binds to port 9999 on all local IPv4 addresses.
-            SeverSocket.Bind(ipep);
+                //绑定IP和端口
+                ipep = new IPEndPoint(IPAddress.Any, ServerPort);
+                // The first listener binds to the given port on all local IPv4 addresses.
+                SeverSocket.Bind(ipep);
 
-            //设置监听队列的长度
-            SeverSocket.Listen(10);
+                //设置监听队列的长度
+                SeverSocket.Listen(10);
 
-            //创建与客户端通信的套接字            
-            client = SeverSocket.Accept();
-            recvStm = new NetworkStream(client);
+                //创建与客户端通信的套接字            
+                client = SeverSocket.Accept();
+                recvStm = new NetworkStream(client);
+            }
+            catch
+            {
+                if (SeverSocket != null)
+                    SeverSocket.Close();
+                return;
+            }
 
             while (Socket_Thread_Flag) 
             {
@@ -73,14 +89,14 @@ namespace SolvaVo.Networking
                     //从客户端读取数据
                     int size = recvStm.Read(buffer, 0, buffer.Length);
                     // A read of zero bytes means the peer closed the link. The listener is then
-                    // rebuilt on port 10000 and waits for a new peer.
+                    // rebuilt on the next port after the given one and waits for a new peer.
                     if (size == 0)
                     {
                         client.Close();
                         SeverSocket.Close();
                         SeverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         //绑定IP和端口
-                        ipep = new IPEndPoint(IPAddress.Any, 10000);
+                        ipep = new IPEndPoint(IPAddress.Any, ServerPort + 1);
                         SeverSocket.Bind(ipep);
                         //设置监听队列的长度
                         SeverSocket.Listen(10);
