@@ -290,7 +290,7 @@ namespace SolvaVo.VirtualCamera
 
             Camera cam = cameraTarget;
             int count = virtualCameras.Count;
-            float fieldOfViewTan = Mathf.Tan(cam.fieldOfView);
+            float fieldOfViewTan = cam.fieldOfView;
             float newFieldOfView = 0, weight, weightSummary = 0, oldNearClipPlane = cam.nearClipPlane, newNearClipPlane = 0, oldFarClipPlane = cam.farClipPlane, newFarClipPlane = 0, borderWeightSum = 0;
             Vector3 oldPosition = cam.transform.position, newPosition = Vector3.zero, oldScale = cam.transform.localScale, newScale = Vector3.zero, startRotationEulers = cam.transform.rotation.eulerAngles, newRotationEulers = Vector3.zero;
             float newViewportXMin = 0, newViewportYMin = 0, newViewportXMax = 0, newViewportYMax = 0;
