@@ -25,6 +25,7 @@ public class StaticCutEvent : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        EnterPlayed = false;
         // With a positive EnterDelay, the entry event is started from OnStateUpdate instead.
         if (OnEnter && EnterDelay <= 0)
         {
@@ -33,6 +34,8 @@ public class StaticCutEvent : StateMachineBehaviour
     }
 
     Vector3 LastPos = Vector3.zero;
+
+    bool EnterPlayed;
 
     void PlayOnEnter(Animator animator)
     {
@@ -50,8 +53,9 @@ public class StaticCutEvent : StateMachineBehaviour
             if (stateInfo.length * stateInfo.normalizedTime < EnterDelay)
                 return;
 
-            if (OnEnter)
+            if (OnEnter && !EnterPlayed)
             {
+                EnterPlayed = true;
                 PlayOnEnter(animator);
             }
         }
