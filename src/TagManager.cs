@@ -61,7 +61,7 @@ public class TagManager : ScriptableObject
             // A failed load leaves the field null, so every later access loads again.
             if (tagManager_ == null)
             {
-                tagManager_ = Resources.Load(RUNTIME_TAG_MANAGER_ASSET_PATH, typeof(TagManager)) as TagManager;
+                tagManager_ = Resources.Load(System.IO.Path.ChangeExtension(RUNTIME_TAG_MANAGER_ASSET_PATH, null), typeof(TagManager)) as TagManager;
             }
 
             return tagManager_;
