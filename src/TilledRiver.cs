@@ -185,6 +185,11 @@ public class TilledRiver : MonoBehaviour
                 ClearFirst();
 
                 TilledRiverPiece Tille = GetNextTille();
+                if (Tille == null)
+                {
+                    Offset.localPosition = Locpos;
+                    return;
+                }
                 Tille.gameObject.SetActive(true);
                 Tille.transform.localPosition = Vector3.zero;
                 LastWidth = Tille.Width;
