@@ -128,10 +128,11 @@ public class Triangulator
         Vector2 C = m_points[V[w]];
         float cutoff = 0.1f;
 		
-        // Rejects a clockwise or degenerate corner (cross product below Epsilon), but only when
-        // all three sides are longer than sqrt(0.1).
-        if(Mathf.Epsilon > (((B.x - A.x) * (C.y - A.y)) - ((B.y - A.y) * (C.x - A.x))) && (Vector2.SqrMagnitude(A - B) > cutoff &&
-		Vector2.SqrMagnitude(A - C) > cutoff && Vector2.SqrMagnitude(B - C) > cutoff))
+        // Rejects a clockwise corner always, and a degenerate corner (cross product below Epsilon)
+        // only when all three sides are longer than sqrt(0.1).
+        float cross = (((B.x - A.x) * (C.y - A.y)) - ((B.y - A.y) * (C.x - A.x)));
+        if(Mathf.Epsilon > cross && (cross < 0f || (Vector2.SqrMagnitude(A - B) > cutoff &&
+		Vector2.SqrMagnitude(A - C) > cutoff && Vector2.SqrMagnitude(B - C) > cutoff)))
 		{
             return false;
 		}
