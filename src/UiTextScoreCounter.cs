@@ -97,8 +97,8 @@ public class UiTextScoreCounter : MonoBehaviour {
 			time = Length;
 		}
 
-		int _Value = Mathf.RoundToInt(Value*Mathf.Lerp(AnimationLow.Evaluate(time/Length),AnimationLow.Evaluate(time/Length), ValueLerp));
-        int _ValueTeam = Mathf.RoundToInt(ValueTeam * Mathf.Lerp(AnimationLow.Evaluate(time / Length), AnimationLow.Evaluate(time / Length), ValueLerp));
+		int _Value = Mathf.RoundToInt(Value*Mathf.Lerp(AnimationLow.Evaluate(time/Length),AnimationHigh.Evaluate(time/Length), ValueLerp));
+        int _ValueTeam = Mathf.RoundToInt(ValueTeam * Mathf.Lerp(AnimationLow.Evaluate(time / Length), AnimationHigh.Evaluate(time / Length), ValueLerp));
         if (LastValue != _Value || _ValueTeam != LastValueTeam) {
 			LastValue = _Value;
             LastValueTeam = _ValueTeam;
