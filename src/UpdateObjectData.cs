@@ -222,8 +222,9 @@ public class UpdateObjectData : MonoBehaviour
 			}		
 			public void FromVolume(PostProcessVolume volume)
 			{
-				// Reading uses the shared profile so no per-volume copy is created just to save.
-				var profile 					= volume.sharedProfile;
+				// Reading uses the volume's own copy when one exists, otherwise the shared profile,
+				// so no per-volume copy is created just to save.
+				var profile 					= volume.HasInstantiatedProfile() ? volume.profile : volume.sharedProfile;
 				
 				Bloom bloom;
 				if (profile.TryGetSettings(out bloom))

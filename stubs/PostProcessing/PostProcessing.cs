@@ -166,6 +166,8 @@ namespace UnityEngine.Rendering.PostProcessing
             }
             set { m_InternalProfile = value; }
         }
+
+        public bool HasInstantiatedProfile() { return m_InternalProfile != null; }
     }
 
     public sealed class PostProcessLayer : MonoBehaviour
