@@ -69,13 +69,20 @@ public class WeaponBlendPositions : MonoBehaviour
 
 	private void Start()
 	{
-		BeginParent = base.transform.parent;
+		if (BeginParent == null)
+		{
+			BeginParent = base.transform.parent;
+		}
 		UpdateBoneData();
 		UpdateBlend();
 	}
 
 	private void OnEnable()
 	{
+		if (BeginParent == null)
+		{
+			BeginParent = base.transform.parent;
+		}
 		ResetParrent();
 		ForceUpdate();
 	}
