@@ -68,10 +68,11 @@ using UnityEngine;
             }
             else
             {
-                // The false argument keeps local values, so the weapon snaps to the parent's
-                // origin, and scale is reset to 1.
+                // The false argument keeps local values, so position is reset to put the weapon
+                // at the parent's origin, and scale is reset to 1.
                 transform.SetParent( Parent, false );
                 transform.localScale = Vector3.one;
+                transform.localPosition = Vector3.zero;
                 RigBody.isKinematic = true;
                 WeaponCollider.enabled = false;
                 if ( MeshAnim != null )
