@@ -20,8 +20,8 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             this.AiController = Fsm.GameObject.GetComponent<SolvaVo.FreeBlades.AiController>();
-            // With no AiController there is nothing to wait for, so FinishEvent is sent at once.
-            if (this.AiController == null)
+            // With no AiController or no player there is nothing to wait for, so FinishEvent is sent at once.
+            if (this.AiController == null || this.AiController.GetPlayer() == null)
             {
                 this.Fsm.Event(this.FinishEvent);
                 this.Finish();
@@ -33,7 +33,6 @@ namespace HutongGames.PlayMaker.Actions
 
         bool IsFinished()
         {
-            // Relies on GetPlayer returning a character whenever an AiController is present.
             return !this.AiController.GetPlayer().IsStagger();
         }
         
