@@ -38,11 +38,11 @@ namespace HutongGames.PlayMaker.Actions
                 // earlier registration with another instance of this action set to false.
                 if (register.Value)
                 {
-                    aiController.GetPlayer().RegisterActionHitDamage(ActionHitDamage);
+                    aiController.GetPlayer()?.RegisterActionHitDamage(ActionHitDamage);
                 }
                 else
                 {
-                    aiController.GetPlayer().UnregisterActionHitDamage(ActionHitDamage);
+                    aiController.GetPlayer()?.UnregisterActionHitDamage(ActionHitDamage);
                 }
             }
             else
