@@ -47,6 +47,20 @@ public class PlayMakerTests : EngineTest
         Assert.Equal("Attack", fsm.ActiveStateName);
     }
 
+    [Fact]
+    public void AttributeReadLetsItsStateFinish()
+    {
+        var fsm = NewFsm("enemy");
+        fsm.gameObject.AddComponent<AttributeMatrix>().Strength = 7;
+        var strength = new FsmInt("strength");
+        fsm.Fsm.AddState("Read", new AiGetAttribute { attribute = AttributeMatrix.AttributeType.Strength, value = strength }).AddTransition("FINISHED", "Fight");
+        fsm.Fsm.AddState("Fight");
+        fsm.gameObject.SetActive(true);
+        EngineLoop.Frame();
+        Assert.Equal(7, strength.Value);
+        Assert.Equal("Fight", fsm.ActiveStateName);
+    }
+
     static FsmSetQuestProgress SetQuest(string quest, FsmSetQuestProgress.QuestProgress progress)
     {
         return new FsmSetQuestProgress { questName = quest, questProgress = progress, synchronization = SynchronizationType.FromServerOnly };
