@@ -31,4 +31,15 @@ public class MeshTests : EngineTest
             Assert.Equal(-3f, total, 4);
         }
     }
+
+    [Fact]
+    public void DestroyedTrailLeavesTheActiveTrails()
+    {
+        var trail = new GameObject("trail").AddComponent<FX.ParticleTrailRenderer>();
+        trail.ColorOverLifetime = new Gradient();
+        trail.Play();
+        UnityEngine.Object.Destroy(trail.gameObject);
+        EngineLoop.Frame();
+        Assert.DoesNotContain(trail, FX.ParticleTrailRenderer.Trails);
+    }
 }
