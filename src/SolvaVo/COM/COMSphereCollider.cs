@@ -13,7 +13,7 @@ namespace SolvaVo.COM
 
         public override Vector3 CenterOfMass()
         {
-            return transform.position + transform.rotation * center;
+            return transform.TransformPoint(center);
         }
 
         /// <summary>
