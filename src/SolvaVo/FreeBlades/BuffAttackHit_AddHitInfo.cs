@@ -37,8 +37,8 @@ namespace SolvaVo.FreeBlades {
 					hitInfo.f[Buff_HitInfo.timerFloatParameter] = buff.f[timerFloatParameter];
 					hitInfo.i[Buff_HitInfo.damageTypeIntParameter] = parameterType;
 					hitInfo.g[Buff_HitInfo.targetGameObjectParameter] = target.gameObject;
-					// Started against the target, although it sits in the owner's buff list.
-					hitInfo.DoStart(target.buffTarget);
+					// Started against the owner, whose buff list holds it.
+					hitInfo.DoStart(owner.buffComponent.buffTarget);
 				}
 			}
 		}
