@@ -161,7 +161,6 @@ namespace SolvaVo.FreeBlades
         public static bool IsBuffSerializedChanged(BuffElement receiver, BuffElementSerialized buff)
         {
             if (receiver.f[FinisherTimerFloatParameter] != buff.f[FinisherTimerFloatParameter]) return true;
-            if (receiver.i[FinisherFxIdIntParameter] != buff.i[FinisherFxIdIntParameter]) return true;
             if (receiver.i[FinisherUseNumberIntParameter] != buff.i[FinisherUseNumberIntParameter]) return true;
 
             if (receiver.i[FinisherProjectileAttackIdIntParameter] != buff.i[FinisherProjectileAttackIdIntParameter]) return true;
