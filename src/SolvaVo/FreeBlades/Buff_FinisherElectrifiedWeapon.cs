@@ -151,9 +151,6 @@ namespace SolvaVo.FreeBlades
         {
             if (receiver.f[FinisherTimerFloatParameter] != buff.f[FinisherTimerFloatParameter]) return true;
             if (receiver.i[FinisherUseNumberIntParameter] != buff.i[FinisherUseNumberIntParameter]) return true;
-            // The received FX ID is normally 0 after clearing, so a buff whose FX is running
-            // counts as changed here.
-            if (receiver.i[FinisherFxIdIntParameter] != buff.i[FinisherFxIdIntParameter]) return true;
 
             if (receiver.i[FinisherProjectileAttackIdIntParameter] != buff.i[FinisherProjectileAttackIdIntParameter]) return true;
             if (receiver.i[FinisherProjectileSpinAttackIdIntParameter] != buff.i[FinisherProjectileSpinAttackIdIntParameter]) return true;
