@@ -65,4 +65,25 @@ public class ViewTests : EngineTest
         Assert.False(ahead.Renderer.enabled);
         Assert.True(behind.Renderer.enabled);
     }
+
+    [Fact]
+    public void DriftingCloudsDestroyTheirFadeCopyOfTheMaterialOnceTheFadeIsOver()
+    {
+        var sky = new Material((Shader)null);
+        var clouds = FlowScene.Make<Skybox.AnimateClouds>("Clouds", c =>
+        {
+            c.gameObject.AddComponent<MeshRenderer>().sharedMaterial = sky;
+            c.AnimTime = 1f;
+            c.BlendTime = 0.2f;
+            c.BeginTime = 0f;
+        });
+        MeshRenderer renderer = clouds.GetComponent<MeshRenderer>();
+
+        EngineLoop.Frame();
+        Material fade = renderer.sharedMaterial;
+        Assert.NotSame(sky, fade);
+        Run(20);
+        Assert.Same(sky, renderer.sharedMaterial);
+        Assert.True(fade == null);
+    }
 }
