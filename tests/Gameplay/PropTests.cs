@@ -101,6 +101,20 @@ public class PropTests : GameplayTest
     }
 
     [Fact]
+    public void ALeverSwitchedOffBeforeAnyoneUsedItEndsWithoutAUser()
+    {
+        var lever = FlowScene.Make<EAPressTrigger>("Lever", t => t.useAnimation.animationTime = 0.5f);
+        var raised = new System.Collections.Generic.List<int>();
+        lever.RegisterActionExternal((type, user) => raised.Add(type));
+        EngineLoop.Frame();
+        lever.Activate();
+        lever.Deactivate();
+        EngineLoop.Frame();
+        Assert.Equal(new[] { ExternalAction.ACTION_EXTERNAL_INITIALIZE, ExternalAction.ACTION_EXTERNAL_COMPLETED }, raised);
+        Assert.False(lever.IsOccupant());
+    }
+
+    [Fact]
     public void TheLiftSpeedsUpDescendsThenHoldsWhileTheShaftScrollsPast()
     {
         Transform shaft = null, start = null;
