@@ -60,6 +60,26 @@ public class PropTests : GameplayTest
     }
 
     [Fact]
+    public void AGroupHoldingAPlainGeyserStillLightsItsFirePit()
+    {
+        Effects();
+        var geyser = FlowScene.Make<Geyser>("Geyser", g => { g.gameObject.AddComponent<BuffComponent>(); g.waitingInfiniteTime = true; });
+        FirePit pit = Pit("Pit", new Vector3(2f, 0f, 0f), 20f);
+        var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { geyser, pit }));
+        var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Calm").AddTransition("ERUPT", "Erupt");
+        level.Fsm.AddState("Erupt", new FsmHazardGroupStartAttack
+        {
+            hazardGroup = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = group.gameObject },
+            anticipationTime = 0.5f, attackTime = 1f,
+        });
+        Run(2);
+
+        level.SendEvent("ERUPT");
+        Assert.True(pit.IsInState(Hazard.State.Anticipation));
+    }
+
+    [Fact]
     public void UsingTheSwitchSwingsTheBridgeAcrossAndFreesTheSwitchAgain()
     {
         var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
