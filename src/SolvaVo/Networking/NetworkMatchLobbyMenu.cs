@@ -165,7 +165,10 @@ namespace SolvaVo.Networking
             counter = 0;
             lobbyData.NetworkSerialize(writer, ref counter, initialState);
             // Flags are cleared only after writing, so each change is sent exactly once.
-            lobbyData.NetworkResetDirty();
+            if (initialState == false)
+            {
+                lobbyData.NetworkResetDirty();
+            }
 
             return dirty;
         }
