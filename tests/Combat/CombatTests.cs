@@ -168,4 +168,32 @@ public class CombatTests : GameplayTest
         EngineLoop.Frame();
         Assert.True(hero.IsCurrentAttackWithId(1));
     }
+
+    // A sword that its animated Data bone holds half-way between two of the hero's slots is placed in world space, but
+    // stays in the hero's hierarchy and goes with him.
+    [Fact]
+    public void ASwordBetweenItsSlotsStaysOnTheHeroAndGoesWithHim()
+    {
+        GamePlayer hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, new Vector3(3f, 0f, 0f));
+        GameObject sword = new GameObject("Sword");
+        sword.SetActive(false);
+        sword.transform.SetParent(hero.transform, false);
+        var blend = sword.AddComponent<WeaponBlendPositions>();
+        blend.Max = 1f;
+        blend.Data = FlowScene.Obj(hero, "Data").transform;
+        blend.Data.localPosition = new Vector3(-0.5f, 0f, 0f);
+        blend.Position0 = FlowScene.Obj(hero, "Back").transform;
+        blend.Position1 = FlowScene.Obj(hero, "Hand").transform;
+        blend.Position1.localPosition = Vector3.forward;
+        blend.Position2 = FlowScene.Obj(hero, "Hip").transform;
+        blend.Position3 = FlowScene.Obj(hero, "Side").transform;
+        sword.SetActive(true);
+        Run(2);
+        Assert.Same(hero.transform, sword.transform.parent);
+        Assert.True(Vector3.Distance(new Vector3(3f, 0f, 0.5f), sword.transform.position) < 1e-4f);
+
+        Object.Destroy(hero.gameObject);
+        Run(1);
+        Assert.True(sword == null);
+    }
 }
