@@ -42,4 +42,18 @@ public class MeshTests : EngineTest
         EngineLoop.Frame();
         Assert.DoesNotContain(trail, FX.ParticleTrailRenderer.Trails);
     }
+
+    [Fact]
+    public void TriangulatorFillsASmallConcaveOutlineWithoutTrianglesOutsideIt()
+    {
+        Vector2[] points = { new Vector2(0, 0), new Vector2(0.2f, 0), new Vector2(0.2f, 0.1f), new Vector2(0.1f, 0.1f), new Vector2(0.1f, 0.2f), new Vector2(0, 0.2f) };
+
+        int[] tris = new Triangulator(points).Triangulate();
+
+        Assert.Equal(12, tris.Length);
+        for (int i = 0; i < tris.Length; i += 3)
+        {
+            Assert.True(SignedArea(points[tris[i]], points[tris[i + 1]], points[tris[i + 2]]) < 0f);
+        }
+    }
 }
