@@ -159,7 +159,7 @@ namespace SolvaVo.SubjectiveLearning
 			// cost never rises between iterations.
 			if (bestGeneticPopulation.cost < geneticPopulation[0].cost) {
 				geneticPopulation.RemoveAt(geneticPopulation.Count - 1);
-				geneticPopulation.Insert(0, bestGeneticPopulation);
+				geneticPopulation.Insert(0, new GeneticPopulation(bestGeneticPopulation));
 			}
 			else {
 				bestGeneticPopulation = new GeneticPopulation(geneticPopulation[0]);
