@@ -119,4 +119,20 @@ public class MenuTests : EngineTest
         Assert.Same(button.gameObject, events.currentSelectedGameObject);
         Assert.Equal(1, clicks);
     }
+
+    [Fact]
+    public void SubmenuForcedShownBeforeItsLengthIsSetSitsAtItsShownPose()
+    {
+        var submenu = new GameObject("submenu").AddComponent<SolvaVo.FreeBlades.UI.Submenu>();
+        submenu.Grp = submenu.gameObject.AddComponent<CanvasGroup>();
+        submenu.RectTr = new GameObject("rect", typeof(RectTransform)).GetComponent<RectTransform>();
+        submenu.Position = new AnimationCurve(new Keyframe(0f, 300f), new Keyframe(1f, 0f));
+        submenu.Visibility = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+
+        submenu.ForceShow();
+        EngineLoop.Frame();
+
+        Assert.Equal(Vector3.zero, submenu.RectTr.localPosition);
+        Assert.Equal(1f, submenu.Grp.alpha);
+    }
 }
