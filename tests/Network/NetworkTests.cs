@@ -65,4 +65,16 @@ public class NetworkTests : EngineTest
         Assert.True(RunUntil(() => serverConnects == 1 && clientConnects == 1 && VersionAuthenticator.serverVersion == OnlineNetworkManager.Version()));
         Assert.False(VersionAuthenticator.IsInvalid());
     }
+
+    [Fact]
+    public void CancellingAClientThatIsStillConnectingStopsIt()
+    {
+        StartManager(47803, null).gameObject.AddComponent<NoOnlineNetworkManager>().Initialize();
+
+        MirrorNetworkManager.StartClient(MirrorNetworkManager.GetLocalIPAddress(), MirrorNetworkManager.ListenPort(), 0);
+        Assert.True(NetworkClient.active);
+        MirrorNetworkManager.CancelStartClient();
+
+        Assert.False(NetworkClient.active);
+    }
 }
