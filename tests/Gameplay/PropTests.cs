@@ -247,4 +247,41 @@ public class PropTests : GameplayTest
         Assert.False(arrow.IsActive());
         Assert.True(RunUntil(() => !arrow.gameObject.activeSelf, 300));
     }
+
+    // A crate that breaks in a blast: one loose piece whose body rests until the crate breaks.
+    static Rigidbody Crate(string name, Vector3 position)
+    {
+        Rigidbody body = null;
+        FlowScene.Make<LANSALIX.StaticCutComponent>(name, c =>
+        {
+            c.transform.position = position;
+            c.DestroyAtExplosion = true;
+            c.Statics = new GameObject[0];
+            var piece = FlowScene.Child<LANSALIX.StaticCutPiece>(c, "Plank");
+            piece.mf = piece.gameObject.AddComponent<MeshFilter>();
+            body = piece.rb = piece.gameObject.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            c.Childs = new[] { piece };
+        });
+        return body;
+    }
+
+    [Fact]
+    public void ABlastBreaksTheCratesWithinItsReachOnly()
+    {
+        Effects();
+        Rigidbody near = Crate("Crate near", new Vector3(2f, 0f, 0f)), far = Crate("Crate far", new Vector3(20f, 0f, 0f));
+        var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Calm").AddTransition("BLAST", "Blast");
+        level.Fsm.AddState("Blast", new RunLansalixEvent
+        {
+            EventPoint = level.gameObject, EventType = LANSALIX.StaticCutComponent.EventTypes.Explosion, StaticCut = true,
+            DistanceCurve = new FsmAnimationCurve { curve = AnimationCurve.Linear(0f, 1f, 5f, 0f) },
+        });
+        EngineLoop.Frame();
+
+        level.SendEvent("BLAST");
+        Assert.False(near.isKinematic);
+        Assert.True(far.isKinematic);
+    }
 }
