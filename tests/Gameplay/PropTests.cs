@@ -266,11 +266,9 @@ public class PropTests : GameplayTest
         return body;
     }
 
-    [Fact]
-    public void ABlastBreaksTheCratesWithinItsReachOnly()
+    // The level graph's blast at the origin: it breaks what its curve reaches, 5 units.
+    static PlayMakerFSM Blast()
     {
-        Effects();
-        Rigidbody near = Crate("Crate near", new Vector3(2f, 0f, 0f)), far = Crate("Crate far", new Vector3(20f, 0f, 0f));
         var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
         level.Fsm.AddState("Calm").AddTransition("BLAST", "Blast");
         level.Fsm.AddState("Blast", new RunLansalixEvent
@@ -278,10 +276,36 @@ public class PropTests : GameplayTest
             EventPoint = level.gameObject, EventType = LANSALIX.StaticCutComponent.EventTypes.Explosion, StaticCut = true,
             DistanceCurve = new FsmAnimationCurve { curve = AnimationCurve.Linear(0f, 1f, 5f, 0f) },
         });
+        return level;
+    }
+
+    [Fact]
+    public void ABlastBreaksTheCratesWithinItsReachOnly()
+    {
+        Effects();
+        Rigidbody near = Crate("Crate near", new Vector3(2f, 0f, 0f)), far = Crate("Crate far", new Vector3(20f, 0f, 0f));
+        PlayMakerFSM level = Blast();
         EngineLoop.Frame();
 
         level.SendEvent("BLAST");
         Assert.False(near.isKinematic);
         Assert.True(far.isKinematic);
+    }
+
+    [Fact]
+    public void ACrateSwitchedOffAndOnAgainStillBreaksInABlast()
+    {
+        Effects();
+        Rigidbody crate = Crate("Crate", new Vector3(2f, 0f, 0f));
+        PlayMakerFSM level = Blast();
+        EngineLoop.Frame();
+        GameObject area = crate.transform.parent.gameObject;
+        area.SetActive(false);
+        EngineLoop.Frame();
+        area.SetActive(true);
+        EngineLoop.Frame();
+
+        level.SendEvent("BLAST");
+        Assert.False(crate.isKinematic);
     }
 }
