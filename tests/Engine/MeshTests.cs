@@ -31,4 +31,29 @@ public class MeshTests : EngineTest
             Assert.Equal(-3f, total, 4);
         }
     }
+
+    [Fact]
+    public void DestroyedTrailLeavesTheActiveTrails()
+    {
+        var trail = new GameObject("trail").AddComponent<FX.ParticleTrailRenderer>();
+        trail.ColorOverLifetime = new Gradient();
+        trail.Play();
+        UnityEngine.Object.Destroy(trail.gameObject);
+        EngineLoop.Frame();
+        Assert.DoesNotContain(trail, FX.ParticleTrailRenderer.Trails);
+    }
+
+    [Fact]
+    public void TriangulatorFillsASmallConcaveOutlineWithoutTrianglesOutsideIt()
+    {
+        Vector2[] points = { new Vector2(0, 0), new Vector2(0.2f, 0), new Vector2(0.2f, 0.1f), new Vector2(0.1f, 0.1f), new Vector2(0.1f, 0.2f), new Vector2(0, 0.2f) };
+
+        int[] tris = new Triangulator(points).Triangulate();
+
+        Assert.Equal(12, tris.Length);
+        for (int i = 0; i < tris.Length; i += 3)
+        {
+            Assert.True(SignedArea(points[tris[i]], points[tris[i + 1]], points[tris[i + 2]]) < 0f);
+        }
+    }
 }

@@ -60,6 +60,26 @@ public class PropTests : GameplayTest
     }
 
     [Fact]
+    public void AGroupHoldingAPlainGeyserStillLightsItsFirePit()
+    {
+        Effects();
+        var geyser = FlowScene.Make<Geyser>("Geyser", g => { g.gameObject.AddComponent<BuffComponent>(); g.waitingInfiniteTime = true; });
+        FirePit pit = Pit("Pit", new Vector3(2f, 0f, 0f), 20f);
+        var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { geyser, pit }));
+        var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Calm").AddTransition("ERUPT", "Erupt");
+        level.Fsm.AddState("Erupt", new FsmHazardGroupStartAttack
+        {
+            hazardGroup = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = group.gameObject },
+            anticipationTime = 0.5f, attackTime = 1f,
+        });
+        Run(2);
+
+        level.SendEvent("ERUPT");
+        Assert.True(pit.IsInState(Hazard.State.Anticipation));
+    }
+
+    [Fact]
     public void UsingTheSwitchSwingsTheBridgeAcrossAndFreesTheSwitchAgain()
     {
         var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
@@ -98,6 +118,20 @@ public class PropTests : GameplayTest
         Assert.Equal(open.transform.position, bridge.transform.position);
         EngineLoop.Frame();
         Assert.False(move.Use());
+    }
+
+    [Fact]
+    public void ALeverSwitchedOffBeforeAnyoneUsedItEndsWithoutAUser()
+    {
+        var lever = FlowScene.Make<EAPressTrigger>("Lever", t => t.useAnimation.animationTime = 0.5f);
+        var raised = new System.Collections.Generic.List<int>();
+        lever.RegisterActionExternal((type, user) => raised.Add(type));
+        EngineLoop.Frame();
+        lever.Activate();
+        lever.Deactivate();
+        EngineLoop.Frame();
+        Assert.Equal(new[] { ExternalAction.ACTION_EXTERNAL_INITIALIZE, ExternalAction.ACTION_EXTERNAL_COMPLETED }, raised);
+        Assert.False(lever.IsOccupant());
     }
 
     [Fact]
@@ -212,5 +246,66 @@ public class PropTests : GameplayTest
         Assert.Equal(85f, hero.HP);
         Assert.False(arrow.IsActive());
         Assert.True(RunUntil(() => !arrow.gameObject.activeSelf, 300));
+    }
+
+    // A crate that breaks in a blast: one loose piece whose body rests until the crate breaks.
+    static Rigidbody Crate(string name, Vector3 position)
+    {
+        Rigidbody body = null;
+        FlowScene.Make<LANSALIX.StaticCutComponent>(name, c =>
+        {
+            c.transform.position = position;
+            c.DestroyAtExplosion = true;
+            c.Statics = new GameObject[0];
+            var piece = FlowScene.Child<LANSALIX.StaticCutPiece>(c, "Plank");
+            piece.mf = piece.gameObject.AddComponent<MeshFilter>();
+            body = piece.rb = piece.gameObject.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            c.Childs = new[] { piece };
+        });
+        return body;
+    }
+
+    // The level graph's blast at the origin: it breaks what its curve reaches, 5 units.
+    static PlayMakerFSM Blast()
+    {
+        var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
+        level.Fsm.AddState("Calm").AddTransition("BLAST", "Blast");
+        level.Fsm.AddState("Blast", new RunLansalixEvent
+        {
+            EventPoint = level.gameObject, EventType = LANSALIX.StaticCutComponent.EventTypes.Explosion, StaticCut = true,
+            DistanceCurve = new FsmAnimationCurve { curve = AnimationCurve.Linear(0f, 1f, 5f, 0f) },
+        });
+        return level;
+    }
+
+    [Fact]
+    public void ABlastBreaksTheCratesWithinItsReachOnly()
+    {
+        Effects();
+        Rigidbody near = Crate("Crate near", new Vector3(2f, 0f, 0f)), far = Crate("Crate far", new Vector3(20f, 0f, 0f));
+        PlayMakerFSM level = Blast();
+        EngineLoop.Frame();
+
+        level.SendEvent("BLAST");
+        Assert.False(near.isKinematic);
+        Assert.True(far.isKinematic);
+    }
+
+    [Fact]
+    public void ACrateSwitchedOffAndOnAgainStillBreaksInABlast()
+    {
+        Effects();
+        Rigidbody crate = Crate("Crate", new Vector3(2f, 0f, 0f));
+        PlayMakerFSM level = Blast();
+        EngineLoop.Frame();
+        GameObject area = crate.transform.parent.gameObject;
+        area.SetActive(false);
+        EngineLoop.Frame();
+        area.SetActive(true);
+        EngineLoop.Frame();
+
+        level.SendEvent("BLAST");
+        Assert.False(crate.isKinematic);
     }
 }
