@@ -20,18 +20,18 @@ namespace SolvaVo.FreeBlades
             // hitbox's full stagger is always returned.
             float stagger = LastDamageHitbox.Stagger;
             bool ignoreStagger = false;
-            bool hackFreezeAfterHit = false;
+            bool disableIgnoreStagger = false;
             BuffComponent buffComp = buffComponent;
             if (buffComp != null) {
-                hackFreezeAfterHit = buffComp.ModifyBoolParameter(70, false);
+                disableIgnoreStagger = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_DISABLE_IGNORE_ATTACK_STAGGER, false);
             }
-            if (!hackFreezeAfterHit) {
+            if (!disableIgnoreStagger) {
                 if (buffComp != null) {
-                    ignoreStagger = buffComp.ModifyBoolParameter(HACK_ADD_BUFF_HASTE, ignoreStagger);
+                    ignoreStagger = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STAGGER, ignoreStagger);
                 }
                 // The active attack hit is asked after the character's buffs and receives their
                 // result, so the hit's buffs can still flip the flag either way.
-                ignoreStagger = GetAttackHitBuffBoolParameter(HACK_ADD_BUFF_HASTE, ignoreStagger);
+                ignoreStagger = GetAttackHitBuffBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STAGGER, ignoreStagger);
             }
             // Ignoring stagger means zero, not a reduced amount; any partial scaling has to be
             // done on the hitbox's own stagger.
@@ -250,16 +250,16 @@ namespace SolvaVo.FreeBlades
         public bool GetIgnoreAttackPush(WeaponHitbox LastDamageHitbox)
         {
             bool ignorePush = false;
-            bool hackDontIgnorePush = false;
+            bool disableIgnorePush = false;
             BuffComponent buffComp = buffComponent;
             if (buffComp != null) {
-                hackDontIgnorePush = buffComp.ModifyBoolParameter(69, false);
+                disableIgnorePush = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_DISABLE_IGNORE_ATTACK_PUSH, false);
             }
-            if (!hackDontIgnorePush) {
+            if (!disableIgnorePush) {
                 if (buffComp != null) {
-                    ignorePush = buffComp.ModifyBoolParameter(16, ignorePush);
+                    ignorePush = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_PUSH, ignorePush);
                 }
-                ignorePush = GetAttackHitBuffBoolParameter(16, ignorePush);
+                ignorePush = GetAttackHitBuffBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_PUSH, ignorePush);
             }
             return ignorePush;
         }
@@ -271,16 +271,16 @@ namespace SolvaVo.FreeBlades
         public bool GetIgnoreAttackStopframe(WeaponHitbox LastDamageHitbox)
         {
             bool stopframe = false;
-            bool hackStopframe = false;
+            bool disableIgnoreStopframe = false;
             BuffComponent buffComp = buffComponent;
             if (buffComp != null) {
-                hackStopframe = buffComp.ModifyBoolParameter(68, false);
+                disableIgnoreStopframe = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_DISABLE_IGNORE_ATTACK_STOPFRAME, false);
             }
-            if (!hackStopframe) {
+            if (!disableIgnoreStopframe) {
                 if (buffComp != null) {
-                    stopframe = buffComp.ModifyBoolParameter(17, stopframe);
+                    stopframe = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STOPFRAME, stopframe);
                 }
-                stopframe = GetAttackHitBuffBoolParameter(17, stopframe);
+                stopframe = GetAttackHitBuffBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STOPFRAME, stopframe);
             }
             return stopframe;
         }
@@ -291,16 +291,16 @@ namespace SolvaVo.FreeBlades
         public bool GetIgnoreInterruptOnHit()
         {
             bool ignoreinterrupt = false;
-            bool hackInterruptOnHit = false;
+            bool disableIgnoreInterrupt = false;
             BuffComponent buffComp = buffComponent;
             if (buffComp != null) {
-                hackInterruptOnHit = buffComp.ModifyBoolParameter(67, false);
+                disableIgnoreInterrupt = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_DISABLE_IGNORE_INTERRUPT_ON_HIT, false);
             }
-            if (!hackInterruptOnHit) {
+            if (!disableIgnoreInterrupt) {
                 if (buffComp != null) {
-                    ignoreinterrupt = buffComp.ModifyBoolParameter(53, ignoreinterrupt);
+                    ignoreinterrupt = buffComp.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_INTERRUPT_ON_HIT, ignoreinterrupt);
                 }
-                ignoreinterrupt = GetAttackHitBuffBoolParameter(53, ignoreinterrupt);
+                ignoreinterrupt = GetAttackHitBuffBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_INTERRUPT_ON_HIT, ignoreinterrupt);
             }
             // A dead character is always interruptible, whatever the buffs or attack say; this
             // check must stay last so nothing can re-enable the ignore after it.
@@ -321,12 +321,12 @@ namespace SolvaVo.FreeBlades
             
             BuffComponent LastWeapon_BuffComp = LastDamageHitbox.Owner.buffComponent;
             if (LastWeapon_BuffComp != null) {
-                modStamina = LastWeapon_BuffComp.ModifyFloatParameter(20, modStamina, this, LastDamageHitbox.Owner);
+                modStamina = LastWeapon_BuffComp.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_KNOCKDOWN_BONUS, modStamina, this, LastDamageHitbox.Owner);
             }
             
             BuffElementArray HitBuffArray = LastDamageHitbox.BuffArray;
             if (HitBuffArray != null) {
-                modStamina = HitBuffArray.ModifyFloatParameter(20, modStamina, this, LastDamageHitbox.Owner);
+                modStamina = HitBuffArray.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_KNOCKDOWN_BONUS, modStamina, this, LastDamageHitbox.Owner);
             }
             
             // Stop here if the attacker's side has already reduced the damage to nothing. The
@@ -338,16 +338,16 @@ namespace SolvaVo.FreeBlades
             bool ignoreBlockMods = false;
             BuffComponent buffComp_ = buffComponent;
             if (buffComp_ != null) {
-                ignoreBlockMods = buffComp_.ModifyBoolParameter(87, false);
+                ignoreBlockMods = buffComp_.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_DISABLE_KNOCKDOWN_RESISTANCE, false);
             }
             // Parameter 87 on the defender's buffs skips all defender-side reductions, so the
             // attacker-side value goes through as it is.
             if (!ignoreBlockMods) {
                 BuffComponent buffComp = buffComponent;
                 if (buffComp != null) {
-                    modStamina = buffComp.ModifyFloatParameter(21, modStamina, this, LastDamageHitbox.Owner);
+                    modStamina = buffComp.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_KNOCKDOWN_RESISTANCE, modStamina, this, LastDamageHitbox.Owner);
                 }
-                modStamina = GetAttackHitBuffFloatParameter(21, modStamina, this);
+                modStamina = GetAttackHitBuffFloatParameter(BuffElement.PARAMETER_FLOAT_KNOCKDOWN_RESISTANCE, modStamina, this);
             }
             if (modStamina <= 0) {
                 return 0;
@@ -922,7 +922,7 @@ namespace SolvaVo.FreeBlades
         /// </summary>
         public int ScorePerHealth()
         {
-            return (int)(scorePerHealth * buffComponent.ModifyFloatParameter(108, 1f, this, this));
+            return (int)(scorePerHealth * buffComponent.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_SCORE_PER_HEALTH_MULTIPLIER, 1f, this, this));
         }
 
         public virtual int GetPriority()
@@ -932,7 +932,7 @@ namespace SolvaVo.FreeBlades
 
         public bool IgnorePriority()
         {
-            return buffComponent.ModifyBoolParameter(81, false);
+            return buffComponent.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_PRIORITY, false);
         }
 
         public virtual bool IsInArea(Vector3 _position, Vector3 area)
