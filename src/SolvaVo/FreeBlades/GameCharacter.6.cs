@@ -88,7 +88,7 @@ namespace SolvaVo.FreeBlades
 				KnockdownBy.Add(LastDamageHitbox.Owner);
 				// Hit state 1 marks a knockdown and 2 marks an interrupt. RecreateHitState on the
 				// receiving side has to use the same codes.
-				recordHit.RecordHitState((byte)1);
+				recordHit.RecordHitState(1);
 			}
 			else if (locomotionState.CanInterruptOnHit())
 			{
@@ -97,7 +97,7 @@ namespace SolvaVo.FreeBlades
 				if (!GetIgnoreInterruptOnHit())
 				{
 					locomotionState.InterruptOnHit();
-					recordHit.RecordHitState((byte)2);
+					recordHit.RecordHitState(2);
 				}
 			}
 			StartHitAnimation();
@@ -735,7 +735,7 @@ namespace SolvaVo.FreeBlades
 		private bool IgnoreFsmStagger()
 		{
 			bool ignoreFsmStagger = false;
-			bool ignoreStaggerHit = false;
+			bool disableIgnoreFsmStagger = false;
 
 			BuffComponent _cachedBuff = buffComponent;
 			if (_cachedBuff != null)
@@ -743,15 +743,15 @@ namespace SolvaVo.FreeBlades
 				// Buff parameter 66 turns off the stagger-ignore check completely. When it is set,
 				// parameters 63 from buffs and from the attack hit are not read, and the stagger
 				// is allowed.
-				ignoreStaggerHit = _cachedBuff.ModifyBoolParameter(66, false);
+				disableIgnoreFsmStagger = _cachedBuff.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_DISABLE_IGNORE_FSM_STAGGER, false);
 			}
-			if (!ignoreStaggerHit)
+			if (!disableIgnoreFsmStagger)
 			{
 				if (_cachedBuff != null)
 				{
-					ignoreFsmStagger = _cachedBuff.ModifyBoolParameter(63, ignoreFsmStagger);
+					ignoreFsmStagger = _cachedBuff.ModifyBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_FSM_STAGGER, ignoreFsmStagger);
 				}
-				ignoreFsmStagger = GetAttackHitBuffBoolParameter(63, ignoreFsmStagger);
+				ignoreFsmStagger = GetAttackHitBuffBoolParameter(BuffElement.PARAMETER_BOOL_IGNORE_FSM_STAGGER, ignoreFsmStagger);
 			}
 			return ignoreFsmStagger;
 		}
