@@ -513,11 +513,11 @@ public class WeaponHitbox : MonoBehaviour
 		{
             if( c == null ) continue;
             any = true;
-            float tempWeaponHitOpponentStop = c.buffComponent.ModifyFloatParameter(97, stopframe, c, c);
+            float tempWeaponHitOpponentStop = c.buffComponent.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_ATTACK_HIT_STOPFRAME_TIME_MULTIPLIER, stopframe, c, c);
             if (outStopframe <= tempWeaponHitOpponentStop)
             {
                 outStopframe = tempWeaponHitOpponentStop;
-                outStopframeMultiply = c.buffComponent.ModifyFloatParameter(96, stopframeMultiply, c, c);
+                outStopframeMultiply = c.buffComponent.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_ATTACK_HIT_STOPFRAME_MULTIPLIER, stopframeMultiply, c, c);
             }
             
         }

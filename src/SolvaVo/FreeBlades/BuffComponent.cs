@@ -587,7 +587,7 @@ namespace SolvaVo.FreeBlades
 
             //add resistance to target
             BuffComponent buffComponent = target.buffComponent;
-            damage = target.GetBuffModifyFloatParameter(104, damage, target, damageDealer);
+            damage = target.GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_GUARD_DAMAGE_RESISTANCE, damage, target, damageDealer);
             if (damage == 0)
                 return 0;
 

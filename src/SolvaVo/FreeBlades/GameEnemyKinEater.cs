@@ -775,11 +775,11 @@ namespace SolvaVo.FreeBlades
         {
             // A target is worth eating if it gives either rage or poison. IsEnemyEatable is
             // stricter: it requires rage and no poison.
-            return target.GetBuffModifyFloatParameter(22, 0, target, this) > 0 || target.GetBuffModifyFloatParameter(23, 0, target, this) > 0;
+            return target.GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_RAGE_SOURCE, 0, target, this) > 0 || target.GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_POISON_SOURCE, 0, target, this) > 0;
         }
         public bool IsEnemyEatable(GameCharacter target)
         {
-            return target.GetBuffModifyFloatParameter(22, 0, target, this) > 0 && target.GetBuffModifyFloatParameter(23, 0, target, this) <= 0;
+            return target.GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_RAGE_SOURCE, 0, target, this) > 0 && target.GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_POISON_SOURCE, 0, target, this) <= 0;
         }
 
         public override void CustomAction(GameObject target, int actionID)
@@ -827,8 +827,8 @@ namespace SolvaVo.FreeBlades
 
             // The rage and poison values read from the victim's buffs transfer directly to the
             // meters, and AddRage and AddPoison clamp them to their maximums.
-            float rage = buffComponent.ModifyFloatParameter(22, 0, target, this);
-            float poison = buffComponent.ModifyFloatParameter(23, 0, target, this);
+            float rage = buffComponent.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_RAGE_SOURCE, 0, target, this);
+            float poison = buffComponent.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_POISON_SOURCE, 0, target, this);
 
             AddRage(rage);
             AddPoison(poison);

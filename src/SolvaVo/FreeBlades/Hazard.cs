@@ -116,7 +116,7 @@ namespace SolvaVo.FreeBlades
         {
             // Buff parameter 108 scales the base score, starting from a multiplier of 1. The
             // result is truncated toward zero, so 10 * 1.25 gives 12.
-            return (int)(scorePerHealth * GetBuffModifyFloatParameter(108, 1.0f, this, this));
+            return (int)(scorePerHealth * GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_SCORE_PER_HEALTH_MULTIPLIER, 1.0f, this, this));
         }
 
         /// <summary>

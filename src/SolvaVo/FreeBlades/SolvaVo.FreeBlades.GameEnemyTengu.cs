@@ -470,7 +470,7 @@ public class GameEnemyTengu : GameEnemy, IAiming
         }
         // The push multiplier comes from buffs (parameter 100, default 1). It scales ForceMax and
         // every push force below alike.
-        float pushMultiplier = buffComponent.ModifyFloatParameter(100, 1f, this, this);
+        float pushMultiplier = buffComponent.ModifyFloatParameter(BuffElement.PARAMETER_FLOAT_ATTACK_PUSH_MULTIPLIER, 1f, this, this);
         ForceMax *= pushMultiplier;
         var buffArray = LastDamageHitbox.BuffArray;
         if (buffArray != null)
