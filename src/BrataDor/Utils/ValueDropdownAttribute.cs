@@ -9,12 +9,12 @@ namespace BrataDor.Utils
 	/// so what reads it and how is not shown here.
 	/// </summary>
 	[System.AttributeUsage(System.AttributeTargets.Field)]
-	public class DallaVikAttribute : PropertyAttribute 
+	public class ValueDropdownAttribute : PropertyAttribute 
 	{
 		public string methodName;
 		public bool AppendNextDrawer;
 
-		public DallaVikAttribute(string methodName, bool AppendNextDrawer = false)
+		public ValueDropdownAttribute(string methodName, bool AppendNextDrawer = false)
 		{
 			this.methodName = methodName;
 			this.AppendNextDrawer = AppendNextDrawer;
@@ -24,7 +24,7 @@ namespace BrataDor.Utils
 	/// <summary>
 	/// Maps display labels to values.
 	/// </summary>
-	public class DallaVikList<T> : Dictionary<string, T>
+	public class ValueDropdownList<T> : Dictionary<string, T>
 	{
 	}
 }
