@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Experimental.Rendering;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.PostProcessing;
-using FullScreenBlitter = UnityEngine.Rendering.FullScreenBlitter;
 
 namespace LANSALIX
 {

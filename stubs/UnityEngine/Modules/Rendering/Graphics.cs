@@ -1,4 +1,4 @@
-// Stand-in for Unity's Graphics, GL, Gizmos, IMGUI skin, StaticBatchingUtility and FullScreenBlitter (not the engine): drawing is a no-op.
+// Stand-in for Unity's Graphics, GL, Gizmos, IMGUI skin, and StaticBatchingUtility (not the engine): drawing is a no-op.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -68,9 +68,4 @@ namespace UnityEngine
                     foreach (MeshRenderer r in go.GetComponentsInChildren<MeshRenderer>(true)) r.isPartOfStaticBatch = true;
         }
     }
-}
-
-namespace UnityEngine.Rendering
-{
-    public static class FullScreenBlitter { }
 }
