@@ -142,27 +142,27 @@ namespace SolvaVo.FreeBlades
 			}
 			// Capped at 0.1 s so a frame hitch does not spike the measured speed; a zero step is
 			// skipped to avoid dividing by zero.
-			float num = Mathf.Clamp(Time.deltaTime, 0f, 0.1f);
-			if (!(num == 0f))
+			float step = Mathf.Clamp(Time.deltaTime, 0f, 0.1f);
+			if (!(step == 0f))
 			{
 				Vector3 velocityPos = VelocityPos;
 				// Speed is measured in platform space, so tilting the platform alone does not
 				// count as the cube sliding.
-				Vector3 vector = (velocityPos - LastPos) / num;
+				Vector3 velocity = (velocityPos - LastPos) / step;
 				LastPos = velocityPos;
 				// Starts above 0.0035 and stops below 0.001, a gap that keeps the scrape from
 				// flickering; e.g. speed 5 with scale 0.1 gives t about 0.5.
-				float num2 = vector.magnitude - 0.0035f;
-				if (num2 > 0f)
+				float excessSpeed = velocity.magnitude - 0.0035f;
+				if (excessSpeed > 0f)
 				{
 					if (!CubeScrapeSfx.isPlaying)
 					{
 						CubeScrapeSfx.Clip.PlayRandomClip(CubeScrapeSfx, 0f);
 					}
-					CubeScrapeSfx.AS.pitch = Mathf.Lerp(ScrapePitchMin, ScrapePitchMax, num2 * VelocityScale);
-					CubeScrapeSfx.volume = Mathf.Lerp(0f, 0.7f, num2 * VelocityScale);
+					CubeScrapeSfx.AS.pitch = Mathf.Lerp(ScrapePitchMin, ScrapePitchMax, excessSpeed * VelocityScale);
+					CubeScrapeSfx.volume = Mathf.Lerp(0f, 0.7f, excessSpeed * VelocityScale);
 				}
-				else if (num2 < -0.0025f && CubeScrapeSfx.isPlaying)
+				else if (excessSpeed < -0.0025f && CubeScrapeSfx.isPlaying)
 				{
 					CubeScrapeSfx.Stop(true);
 				}
@@ -181,16 +181,16 @@ namespace SolvaVo.FreeBlades
 			base.enabled = false;
 			// The axis most aligned with world up picks which of the three fixed colliders matches
 			// how the cube came to rest.
-			float num = Mathf.Abs(Vector3.Dot(base.transform.right, Vector3.up));
-			float num2 = Mathf.Abs(Vector3.Dot(base.transform.up, Vector3.up));
-			float num3 = Mathf.Abs(Vector3.Dot(base.transform.forward, Vector3.up));
-			if (num > num2 && num > num3)
+			float rightUp = Mathf.Abs(Vector3.Dot(base.transform.right, Vector3.up));
+			float upUp = Mathf.Abs(Vector3.Dot(base.transform.up, Vector3.up));
+			float forwardUp = Mathf.Abs(Vector3.Dot(base.transform.forward, Vector3.up));
+			if (rightUp > upUp && rightUp > forwardUp)
 			{
 				ColliderX.SetActive(true);
 				ColliderY.SetActive(false);
 				ColliderZ.SetActive(false);
 			}
-			else if (num2 > num && num2 > num3)
+			else if (upUp > rightUp && upUp > forwardUp)
 			{
 				ColliderX.SetActive(false);
 				ColliderY.SetActive(true);
