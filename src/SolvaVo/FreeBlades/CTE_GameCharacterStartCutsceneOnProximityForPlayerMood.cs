@@ -38,7 +38,7 @@ namespace SolvaVo.FreeBlades
 			}
 			// Seeded above distance so that only characters nearer than this value are tested. For
 			// distance 2 the seed is 21.
-			float num = 1f + this.distance * 10f;
+			float nearestGap = 1f + this.distance * 10f;
 			Vector3 position = base.gameCharacter.GetPosition();
 			Vector3 characterColliderCenter = base.gameCharacter.CharacterColliderCenter;
 			float characterColliderRadius = base.gameCharacter.CharacterColliderRadius;
@@ -52,26 +52,26 @@ namespace SolvaVo.FreeBlades
 				// differs from the wanted mood.
 				if (gameCharacters[i].IsAlive() && !(gameCharacters[i].gameObject == base.gameCharacter.gameObject) && gameCharacters[i].Faction() == this.playerMood)
 				{
-					Vector3 position2 = gameCharacters[i].GetPosition();
-					Vector3 characterColliderCenter2 = gameCharacters[i].GetCharacterColliderCenter();
-					float characterColliderRadius2 = gameCharacters[i].GetCharacterColliderRadius();
-					float characterColliderHeight2 = gameCharacters[i].GetCharacterColliderHeight();
+					Vector3 otherPosition = gameCharacters[i].GetPosition();
+					Vector3 otherColliderCenter = gameCharacters[i].GetCharacterColliderCenter();
+					float otherColliderRadius = gameCharacters[i].GetCharacterColliderRadius();
+					float otherColliderHeight = gameCharacters[i].GetCharacterColliderHeight();
 					// Offset between the two collider centres in world space.
-					Vector3 a = position + characterColliderCenter - position2 - characterColliderCenter2;
+					Vector3 centerOffset = position + characterColliderCenter - otherPosition - otherColliderCenter;
 					// Horizontal gap between the collider surfaces. Centres 3 apart with radii 0.5
 					// and 0.5 give a gap of 2.
-					float num2 = new Vector2(a.x, a.z).magnitude - characterColliderRadius - characterColliderRadius2;
+					float horizontalGap = new Vector2(centerOffset.x, centerOffset.z).magnitude - characterColliderRadius - otherColliderRadius;
 					// Vertical gap between the colliders. With heights 2 and 2 at the same y this
 					// gives 0 - 2 = -2, so they overlap vertically.
-					float num3 = Mathf.Abs(a.y) - 0.5f * (characterColliderHeight + characterColliderHeight2);
+					float verticalGap = Mathf.Abs(centerOffset.y) - 0.5f * (characterColliderHeight + otherColliderHeight);
 					// The larger of the two gaps counts, so a character is only near when it is
 					// close both horizontally and vertically. For the example above this gives
 					// max(2, -2) = 2.
-					float num4 = Mathf.Max(num2, num3);
-					if (num > num4)
+					float gap = Mathf.Max(horizontalGap, verticalGap);
+					if (nearestGap > gap)
 					{
-						num = num4;
-						if (num <= this.distance && num <= this.distance)
+						nearestGap = gap;
+						if (nearestGap <= this.distance && nearestGap <= this.distance)
 						{
 							base.StartCutscene();
 							return true;
