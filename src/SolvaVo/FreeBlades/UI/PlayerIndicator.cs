@@ -81,8 +81,8 @@ namespace SolvaVo.FreeBlades.UI
 		public void SetColor(Color color)
 		{
 			int i = 0;
-			int num = this.colored.Length;
-			while (i < num)
+			int count = this.colored.Length;
+			while (i < count)
 			{
 				this.colored[i].color = color;
 				i++;
@@ -123,9 +123,9 @@ namespace SolvaVo.FreeBlades.UI
 				MassUtils.SetActive(this.rootGameObject, false);
 				return;
 			}
-			bool flag = false;
-			bool x = false;
-			bool x2 = false;
+			bool offScreen = false;
+			bool offLeft = false;
+			bool offRight = false;
 			if (this.currentGamePlayer != null && this.currentGamePlayer.IsActive())
 			{
 				Camera gameplayCamera = MassVirtualCameraTarget.gameplayCamera;
@@ -135,32 +135,32 @@ namespace SolvaVo.FreeBlades.UI
 					// Aims at the vertical middle of the collider, shifted along z by facing. The
 					// two probes are the collider's near and far z edges, so a hero counts as
 					// off-screen only once fully past the edge.
-					Vector3 v = this.currentGamePlayer.GetPosition();
-					bool flag2 = this.currentGamePlayer.IsFacingRight();
+					Vector3 aimPoint = this.currentGamePlayer.GetPosition();
+					bool facingRight = this.currentGamePlayer.IsFacingRight();
 					float characterColliderRadius = this.currentGamePlayer.GetCharacterColliderRadius();
 					Vector3 characterColliderCenter = this.currentGamePlayer.GetCharacterColliderCenter();
 					float characterColliderHeight = this.currentGamePlayer.GetCharacterColliderHeight();
-					if (flag2)
+					if (facingRight)
 					{
-						v.z += characterColliderCenter.z;
+						aimPoint.z += characterColliderCenter.z;
 					}
 					else
 					{
-						v.z -= characterColliderCenter.z;
+						aimPoint.z -= characterColliderCenter.z;
 					}
-					v.y += characterColliderCenter.y + characterColliderHeight * 0.5f;
-					Vector3 pos = v;
-					pos.z -= characterColliderRadius;
-					Vector3 pos2 = v;
-					pos2.z += characterColliderRadius;
-					pos = gameplayCamera.WorldToViewportPoint(pos);
-					pos2 = gameplayCamera.WorldToViewportPoint(pos2);
-					if (pos.x > this.rightViewport)
+					aimPoint.y += characterColliderCenter.y + characterColliderHeight * 0.5f;
+					Vector3 nearProbe = aimPoint;
+					nearProbe.z -= characterColliderRadius;
+					Vector3 farProbe = aimPoint;
+					farProbe.z += characterColliderRadius;
+					nearProbe = gameplayCamera.WorldToViewportPoint(nearProbe);
+					farProbe = gameplayCamera.WorldToViewportPoint(farProbe);
+					if (nearProbe.x > this.rightViewport)
 					{
-						flag = true;
-						x2 = true;
-						pos.x = this.rightViewport;
-						Vector3 position = hudCanvas.worldCamera.ViewportToWorldPoint(pos);
+						offScreen = true;
+						offRight = true;
+						nearProbe.x = this.rightViewport;
+						Vector3 position = hudCanvas.worldCamera.ViewportToWorldPoint(nearProbe);
 						// Only the world y is kept; x is then set by anchoring to the canvas edge,
 						// inset by half the indicator's width.
 						position.x = 0f;
@@ -176,36 +176,36 @@ namespace SolvaVo.FreeBlades.UI
 						anchoredPosition.x = -this.rootTransform.sizeDelta.x * 0.5f;
 						this.rootTransform.anchoredPosition = anchoredPosition;
 					}
-					else if (pos2.x < this.leftViewport)
+					else if (farProbe.x < this.leftViewport)
 					{
-						flag = true;
-						x = true;
-						pos2.x = this.leftViewport;
-						Vector3 position2 = hudCanvas.worldCamera.ViewportToWorldPoint(pos2);
-						position2.x = 0f;
-						position2.z = 0f;
-						this.rootTransform.position = position2;
-						Vector2 anchorMin2 = this.rootTransform.anchorMin;
-						anchorMin2.x = 0f;
-						this.rootTransform.anchorMin = anchorMin2;
-						Vector2 anchorMax2 = this.rootTransform.anchorMax;
-						anchorMax2.x = 0f;
-						this.rootTransform.anchorMax = anchorMax2;
-						Vector2 anchoredPosition2 = this.rootTransform.anchoredPosition;
-						anchoredPosition2.x = this.rootTransform.sizeDelta.x * 0.5f;
-						this.rootTransform.anchoredPosition = anchoredPosition2;
+						offScreen = true;
+						offLeft = true;
+						farProbe.x = this.leftViewport;
+						Vector3 leftPosition = hudCanvas.worldCamera.ViewportToWorldPoint(farProbe);
+						leftPosition.x = 0f;
+						leftPosition.z = 0f;
+						this.rootTransform.position = leftPosition;
+						Vector2 leftAnchorMin = this.rootTransform.anchorMin;
+						leftAnchorMin.x = 0f;
+						this.rootTransform.anchorMin = leftAnchorMin;
+						Vector2 leftAnchorMax = this.rootTransform.anchorMax;
+						leftAnchorMax.x = 0f;
+						this.rootTransform.anchorMax = leftAnchorMax;
+						Vector2 leftAnchoredPosition = this.rootTransform.anchoredPosition;
+						leftAnchoredPosition.x = this.rootTransform.sizeDelta.x * 0.5f;
+						this.rootTransform.anchoredPosition = leftAnchoredPosition;
 					}
 				}
 			}
-			if (flag)
+			if (offScreen)
 			{
 				// The layout components are switched on for a single forced rebuild and then
 				// switched off, so the layout does not recompute every frame.
 				this.lg.enabled = true;
 				this.csf.enabled = true;
 				MassUtils.SetActive(this.rootGameObject, true);
-				MassUtils.SetActive(this.leftIndicator, x);
-				MassUtils.SetActive(this.rightIndicator, x2);
+				MassUtils.SetActive(this.leftIndicator, offLeft);
+				MassUtils.SetActive(this.rightIndicator, offRight);
 				LayoutRebuilder.ForceRebuildLayoutImmediate(this.rt);
 				this.csf.enabled = false;
 				this.lg.enabled = false;
