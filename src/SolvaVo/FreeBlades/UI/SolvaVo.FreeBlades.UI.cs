@@ -281,17 +281,17 @@ namespace SolvaVo.FreeBlades.UI
 		{
 			// These default curves run for 0.2 s: the glow peaks at 0.1 s and goes back to 0.
 			// Press down ramps from 0 to 1, and press up ramps from 1 to 0, each over 0.1 s.
-			float num = 0.2f;
+			float duration = 0.2f;
 			this.GlowCurve = new AnimationCurve();
 			this.GlowCurve.AddKey(new Keyframe(0f, 0f, 0f, 0f));
-			this.GlowCurve.AddKey(new Keyframe(num * 0.5f, 1f, 0f, 0f));
-			this.GlowCurve.AddKey(new Keyframe(num, 0f, 0f, 0f));
+			this.GlowCurve.AddKey(new Keyframe(duration * 0.5f, 1f, 0f, 0f));
+			this.GlowCurve.AddKey(new Keyframe(duration, 0f, 0f, 0f));
 			this.PressDownCurve = new AnimationCurve();
 			this.PressDownCurve.AddKey(new Keyframe(0f, 0f, 0f, 0f));
-			this.PressDownCurve.AddKey(new Keyframe(num * 0.5f, 1f, 0f, 0f));
+			this.PressDownCurve.AddKey(new Keyframe(duration * 0.5f, 1f, 0f, 0f));
 			this.PressUpCurve = new AnimationCurve();
 			this.PressUpCurve.AddKey(new Keyframe(0f, 1f, 0f, 0f));
-			this.PressUpCurve.AddKey(new Keyframe(num * 0.5f, 0f, 0f, 0f));
+			this.PressUpCurve.AddKey(new Keyframe(duration * 0.5f, 0f, 0f, 0f));
 		}
 
 		private void OnEnable()
@@ -761,7 +761,7 @@ namespace SolvaVo.FreeBlades.UI
 		{
 			if (this.Horizontal || this.Vertical)
 			{
-				bool flag = false;
+				bool moved = false;
 				if (this.UseAnchoredPosition)
 				{
 					this.Pos = this.Rt.anchoredPosition3D;
@@ -770,28 +770,28 @@ namespace SolvaVo.FreeBlades.UI
 				{
 					this.Pos = this.Rt.localPosition;
 				}
-				float num;
+				float animatedValue;
 				if (this.Horizontal)
 				{
-					num = this.HorizontalAnim.Evaluate(this.Lerp);
+					animatedValue = this.HorizontalAnim.Evaluate(this.Lerp);
 					// Each axis is written only when its value differs from the current one, so an
 					// unchanged frame does not touch the RectTransform.
-					if (this.Pos.x != num)
+					if (this.Pos.x != animatedValue)
 					{
-						this.Pos.x = num;
-						flag = true;
+						this.Pos.x = animatedValue;
+						moved = true;
 					}
 				}
 				if (this.Vertical)
 				{
-					num = this.VerticalAnimation.Evaluate(this.Lerp);
-					if (this.Pos.y != num)
+					animatedValue = this.VerticalAnimation.Evaluate(this.Lerp);
+					if (this.Pos.y != animatedValue)
 					{
-						this.Pos.y = num;
-						flag = true;
+						this.Pos.y = animatedValue;
+						moved = true;
 					}
 				}
-				if (flag)
+				if (moved)
 				{
 					if (this.UseAnchoredPosition)
 					{
@@ -805,12 +805,12 @@ namespace SolvaVo.FreeBlades.UI
 			}
 			if (this.Scale)
 			{
-				float num2 = this.ScaleAnimation.Evaluate(this.Lerp);
+				float scale = this.ScaleAnimation.Evaluate(this.Lerp);
 				Vector3 localScale = this.Rt.localScale;
-				if (localScale.x != num2 || localScale.y != num2)
+				if (localScale.x != scale || localScale.y != scale)
 				{
-					localScale.x = num2;
-					localScale.y = num2;
+					localScale.x = scale;
+					localScale.y = scale;
 					this.Rt.localScale = localScale;
 				}
 			}
