@@ -14,8 +14,8 @@ namespace SolvaVo.FreeBlades.UI
 		private void ResetData()
 		{
 			int i = 0;
-			int num = this.buffLines.Length;
-			while (i < num)
+			int lineCount = this.buffLines.Length;
+			while (i < lineCount)
 			{
 				this.buffLines[i].ResetData();
 				i++;
@@ -142,23 +142,23 @@ namespace SolvaVo.FreeBlades.UI
 		/// </summary>
 		private void UpdateBuffUseCount(int useCount, HeroInfoBuffs.BuffConfig buffConfig, HeroInfoBuffLine.BuffType buffType, bool immediate)
 		{
-			int num = -1;
+			int lineIndex = -1;
 			int i = 0;
-			int num2 = this.buffLines.Length;
-			while (i < num2)
+			int lineCount = this.buffLines.Length;
+			while (i < lineCount)
 			{
 				if (this.buffLines[i].buffType == buffType)
 				{
-					num = i;
+					lineIndex = i;
 					break;
 				}
-				if (num < 0 && this.buffLines[i].buffType == HeroInfoBuffLine.BuffType.None)
+				if (lineIndex < 0 && this.buffLines[i].buffType == HeroInfoBuffLine.BuffType.None)
 				{
-					num = i;
+					lineIndex = i;
 				}
 				i++;
 			}
-			if (num < 0)
+			if (lineIndex < 0)
 			{
 				return;
 			}
@@ -169,7 +169,7 @@ namespace SolvaVo.FreeBlades.UI
 			{
 				useCount = 0;
 			}
-			this.buffLines[num].AddBuffUpdateUseCount(buffConfig, buffType, useCount, immediate);
+			this.buffLines[lineIndex].AddBuffUpdateUseCount(buffConfig, buffType, useCount, immediate);
 			if (this.gameCharacterMainHud != null)
 			{
 				// Receives how many lines currently hold a buff after this change, counted on
@@ -184,20 +184,20 @@ namespace SolvaVo.FreeBlades.UI
 		private void Update()
 		{
 			float unscaledDeltaTime = Time.unscaledDeltaTime;
-			int num = this.buffLines.Length;
-			for (int i = 0; i < num; i++)
+			int lineCount = this.buffLines.Length;
+			for (int i = 0; i < lineCount; i++)
 			{
 				this.buffLines[i].DoUpdate(unscaledDeltaTime);
 			}
 			// Compaction moves at most one line into each empty slot per frame. A line that
 			// refuses CanChangeLine blocks later lines from jumping over it, which keeps the
 			// order.
-			for (int j = 0; j < num - 1; j++)
+			for (int j = 0; j < lineCount - 1; j++)
 			{
 				if (this.buffLines[j].buffType == HeroInfoBuffLine.BuffType.None)
 				{
 					int k = j + 1;
-					while (k < num)
+					while (k < lineCount)
 					{
 						if (this.buffLines[k].buffType != HeroInfoBuffLine.BuffType.None)
 						{
@@ -226,16 +226,16 @@ namespace SolvaVo.FreeBlades.UI
             /// </summary>
             public int GetStackCount(int useCount, int maxStackSize)
             {
-                int num = useCount / this.countPerStack;
+                int stackCount = useCount / this.countPerStack;
                 if (useCount % this.countPerStack != 0)
                 {
-                    num++;
+                    stackCount++;
                 }
-                if (num > maxStackSize)
+                if (stackCount > maxStackSize)
                 {
-                    num = maxStackSize;
+                    stackCount = maxStackSize;
                 }
-                return num;
+                return stackCount;
             }
 
             /// <summary>
@@ -244,10 +244,10 @@ namespace SolvaVo.FreeBlades.UI
             /// </summary>
             public float GetStackPercent(int useCount, int maxStackSize)
             {
-                int num = useCount % this.countPerStack;
-                if (num > 0)
+                int remainder = useCount % this.countPerStack;
+                if (remainder > 0)
                 {
-                    return (float)num / (float)this.countPerStack;
+                    return (float)remainder / (float)this.countPerStack;
                 }
                 return 1f;
             }
