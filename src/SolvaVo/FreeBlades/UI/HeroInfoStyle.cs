@@ -94,12 +94,12 @@ namespace SolvaVo.FreeBlades.UI
 			this.stylePoints = _stylePoints;
 			// Maps points/max onto the designer width range, e.g. 50 of 100 with Min 20 and Max
 			// 120 gives width 70. Zero or below snaps to StylePointsZero instead of Min.
-			float num = Mathf.Lerp(this.StylePointsMin, this.StylePointsMax, this.stylePoints / this.stylePointsMax);
+			float width = Mathf.Lerp(this.StylePointsMin, this.StylePointsMax, this.stylePoints / this.stylePointsMax);
 			if (this.stylePoints <= 0f)
 			{
-				num = this.StylePointsZero;
+				width = this.StylePointsZero;
 			}
-			this.FillStylePoints.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, num);
+			this.FillStylePoints.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
 		}
 
 		private void RefreshStyleMultiplier(float _styleMultiplier)
@@ -107,9 +107,9 @@ namespace SolvaVo.FreeBlades.UI
 			this.styleMuliplier = _styleMultiplier;
 			// Normalises between the score's min and max multiplier, then remaps into the image
 			// fill range; min equal to max makes this divide by zero.
-			float num = (this.styleMuliplier - this.styleMuliplierMin) / (this.styleMuliplierMax - this.styleMuliplierMin);
+			float normalizedMultiplier = (this.styleMuliplier - this.styleMuliplierMin) / (this.styleMuliplierMax - this.styleMuliplierMin);
 
-			this.FillStyleMultiplier.fillAmount = this.StyleMultiplierMin + num * (this.StyleMultiplierMax - this.StyleMultiplierMin);
+			this.FillStyleMultiplier.fillAmount = this.StyleMultiplierMin + normalizedMultiplier * (this.StyleMultiplierMax - this.StyleMultiplierMin);
 		}
 
 		[SerializeField]

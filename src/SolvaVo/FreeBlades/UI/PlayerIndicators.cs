@@ -25,8 +25,8 @@ namespace SolvaVo.FreeBlades.UI
 
 		private void UpdatePartyAction(Party party)
 		{
-			int num = this.partyIndicators.Length;
-			for (int i = 0; i < num; i++)
+			int count = this.partyIndicators.Length;
+			for (int i = 0; i < count; i++)
 			{
 				// A slot beyond the party size, or with no controller, counts as absent, and its
 				// indicator is hidden.

@@ -18,8 +18,8 @@ namespace SolvaVo.FreeBlades.UI
 		public void SetColor(Color color)
 		{
 			int i = 0;
-			int num = this.colored.Length;
-			while (i < num)
+			int count = this.colored.Length;
+			while (i < count)
 			{
 				this.colored[i].color = color;
 				i++;
