@@ -355,11 +355,8 @@ namespace SolvaVo.FreeBlades
 			}
 			case State.ATTACK:
 			{
-				float num = Owner.UpdateFightStateAttack(time, normalTime, ignoreAttackMove, ignoreAttackMoveUp, ignoreCollisionAttackMove);
-				// The divisor is 1, so the value from UpdateFightStateAttack is passed through
-				// unchanged.
-				float num2 = 1f;
-				Owner.SetAsImmovableDuringFight(num / num2);
+				float immovableValue = Owner.UpdateFightStateAttack(time, normalTime, ignoreAttackMove, ignoreAttackMoveUp, ignoreCollisionAttackMove);
+				Owner.SetAsImmovableDuringFight(immovableValue);
 				Owner.FixedUpdateFightStateEvent(time);
 				break;
 			}
@@ -448,9 +445,9 @@ namespace SolvaVo.FreeBlades
 		{
 			// Attack speed scales both per-frame and fixed updates; the unscaled time is also
 			// handed to FixedRunState as normalTime.
-			float num = Owner.AttackSpeedMultiplier();
-			UpdateStandardParameters(num * time);
-			RunState(num * time);
+			float attackSpeed = Owner.AttackSpeedMultiplier();
+			UpdateStandardParameters(attackSpeed * time);
+			RunState(attackSpeed * time);
 		}
 
 		public override bool Air()
@@ -460,10 +457,10 @@ namespace SolvaVo.FreeBlades
 
 		public override void OnFixedUpdate(float time)
 		{
-			float num = Owner.AttackSpeedMultiplier();
-			FixedUpdateStandardParameters(num * time);
-			FixedRunState(num * time, time);
-			Owner.FixedUpdateFightState(num * time);
+			float attackSpeed = Owner.AttackSpeedMultiplier();
+			FixedUpdateStandardParameters(attackSpeed * time);
+			FixedRunState(attackSpeed * time, time);
+			Owner.FixedUpdateFightState(attackSpeed * time);
 		}
 
 		public override bool CanResetWalkLerp()
