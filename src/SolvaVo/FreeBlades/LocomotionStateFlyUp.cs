@@ -62,10 +62,10 @@ namespace SolvaVo.FreeBlades
 
 		public override void DoCollisionStay(Collision collisionInfo)
 		{
-			int num = LayerMask.NameToLayer("Ground");
+			int groundLayer = LayerMask.NameToLayer("Ground");
 			// Touching ground of collision type 10 while rising removes jump force, so the
 			// character stops pushing into it and can land next frame.
-			if (collisionInfo.gameObject.layer == num && Owner.GetCollisionType(collisionInfo) == 10)
+			if (collisionInfo.gameObject.layer == groundLayer && Owner.GetCollisionType(collisionInfo) == 10)
 			{
 				Owner.SetJumpForce(0f);
 			}

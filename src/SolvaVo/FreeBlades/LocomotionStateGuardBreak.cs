@@ -45,9 +45,9 @@ namespace SolvaVo.FreeBlades
 			UpdateStandardParameters(time);
 			// StopFrameMultiply scales time so that hit-stop frames slow or freeze the stagger
 			// timer.
-			float num = time * Owner.StopFrameMultiply;
-			timer += num;
-			UpdateMovement(num);
+			float scaledTime = time * Owner.StopFrameMultiply;
+			timer += scaledTime;
+			UpdateMovement(scaledTime);
 			if (IsFinished())
 			{
 				StartNextState();

@@ -90,9 +90,9 @@ namespace SolvaVo.FreeBlades
 		public override void OnUpdate(float time)
 		{
 			UpdateStandardParameters(time);
-			float num = time * Owner.StopFrameMultiply;
-			timer += num;
-			UpdateMovement(num);
+			float scaledTime = time * Owner.StopFrameMultiply;
+			timer += scaledTime;
+			UpdateMovement(scaledTime);
 			if (IsFinished())
 			{
 				StartNextState();

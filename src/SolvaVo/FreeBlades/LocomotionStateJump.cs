@@ -110,8 +110,8 @@ namespace SolvaVo.FreeBlades
 
 		public override void DoCollisionStay(Collision collisionInfo)
 		{
-			int num = LayerMask.NameToLayer("Ground");
-			if (collisionInfo.gameObject.layer == num && Owner.GetCollisionType(collisionInfo) == 10)
+			int groundLayer = LayerMask.NameToLayer("Ground");
+			if (collisionInfo.gameObject.layer == groundLayer && Owner.GetCollisionType(collisionInfo) == 10)
 			{
 				Owner.SetJumpForce(0f);
 				Owner.StartLocomotionStateFlyUp();
