@@ -312,10 +312,10 @@ public class GamePlayer : GameCharacter {
         if (mainCamera != null) {
             Ray ray = mainCamera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
             // Moves along the centre-view ray to the plane x = 0. With origin.x = 10 and
-            // direction.x = -0.5, num = 20. If the ray runs parallel to that plane, direction.x is
-            // 0 and num is infinite.
-            float num = -ray.origin.x / ray.direction.x;
-            return ray.origin + num * ray.direction;
+            // direction.x = -0.5, distanceToPlane = 20. If the ray runs parallel to that
+            // plane, direction.x is 0 and distanceToPlane is infinite.
+            float distanceToPlane = -ray.origin.x / ray.direction.x;
+            return ray.origin + distanceToPlane * ray.direction;
         }
 
         return Vector3.zero;

@@ -31,10 +31,10 @@ namespace SolvaVo.FreeBlades
                 {
                     // Converts the press to handle-area local x, shifted by half the span so the
                     // left edge maps to 0 and the right edge to 1.
-                    float num = (slider.handleRect.parent.GetComponent<RectTransform>().InverseTransformPoint(evt.pressEventCamera.ScreenToWorldPoint(evt.position)).x + SliderSize * 0.5f) / SliderSize;
-                    num = Mathf.Clamp01(num);
+                    float pressValue = (slider.handleRect.parent.GetComponent<RectTransform>().InverseTransformPoint(evt.pressEventCamera.ScreenToWorldPoint(evt.position)).x + SliderSize * 0.5f) / SliderSize;
+                    pressValue = Mathf.Clamp01(pressValue);
                     // Scales by maxValue only, so this lands right only when minValue is 0.
-                    slider.value = num * slider.maxValue;
+                    slider.value = pressValue * slider.maxValue;
                 }
                 // Later drag deltas are added to this value, so it must be read after any
                 // click-to-set jump.
