@@ -272,7 +272,7 @@ namespace SolvaVo.FreeBlades
                 SetSimpleAnimations(true);
             }
 
-            bool flag = false;
+            bool canShowFinisherStagger = false;
             if (shouldShow)
             {
                 // Refreshes the hold every frame only while the character is controllable and
@@ -292,14 +292,14 @@ namespace SolvaVo.FreeBlades
 
             if (gameCharacter.CanShowParryFinisherStagger())
             {
-                flag = true;
+                canShowFinisherStagger = true;
             }
 
             SetBuffSpriteId();
-            if (Death.activeSelf != flag)
+            if (Death.activeSelf != canShowFinisherStagger)
             {
-                FillImg.color = flag ? FillFinisherColor : FillDefaultColor;
-                Death.SetActive(flag);
+                FillImg.color = canShowFinisherStagger ? FillFinisherColor : FillDefaultColor;
+                Death.SetActive(canShowFinisherStagger);
             }
             
             SetCanvasPosition(force);

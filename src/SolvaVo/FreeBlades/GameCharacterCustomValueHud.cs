@@ -146,7 +146,7 @@ namespace SolvaVo.FreeBlades
                 SetSimpleAnimations(true);
             }
 
-            bool flag = false;
+            bool canShowFinisherStagger = false;
             if (shouldShow)
             {
                 // Keeps the bar alive each frame while it should show, but only for characters
@@ -166,15 +166,15 @@ namespace SolvaVo.FreeBlades
 
             if (gameCharacter.CanShowParryFinisherStagger())
             {
-                flag = true;
+                canShowFinisherStagger = true;
             }
 
             SetBuffSpriteId();
             // Colour and highlight are touched only when the finisher state flips.
-            if (Death.activeSelf != flag)
+            if (Death.activeSelf != canShowFinisherStagger)
             {
-                FillImg.color = flag ? FillFinisherColor : FillDefaultColor;
-                Death.SetActive(flag);
+                FillImg.color = canShowFinisherStagger ? FillFinisherColor : FillDefaultColor;
+                Death.SetActive(canShowFinisherStagger);
             }
 
             SetCanvasPosition(force);

@@ -142,7 +142,7 @@ namespace SolvaVo.FreeBlades
                 SetSimpleAnimations(true);
             }
 
-            bool flag = false;
+            bool canShowFinisherStagger = false;
             if (shouldShow)
             {
                 // Uncontrollable characters do not extend the visible time here.
@@ -161,15 +161,15 @@ namespace SolvaVo.FreeBlades
 
             if (gameCharacter.CanShowParryFinisherStagger())
             {
-                flag = true;
+                canShowFinisherStagger = true;
             }
 
             SetBuffSpriteId();
             // Writes only when the finisher state changes.
-            if (Death.activeSelf != flag)
+            if (Death.activeSelf != canShowFinisherStagger)
             {
-                FillImg.color = flag ? FillFinisherColor : FillDefaultColor;
-                Death.SetActive(flag);
+                FillImg.color = canShowFinisherStagger ? FillFinisherColor : FillDefaultColor;
+                Death.SetActive(canShowFinisherStagger);
             }
 
             SetCanvasPosition(force);

@@ -291,7 +291,7 @@ namespace SolvaVo.FreeBlades
                 SetSimpleAnimations(true);
             }
 
-            bool flag = false;
+            bool canShowFinisherStagger = false;
             if (shouldShow)
             {
                 // While the bar should show and the character is controllable, the hold timer is
@@ -311,15 +311,15 @@ namespace SolvaVo.FreeBlades
 
             if (gameCharacter.CanShowParryFinisherStagger())
             {
-                flag = true;
+                canShowFinisherStagger = true;
             }
 
             SetBuffSpriteId();
             // Colour and highlight change only when the finisher state flips, not every frame.
-            if (Death.activeSelf != flag)
+            if (Death.activeSelf != canShowFinisherStagger)
             {
-                FillImg.color = flag ? FillFinisherColor : FillDefaultColor;
-                Death.SetActive(flag);
+                FillImg.color = canShowFinisherStagger ? FillFinisherColor : FillDefaultColor;
+                Death.SetActive(canShowFinisherStagger);
             }
             
             SetCanvasPosition(force);
