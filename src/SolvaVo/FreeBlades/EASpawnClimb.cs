@@ -85,12 +85,12 @@ namespace SolvaVo.FreeBlades
                     // Stops the external controller at the same external number used in the climb
                     // states.
                     GetOccupant().StopExternalAnimatorController(climbStartAnimation.externalNumber);
-                    GameCharacter gameCharacter2 = GetGameCharacter();
-                    if (gameCharacter2 != null)
+                    GameCharacter character = GetGameCharacter();
+                    if (character != null)
                     {
                         // Physics is re-enabled only when the jump locomotion state actually
                         // starts.
-                        if (gameCharacter2.StartLocomotionStateJump())
+                        if (character.StartLocomotionStateJump())
                         {
                             EnableRigidbody();
                         }

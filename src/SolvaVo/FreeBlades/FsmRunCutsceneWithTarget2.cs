@@ -51,17 +51,17 @@ namespace SolvaVo.FreeBlades
 
 			// Both targets are resolved first. If either is null, the cutscene is skipped and
 			// FinishedEvent fires.
-			GameObject gameObject = this.Fsm.GetOwnerDefaultTarget(target1);
-			GameObject gameObject2 = this.Fsm.GetOwnerDefaultTarget(target2);
+			GameObject firstTarget = this.Fsm.GetOwnerDefaultTarget(target1);
+			GameObject secondTarget = this.Fsm.GetOwnerDefaultTarget(target2);
 
-			if (gameObject == null)
+			if (firstTarget == null)
 			{
 				StartFsm(FinishedEvent);
 				Finish();
 				return;
 			}
 
-			if (gameObject2 == null)
+			if (secondTarget == null)
 			{
 				StartFsm(FinishedEvent);
 				Finish();
@@ -70,7 +70,7 @@ namespace SolvaVo.FreeBlades
 
 			// There is no ready-state handling for FromServerOnlySkippable here, unlike in
 			// FsmRunCutscene.
-			bool started = FreeBladesNetworkPlayer.StartCutsceneSynchronized(synchronization, CutsceneBase, Fsm.GameObject, gameObject, gameObject2);
+			bool started = FreeBladesNetworkPlayer.StartCutsceneSynchronized(synchronization, CutsceneBase, Fsm.GameObject, firstTarget, secondTarget);
 			if (!started)
 			{
 				StartFsm(FinishedEvent);
