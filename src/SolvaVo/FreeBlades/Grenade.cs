@@ -171,15 +171,15 @@ namespace SolvaVo.FreeBlades
 		/// </summary>
 		protected virtual void StartSpeed()
 		{
-			Vector3 vector = Vector3.zero;
-			vector = Quaternion.Euler(0f - HorizontalAngle, 0f, 0f) * Vector3.forward;
+			Vector3 velocity = Vector3.zero;
+			velocity = Quaternion.Euler(0f - HorizontalAngle, 0f, 0f) * Vector3.forward;
 			if (!FacingRight)
 			{
-				vector.x = 0f - vector.x;
-				vector.z = 0f - vector.z;
+				velocity.x = 0f - velocity.x;
+				velocity.z = 0f - velocity.z;
 			}
-			vector *= Speed;
-			Rigidbody.velocity = vector;
+			velocity *= Speed;
+			Rigidbody.velocity = velocity;
 		}
 
 		public override Vector3 GetVelocity()
@@ -466,11 +466,11 @@ namespace SolvaVo.FreeBlades
 		{
 			if (!(collisionWithGroundFx == null))
 			{
-				GameObject obj = PreloadManager.Spawn(collisionWithGroundFx);
-				obj.transform.SetParent(null);
-				obj.transform.SetPositionAndRotation(base.transform.position, base.transform.rotation);
-				MassUtils.SetActive(obj, true);
-				PlayFx(obj);
+				GameObject fx = PreloadManager.Spawn(collisionWithGroundFx);
+				fx.transform.SetParent(null);
+				fx.transform.SetPositionAndRotation(base.transform.position, base.transform.rotation);
+				MassUtils.SetActive(fx, true);
+				PlayFx(fx);
 			}
 		}
 
@@ -575,11 +575,11 @@ namespace SolvaVo.FreeBlades
 			ChangeOnParryOrKick();
 			if (!(kickFx == null))
 			{
-				GameObject obj = PreloadManager.Spawn(kickFx);
-				obj.transform.SetParent(null);
-				obj.transform.SetPositionAndRotation(base.transform.position, base.transform.rotation);
-				MassUtils.SetActive(obj, true);
-				PlayFx(obj);
+				GameObject fx = PreloadManager.Spawn(kickFx);
+				fx.transform.SetParent(null);
+				fx.transform.SetPositionAndRotation(base.transform.position, base.transform.rotation);
+				MassUtils.SetActive(fx, true);
+				PlayFx(fx);
 			}
 		}
 
@@ -588,11 +588,11 @@ namespace SolvaVo.FreeBlades
 			ChangeOnParryOrKick();
 			if (!(parryFx == null))
 			{
-				GameObject obj = PreloadManager.Spawn(parryFx);
-				obj.transform.SetParent(null);
-				obj.transform.SetPositionAndRotation(base.transform.position, base.transform.rotation);
-				MassUtils.SetActive(obj, true);
-				PlayFx(obj);
+				GameObject fx = PreloadManager.Spawn(parryFx);
+				fx.transform.SetParent(null);
+				fx.transform.SetPositionAndRotation(base.transform.position, base.transform.rotation);
+				MassUtils.SetActive(fx, true);
+				PlayFx(fx);
 			}
 		}
 

@@ -55,47 +55,47 @@ namespace SolvaVo.FreeBlades
 
 		protected override void ChangeSpeedOnParry()
 		{
-			Vector3 vector = Vector3.zero;
-			vector = Quaternion.Euler(0f - ParryAngle, 0f, 0f) * Vector3.forward;
+			Vector3 velocity = Vector3.zero;
+			velocity = Quaternion.Euler(0f - ParryAngle, 0f, 0f) * Vector3.forward;
 			// The sign is inverted compared with StartSpeed, so the grenade is sent back against
 			// its current facing. UpdateFacing then flips FacingRight.
 			if (FacingRight)
 			{
-				vector.x = 0f - vector.x;
-				vector.z = 0f - vector.z;
+				velocity.x = 0f - velocity.x;
+				velocity.z = 0f - velocity.z;
 			}
-			vector *= ParrySpeed;
-			Rigidbody.velocity = vector;
+			velocity *= ParrySpeed;
+			Rigidbody.velocity = velocity;
 			UpdateFacing();
 		}
 
 		protected override void ChangeSpeedOnKick(bool attackerFacingRight)
 		{
-			Vector3 vector = Vector3.zero;
-			vector = Quaternion.Euler(0f - KickAngle, 0f, 0f) * Vector3.forward;
+			Vector3 velocity = Vector3.zero;
+			velocity = Quaternion.Euler(0f - KickAngle, 0f, 0f) * Vector3.forward;
 			if (!attackerFacingRight)
 			{
-				vector.x = 0f - vector.x;
-				vector.z = 0f - vector.z;
+				velocity.x = 0f - velocity.x;
+				velocity.z = 0f - velocity.z;
 			}
-			vector *= KickSpeed;
-			Rigidbody.velocity = vector;
+			velocity *= KickSpeed;
+			Rigidbody.velocity = velocity;
 			UpdateFacing();
 		}
 
 		protected override void ChangeSpeedOnGuard()
 		{
-			Vector3 vector = Vector3.zero;
-			vector = Quaternion.Euler(0f - GuardAngle, 0f, 0f) * Vector3.forward;
+			Vector3 velocity = Vector3.zero;
+			velocity = Quaternion.Euler(0f - GuardAngle, 0f, 0f) * Vector3.forward;
 			if (FacingRight)
 			{
-				vector.x = 0f - vector.x;
-				vector.z = 0f - vector.z;
+				velocity.x = 0f - velocity.x;
+				velocity.z = 0f - velocity.z;
 			}
 			// Scales the speed by the current speed. For example, at speed 8 with multiplier 0.25
 			// the new speed is 2, and a zero velocity stays zero.
-			vector *= GuardSpeedMultiplication * Rigidbody.velocity.magnitude;
-			Rigidbody.velocity = vector;
+			velocity *= GuardSpeedMultiplication * Rigidbody.velocity.magnitude;
+			Rigidbody.velocity = velocity;
 			UpdateFacing();
 			StartState(State.RUN);
 		}

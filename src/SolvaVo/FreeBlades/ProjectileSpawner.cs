@@ -25,14 +25,14 @@ namespace SolvaVo.FreeBlades
 			{
 				return false;
 			}
-			GameObject obj = PreloadManager.Spawn(_projectileConfig.Prefab);
-			Projectile projectile = obj.GetComponent<Projectile>();
+			GameObject projectileObject = PreloadManager.Spawn(_projectileConfig.Prefab);
+			Projectile projectile = projectileObject.GetComponent<Projectile>();
 
 			if(projectile == null)
 			{
 				// A prefab without a Projectile component goes back through InitializerUtils
 				// instead of staying in the scene, and the call reports failure.
-				InitializerUtils.Destroy(obj, false);
+				InitializerUtils.Destroy(projectileObject, false);
 				return false;
             }
 
@@ -54,7 +54,7 @@ namespace SolvaVo.FreeBlades
 			projectile.ChangeSpeed(speed, yAxis);
 			// The network spawn is the last step, after owner, position, facing and speed are
 			// already set on the instance.
-			FreeBladesNetworkPlayer.SpawnGameObject(obj);
+			FreeBladesNetworkPlayer.SpawnGameObject(projectileObject);
 			return true;
 		}
 
