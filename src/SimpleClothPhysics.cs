@@ -74,8 +74,8 @@ public class SimpleClothPhysics : MonoBehaviour
 		LastVelocity = LocalVelocity;
 		// The constant force enters as extra acceleration every frame, so the spring settles
 		// displaced rather than at zero.
-		Vector2 vector = orientation.InverseTransformDirection(constantForce);
-		Acceleration += vector;
+		Vector2 localForce = orientation.InverseTransformDirection(constantForce);
+		Acceleration += localForce;
 		Mag = Acceleration.magnitude;
 		Acceleration *= Mathf.Lerp(10f, 1f, Mag * 2f);
 		if (Mag > 1f)
@@ -89,12 +89,12 @@ public class SimpleClothPhysics : MonoBehaviour
 		Force -= Point * (Time.deltaTime * Spring);
 		Force -= Force * (Mathf.Lerp(Drag, DragAcceleration, Mag) * Time.deltaTime);
 		Point += Force;
-		Quaternion quaternion = Quaternion.Euler(axisX * Point.x + axisY * Point.y);
+		Quaternion swing = Quaternion.Euler(axisX * Point.x + axisY * Point.y);
 		for (int i = 0; i < bones.Length; i++)
 		{
 			// Each bone takes its weight's share of the swing on top of its rest rotation; weight
 			// 0 leaves it at rest.
-			bones[i].localRotation = nativeRotations[i] * Quaternion.Lerp(Quaternion.identity, quaternion, boneWeights[i]);
+			bones[i].localRotation = nativeRotations[i] * Quaternion.Lerp(Quaternion.identity, swing, boneWeights[i]);
 		}
 	}
 }

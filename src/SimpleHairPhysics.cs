@@ -56,7 +56,7 @@ public class SimpleHairPhysics : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 vector = OptimizedWind.WindDirection * (WindStrength * OptimizedWind.Wind.w);
+		Vector3 wind = OptimizedWind.WindDirection * (WindStrength * OptimizedWind.Wind.w);
 		Vector3 position = CenterOfMass.position;
 		Velocity = position - LastPos;
 		LastPos = position;
@@ -64,7 +64,7 @@ public class SimpleHairPhysics : MonoBehaviour
 		// added.
 		Velocity.z *= 0.5f;
 		Velocity.y *= 10f;
-		LocalVelocity = Orientation.InverseTransformVector(Velocity + vector);
+		LocalVelocity = Orientation.InverseTransformVector(Velocity + wind);
 		Acceleration = LocalVelocity - LastVelocity;
 		LastVelocity = LocalVelocity;
 		Force += Acceleration * AccelerationPower;

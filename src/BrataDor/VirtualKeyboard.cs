@@ -83,13 +83,13 @@ namespace BrataDor
 		void _Hide()
 		{
 			uint existingTextLength = SteamUtils.GetEnteredGamepadTextLength();
-			string text;
-			if ( SteamUtils.GetEnteredGamepadTextInput( out text, existingTextLength ) )
+			string enteredText;
+			if ( SteamUtils.GetEnteredGamepadTextInput( out enteredText, existingTextLength ) )
 			{
-				if ( inputField != null && text.CompareTo( inputField.text ) != 0 )
+				if ( inputField != null && enteredText.CompareTo( inputField.text ) != 0 )
 				{
 					// Read text and assign it as input text
-					inputField.text = text;
+					inputField.text = enteredText;
 
 					// No OnEndEdit is invoked automatically with value change here
 				}
@@ -113,13 +113,13 @@ namespace BrataDor
 			}
 
 			uint existingTextLength = SteamUtils.GetEnteredGamepadTextLength();
-			string text;
-			if ( SteamUtils.GetEnteredGamepadTextInput( out text, existingTextLength ) )
+			string enteredText;
+			if ( SteamUtils.GetEnteredGamepadTextInput( out enteredText, existingTextLength ) )
 			{
-				if ( text.CompareTo( inputField.text ) != 0 )
+				if ( enteredText.CompareTo( inputField.text ) != 0 )
 				{
 					// Read text and assign it as input text
-					inputField.text = text;
+					inputField.text = enteredText;
 
 					// No OnEndEdit is invoked automatically with value change here
 				}
