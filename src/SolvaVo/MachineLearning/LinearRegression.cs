@@ -219,11 +219,11 @@ namespace SolvaVo.MachineLearning
 
             //Find ids for inputs form feature set
             xId = new int[n];
-            for (int i1 = 0; i1 < n; i1++)
+            for (int featureIndex = 0; featureIndex < n; featureIndex++)
             {
                 // Ids are taken in feature order, which must match input column order for saved
                 // weights to line up.
-                xId[i1] = featureSet.features[i1].id; // Same order as original input
+                xId[featureIndex] = featureSet.features[featureIndex].id; // Same order as original input
             }
             saveData.xId = new int[n];
             System.Array.Copy(xId, saveData.xId, n);

@@ -383,11 +383,11 @@ namespace SolvaVo.SubjectiveLearning
 			}
 			// Sorted by value in descending order, so the most preferred feature comes first.
 			sortedFeatureSet.Sort();
-			int num = 1;
+			int rank = 1;
 			result.Append("\nFeatures order:\n");
 			foreach (SubjectiveFeature feature in sortedFeatureSet) {
-				result.Append(num + ". " + feature.name + " " + feature.value + "\n");
-				num += 1;
+				result.Append(rank + ". " + feature.name + " " + feature.value + "\n");
+				rank += 1;
 			}
 			return result.ToString();
 		}
