@@ -313,21 +313,21 @@ namespace BrataDor.Utils
         private static void LoadPlayerPrefsFromString(string input)
         {
             encryptedInput = input;
-            string text = ZalteVio.MassDecrypt(input);
-            if (!string.IsNullOrEmpty(text))
+            string decrypted = ZalteVio.MassDecrypt(input);
+            if (!string.IsNullOrEmpty(decrypted))
             {
                 // Only one trailing line ending is removed: "a\r\n" becomes "a", and "a\n\n"
                 // becomes "a\n".
-                if (text.Length > 0 && text[text.Length - 1] == '\n')
+                if (decrypted.Length > 0 && decrypted[decrypted.Length - 1] == '\n')
                 {
-                    text = text.Substring(0, text.Length - 1);
-                    if (text.Length > 0 && text[text.Length - 1] == '\r')
+                    decrypted = decrypted.Substring(0, decrypted.Length - 1);
+                    if (decrypted.Length > 0 && decrypted[decrypted.Length - 1] == '\r')
                     {
-                        text = text.Substring(0, text.Length - 1);
+                        decrypted = decrypted.Substring(0, decrypted.Length - 1);
                     }
                 }
 
-                Deserialize(text);
+                Deserialize(decrypted);
             }
             else
             {
@@ -342,18 +342,18 @@ namespace BrataDor.Utils
             playerPrefsCloudHashtable.Clear();
             // Entries are split on " ; " and fields on " : " with spaces included; key and value
             // are unescaped and the third field chooses the value's type.
-            string[] array = serializedInput.Split(new string[1]
+            string[] entries = serializedInput.Split(new string[1]
             {
             " ; "
             }, System.StringSplitOptions.RemoveEmptyEntries);
-            foreach (string text in array)
+            foreach (string entry in entries)
             {
-                string[] array2 = text.Split(new string[1] { " : " }, System.StringSplitOptions.None);
+                string[] fields = entry.Split(new string[1] { " : " }, System.StringSplitOptions.None);
                 // Entries with fewer than three fields are skipped; a repeated key makes
                 // Hashtable.Add throw and stops parsing partway.
-                if (array2.Length >= 3)
+                if (fields.Length >= 3)
                 {
-                    playerPrefsCloudHashtable.Add(ZalteVio.DeEscapeNonSeperators(array2[0], ZalteVio.seperators, ZalteVio.seperatorsToReplace), ZalteVio.GetTypeValue(array2[2], ZalteVio.DeEscapeNonSeperators(array2[1], ZalteVio.seperators, ZalteVio.seperatorsToReplace)));
+                    playerPrefsCloudHashtable.Add(ZalteVio.DeEscapeNonSeperators(fields[0], ZalteVio.seperators, ZalteVio.seperatorsToReplace), ZalteVio.GetTypeValue(fields[2], ZalteVio.DeEscapeNonSeperators(fields[1], ZalteVio.seperators, ZalteVio.seperatorsToReplace)));
                 }
             }
         }
