@@ -1226,7 +1226,7 @@ namespace BrataDor.Utils
 		private static void DeserializePlayerPrefs(string key, string typeName, string value)
 		{
 			if (typeName == "System.String")
-				playerPrefsHashtable_string[key] = (string)value;
+				playerPrefsHashtable_string[key] = value;
 			else if (typeName == "System.Int32")
 				playerPrefsHashtable_int[key] = Convert.ToInt32(value);
 			else if (typeName == "System.Boolean")
@@ -1240,7 +1240,7 @@ namespace BrataDor.Utils
 		private static void DeserializeCloudPlayerPrefs(string key, string typeName, string value)
 		{
 			if (typeName == "System.String")
-				playerPrefsCloudHashtable_string[key] = (string)value;
+				playerPrefsCloudHashtable_string[key] = value;
 			else if (typeName == "System.Int32")
 				playerPrefsCloudHashtable_int[key] = Convert.ToInt32(value);
 			else if (typeName == "System.Boolean")
@@ -1332,7 +1332,7 @@ namespace BrataDor.Utils
 		public static System.Object GetTypeValue(string typeName, string value)
 		{
 			if (typeName == "System.String")
-				return (string)value;
+				return value;
 			else if (typeName == "System.Int32")
 				return Convert.ToInt32(value);
 			else if (typeName == "System.Boolean")

@@ -161,7 +161,7 @@ namespace SolvaVo.FreeBlades
 
                 if (progress >= 1.0f) {
                     if (progress > scoreValue) {
-                        BrataDor.Utils.ZalteVio.SetFloat(achievementId, (float)progress);
+                        BrataDor.Utils.ZalteVio.SetFloat(achievementId, progress);
                     }
 
                     // Runs after saving, so the achievement just unlocked already counts toward
@@ -190,7 +190,7 @@ namespace SolvaVo.FreeBlades
 
                 if (progress >= 1.0f) {
                     if (progress > scoreValue) {
-                        BrataDor.Utils.ZalteVio.SetFloat(achievementId, (float)progress);
+                        BrataDor.Utils.ZalteVio.SetFloat(achievementId, progress);
                     }
 
                     if (CheckIfAllPossibleAchievementsCompleted()) {

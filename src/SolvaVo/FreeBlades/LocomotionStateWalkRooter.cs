@@ -59,7 +59,7 @@ namespace SolvaVo.FreeBlades
 			// The float is truncated, so a caller passing 10.9 gets START_TYPE_WALK.
 			startType_ = (int)_parameter1;
 
-			switch ((int)startType_)
+			switch (startType_)
 			{
 				case START_TYPE_NONE:
 				{

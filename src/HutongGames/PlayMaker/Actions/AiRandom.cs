@@ -56,7 +56,7 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 			// Random.Range with ints excludes the maximum, so rnd falls in 0..total-1.
-			int rnd = UnityEngine.Random.Range(0, (int)totalWeight);
+			int rnd = UnityEngine.Random.Range(0, totalWeight);
 			int weight = Weight1.Value;
 			if (rnd < weight)
 			{
@@ -110,7 +110,7 @@ namespace HutongGames.PlayMaker.Actions
 				StartEvent(0);
 				return;
 			}
-			int rnd = UnityEngine.Random.Range(0, (int)totalWeight);
+			int rnd = UnityEngine.Random.Range(0, totalWeight);
 			int weight = Weight1.Value;
 			if(rnd < weight)
 			{
@@ -176,7 +176,7 @@ namespace HutongGames.PlayMaker.Actions
 				StartEvent(0);
 				return;
 			}
-			int rnd = UnityEngine.Random.Range(0, (int)totalWeight);
+			int rnd = UnityEngine.Random.Range(0, totalWeight);
 			int weight = Weight1.Value;
 			if (rnd < weight)
 			{
