@@ -78,8 +78,7 @@ namespace HutongGames.PlayMaker.Actions
 			// controller still runs for this frame.
 			CheckEvadeProgress();
 
-			float DT = Time.deltaTime;
-			AiController.Run(DT);
+			AiController.Run(Time.deltaTime);
 		}
 
 	}

@@ -115,8 +115,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			CheckEvadeProgress();
 
-			float DT = Time.deltaTime;
-			AiController.Run(DT);
+			AiController.Run(Time.deltaTime);
 		}
 
 	}
