@@ -891,8 +891,7 @@ public class MassWebView: Singleton<MassWebView>
 
     string GetConfigFilePath()
     {
-        string configFilePath = MassPack.PathCombine(Application.persistentDataPath, "MassAdConfig.txt");
-        return configFilePath;
+        return MassPack.PathCombine(Application.persistentDataPath, "MassAdConfig.txt");
     }
 
     /// <summary>

@@ -62,8 +62,7 @@ namespace SolvaVo.FreeBlades
             
             // Mathf.Lerp clamps, so any overrun past length stays at TargetVolume.
             SFXManager.SfxLocalVolume = Mathf.Lerp(BeginVolume, TargetVolume, timer / length);
-            bool done = timer >= length;
-            return done;
+            return timer >= length;
         }
 
    

@@ -228,8 +228,7 @@ namespace SolvaVo.FreeBlades
         }
         public bool CanShowHp()
         {
-            bool canShow = IsAlive() && IsActive();
-            return canShow;
+            return IsAlive() && IsActive();
         }
         public int ScorePerHealth()
         {
