@@ -170,30 +170,30 @@ namespace SolvaVo.FreeBlades {
 		
 		public static bool IsAllDamageBonus (int parameterType) {
 			switch (parameterType) {							   
-				case 18:		return true;
-				case 26:		return true;
-				case 32:		return true;
-				case 35:		return true;
-				case 38:		return true;
-				case 41:		return true;
-				case 44:		return true;
-				case 47:		return true;
-				case 82:		return true;
+				case BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_ENERGY_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_POISON_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_FIRE_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_ICE_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_STONE_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_WIND_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_WATER_DAMAGE_BONUS:		return true;
+				case BuffElement.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_BONUS:		return true;
 				default: 		return false;
 			}
 		}
 
 		public static bool IsAllDamageResistance (int parameterType) {
 			switch (parameterType) {							   
-				case 19:		return true;
-				case 27:		return true;
-				case 33:		return true;
-				case 36:		return true;
-				case 39:		return true;
-				case 42:		return true;
-				case 45:		return true;
-				case 48:		return true;
-				case 83:		return true;
+				case BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_ENERGY_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_POISON_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_FIRE_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_ICE_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_STONE_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_WIND_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_WATER_DAMAGE_RESISTANCE:		return true;
+				case BuffElement.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_RESISTANCE:		return true;
 				default: 		return false;
 			}
 		}

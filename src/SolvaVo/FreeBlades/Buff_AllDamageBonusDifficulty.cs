@@ -23,17 +23,17 @@ namespace SolvaVo.FreeBlades {
 		}
 
 		/// <summary>
-		/// Registers raw ids 32, 38, 41, 44 and 47 alongside the named bonus parameters.
+		/// Registers the bonus parameter of every damage type.
 		/// </summary>
 		public override void SetFloatCache(BuffElementArray buffArray, BuffElement buff, int element) {
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_CUT_DAMAGE_BONUS, element);
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_ENERGY_DAMAGE_BONUS, element);
-			buffArray.AddFloatParameterCache(32, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_POISON_DAMAGE_BONUS, element);
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_FIRE_DAMAGE_BONUS, element);
-			buffArray.AddFloatParameterCache(38, element);
-			buffArray.AddFloatParameterCache(41, element);
-			buffArray.AddFloatParameterCache(44, element);
-			buffArray.AddFloatParameterCache(47, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_ICE_DAMAGE_BONUS, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_STONE_DAMAGE_BONUS, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_WIND_DAMAGE_BONUS, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_WATER_DAMAGE_BONUS, element);
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_BONUS, element);
 		}
 

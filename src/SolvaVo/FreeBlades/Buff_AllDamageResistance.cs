@@ -28,17 +28,17 @@ namespace SolvaVo.FreeBlades {
 		}
 
 		/// <summary>
-		/// Registers raw ids 33, 36, 39, 42, 45 and 48 alongside the named resistance parameters.
+		/// Registers the resistance parameter of every damage type.
 		/// </summary>
 		public override void SetFloatCache(BuffElementArray buffArray, BuffElement buff, int element) {
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_CUT_DAMAGE_RESISTANCE, element);
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_ENERGY_DAMAGE_RESISTANCE, element);
-			buffArray.AddFloatParameterCache(33, element);
-			buffArray.AddFloatParameterCache(36, element);
-			buffArray.AddFloatParameterCache(39, element);
-			buffArray.AddFloatParameterCache(42, element);
-			buffArray.AddFloatParameterCache(45, element);
-			buffArray.AddFloatParameterCache(48, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_POISON_DAMAGE_RESISTANCE, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_FIRE_DAMAGE_RESISTANCE, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_ICE_DAMAGE_RESISTANCE, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_STONE_DAMAGE_RESISTANCE, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_WIND_DAMAGE_RESISTANCE, element);
+			buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_WATER_DAMAGE_RESISTANCE, element);
 			buffArray.AddFloatParameterCache(BuffComponent.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_RESISTANCE, element);
 		}
 

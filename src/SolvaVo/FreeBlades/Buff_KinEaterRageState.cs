@@ -12,28 +12,27 @@ namespace SolvaVo.FreeBlades
     }
 
     /// <summary>
-    /// The buff's own ID (17) is also registered as a bool parameter type. This list must match
-    /// ModifyBoolParameter.
+    /// This list must match ModifyBoolParameter.
     /// </summary>
     public override void SetBoolCache(BuffElementArray buffArray, BuffElement buff, int element) {
-      buffArray.AddBoolParameterCache(15, element);
-      buffArray.AddBoolParameterCache(16, element);
-      buffArray.AddBoolParameterCache(ID, element);
-      buffArray.AddBoolParameterCache(52, element);
-      buffArray.AddBoolParameterCache(53, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STAGGER, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_PUSH, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STOPFRAME, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_HIT_ANIMATION, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_INTERRUPT_ON_HIT, element);
     }
 
     public override bool ModifyBoolParameter(BuffElement buff, int parameterType, bool startValue)
     {
-      if (parameterType == 15)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STAGGER)
         return true;
-      if (parameterType == 16)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_PUSH)
         return true;
-      if (parameterType == ID)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STOPFRAME)
         return true;
-      if (parameterType == 52)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_HIT_ANIMATION)
         return true;
-      if (parameterType == 53)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_INTERRUPT_ON_HIT)
         return true;
       return startValue;
     }
@@ -47,19 +46,19 @@ namespace SolvaVo.FreeBlades
     /// Registers the three float types that ModifyFloatParameter changes.
     /// </summary>
     public override void SetFloatCache(BuffElementArray buffArray, BuffElement buff, int element) {
-      buffArray.AddFloatParameterCache(21, element);
-      buffArray.AddFloatParameterCache(19, element);
-      buffArray.AddFloatParameterCache(83, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_KNOCKDOWN_RESISTANCE, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_RESISTANCE, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_RESISTANCE, element);
     }
 
     public override float ModifyFloatParameter(BuffElement buff, int parameterType, float startValue, IBuffTarget target,
       IBuffTarget owner)
     {
       // Parameter 21 is zeroed whatever its incoming value.
-      if (parameterType == 21)
+      if (parameterType == BuffElement.PARAMETER_FLOAT_KNOCKDOWN_RESISTANCE)
         return 0;
       // Types 19 and 83 are multiplied by f[0]. For example, 40 with f[0] = 2 gives 80.
-      if (parameterType == 19 || parameterType == 83)
+      if (parameterType == BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_RESISTANCE || parameterType == BuffElement.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_RESISTANCE)
         return startValue * buff.f[FLOAT_CUT_DAMAGE_RESISTANCE_ID];
       return startValue;
     }

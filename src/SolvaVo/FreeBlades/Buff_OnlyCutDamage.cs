@@ -14,15 +14,15 @@ namespace SolvaVo.FreeBlades
     /// </summary>
     public override void SetFloatCache(BuffElementArray buffArray, BuffElement buff, int element)
     {
-      buffArray.AddFloatParameterCache(18, element);
-      buffArray.AddFloatParameterCache(26, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_BONUS, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_ENERGY_DAMAGE_BONUS, element);
     }
 
     public override float ModifyFloatParameter(BuffElement buff, int parameterType, float startValue, IBuffTarget target, IBuffTarget owner)
     {
-      if (parameterType == 18)
+      if (parameterType == BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_BONUS)
         return startValue;
-      if (parameterType == 26)
+      if (parameterType == BuffElement.PARAMETER_FLOAT_ENERGY_DAMAGE_BONUS)
         return 0;
       return startValue;
     }

@@ -14,14 +14,14 @@ namespace SolvaVo.FreeBlades
     /// </summary>
     public override void SetFloatCache(BuffElementArray buffArray, BuffElement buff, int element)
     {
-      buffArray.AddFloatParameterCache(18, element);
-      buffArray.AddFloatParameterCache(82, element);
-      buffArray.AddFloatParameterCache(26, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_BONUS, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_BONUS, element);
+      buffArray.AddFloatParameterCache(BuffElement.PARAMETER_FLOAT_ENERGY_DAMAGE_BONUS, element);
     }
 
     public override float ModifyFloatParameter(BuffElement buff, int parameterType, float startValue, IBuffTarget target, IBuffTarget owner)
     {
-      if (parameterType == 18 || parameterType == 82)
+      if (parameterType == BuffElement.PARAMETER_FLOAT_CUT_DAMAGE_BONUS || parameterType == BuffElement.PARAMETER_FLOAT_CUT_HEAVY_DAMAGE_BONUS)
         return 0;
       return startValue;
     }

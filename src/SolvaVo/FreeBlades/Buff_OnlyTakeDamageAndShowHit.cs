@@ -15,27 +15,27 @@ namespace SolvaVo.FreeBlades
     /// set.
     /// </summary>
     public override void SetBoolCache(BuffElementArray buffArray, BuffElement buff, int element) {
-      buffArray.AddBoolParameterCache(15, element);
-      buffArray.AddBoolParameterCache(16, element);
-      buffArray.AddBoolParameterCache(17, element);
-      buffArray.AddBoolParameterCache(52, element);
-      buffArray.AddBoolParameterCache(53, element);
-      buffArray.AddBoolParameterCache(63, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STAGGER, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_PUSH, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STOPFRAME, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_HIT_ANIMATION, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_INTERRUPT_ON_HIT, element);
+      buffArray.AddBoolParameterCache(BuffElement.PARAMETER_BOOL_IGNORE_FSM_STAGGER, element);
     }
 
     public override bool ModifyBoolParameter(BuffElement buff, int parameterType, bool startValue)
     {
-      if (parameterType == 15)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STAGGER)
         return true;
-      if (parameterType == 16)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_PUSH)
         return true;
-      if (parameterType == 17)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_ATTACK_STOPFRAME)
         return true;
-      if (parameterType == 52)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_HIT_ANIMATION)
         return true;
-      if (parameterType == 53)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_INTERRUPT_ON_HIT)
         return true;
-      if (parameterType == 63)
+      if (parameterType == BuffElement.PARAMETER_BOOL_IGNORE_FSM_STAGGER)
         return true;
       return startValue;
     }
@@ -51,7 +51,7 @@ namespace SolvaVo.FreeBlades
     public override float ModifyFloatParameter(BuffElement buff, int parameterType, float startValue, IBuffTarget target,
       IBuffTarget owner)
     {
-      if (parameterType == 21)
+      if (parameterType == BuffElement.PARAMETER_FLOAT_KNOCKDOWN_RESISTANCE)
         return 0;
       return startValue;
     }
