@@ -359,7 +359,7 @@ namespace SolvaVo.FreeBlades
                 // ParryWindow
                 case 2:
                     // ForceParryFinisher
-                    if (CanStartForceParryFinisherStagger() && LastDamageHitbox.BuffAttackHasBoolParameter(99))
+                    if (CanStartForceParryFinisherStagger() && LastDamageHitbox.BuffAttackHasBoolParameter(BuffElement.PARAMETER_BOOL_FORCE_PARRY_STATE_ON_HIT))
                     {
                         SynchronizeStartForceParryFinisherStagger(LastDamageHitbox);
                         LastDamageHitbox.ShowFxHit(Owner.gameObject);
