@@ -17,19 +17,19 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 
 	public static Vector3 GetHitboxHitPoint(WeaponHitbox WeaponHitBox, Vector3 WorldPosition)
 	{
-		float num = WorldPosition.z - WeaponHitBox.transform.position.z;
+		float zGap = WorldPosition.z - WeaponHitBox.transform.position.z;
 		// Sign used below so the step along forward always moves toward the target's Z, whichever
 		// way the hitbox faces.
-		int num2 = (WeaponHitBox.gameObject.transform.forward.z > 0f) ? 1 : -1;
+		int forwardSignZ = (WeaponHitBox.gameObject.transform.forward.z > 0f) ? 1 : -1;
 		// Blend weight from how far the weapon's forward leans off the world Z axis: 0 when it
 		// lies within 45 degrees of +Z or -Z, rising to 1 when it is perpendicular to Z. Example:
 		// an angle of 60 degrees gives 60/90 = 0.667, minus 0.5 is 0.167, divided by 0.5 is 0.333.
-		float num3 = Mathf.Min(Vector3.Angle(WeaponHitBox.gameObject.transform.forward, Vector3.back), Vector3.Angle(WeaponHitBox.gameObject.transform.forward, Vector3.forward)) / 90f;
-		num3 = Mathf.Clamp01(num3 - 0.5f) / 0.5f;
+		float sideBlend = Mathf.Min(Vector3.Angle(WeaponHitBox.gameObject.transform.forward, Vector3.back), Vector3.Angle(WeaponHitBox.gameObject.transform.forward, Vector3.forward)) / 90f;
+		sideBlend = Mathf.Clamp01(sideBlend - 0.5f) / 0.5f;
 		// At weight 0 the point slides along the hitbox forward by the Z gap to the target, with
 		// the sign flipped when forward points to -Z so the step always heads toward it. At weight
 		// 1 it is the target's position lifted to the hitbox height.
-		return Vector3.Lerp(WeaponHitBox.gameObject.transform.position + WeaponHitBox.gameObject.transform.forward * num * (float)num2, WorldPosition + Vector3.up * (WeaponHitBox.transform.position.y - WorldPosition.y), num3);
+		return Vector3.Lerp(WeaponHitBox.gameObject.transform.position + WeaponHitBox.gameObject.transform.forward * zGap * forwardSignZ, WorldPosition + Vector3.up * (WeaponHitBox.transform.position.y - WorldPosition.y), sideBlend);
 	}
 
 	private bool IgnoreCuttingInstance()
@@ -376,21 +376,21 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 		// two halves fall in opposite ways.
 		NewSkinCut.Piece.SynchKnockdown(this.IsStayUp, this.IsPositive);
 		this.KnockdownForce = NewSkinCut.Piece.transform.forward * (NewSkinCut.Piece.Force * ((!NewSkinCut.Piece.ForcePositive) ? -1f : 1f)) + Vector3.up * NewSkinCut.Piece.ForceUp;
-		int num = 0;
+		int currentKnockdownType = 0;
 		if (this.Piece)
 		{
-			num = (int)this.Piece.AnimationGetFloat(SkinCut_Piece.ANIMATION_FLOAT_KNOCKDOWN_TYPE_CUT_HASH);
+			currentKnockdownType = (int)this.Piece.AnimationGetFloat(SkinCut_Piece.ANIMATION_FLOAT_KNOCKDOWN_TYPE_CUT_HASH);
 		}
 		// Picks a random knockdown variant in 0..KnockdownRandomCut inclusive. When it matches the
 		// current variant and more than one exists it moves on by one, wrapping to 0 at
 		// KnockdownRandomCut.
-		int num2 = UnityEngine.Random.Range(0, this.SkinCutInfo.Data.KnockdownRandomCut + 1);
-		if (num == num2 && this.SkinCutInfo.Data.KnockdownRandomCut > 1)
+		int knockdownType = UnityEngine.Random.Range(0, this.SkinCutInfo.Data.KnockdownRandomCut + 1);
+		if (currentKnockdownType == knockdownType && this.SkinCutInfo.Data.KnockdownRandomCut > 1)
 		{
-			num2++;
-			if (num2 >= this.SkinCutInfo.Data.KnockdownRandomCut)
+			knockdownType++;
+			if (knockdownType >= this.SkinCutInfo.Data.KnockdownRandomCut)
 			{
-				num2 = 0;
+				knockdownType = 0;
 			}
 		}
 		if (this.CutCount <= 1)
@@ -476,12 +476,12 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 		{
 			this.Cfal = this.Character.CrossFadeAnimator;
 		}
-		bool flag = false;
+		bool replaceOriginalWithStatic = false;
 		// CutCount rises before the pieces are made, so pieces spawned on the first cut see 1 and
 		// the animated path (CutCount < 2) is allowed only then.
 		this.CutCount++;
 		this.SkinsCount = this.SkinCutInfo.Data.Mesh.Length;
-		int count = SkinCut_Mesh.Stay_PostProcessedData.Count;
+		int stayGroupCount = SkinCut_Mesh.Stay_PostProcessedData.Count;
 		this.LastDissolveId = this.DissolveInstanceId;
 		this.IsStayUp = true;
 		if (this.CutInHalf)
@@ -503,9 +503,9 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 		bool legsCut = this.LegsCut;
 		bool isLeftCut = this.IsLeftCut;
 		bool isRightCut = this.IsRightCut;
-		if (count > 0)
+		if (stayGroupCount > 0)
 		{
-			for (int i = 0; i < count; i++)
+			for (int i = 0; i < stayGroupCount; i++)
 			{
 				SkinCut.m_idCount = SkinCut_Mesh.Stay_PostProcessedData[0].m_id.Count;
 				SkinCut skinCut = null;
@@ -537,79 +537,79 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 					{
 						// When group 0 could not be animated the original object is removed at the
 						// end, because static copies replace it.
-						flag = true;
+						replaceOriginalWithStatic = true;
 					}
 					if (SkinCut_Mesh.Stay_PostProcessedData[i].m_id.Count != 0)
 					{
-						GameObject gameObject = new GameObject();
-						gameObject.layer = SkinCut.CutedLayer;
-						gameObject.name = this.SkinCutInfo.Data.Mesh[SkinCut_Mesh.Stay_PostProcessedData[i].m_id[0]].name;
-						gameObject.transform.position = base.transform.position;
-						gameObject.transform.rotation = base.transform.rotation;
-						gameObject.transform.localScale = base.transform.localScale;
-						SkinCut skinCut2 = gameObject.AddComponent<SkinCut>();
-						skinCut2.IsCutPart = true;
-						skinCut2.Animated = false;
-						skinCut2.Instanced = true;
-						skinCut2.DissolveInstanceId = this.LastDissolveId;
-						skinCut2.LastHitId = this.LastHitId;
-						skinCut2.go = gameObject;
-						skinCut2.CutCount = this.CutCount;
-						skinCut2.SkinCutInfo = this.SkinCutInfo;
-						skinCut2.RegisterActionLoadGame();
-						skinCut2.HasPlayerConnected = false;
-						skinCut2.CoreBroken = true;
-						skinCut2.SkinCutBuffored = false;
-						skinCut2.FromCutoff = false;
-						skinCut2.StaticMesh = new MeshFilter[this.SkinsCount];
-						skinCut2.StaticRenderer = new MeshRenderer[this.SkinsCount];
-						float num = 0f;
+						GameObject stayObject = new GameObject();
+						stayObject.layer = SkinCut.CutedLayer;
+						stayObject.name = this.SkinCutInfo.Data.Mesh[SkinCut_Mesh.Stay_PostProcessedData[i].m_id[0]].name;
+						stayObject.transform.position = base.transform.position;
+						stayObject.transform.rotation = base.transform.rotation;
+						stayObject.transform.localScale = base.transform.localScale;
+						SkinCut stayPart = stayObject.AddComponent<SkinCut>();
+						stayPart.IsCutPart = true;
+						stayPart.Animated = false;
+						stayPart.Instanced = true;
+						stayPart.DissolveInstanceId = this.LastDissolveId;
+						stayPart.LastHitId = this.LastHitId;
+						stayPart.go = stayObject;
+						stayPart.CutCount = this.CutCount;
+						stayPart.SkinCutInfo = this.SkinCutInfo;
+						stayPart.RegisterActionLoadGame();
+						stayPart.HasPlayerConnected = false;
+						stayPart.CoreBroken = true;
+						stayPart.SkinCutBuffored = false;
+						stayPart.FromCutoff = false;
+						stayPart.StaticMesh = new MeshFilter[this.SkinsCount];
+						stayPart.StaticRenderer = new MeshRenderer[this.SkinsCount];
+						float stayTriangles = 0f;
 						Bounds bounds = default(Bounds);
-						int num2 = 0;
+						int addedMeshCount = 0;
 						for (int j = 0; j < SkinCut_Mesh.Stay_PostProcessedData[i].m_id.Count; j++)
 						{
-							int num3 = SkinCut_Mesh.Stay_PostProcessedData[i].m_id[j];
-							GameObject gameObject2 = new GameObject(name, SkinCut.BakedComponents);
-							gameObject2.transform.SetParent(gameObject.transform, false);
-							gameObject2.layer = SkinCut.CutedLayer;
-							SkinCut_Mesh.ModelPeaces[num3].MeshStayUsed = true;
-							skinCut2.StaticMesh[num3] = gameObject2.GetComponent<MeshFilter>();
-							skinCut2.StaticMesh[num3].sharedMesh = SkinCut_Mesh.ModelPeaces[num3].MeshStay;
-							skinCut2.StaticRenderer[num3] = gameObject2.GetComponent<MeshRenderer>();
-							if (skinCut2.DissolveInstanceId >= 0)
+							int meshId = SkinCut_Mesh.Stay_PostProcessedData[i].m_id[j];
+							GameObject meshObject = new GameObject(name, SkinCut.BakedComponents);
+							meshObject.transform.SetParent(stayObject.transform, false);
+							meshObject.layer = SkinCut.CutedLayer;
+							SkinCut_Mesh.ModelPeaces[meshId].MeshStayUsed = true;
+							stayPart.StaticMesh[meshId] = meshObject.GetComponent<MeshFilter>();
+							stayPart.StaticMesh[meshId].sharedMesh = SkinCut_Mesh.ModelPeaces[meshId].MeshStay;
+							stayPart.StaticRenderer[meshId] = meshObject.GetComponent<MeshRenderer>();
+							if (stayPart.DissolveInstanceId >= 0)
 							{
-								skinCut2.StaticRenderer[num3].sharedMaterials = DissolveManager.GetDissolveMats(skinCut2.DissolveInstanceId);
+								stayPart.StaticRenderer[meshId].sharedMaterials = DissolveManager.GetDissolveMats(stayPart.DissolveInstanceId);
 							}
 							else
 							{
-								skinCut2.StaticRenderer[num3].sharedMaterials = this.Skins[num3].sharedMaterials;
+								stayPart.StaticRenderer[meshId].sharedMaterials = this.Skins[meshId].sharedMaterials;
 							}
-							if (skinCut2.DissolveInstanceId >= 0)
+							if (stayPart.DissolveInstanceId >= 0)
 							{
-								SkinCut.OnDissolveAddAction(skinCut2, skinCut2.DissolveInstanceId);
+								SkinCut.OnDissolveAddAction(stayPart, stayPart.DissolveInstanceId);
 							}
 							// Triangle count feeds the physics weight below: more triangles mean
 							// more mass and drag.
-							num += (float)SkinCut_Mesh.ModelPeaces[num3].StayTrianglesCount;
-							if (num2 == 0)
+							stayTriangles += SkinCut_Mesh.ModelPeaces[meshId].StayTrianglesCount;
+							if (addedMeshCount == 0)
 							{
-								bounds = SkinCut_Mesh.ModelPeaces[num3].MeshStay.bounds;
+								bounds = SkinCut_Mesh.ModelPeaces[meshId].MeshStay.bounds;
 							}
 							else
 							{
-								bounds.Encapsulate(SkinCut_Mesh.ModelPeaces[num3].MeshStay.bounds);
+								bounds.Encapsulate(SkinCut_Mesh.ModelPeaces[meshId].MeshStay.bounds);
 							}
-							num2++;
-							foreach (SkinCut_Mesh.Blood blood in SkinCut_Mesh.ModelPeaces[num3].Stay.Bloods)
+							addedMeshCount++;
+							foreach (SkinCut_Mesh.Blood blood in SkinCut_Mesh.ModelPeaces[meshId].Stay.Bloods)
 							{
-								FXManager.AddBloodInstanceStatic(this.SkinCutInfo.CutBloodId, gameObject.transform, blood.Position, blood.Rotation, blood.Size, gameObject.transform);
+								FXManager.AddBloodInstanceStatic(this.SkinCutInfo.CutBloodId, stayObject.transform, blood.Position, blood.Rotation, blood.Size, stayObject.transform);
 							}
 						}
-						this.GenerateCollider(bounds, gameObject);
+						this.GenerateCollider(bounds, stayObject);
 						// Share of the whole model's triangles, from 0 to 1. Example: 300 of 1200
 						// tris gives t = 0.25, so mass = 0.1 + 6.9 * 0.25 = 1.825.
-						float t = num / this.SkinCutInfo.Data.TotalTris;
-						Rigidbody rigidbody = gameObject.AddComponent<Rigidbody>();
+						float t = stayTriangles / this.SkinCutInfo.Data.TotalTris;
+						Rigidbody rigidbody = stayObject.AddComponent<Rigidbody>();
 						rigidbody.drag = Mathf.Lerp(0.2f, 0.7f, t);
 						rigidbody.angularDrag = Mathf.Lerp(1f, 3f, t);
 						rigidbody.mass = Mathf.Lerp(0.1f, 7f, t);
@@ -618,110 +618,110 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 				}
 			}
 		}
-		SkinCut skinCut3 = null;
-		int count2 = SkinCut_Mesh.Cutoff_PostProcessedData.Count;
-		if (count2 > 0)
+		SkinCut animatedCutoff = null;
+		int cutoffGroupCount = SkinCut_Mesh.Cutoff_PostProcessedData.Count;
+		if (cutoffGroupCount > 0)
 		{
-			for (int k = 0; k < count2; k++)
+			for (int k = 0; k < cutoffGroupCount; k++)
 			{
 				// Like the stay loop, this reads group 0's count on every pass.
 				SkinCut.m_idCount = SkinCut_Mesh.Cutoff_PostProcessedData[0].m_id.Count;
-				SkinCut skinCut4 = null;
+				SkinCut cutoffPart = null;
 				if (k == 0 && SkinCut.m_idCount > 1 && this.CutCount < 2 && !this.ForceBake && SkinCut_Mesh.Cutoff_PostProcessedData[0].HasAnimatic)
 				{
-					skinCut4 = SkinCut.PlayAvaiableSkinCut(this, this.SkinCutKey, false);
-					if (skinCut4 != null)
+					cutoffPart = SkinCut.PlayAvaiableSkinCut(this, this.SkinCutKey, false);
+					if (cutoffPart != null)
 					{
-						skinCut3 = skinCut4;
-						this.AssignCutoff(skinCut4, this.LastDissolveId, legsCut, headCut, halfCut, isLeftCut, isRightCut);
+						animatedCutoff = cutoffPart;
+						this.AssignCutoff(cutoffPart, this.LastDissolveId, legsCut, headCut, halfCut, isLeftCut, isRightCut);
 					}
 				}
-				if (skinCut4 == null)
+				if (cutoffPart == null)
 				{
 					// Unlike the stay loop, an empty cutoff group is not skipped, so m_id[0] must
 					// exist.
-					GameObject gameObject3 = new GameObject();
-					gameObject3.layer = SkinCut.CutedLayer;
-					gameObject3.name = this.SkinCutInfo.Data.Mesh[SkinCut_Mesh.Cutoff_PostProcessedData[k].m_id[0]].name;
-					gameObject3.transform.position = base.transform.position;
-					gameObject3.transform.rotation = base.transform.rotation;
-					gameObject3.transform.localScale = base.transform.localScale;
-					skinCut4 = gameObject3.AddComponent<SkinCut>();
-					skinCut4.IsCutPart = true;
-					skinCut4.Animated = false;
-					skinCut4.Instanced = true;
-					skinCut4.DissolveInstanceId = this.LastDissolveId;
-					skinCut4.LastHitId = this.LastHitId;
-					skinCut4.go = gameObject3;
-					skinCut4.CutCount = this.CutCount;
-					skinCut4.FromCutoff = true;
-					skinCut4.SkinCutInfo = this.SkinCutInfo;
-					skinCut4.RegisterActionLoadGame();
-					skinCut4.HasPlayerConnected = false;
-					skinCut4.CoreBroken = true;
-					skinCut4.SkinCutBuffored = false;
-					skinCut4.StaticMesh = new MeshFilter[this.SkinsCount];
-					skinCut4.StaticRenderer = new MeshRenderer[this.SkinsCount];
-					float num4 = 0f;
-					Bounds bounds2 = default(Bounds);
-					int num5 = 0;
+					GameObject cutoffObject = new GameObject();
+					cutoffObject.layer = SkinCut.CutedLayer;
+					cutoffObject.name = this.SkinCutInfo.Data.Mesh[SkinCut_Mesh.Cutoff_PostProcessedData[k].m_id[0]].name;
+					cutoffObject.transform.position = base.transform.position;
+					cutoffObject.transform.rotation = base.transform.rotation;
+					cutoffObject.transform.localScale = base.transform.localScale;
+					cutoffPart = cutoffObject.AddComponent<SkinCut>();
+					cutoffPart.IsCutPart = true;
+					cutoffPart.Animated = false;
+					cutoffPart.Instanced = true;
+					cutoffPart.DissolveInstanceId = this.LastDissolveId;
+					cutoffPart.LastHitId = this.LastHitId;
+					cutoffPart.go = cutoffObject;
+					cutoffPart.CutCount = this.CutCount;
+					cutoffPart.FromCutoff = true;
+					cutoffPart.SkinCutInfo = this.SkinCutInfo;
+					cutoffPart.RegisterActionLoadGame();
+					cutoffPart.HasPlayerConnected = false;
+					cutoffPart.CoreBroken = true;
+					cutoffPart.SkinCutBuffored = false;
+					cutoffPart.StaticMesh = new MeshFilter[this.SkinsCount];
+					cutoffPart.StaticRenderer = new MeshRenderer[this.SkinsCount];
+					float cutoffTriangles = 0f;
+					Bounds cutoffBounds = default(Bounds);
+					int addedMeshCount = 0;
 					for (int l = 0; l < SkinCut_Mesh.Cutoff_PostProcessedData[k].m_id.Count; l++)
 					{
-						int num6 = SkinCut_Mesh.Cutoff_PostProcessedData[k].m_id[l];
-						GameObject gameObject4 = new GameObject();
-						gameObject4.transform.SetParent(gameObject3.transform, false);
-						gameObject4.layer = SkinCut.CutedLayer;
-						SkinCut_Mesh.ModelPeaces[num6].MeshCutoffUsed = true;
-						skinCut4.StaticMesh[num6] = gameObject4.AddComponent<MeshFilter>();
-						skinCut4.StaticMesh[num6].sharedMesh = SkinCut_Mesh.ModelPeaces[num6].MeshCutoff;
-						skinCut4.StaticRenderer[num6] = gameObject4.AddComponent<MeshRenderer>();
-						if (skinCut4.DissolveInstanceId >= 0)
+						int meshId = SkinCut_Mesh.Cutoff_PostProcessedData[k].m_id[l];
+						GameObject meshObject = new GameObject();
+						meshObject.transform.SetParent(cutoffObject.transform, false);
+						meshObject.layer = SkinCut.CutedLayer;
+						SkinCut_Mesh.ModelPeaces[meshId].MeshCutoffUsed = true;
+						cutoffPart.StaticMesh[meshId] = meshObject.AddComponent<MeshFilter>();
+						cutoffPart.StaticMesh[meshId].sharedMesh = SkinCut_Mesh.ModelPeaces[meshId].MeshCutoff;
+						cutoffPart.StaticRenderer[meshId] = meshObject.AddComponent<MeshRenderer>();
+						if (cutoffPart.DissolveInstanceId >= 0)
 						{
-							skinCut4.StaticRenderer[num6].sharedMaterials = DissolveManager.GetDissolveMats(skinCut4.DissolveInstanceId);
+							cutoffPart.StaticRenderer[meshId].sharedMaterials = DissolveManager.GetDissolveMats(cutoffPart.DissolveInstanceId);
 						}
 						else
 						{
-							skinCut4.StaticRenderer[num6].sharedMaterials = this.Skins[num6].sharedMaterials;
+							cutoffPart.StaticRenderer[meshId].sharedMaterials = this.Skins[meshId].sharedMaterials;
 						}
-						if (skinCut4.DissolveInstanceId >= 0)
+						if (cutoffPart.DissolveInstanceId >= 0)
 						{
-							SkinCut.OnDissolveAddAction(skinCut4, skinCut4.DissolveInstanceId);
+							SkinCut.OnDissolveAddAction(cutoffPart, cutoffPart.DissolveInstanceId);
 						}
-						num4 += (float)SkinCut_Mesh.ModelPeaces[num6].CutoffTrianglesCount;
-						if (num5 == 0)
+						cutoffTriangles += SkinCut_Mesh.ModelPeaces[meshId].CutoffTrianglesCount;
+						if (addedMeshCount == 0)
 						{
-							bounds2 = SkinCut_Mesh.ModelPeaces[num6].MeshCutoff.bounds;
+							cutoffBounds = SkinCut_Mesh.ModelPeaces[meshId].MeshCutoff.bounds;
 						}
 						else
 						{
-							bounds2.Encapsulate(SkinCut_Mesh.ModelPeaces[num6].MeshCutoff.bounds);
+							cutoffBounds.Encapsulate(SkinCut_Mesh.ModelPeaces[meshId].MeshCutoff.bounds);
 						}
-						num5++;
-						foreach (SkinCut_Mesh.Blood blood2 in SkinCut_Mesh.ModelPeaces[num6].Cutoff.Bloods)
+						addedMeshCount++;
+						foreach (SkinCut_Mesh.Blood blood in SkinCut_Mesh.ModelPeaces[meshId].Cutoff.Bloods)
 						{
-							FXManager.AddBloodInstanceStatic(this.SkinCutInfo.CutBloodId, gameObject3.transform, blood2.Position, blood2.Rotation, blood2.Size, gameObject3.transform);
+							FXManager.AddBloodInstanceStatic(this.SkinCutInfo.CutBloodId, cutoffObject.transform, blood.Position, blood.Rotation, blood.Size, cutoffObject.transform);
 						}
 					}
-					this.GenerateCollider(bounds2, gameObject3);
-					float t2 = num4 / this.SkinCutInfo.Data.TotalTris;
-					Rigidbody rigidbody2 = gameObject3.AddComponent<Rigidbody>();
-					rigidbody2.drag = Mathf.Lerp(0.2f, 0.7f, t2);
-					rigidbody2.angularDrag = Mathf.Lerp(1f, 3f, t2);
-					rigidbody2.mass = Mathf.Lerp(0.1f, 7f, t2);
-					this.AddForceToPieace(rigidbody2, base.transform);
+					this.GenerateCollider(cutoffBounds, cutoffObject);
+					float triangleShare = cutoffTriangles / this.SkinCutInfo.Data.TotalTris;
+					Rigidbody cutoffBody = cutoffObject.AddComponent<Rigidbody>();
+					cutoffBody.drag = Mathf.Lerp(0.2f, 0.7f, triangleShare);
+					cutoffBody.angularDrag = Mathf.Lerp(1f, 3f, triangleShare);
+					cutoffBody.mass = Mathf.Lerp(0.1f, 7f, triangleShare);
+					this.AddForceToPieace(cutoffBody, base.transform);
 				}
 			}
 		}
 		// Cloth on the animated cutoff piece is kept only when its anchor skin is active and every
 		// cloth record on that skin has Connected == 2.
-		if (skinCut3 != null && skinCut3.SkinCutInfo.ClothSkins.Length > 0)
+		if (animatedCutoff != null && animatedCutoff.SkinCutInfo.ClothSkins.Length > 0)
 		{
-			for (int m = 0; m < skinCut3.SkinCutInfo.ClothSkins.Length; m++)
+			for (int m = 0; m < animatedCutoff.SkinCutInfo.ClothSkins.Length; m++)
 			{
-				int connectToId = skinCut3.SkinCutInfo.ClothSkins[m].ConnectToId;
-				if (!skinCut3.Skins[connectToId] || !skinCut3.Skins[connectToId].gameObject.activeSelf)
+				int connectToId = animatedCutoff.SkinCutInfo.ClothSkins[m].ConnectToId;
+				if (!animatedCutoff.Skins[connectToId] || !animatedCutoff.Skins[connectToId].gameObject.activeSelf)
 				{
-					skinCut3.SkinCutInfo.ClothSkins[m].Mesh.gameObject.SetActive(false);
+					animatedCutoff.SkinCutInfo.ClothSkins[m].Mesh.gameObject.SetActive(false);
 				}
 				else if (SkinCut_Mesh.ModelPeaces[connectToId].HasCloth)
 				{
@@ -729,24 +729,24 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 					{
 						if (SkinCut_Mesh.ModelPeaces[connectToId].Cloths[n].Connected != 2)
 						{
-							skinCut3.SkinCutInfo.ClothSkins[m].Mesh.gameObject.SetActive(false);
+							animatedCutoff.SkinCutInfo.ClothSkins[m].Mesh.gameObject.SetActive(false);
 						}
 					}
 				}
 				else
 				{
-					skinCut3.SkinCutInfo.ClothSkins[m].Mesh.gameObject.SetActive(false);
+					animatedCutoff.SkinCutInfo.ClothSkins[m].Mesh.gameObject.SetActive(false);
 				}
 			}
 		}
 		// When the stay side was placed on this object, it must not be removed.
 		if (this.AssignStayHere)
 		{
-			flag = false;
+			replaceOriginalWithStatic = false;
 		}
 		// Generated meshes from the cut are released now that the pieces own their copies.
 		this.ClearNavMeshArray(this.previousAnimated);
-		if (!this.Animated || flag)
+		if (!this.Animated || replaceOriginalWithStatic)
 		{
 			this.RemoveCurrentSkinCut();
 		}
@@ -1081,8 +1081,8 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 	/// </summary>
 	protected bool PlaneFromHitbox(Vector3 position, Vector3 DirUp, bool AllowTopCutPlane = true)
 	{
-		float num = Vector3.Angle(base.transform.TransformDirection(DirUp), Vector3.up);
-		bool result = num > (float)this.CutHalfAngleMin && num < (float)this.CutHalfAngleMax;
+		float upAngle = Vector3.Angle(base.transform.TransformDirection(DirUp), Vector3.up);
+		bool result = upAngle > this.CutHalfAngleMin && upAngle < this.CutHalfAngleMax;
 		if (result && AllowTopCutPlane && this.SkinCutInfo.Data.AllowCutInHalf)
 		{
 			// For a half cut the plane is replaced by a fixed vertical plane through local height
@@ -1129,10 +1129,10 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 			}
 			else
 			{
-				MeshRenderer component2 = this.SkinCutInfo.AdditionalObjects[i].GetComponent<MeshRenderer>();
-				if (component2 != null)
+				MeshRenderer meshRenderer = this.SkinCutInfo.AdditionalObjects[i].GetComponent<MeshRenderer>();
+				if (meshRenderer != null)
 				{
-					DissolveManager.AddDissolveRenderer(component2, false);
+					DissolveManager.AddDissolveRenderer(meshRenderer, false);
 				}
 			}
 		}
@@ -1186,8 +1186,8 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 			this.ActivateCuttingParts();
 		}
 		Material[] mats = new Material[2];
-		int num = 0;
-		int num2 = 0;
+		int materialIndex = 0;
+		int skinIndex = 0;
 		yield return new WaitForEndOfFrame();
 		// Skipped when a slice is already queued for this instance.
 		if (this.SkinCutBuffored)
@@ -1208,76 +1208,76 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 		if (this.Animated)
 		{
 			this.NewMeshArray = new Mesh[this.Skins.Length];
-			int num3 = -1;
-			for (num2 = 0; num2 < this.NewMeshArray.Length; num2++)
+			int firstActiveSkin = -1;
+			for (skinIndex = 0; skinIndex < this.NewMeshArray.Length; skinIndex++)
 			{
-				if (this.Skins[num2] && this.Skins[num2].gameObject.activeSelf)
+				if (this.Skins[skinIndex] && this.Skins[skinIndex].gameObject.activeSelf)
 				{
-					if (this.NewMeshArray[num2] == null)
+					if (this.NewMeshArray[skinIndex] == null)
 					{
-						this.NewMeshArray[num2] = new Mesh();
+						this.NewMeshArray[skinIndex] = new Mesh();
 					}
 					else
 					{
-						this.NewMeshArray[num2].Clear();
+						this.NewMeshArray[skinIndex].Clear();
 					}
 					// A half cut keeps the unposed mesh and its original bindposes. Other cuts
 					// bake the current pose, which is why new bindposes are built from the bones
 					// below.
 					if (this.CutInHalf)
 					{
-						this.NewMeshArray[num2].vertices = this.Skins[num2].sharedMesh.vertices;
-						this.NewMeshArray[num2].normals = this.Skins[num2].sharedMesh.normals;
-						this.NewMeshArray[num2].tangents = this.Skins[num2].sharedMesh.tangents;
-						this.NewMeshArray[num2].colors = this.Skins[num2].sharedMesh.colors;
-						this.NewMeshArray[num2].uv = this.Skins[num2].sharedMesh.uv;
-						this.NewMeshArray[num2].uv2 = this.Skins[num2].sharedMesh.uv2;
-						this.NewMeshArray[num2].boneWeights = this.Skins[num2].sharedMesh.boneWeights;
-						this.NewMeshArray[num2].bindposes = this.Skins[num2].sharedMesh.bindposes;
-						this.NewMeshArray[num2].subMeshCount = this.Skins[num2].sharedMesh.subMeshCount;
-						for (int i = 0; i < this.NewMeshArray[num2].subMeshCount; i++)
+						this.NewMeshArray[skinIndex].vertices = this.Skins[skinIndex].sharedMesh.vertices;
+						this.NewMeshArray[skinIndex].normals = this.Skins[skinIndex].sharedMesh.normals;
+						this.NewMeshArray[skinIndex].tangents = this.Skins[skinIndex].sharedMesh.tangents;
+						this.NewMeshArray[skinIndex].colors = this.Skins[skinIndex].sharedMesh.colors;
+						this.NewMeshArray[skinIndex].uv = this.Skins[skinIndex].sharedMesh.uv;
+						this.NewMeshArray[skinIndex].uv2 = this.Skins[skinIndex].sharedMesh.uv2;
+						this.NewMeshArray[skinIndex].boneWeights = this.Skins[skinIndex].sharedMesh.boneWeights;
+						this.NewMeshArray[skinIndex].bindposes = this.Skins[skinIndex].sharedMesh.bindposes;
+						this.NewMeshArray[skinIndex].subMeshCount = this.Skins[skinIndex].sharedMesh.subMeshCount;
+						for (int i = 0; i < this.NewMeshArray[skinIndex].subMeshCount; i++)
 						{
-							this.NewMeshArray[num2].SetIndices(this.Skins[num2].sharedMesh.GetIndices(i), this.Skins[num2].sharedMesh.GetTopology(i), i);
+							this.NewMeshArray[skinIndex].SetIndices(this.Skins[skinIndex].sharedMesh.GetIndices(i), this.Skins[skinIndex].sharedMesh.GetTopology(i), i);
 						}
 					}
 					else
 					{
-						this.Skins[num2].BakeMesh(this.NewMeshArray[num2]);
+						this.Skins[skinIndex].BakeMesh(this.NewMeshArray[skinIndex]);
 						if (!this.IsCutPart)
 						{
-							this.Skins[num2].gameObject.SetActive(false);
+							this.Skins[skinIndex].gameObject.SetActive(false);
 						}
 					}
-					if (num3 < 0)
+					if (firstActiveSkin < 0)
 					{
-						num3 = num2;
+						firstActiveSkin = skinIndex;
 					}
 					// Materials are trimmed to the existing count when the mesh has more submeshes
 					// than materials.
-					if (this.NewMeshArray[num2].subMeshCount > this.Skins[num2].sharedMaterials.Length)
+					if (this.NewMeshArray[skinIndex].subMeshCount > this.Skins[skinIndex].sharedMaterials.Length)
 					{
-						int num4 = this.Skins[num2].sharedMaterials.Length;
-						if (mats.Length != num4)
+						int materialCount = this.Skins[skinIndex].sharedMaterials.Length;
+						if (mats.Length != materialCount)
 						{
-							mats = new Material[num4];
+							mats = new Material[materialCount];
 						}
-						for (num = 0; num < num4; num++)
+						for (materialIndex = 0; materialIndex < materialCount; materialIndex++)
 						{
-							mats[num] = this.Skins[num2].sharedMaterials[num];
+							mats[materialIndex] = this.Skins[skinIndex].sharedMaterials[materialIndex];
 						}
-						this.Skins[num2].sharedMaterials = mats;
+						this.Skins[skinIndex].sharedMaterials = mats;
 					}
 				}
 			}
-			if (num3 >= 0)
+			if (firstActiveSkin >= 0)
 			{
 				if (!this.CutInHalf)
 				{
-					Transform[] bones = this.Skins[num3].bones;
-					Matrix4x4 localToWorldMatrix = this.Skins[num3].localToWorldMatrix;
+					Transform[] bones = this.Skins[firstActiveSkin].bones;
+					Matrix4x4 localToWorldMatrix = this.Skins[firstActiveSkin].localToWorldMatrix;
 					int j = 0;
-					int num5 = bones.Length;
-					while (j < num5)
+					int count = bones.Length;
+					while (j < count)
 					{
 						// Bindpose that maps the baked mesh's space into each bone's space, so the
 						// baked vertices keep following the bones.
@@ -1285,8 +1285,8 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 						j++;
 					}
 					j = 0;
-					num5 = this.NewMeshArray.Length;
-					while (j < num5)
+					count = this.NewMeshArray.Length;
+					while (j < count)
 					{
 						if (this.NewMeshArray[j])
 						{
@@ -1297,7 +1297,7 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 				}
 				else
 				{
-					this.NewBindpose = Enumerable.ToList<Matrix4x4>(this.Skins[num3].sharedMesh.bindposes);
+					this.NewBindpose = Enumerable.ToList<Matrix4x4>(this.Skins[firstActiveSkin].sharedMesh.bindposes);
 				}
 				if (this.Connections.Length != this.Skins.Length)
 				{
@@ -1312,11 +1312,11 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 		else
 		{
 			this.NewMeshArray = new Mesh[this.StaticMesh.Length];
-			for (num2 = 0; num2 < this.NewMeshArray.Length; num2++)
+			for (skinIndex = 0; skinIndex < this.NewMeshArray.Length; skinIndex++)
 			{
-				if (this.StaticMesh[num2])
+				if (this.StaticMesh[skinIndex])
 				{
-					this.NewMeshArray[num2] = this.StaticMesh[num2].sharedMesh;
+					this.NewMeshArray[skinIndex] = this.StaticMesh[skinIndex].sharedMesh;
 				}
 			}
 		}
@@ -1351,15 +1351,15 @@ public class SkinCut : MonoBehaviour, SolvaVo.FreeBlades.IInitializer
 		// Push outward from the centre of mass plus along the cut, blended toward any recorded
 		// knockdown force. Full blend is reached at a magnitude of 6; for example KnockdownForce.y
 		// = 3 gives a 0.5 blend.
-		Vector3 vector = (trans.TransformPoint(Rig.centerOfMass) - trans.position).normalized * 0.7f + this.CutDirection * 2f;
-		float num = Mathf.Max(Mathf.Abs(this.KnockdownForce.x), Mathf.Abs(this.KnockdownForce.y));
-		if (num > 0f)
+		Vector3 force = (trans.TransformPoint(Rig.centerOfMass) - trans.position).normalized * 0.7f + this.CutDirection * 2f;
+		float knockdownForceMax = Mathf.Max(Mathf.Abs(this.KnockdownForce.x), Mathf.Abs(this.KnockdownForce.y));
+		if (knockdownForceMax > 0f)
 		{
-			vector = Vector3.Lerp(vector, this.KnockdownForce, num / 6f);
+			force = Vector3.Lerp(force, this.KnockdownForce, knockdownForceMax / 6f);
 		}
-		vector.z *= 0.7f;
-		vector.y *= 1.5f;
-		Rig.AddForceAtPosition(vector * 0.2f * this.PieceForceMultiply, trans.position, ForceMode.VelocityChange);
+		force.z *= 0.7f;
+		force.y *= 1.5f;
+		Rig.AddForceAtPosition(force * 0.2f * this.PieceForceMultiply, trans.position, ForceMode.VelocityChange);
 	}
 
 	private void GenerateCollider(Bounds Bound, GameObject Spawned)
