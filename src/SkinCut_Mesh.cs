@@ -971,8 +971,8 @@ public class SkinCut_Mesh : MonoBehaviour
     static float dist1;
     static float dist2;
     static int i;
-    static int i2;
-    static int i3;
+    static int connectionVertIndex;
+    static int groupIndex;
     static Vector3 NewPoint1 = Vector3.zero;
     static Vector3 NewPoint2 = Vector3.zero;
     static Vector2 NewUv1 = Vector2.zero;
@@ -999,8 +999,8 @@ public class SkinCut_Mesh : MonoBehaviour
     static bool SideA = false;
     static bool SideB = false;
     static bool SideC = false;
-    static int CheckConnectionVerts_I2_test;
-    static int CheckConnectionVerts_I2_test2;
+    static int CheckConnectionVerts_StayVert;
+    static int CheckConnectionVerts_CutoffVert;
     static int CheckConnectionVerts_VertsCount;
     static Vector3 CheckConnectionVerts_Vert;
     static Vector2 CheckConnectionVerts_Uvs;
@@ -1168,22 +1168,22 @@ public class SkinCut_Mesh : MonoBehaviour
         CheckConnectionVerts_VertsCount = Model.NewConnectionVerts.Count;
         if (CheckConnectionVerts_VertsCount > 0)
         {
-            for (i2 = 0; i2 < CheckConnectionVerts_VertsCount; i2++)
+            for (connectionVertIndex = 0; connectionVertIndex < CheckConnectionVerts_VertsCount; connectionVertIndex++)
             {
-                CheckConnectionVerts_I2_test = Model.NewConnectionVerts[i2];
+                CheckConnectionVerts_StayVert = Model.NewConnectionVerts[connectionVertIndex];
                 // Stay and Cutoff NewConnectionVerts are indexed in parallel, which assumes both
                 // lists always grow in step. The additions below always add to both.
-                CheckConnectionVerts_I2_test2 = Model2.NewConnectionVerts[i2];
+                CheckConnectionVerts_CutoffVert = Model2.NewConnectionVerts[connectionVertIndex];
 
-                CheckConnectionVerts_Vert = Model.Verts[CheckConnectionVerts_I2_test];
-                CheckConnectionVerts_Uvs = Model.NewUvs[CheckConnectionVerts_I2_test];
+                CheckConnectionVerts_Vert = Model.Verts[CheckConnectionVerts_StayVert];
+                CheckConnectionVerts_Uvs = Model.NewUvs[CheckConnectionVerts_StayVert];
                 // An exact float compare is enough here because the same edge, cut from a
                 // neighboring triangle, gives a bit-identical intersection point.
                 if (NewPoint1.x == CheckConnectionVerts_Vert.x && NewPoint1.y == CheckConnectionVerts_Vert.y && NewPoint1.z == CheckConnectionVerts_Vert.z)
                     if (NewUv1.x == CheckConnectionVerts_Uvs.x && NewUv1.y == CheckConnectionVerts_Uvs.y)
                     {
-                        DuplicatePoint1 = CheckConnectionVerts_I2_test;
-                        DuplicatePoint1_2 = CheckConnectionVerts_I2_test2;
+                        DuplicatePoint1 = CheckConnectionVerts_StayVert;
+                        DuplicatePoint1_2 = CheckConnectionVerts_CutoffVert;
                     }
                     else
                     {
@@ -1193,23 +1193,23 @@ public class SkinCut_Mesh : MonoBehaviour
                         DuplicatePoint1 = -1;
                         DuplicatePoint1_2 = -1;
                         TestOk1 = true;
-                        TestOkId1 = CheckConnectionVerts_I2_test;
-                        TestOkId1_2 = CheckConnectionVerts_I2_test2;
+                        TestOkId1 = CheckConnectionVerts_StayVert;
+                        TestOkId1_2 = CheckConnectionVerts_CutoffVert;
                     }
 
                 if (NewPoint2.x == CheckConnectionVerts_Vert.x && NewPoint2.y == CheckConnectionVerts_Vert.y && NewPoint2.z == CheckConnectionVerts_Vert.z)
                     if (NewUv2.x == CheckConnectionVerts_Uvs.x && NewUv2.y == CheckConnectionVerts_Uvs.y)
                     {
-                        DuplicatePoint2 = CheckConnectionVerts_I2_test;
-                        DuplicatePoint2_2 = CheckConnectionVerts_I2_test2;
+                        DuplicatePoint2 = CheckConnectionVerts_StayVert;
+                        DuplicatePoint2_2 = CheckConnectionVerts_CutoffVert;
                     }
                     else
                     {
                         DuplicatePoint2 = -1;
                         DuplicatePoint2_2 = -1;
                         TestOk2 = true;
-                        TestOkId2 = CheckConnectionVerts_I2_test;
-                        TestOkId2_2 = CheckConnectionVerts_I2_test2;
+                        TestOkId2 = CheckConnectionVerts_StayVert;
+                        TestOkId2_2 = CheckConnectionVerts_CutoffVert;
                     }
 
 
@@ -1644,11 +1644,11 @@ public class SkinCut_Mesh : MonoBehaviour
         {
             int test = Model.NewConnectionVerts[i];
             var Pos1 = Model.Verts[test];
-            for (int i2 = 0; i2 < CheckConnectionVerts_VertsCount; i2++)
+            for (int otherIndex = 0; otherIndex < CheckConnectionVerts_VertsCount; otherIndex++)
             {
-                if (i != i2)
+                if (i != otherIndex)
                 {
-                    int DuplicatePoint2 = Model.NewConnectionVerts[i2];
+                    int DuplicatePoint2 = Model.NewConnectionVerts[otherIndex];
                     if (DoubleVertexSamePos(Pos1, Model.Verts[DuplicatePoint2]))
                     {
                         Model.NewConnectionEdges.Add(new NewEdges(test, DuplicatePoint2, NewConnectionEdgesId));
@@ -1766,9 +1766,9 @@ public class SkinCut_Mesh : MonoBehaviour
         // and the Cutoff cap faces along it, so each cap faces out of its own piece.
         bool Inverted = Model.ThisMesh == 0;
         int CutGroupsCount = Model.GeneratedVertexGroups.Count;
-        for (i3 = 0; i3 < CutGroupsCount; i3++)
+        for (groupIndex = 0; groupIndex < CutGroupsCount; groupIndex++)
         {
-            NewVertexGroup _newGroup = Model.GeneratedVertexGroups[i3];
+            NewVertexGroup _newGroup = Model.GeneratedVertexGroups[groupIndex];
             //Fix edge Final position with verts and submesh
             float _size = _newGroup.GetSize();
             Vector3 NewVertexNormal = CurrentSkin.CutPlane.normal * (Inverted ? -1 : 1);
@@ -1810,10 +1810,10 @@ public class SkinCut_Mesh : MonoBehaviour
             Vert1 = Model.Verts.Count - 1;
 
             int EdgeCount = _newGroup.edges.Count;
-            for (int i4 = 0; i4 < EdgeCount; i4++)
+            for (int edgeIndex = 0; edgeIndex < EdgeCount; edgeIndex++)
             {
                 bool _inv = false;
-                int e = _newGroup.edges[i4];
+                int e = _newGroup.edges[edgeIndex];
                 Vector3 _v1 = Model.Verts[Model.NewConnectionEdges[e].Vert0];
                 Vector3 _v2 = Model.Verts[Model.NewConnectionEdges[e].Vert1];
 
