@@ -2407,7 +2407,7 @@ namespace SolvaVo.FreeBlades {
 
         // ----------- POPUPS ---------------
 
-        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string text1, string text2, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, Action<PopupMenu> startPopup = null) {
+        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string title, string description, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, Action<PopupMenu> startPopup = null) {
             TransitBetweenMenus(
                 _menuEnding,
                 _popupMenuPrefab,
@@ -2416,8 +2416,8 @@ namespace SolvaVo.FreeBlades {
                 (CustomMenu customMenu) => {
                     PopupMenu _popupMenu = customMenu as PopupMenu;
                     if (_popupMenu != null) {
-                        _popupMenu.SetText(0, text1);
-                        _popupMenu.SetText(1, text2);
+                        _popupMenu.SetText(0, title);
+                        _popupMenu.SetText(1, description);
                         _popupMenu.SetButton(0, buttonInput1, buttonText1, buttonAction1);
                     }
                     if (startPopup != null) {
@@ -2427,7 +2427,7 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string text1, string text2, Action<PopupMenu> startPopup = null, Action<PopupMenu> updateAction = null) {
+        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string title, string description, Action<PopupMenu> startPopup = null, Action<PopupMenu> updateAction = null) {
             TransitBetweenMenus(
                 _menuEnding,
                 _popupMenuPrefab,
@@ -2436,8 +2436,8 @@ namespace SolvaVo.FreeBlades {
                 (CustomMenu customMenu) => {
                     PopupMenu _popupMenu = customMenu as PopupMenu;
                     if (_popupMenu != null) {
-                        _popupMenu.SetText(0, text1);
-                        _popupMenu.SetText(1, text2);
+                        _popupMenu.SetText(0, title);
+                        _popupMenu.SetText(1, description);
                         _popupMenu.SetUpdateAction(updateAction);
                     }
                     if (startPopup != null) {
@@ -2447,15 +2447,15 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupWithNoButton(string text1, string text2, Action<PopupMenu> startPopup, Action<PopupMenu> updateAction = null) {
+        public static void StartPopupWithNoButton(string title, string description, Action<PopupMenu> startPopup, Action<PopupMenu> updateAction = null) {
             LoadMenuPrefab(
                 PopupMenuWithNoButtonAsset,
                 (GameObject _menuPrefab) => {
                     StartPopupMenu(
                         null,
                         _menuPrefab,
-                        text1,
-                        text2,
+                        title,
+                        description,
                         startPopup,
                         updateAction
                     );
@@ -2463,7 +2463,7 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenuWithUpdate(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string text1, string text2, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, Action<PopupMenu> startPopup = null, Action<PopupMenu> updateAction = null) {
+        public static void StartPopupMenuWithUpdate(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string title, string description, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, Action<PopupMenu> startPopup = null, Action<PopupMenu> updateAction = null) {
             TransitBetweenMenus(
                 _menuEnding,
                 _popupMenuPrefab,
@@ -2472,8 +2472,8 @@ namespace SolvaVo.FreeBlades {
                 (CustomMenu customMenu) => {
                     PopupMenu _popupMenu = customMenu as PopupMenu;
                     if (_popupMenu != null) {
-                        _popupMenu.SetText(0, text1);
-                        _popupMenu.SetText(1, text2);
+                        _popupMenu.SetText(0, title);
+                        _popupMenu.SetText(1, description);
                         _popupMenu.SetButton(0, buttonInput1, buttonText1, buttonAction1);
                         _popupMenu.SetUpdateAction(updateAction);
                     }
@@ -2484,15 +2484,15 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupWithOneButtonAndUpdate(string text1, string text2, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, Action<PopupMenu> startPopup, Action<PopupMenu> updateAction) {
+        public static void StartPopupWithOneButtonAndUpdate(string title, string description, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, Action<PopupMenu> startPopup, Action<PopupMenu> updateAction) {
             LoadMenuPrefab(
                 PopupMenuWithOneButtonAsset,
                 (GameObject _menuPrefab) => {
                     StartPopupMenuWithUpdate(
                         null,
                         _menuPrefab,
-                        text1,
-                        text2,
+                        title,
+                        description,
                         buttonInput1,
                         buttonText1,
                         buttonAction1,
@@ -2523,7 +2523,7 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartLoadingPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, Action<PopupMenu> loadingAction, string text1, string text2, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1) {
+        public static void StartLoadingPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, Action<PopupMenu> loadingAction, string title, string description, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1) {
 
             TransitBetweenMenus(
                 _menuEnding,
@@ -2540,15 +2540,15 @@ namespace SolvaVo.FreeBlades {
                 (CustomMenu customMenu) => {
                     PopupMenu _popupMenu = customMenu as PopupMenu;
                     if (_popupMenu != null) {
-                        _popupMenu.SetText(0, text1);
-                        _popupMenu.SetText(1, text2);
+                        _popupMenu.SetText(0, title);
+                        _popupMenu.SetText(1, description);
                         _popupMenu.SetButton(0, buttonInput1, buttonText1, buttonAction1);
                     }
                 }
             );
         }
 
-        public static void StartLoadingPopupMenuCancel(Action<PopupMenu> loadingAction, string text1, string text2, Action<PopupMenu> cancelAction) {
+        public static void StartLoadingPopupMenuCancel(Action<PopupMenu> loadingAction, string title, string description, Action<PopupMenu> cancelAction) {
             LoadMenuPrefab(
                 PopupMenuWithOneButtonAsset,
                 (GameObject _menuPrefab) => {
@@ -2556,8 +2556,8 @@ namespace SolvaVo.FreeBlades {
                         null,
                         _menuPrefab,
                         loadingAction,
-                        text1,
-                        text2,
+                        title,
+                        description,
                         "Cancel",
                         MassText.Text(
                             MassTextCache.MENU_PACK_ID,
@@ -2569,15 +2569,15 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenuOkCancel(string text1, string text2, Action<PopupMenu> okAction, Action<PopupMenu> cancelAction, Action<PopupMenu> startPopup = null) {
+        public static void StartPopupMenuOkCancel(string title, string description, Action<PopupMenu> okAction, Action<PopupMenu> cancelAction, Action<PopupMenu> startPopup = null) {
             LoadMenuPrefab(
                 PopupMenuWithTwoButtonsAsset,
                 (GameObject _menuPrefab) => {
                     StartPopupMenu(
                         null,
                         _menuPrefab,
-                        text1,
-                        text2,
+                        title,
+                        description,
                         "Submit",
                         MassText.Text(
                             MassTextCache.MENU_PACK_ID,
@@ -2596,15 +2596,15 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenuOkCancel(string text1, string text2, string okText, string cancelText, Action<PopupMenu> okAction, Action<PopupMenu> cancelAction, Action<PopupMenu> startPopup = null) {
+        public static void StartPopupMenuOkCancel(string title, string description, string okText, string cancelText, Action<PopupMenu> okAction, Action<PopupMenu> cancelAction, Action<PopupMenu> startPopup = null) {
             LoadMenuPrefab(
                 PopupMenuWithTwoButtonsAsset,
                 (GameObject _menuPrefab) => {
                     StartPopupMenu(
                         null,
                         _menuPrefab,
-                        text1,
-                        text2,
+                        title,
+                        description,
                         "Submit",
                         okText,
                         okAction,
@@ -2617,11 +2617,11 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenuOk(string text1, string text2, Action<PopupMenu> okAction) {
+        public static void StartPopupMenuOk(string title, string description, Action<PopupMenu> okAction) {
             // With empty body text no popup is shown and okAction never runs, so callers waiting
             // on it are not continued. This also applies to error codes whose text lookup is
             // empty.
-            if (string.IsNullOrEmpty(text2)) {
+            if (string.IsNullOrEmpty(description)) {
                 return;
             }
             LoadMenuPrefab(
@@ -2630,8 +2630,8 @@ namespace SolvaVo.FreeBlades {
                     StartPopupMenu(
                         null,
                         _menuPrefab,
-                        text1,
-                        text2,
+                        title,
+                        description,
                         "Submit",
                         MassText.Text(
                             MassTextCache.MENU_PACK_ID,
@@ -2658,12 +2658,12 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenuOkCancel(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string text1, string text2, Action<PopupMenu> okAction, Action<PopupMenu> cancelAction, Action<PopupMenu> startPopup = null) {
+        public static void StartPopupMenuOkCancel(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string title, string description, Action<PopupMenu> okAction, Action<PopupMenu> cancelAction, Action<PopupMenu> startPopup = null) {
             StartPopupMenu(
                 _menuEnding,
                 _popupMenuPrefab,
-                text1,
-                text2,
+                title,
+                description,
                 "Submit",
                 MassText.Text(
                     MassTextCache.MENU_PACK_ID,
@@ -2680,7 +2680,7 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string text1, string text2, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, string buttonInput2, string buttonText2, Action<PopupMenu> buttonAction2, Action<PopupMenu> startPopup = null) {
+        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string title, string description, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, string buttonInput2, string buttonText2, Action<PopupMenu> buttonAction2, Action<PopupMenu> startPopup = null) {
             TransitBetweenMenus(
                 _menuEnding,
                 _popupMenuPrefab,
@@ -2689,8 +2689,8 @@ namespace SolvaVo.FreeBlades {
                 (CustomMenu customMenu) => {
                     PopupMenu _popupMenu = customMenu as PopupMenu;
                     if (_popupMenu != null) {
-                        _popupMenu.SetText(0, text1);
-                        _popupMenu.SetText(1, text2);
+                        _popupMenu.SetText(0, title);
+                        _popupMenu.SetText(1, description);
                         _popupMenu.SetButton(0, buttonInput1, buttonText1, buttonAction1);
                         _popupMenu.SetButton(1, buttonInput2, buttonText2, buttonAction2);
                     }
@@ -2701,7 +2701,7 @@ namespace SolvaVo.FreeBlades {
             );
         }
 
-        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string text1, string text2, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, string buttonInput2, string buttonText2, Action<PopupMenu> buttonAction2, string buttonInput3, string buttonText3, Action<PopupMenu> buttonAction3, Action<PopupMenu> startPopup = null) {
+        public static void StartPopupMenu(CustomMenu _menuEnding, GameObject _popupMenuPrefab, string title, string description, string buttonInput1, string buttonText1, Action<PopupMenu> buttonAction1, string buttonInput2, string buttonText2, Action<PopupMenu> buttonAction2, string buttonInput3, string buttonText3, Action<PopupMenu> buttonAction3, Action<PopupMenu> startPopup = null) {
             TransitBetweenMenus(
                 _menuEnding,
                 _popupMenuPrefab,
@@ -2710,8 +2710,8 @@ namespace SolvaVo.FreeBlades {
                 (CustomMenu customMenu) => {
                     PopupMenu _popupMenu = customMenu as PopupMenu;
                     if (_popupMenu != null) {
-                        _popupMenu.SetText(0, text1);
-                        _popupMenu.SetText(1, text2);
+                        _popupMenu.SetText(0, title);
+                        _popupMenu.SetText(1, description);
                         _popupMenu.SetButton(0, buttonInput1, buttonText1, buttonAction1);
                         _popupMenu.SetButton(1, buttonInput2, buttonText2, buttonAction2);
                         _popupMenu.SetButton(2, buttonInput3, buttonText3, buttonAction3);
@@ -2730,9 +2730,9 @@ namespace SolvaVo.FreeBlades {
             ManageParty,
         }
 
-        public static void ShowErrorPopup(ErrorPopupType errorPopupType, int errorCode, string text1, Action<PopupMenu> okAction) {
+        public static void ShowErrorPopup(ErrorPopupType errorPopupType, int errorCode, string title, Action<PopupMenu> okAction) {
             StartPopupMenuOk(
-                text1,
+                title,
                 GetErrorCodeText(errorPopupType, errorCode),
                 okAction
             );
