@@ -159,14 +159,14 @@ public class SFXManagerZone : MonoBehaviour
 
     public static void Evaluate(AudioReverbFilter Filter, Vector3 WorldPosition)
     {
-        var ValEtor = Zones.GetEnumerator();
-        bool IsValueOk = false;
+        var zoneEnumerator = Zones.GetEnumerator();
+        bool hasValues = false;
         if (Default != null)
         {
             // The default zone seeds the sums with its own values at a weight of 1, so it is
             // blended with any zone in range like any other zone.
             ReverbValuesHold.SetDefault(Default);
-            IsValueOk = true;
+            hasValues = true;
         }
         else
         {
@@ -174,27 +174,27 @@ public class SFXManagerZone : MonoBehaviour
             // switches it to User with its own values.
             Filter.reverbPreset = AudioReverbPreset.Generic;
         }
-        while (ValEtor.MoveNext())
+        while (zoneEnumerator.MoveNext())
         {
-            var val = ValEtor.Current;
-            var Distance = Vector3.Distance(val.Tr.position, WorldPosition);
-            if (Distance < val.Zone.maxDistance)
+            var zone = zoneEnumerator.Current;
+            var Distance = Vector3.Distance(zone.Tr.position, WorldPosition);
+            if (Distance < zone.Zone.maxDistance)
             {
-                if (!IsValueOk)
+                if (!hasValues)
                 {
                     // Sums start at zero only when no default zone seeded them, so they are
                     // cleared at most once per call.
                     ReverbValuesHold.Reset();
-                    IsValueOk = true;
+                    hasValues = true;
                 }
                 // Weight is 1 at minDistance and 0 at maxDistance, and it goes above 1 inside
                 // minDistance. With min 2, max 10 and distance 6, the weight is 1 - (4 / 8) = 0.5.
-                var Lerp = 1 - ((Distance - val.Zone.minDistance) / (val.Zone.maxDistance - val.Zone.minDistance));
-                ReverbValuesHold.Blend(val.Zone, Lerp);
+                var Lerp = 1 - ((Distance - zone.Zone.minDistance) / (zone.Zone.maxDistance - zone.Zone.minDistance));
+                ReverbValuesHold.Blend(zone.Zone, Lerp);
             }
         }
-        ValEtor.Dispose();
-        if (IsValueOk)
+        zoneEnumerator.Dispose();
+        if (hasValues)
         {
             ReverbValuesHold.Assign(Filter);
         }
