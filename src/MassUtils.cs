@@ -923,7 +923,7 @@ public class MassUtils
 
 	public static string LongToAlphabet(long value)
 	{
-		string text = "";
+		string result = "";
 
 		int digit = 0;
 
@@ -937,16 +937,16 @@ public class MassUtils
 
 			value = newValue;
 
-			text = ALPHABET[digit] + text;
+			result = ALPHABET[digit] + result;
 
 		} while (value != 0);
 
-		return text;
+		return result;
 	}
 
 	public static string ULongToAlphabet(ulong value)
 	{
-		string text = "";
+		string result = "";
 
 		int digit = 0;
 
@@ -960,11 +960,11 @@ public class MassUtils
 
 			value = newValue;
 
-			text = ALPHABET[digit] + text;
+			result = ALPHABET[digit] + result;
 
 		} while (value != 0);
 
-		return text;
+		return result;
 	}
 
 	public static long AlphabetToLong(string value)
@@ -1005,35 +1005,35 @@ public class MassUtils
 
 	public static void DestroyAllChildren(Transform parent)
 	{
-		GameObject[] array = new GameObject[parent.childCount];
+		GameObject[] children = new GameObject[parent.childCount];
 
 		int index = 0;
 
 		foreach (Transform child in parent)
 		{
-			array[index++] = child.gameObject;
+			children[index++] = child.gameObject;
 		}
 
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < children.Length; i++)
 		{
-			UnityEngine.Object.Destroy(array[i].gameObject);
+			UnityEngine.Object.Destroy(children[i].gameObject);
 		}
 	}
 
 	public static void DestroyAllChildrenImmediate(Transform parent)
 	{
-		GameObject[] array = new GameObject[parent.childCount];
+		GameObject[] children = new GameObject[parent.childCount];
 
 		int index = 0;
 
 		foreach (Transform child in parent)
 		{
-			array[index++] = child.gameObject;
+			children[index++] = child.gameObject;
 		}
 
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < children.Length; i++)
 		{
-			UnityEngine.Object.DestroyImmediate(array[i].gameObject);
+			UnityEngine.Object.DestroyImmediate(children[i].gameObject);
 		}
 	}
 
