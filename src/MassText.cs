@@ -219,10 +219,10 @@ public class MassText : Singleton<MassText>
     /// </summary>
     void _LoadLanguages(string _languageResources)
     {
-        var text = (TextAsset)MassPack.ResourcesLoad(_languageResources, typeof(TextAsset));
-        if (text != null)
+        var textAsset = (TextAsset)MassPack.ResourcesLoad(_languageResources, typeof(TextAsset));
+        if (textAsset != null)
         {
-            var jsonText = text.text;
+            var jsonText = textAsset.text;
             if (!string.IsNullOrEmpty(jsonText))
             {
                 config = JsonUtility.FromJson<Config>(jsonText);
@@ -248,10 +248,10 @@ public class MassText : Singleton<MassText>
         {
             ids[i] = new Dictionary<string, int>();
 
-            var text = (TextAsset)MassPack.ResourcesLoad(TEXT_IDS_DIRECTORY + config.packs[i].file, typeof(TextAsset));
-            if (text != null)
+            var textAsset = (TextAsset)MassPack.ResourcesLoad(TEXT_IDS_DIRECTORY + config.packs[i].file, typeof(TextAsset));
+            if (textAsset != null)
             {
-                var jsonText = text.text;
+                var jsonText = textAsset.text;
                 if (string.IsNullOrEmpty(jsonText) == false)
                 {
                     var textArray = JsonUtility.FromJson<TextArray>(jsonText);
@@ -281,10 +281,10 @@ public class MassText : Singleton<MassText>
         texts = new string[config.packs.Length][];
         for (int i = 0; i < config.packs.Length; i++)
         {
-            var text = (TextAsset)MassPack.ResourcesLoad(resourceTextDirectory + config.packs[i].file, typeof(TextAsset));
-            if (text != null)
+            var textAsset = (TextAsset)MassPack.ResourcesLoad(resourceTextDirectory + config.packs[i].file, typeof(TextAsset));
+            if (textAsset != null)
             {
-                var jsonText = text.text;
+                var jsonText = textAsset.text;
                 if (string.IsNullOrEmpty(jsonText) == false)
                 {
                     var textArray = JsonUtility.FromJson<TextArray>(jsonText);
