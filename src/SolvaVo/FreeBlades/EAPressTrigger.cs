@@ -84,10 +84,10 @@ namespace SolvaVo.FreeBlades
                     ActionExternal(ACTION_EXTERNAL_COMPLETED, GetOccupant());
                     if (GetOccupant() != null)
                     {
-                        GameCharacter gameCharacter2 = GetGameCharacter();
-                        if (gameCharacter2 != null)
+                        GameCharacter character = GetGameCharacter();
+                        if (character != null)
                         {
-                            gameCharacter2.StartLocomotionStateWalk();
+                            character.StartLocomotionStateWalk();
                         }
                         GetOccupant().StopExternalAnimatorController(useAnimation.externalNumber);
                         RefreshFacingDirection();
