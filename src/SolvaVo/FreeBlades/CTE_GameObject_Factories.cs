@@ -267,15 +267,15 @@ namespace SolvaVo.FreeBlades
         public override bool RunEvent(float _timer, float time)
         {
             timer = _timer - start;
-            Vector3 vector = MassBlendTypeUtils.Blend(Vector3.zero, movePosition, timer / length, blend);
+            Vector3 offset = MassBlendTypeUtils.Blend(Vector3.zero, movePosition, timer / length, blend);
             // The step adds only the change in offset since the previous frame, so movement made
             // by anything else during the step is kept rather than overwritten. For example, with
             // movePosition (0,0,10) and linear blend, frames at 25% and 50% add (0,0,2.5) each
             // time, totalling (0,0,5).
-            gameObject.transform.position += (vector - previousMoveVector);
+            gameObject.transform.position += (offset - previousMoveVector);
             // Keep this in step with the offset just applied; SkipEvent uses it to add only the
             // part of the move that is still outstanding.
-            previousMoveVector = vector;
+            previousMoveVector = offset;
             return timer >= length;
         }
 
@@ -819,12 +819,12 @@ namespace SolvaVo.FreeBlades
         public override bool RunEvent(float _timer, float time)
         {
             timer = _timer - start;
-            Vector3 vector = MassBlendTypeUtils.Blend(Vector3.zero, moveRotation, timer / length, blend);
+            Vector3 rotationOffset = MassBlendTypeUtils.Blend(Vector3.zero, moveRotation, timer / length, blend);
             // Rotation is applied as a per-frame delta for the same reason as CTE_GameObjectMove,
             // so rotations from other sources are kept. The delta is applied in the space chosen
             // at construction.
-            gameObject.transform.Rotate((vector - previousRotateVector), rotationRelation);
-            previousRotateVector = vector;
+            gameObject.transform.Rotate((rotationOffset - previousRotateVector), rotationRelation);
+            previousRotateVector = rotationOffset;
             return timer >= length;
         }
 
