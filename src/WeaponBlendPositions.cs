@@ -287,19 +287,19 @@ public class WeaponBlendPositions : MonoBehaviour
 
 	private void TransformLerp2(float value1, float value2, Transform tr1, Transform tr2)
 	{
-		float num = value1 + value2;
-		if (num <= 0f)
+		float totalWeight = value1 + value2;
+		if (totalWeight <= 0f)
 		{
 			base.transform.position = Position0.position;
 			base.transform.rotation = Position0.rotation;
 		}
 		else
 		{
-			float t = value2 / num;
+			float t = value2 / totalWeight;
 			// With x 0.2 and z 0.6, t = 0.75 toward slot 3, and the mix is placed 0.8 of the way
 			// from slot 0.
-			base.transform.position = Vector3.Lerp(Position0.position, Vector3.Lerp(tr1.position, tr2.position, t), num);
-			base.transform.rotation = Quaternion.Lerp(Position0.rotation, Quaternion.Lerp(tr1.rotation, tr2.rotation, t), num);
+			base.transform.position = Vector3.Lerp(Position0.position, Vector3.Lerp(tr1.position, tr2.position, t), totalWeight);
+			base.transform.rotation = Quaternion.Lerp(Position0.rotation, Quaternion.Lerp(tr1.rotation, tr2.rotation, t), totalWeight);
 		}
 	}
 }
