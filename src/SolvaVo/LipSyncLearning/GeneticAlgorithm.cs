@@ -449,12 +449,12 @@ namespace SolvaVo.LipSyncLearning
 			// sorts by falling value, so the heaviest weight is listed first.
 			temp.Sort ();
 			
-			int i1 = 1;
+			int rank = 1;
 			stringBuilder.Append("\nFeatures order:\n");
 			foreach (var f in temp)
 			{
-				stringBuilder.Append(i1 + ". "+ f.name + " " + f.value + "\n");
-				i1++;
+				stringBuilder.Append(rank + ". "+ f.name + " " + f.value + "\n");
+				rank++;
 			}
 
 			return stringBuilder.ToString ();
