@@ -57,7 +57,7 @@ namespace SolvaVo.FreeBlades
         {
             // Scales the inspector score by buff parameter 108, which starts from 1. For example,
             // 50 with a result of 1.5 gives 75, with the fraction cut off by the int cast.
-            return (int)(scorePerHealth * GetBuffModifyFloatParameter(108, 1, this, this));
+            return (int)(scorePerHealth * GetBuffModifyFloatParameter(BuffElement.PARAMETER_FLOAT_SCORE_PER_HEALTH_MULTIPLIER, 1, this, this));
         }
         public void SetHp(float hp, HpChangeTypes HpChangeType = HpChangeTypes.Standard)
         {
