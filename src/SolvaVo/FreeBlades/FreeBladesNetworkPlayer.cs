@@ -47,31 +47,31 @@ namespace SolvaVo.FreeBlades
         private float refreshTime;
 
         // do wysyłania wiadomości o podstawowym typie
-        public const byte FALSE_BYTE = (byte)0;
-        public const byte TRUE_BYTE = (byte)1;
+        public const byte FALSE_BYTE = 0;
+        public const byte TRUE_BYTE = 1;
 
         // id do wysyłanej wiadomości
 
         // dla ShieldSync
-        public const byte ShieldSyncHpId = (byte)0;
-        public const byte ShieldSyncStartStateId = (byte)1;
-        public const byte ShieldSyncShowShieldHitId = (byte)2;
+        public const byte ShieldSyncHpId = 0;
+        public const byte ShieldSyncStartStateId = 1;
+        public const byte ShieldSyncShowShieldHitId = 2;
 
         /// <summary>
         /// nie jest serializowane, używane tylko do wywołania działania, tylko wysyłane, wszystkie odebrane wiadomości działają tak jak wysłane
         /// sprawdza otrzymany punkt spotkania z przedmiotem animacyjnym, i na jego podstawie przeciw punktowi na osi czasu na obecnie wyświetlanej animacji
         /// oblicza czas potrzebny do przejścia do nowej klatki na animacjach, i ustawia sprawdzanie dopiero za ten czas
         /// </summary>
-        public const byte ShieldSyncCheckHitId = (byte)3;
+        public const byte ShieldSyncCheckHitId = 3;
 
-        public const byte SiegeGateSyncHpId = (byte)0;
+        public const byte SiegeGateSyncHpId = 0;
 
         /// <summary>
         /// nie jest serializowane, używane tylko do wywołania działania, tylko wysyłane, wszystkie odebrane wiadomości działają tak jak wysłane
         /// sprawdza otrzymany punkt spotkania z przedmiotem animacyjnym, i na jego podstawie przeciw punktowi na osi czasu na obecnie wyświetlanej animacji
         /// oblicza czas potrzebny do przejścia do nowej klatki na animacjach, i ustawia sprawdzanie dopiero za ten czas
         /// </summary>
-        public const byte SiegeGateSyncCheckHitId = (byte)1;
+        public const byte SiegeGateSyncCheckHitId = 1;
 
         // typy itemów na postaciach do synchronizowania
         private const byte GameCharacterPartTypeUnknown = 0;

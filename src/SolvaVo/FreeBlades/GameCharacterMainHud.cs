@@ -106,7 +106,7 @@ namespace SolvaVo.FreeBlades
             HeroInfo.SetHP(targetable.GetHp(), targetable.GetMaxHp());
 
             // The id doubles as the sibling index, so panels appear in player order.
-            HeroInfo.transform.SetSiblingIndex((int)id);
+            HeroInfo.transform.SetSiblingIndex(id);
 
 
 

@@ -1000,7 +1000,7 @@ namespace SolvaVo.FreeBlades
 
         static long GetActiveTimeInMiliseconds()
         {
-            return (long)(System.DateTime.Now.Ticks / (long)10000);
+            return System.DateTime.Now.Ticks / 10000;
         }
 
         static float GetActiveTimeInSeconds()
