@@ -817,7 +817,7 @@ namespace SolvaVo.MachineLearning
         }
         private static float ActivationCostLinear(float m, Matrix A, Matrix y)
         {
-            return (float)(1) / (2.0f * (float)m) * Matrix.SumOfSquares(A - y);
+            return 1f / (2.0f * m) * Matrix.SumOfSquares(A - y);
         }
 
         private static Matrix ActivationFunctionLogistic(Matrix A)
@@ -832,7 +832,7 @@ namespace SolvaVo.MachineLearning
         }
         private static float ActivationCostLogistic(float m, Matrix A, Matrix y)
         {
-            return -(1.0f / ((float)(1) * (float)m)) * Matrix.SumOfLogs(y, A);
+            return -(1.0f / m) * Matrix.SumOfLogs(y, A);
         }
 
         private static Matrix ActivationFunction(Matrix A, CostFunctionType costFunctionType)
@@ -1042,9 +1042,9 @@ namespace SolvaVo.MachineLearning
                 for (int i = t - 1; i >= 0; i--)
                 {
                     if (i == 0)
-                        theta[i] = theta[i] - (alpha * (1.0f / (float)m)) * (Matrix.Transpose(X) * (delta[i]));
+                        theta[i] = theta[i] - (alpha * (1.0f / m)) * (Matrix.Transpose(X) * (delta[i]));
                     else
-                        theta[i] = theta[i] - (alpha * (1.0f / (float)m)) * (Matrix.Transpose(A[i - 1]) * (delta[i]));
+                        theta[i] = theta[i] - (alpha * (1.0f / m)) * (Matrix.Transpose(A[i - 1]) * (delta[i]));
                 }
             }
         }
