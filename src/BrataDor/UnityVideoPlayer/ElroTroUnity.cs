@@ -130,8 +130,8 @@ namespace BrataDor.UnityVideoPlayer
                 mainCamera_.cullingMask = 1 << blockLayerIndex;
                 mainCamera_.orthographic = true;
 
-                float screenRatio = (float)Screen.width / (float)Screen.height;
-                float movieRatio = (float)MOVIE_WIDTH / (float)MOVIE_HEIGHT;
+                float screenRatio = (float)Screen.width / Screen.height;
+                float movieRatio = (float)MOVIE_WIDTH / MOVIE_HEIGHT;
 
                 // With an orthographic camera, orthographicSize is half the visible height in
                 // world units, and one unit equals one movie pixel. If the screen is wider than
@@ -217,8 +217,8 @@ namespace BrataDor.UnityVideoPlayer
 
             if (mainCamera != null)
             {
-                float movieRatio = (float)MOVIE_WIDTH / (float)MOVIE_HEIGHT;
-                float screenRatio = (float)Screen.width / (float)Screen.height;
+                float movieRatio = (float)MOVIE_WIDTH / MOVIE_HEIGHT;
+                float screenRatio = (float)Screen.width / Screen.height;
 
                 switch (aspectRatio_)
                 {
