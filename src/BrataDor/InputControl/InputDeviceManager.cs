@@ -82,8 +82,7 @@ namespace BrataDor.InputControl
 
         public static ReadOnlyArray<Gamepad> GetJoystickNames()
         {
-            var joystickNames = Gamepad.all;
-            return joystickNames;
+            return Gamepad.all;
         }
 
         public void DoUpdate(ulong currentTick, float deltaTime)

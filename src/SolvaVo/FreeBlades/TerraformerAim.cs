@@ -68,8 +68,7 @@ namespace SolvaVo.FreeBlades
         bool IsAiming()
         {
             // Aiming continues only while the target exists and is active in the hierarchy.
-            bool isAiming = (target != null) && (target.gameObject.activeInHierarchy);
-            return isAiming;
+            return (target != null) && (target.gameObject.activeInHierarchy);
         }
 
         float targetAimX;
