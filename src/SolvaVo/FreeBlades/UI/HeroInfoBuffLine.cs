@@ -125,27 +125,7 @@ namespace SolvaVo.FreeBlades.UI
                     //  zmiana procentu
                     if (beginPercent != percent)
                     {
-                        if (immediate)
-                        {
-                            currentActionParameter = endStackCount - 1;
-                            currentActionPercent = percent;
-                            StartBuffStackChangePercent(immediate);
-                        }
-                        else
-                        {
-                            actionQueue.AddLast(new ActionItem()
-                            {
-                                action = (parameter, percent) =>
-                                {
-                                    currentActionParameter = parameter;
-                                    currentActionPercent = percent;
-                                    StartBuffStackChangePercent(immediate);
-                                    actionQueueRunning = null;
-                                },
-                                parameter = endStackCount - 1,
-                                percent = percent
-                            });
-                        }
+                        ChangeStackPercent(endStackCount - 1, percent, immediate);
                     }
                 }
 
@@ -213,27 +193,7 @@ namespace SolvaVo.FreeBlades.UI
                 //  pozostały górny stack dostaje nowy procent
                 if (endStackCount > 0)
                 {
-                    if (immediate)
-                    {
-                        currentActionParameter = endStackCount - 1;
-                        currentActionPercent = percent;
-                        StartBuffStackChangePercent(immediate);
-                    }
-                    else
-                    {
-                        actionQueue.AddLast(new ActionItem()
-                        {
-                            action = (parameter, percent) =>
-                            {
-                                currentActionParameter = parameter;
-                                currentActionPercent = percent;
-                                StartBuffStackChangePercent(immediate);
-                                actionQueueRunning = null;
-                            },
-                            parameter = endStackCount - 1,
-                            percent = percent
-                        });
-                    }
+                    ChangeStackPercent(endStackCount - 1, percent, immediate);
                 }
 
                 //  po wyłączeniu buffa linię tą wyłączamy
@@ -320,6 +280,34 @@ namespace SolvaVo.FreeBlades.UI
         private void StartBuffStackChangePercent(bool immediate)
         {
             buffStacks[currentActionParameter].ChangePercent(immediate, currentActionPercent);
+        }
+
+        /// <summary>
+        /// Gives the stack the new percent, at once or in its turn in the action queue.
+        /// </summary>
+        private void ChangeStackPercent(int stack, float percent, bool immediate)
+        {
+            if (immediate)
+            {
+                currentActionParameter = stack;
+                currentActionPercent = percent;
+                StartBuffStackChangePercent(immediate);
+            }
+            else
+            {
+                actionQueue.AddLast(new ActionItem()
+                {
+                    action = (parameter, percent) =>
+                    {
+                        currentActionParameter = parameter;
+                        currentActionPercent = percent;
+                        StartBuffStackChangePercent(immediate);
+                        actionQueueRunning = null;
+                    },
+                    parameter = stack,
+                    percent = percent
+                });
+            }
         }
 
         /// <summary>
