@@ -28,13 +28,9 @@ public class PropTests : GameplayTest
         });
     }
 
-    [Fact]
-    public void TheLevelGraphLightsAFirePitGroupThatBurnsTheHeroOnlyWhileAttacking()
+    // The level graph's eruption: on ERUPT the group anticipates for 0.5 s, then attacks for 1 s.
+    static PlayMakerFSM Eruption(HazardGroup group)
     {
-        Effects();
-        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
-        FirePit left = Pit("Pit L", new Vector3(-2f, 0f, 0f), 20f), right = Pit("Pit R", new Vector3(2f, 0f, 0f), 20f);
-        var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { left, right }));
         var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
         level.Fsm.AddState("Calm").AddTransition("ERUPT", "Erupt");
         level.Fsm.AddState("Erupt", new FsmHazardGroupStartAttack
@@ -42,6 +38,17 @@ public class PropTests : GameplayTest
             hazardGroup = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = group.gameObject },
             anticipationTime = 0.5f, attackTime = 1f,
         });
+        return level;
+    }
+
+    [Fact]
+    public void TheLevelGraphLightsAFirePitGroupThatBurnsTheHeroOnlyWhileAttacking()
+    {
+        Effects();
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        FirePit left = Pit("Pit L", new Vector3(-2f, 0f, 0f), 20f), right = Pit("Pit R", new Vector3(2f, 0f, 0f), 20f);
+        var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { left, right }));
+        PlayMakerFSM level = Eruption(group);
         Run(2);
         Assert.True(group.IsInState(Hazard.State.Waiting));
         Touch(hero.gameObject, left.WeaponHitBox.HitBox);
@@ -66,13 +73,7 @@ public class PropTests : GameplayTest
         var geyser = FlowScene.Make<Geyser>("Geyser", g => { g.gameObject.AddComponent<BuffComponent>(); g.waitingInfiniteTime = true; });
         FirePit pit = Pit("Pit", new Vector3(2f, 0f, 0f), 20f);
         var group = FlowScene.Make<HazardGroup>("Pits", g => FlowScene.Set(g, "hazards", new Hazard[] { geyser, pit }));
-        var level = new GameObject("Level").AddComponent<PlayMakerFSM>();
-        level.Fsm.AddState("Calm").AddTransition("ERUPT", "Erupt");
-        level.Fsm.AddState("Erupt", new FsmHazardGroupStartAttack
-        {
-            hazardGroup = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = group.gameObject },
-            anticipationTime = 0.5f, attackTime = 1f,
-        });
+        PlayMakerFSM level = Eruption(group);
         Run(2);
 
         level.SendEvent("ERUPT");
