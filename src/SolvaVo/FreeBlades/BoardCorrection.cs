@@ -206,16 +206,7 @@ namespace SolvaVo.FreeBlades
                         // cleared here.
                         if (SlideFx != null || SlideSfx != null)
                         {
-                            if (SlideFx)
-                            {
-                                SlideFx.Stop(true, ParticleSystemStopBehavior.StopEmitting);
-                                SlideFx = null;
-                            }
-                            if (SlideSfx)
-                            {
-                                SlideSfx.Stop(true);
-                                SlideSfx = null;
-                            }
+                            StopSlideEffects();
 
                             SceneFxManager.Play(FX_JUMP, Parent.CharacterFx.Pivots[0]);
                         }
