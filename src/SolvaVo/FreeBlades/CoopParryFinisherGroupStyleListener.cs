@@ -31,17 +31,7 @@ namespace SolvaVo.FreeBlades
                 // character is added.
                 if (!repeatDict.ContainsKey(gameCharacter))
                 {
-                    if (repeatDict.ContainsValue(attacker))
-                    {                    
-                        if (timeLimitComponent.CheckTime())
-                        {
-                            Success();
-                        }
-                        else
-                        {
-                            Fail();
-                        }
-                    }
+                    CheckSharedAttacker(attacker);
                     repeatDict.Add(gameCharacter, attacker);
 
                 }
@@ -52,17 +42,7 @@ namespace SolvaVo.FreeBlades
                     // last parried.
                     if (repeatDict[gameCharacter] != attacker)
                     {
-                        if (repeatDict.ContainsValue(attacker))
-                        {
-                            if (timeLimitComponent.CheckTime())
-                            {
-                                Success();
-                            }
-                            else
-                            {
-                                Fail();
-                            }
-                        }
+                        CheckSharedAttacker(attacker);
                         repeatDict[gameCharacter] = attacker;                  
                     }
                 }
@@ -71,6 +51,25 @@ namespace SolvaVo.FreeBlades
 
             }
         }
+        /// <summary>
+        /// An attacker that another character has parried scores inside the time window and fails
+        /// outside it.
+        /// </summary>
+        void CheckSharedAttacker(GameCharacter attacker)
+        {
+            if (repeatDict.ContainsValue(attacker))
+            {
+                if (timeLimitComponent.CheckTime())
+                {
+                    Success();
+                }
+                else
+                {
+                    Fail();
+                }
+            }
+        }
+
         /// <summary>
         /// A failure restarts the window from now instead of clearing it to 0.
         /// </summary>
