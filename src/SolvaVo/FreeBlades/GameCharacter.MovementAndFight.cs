@@ -425,10 +425,10 @@ public partial class GameCharacter : MonoBehaviour, ITargetable,IWeaponHitboxOwn
 			}
 
 			// Once the force runs out it is zeroed, and a cooldown keeps this method returning
-			// true. Callers then skip the walk animation update for a while.
+			// true. Callers then skip the walk animation update for 0.25 s.
 			if (!IsPhysicsForce()) {
 				Force = 0;
-				AfterForceCooldown = attackPositionSyncSqrMagnitude;
+				AfterForceCooldown = 0.25f;
 			}
 			else {
 				// The push stays on the z axis, along the facing direction. ForcePositive chooses
