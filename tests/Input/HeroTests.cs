@@ -54,4 +54,22 @@ public class HeroTests : InputTest
         Run(2);
         Assert.False(hero.IsLocomotionStateWalk());
     }
+
+    [Fact]
+    public void StoppingAMoveAnimatorHoldsItsStateWhereItIs()
+    {
+        var body = new GameObject("Body");
+        body.AddComponent<Animator>();
+        var animator = body.AddComponent<CrossFadeAnimatorMove>();
+        animator.InitAnimator(new RuntimeAnimatorController());
+        animator.Play("Idle", 0, 0f);
+        Run(30);
+
+        animator.Stop();
+        float stopped = animator.Anim.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        Run(30);
+
+        Assert.True(stopped > 0f);
+        Assert.Equal(stopped, animator.Anim.GetCurrentAnimatorStateInfo(0).normalizedTime);
+    }
 }

@@ -524,11 +524,11 @@ namespace SolvaVo.FreeBlades
         }
 
         /// <summary>
-        /// StopPlayback ends the Animator's recorder playback mode.
+        /// Speed 0 holds every layer's state where it is; SetAnimationSpeed starts them again.
         /// </summary>
         public void Stop()
         {
-            Anim.StopPlayback();
+            Anim.speed = 0f;
         }
 
         public int GetLayerIndex(string name)

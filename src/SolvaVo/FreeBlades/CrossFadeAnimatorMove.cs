@@ -378,8 +378,8 @@ namespace SolvaVo.FreeBlades
         // 停止.
         public void Stop()
         {
-            // StopPlayback ends recorder playback mode; it does not pause the state machine.
-            Anim.StopPlayback();
+            // Speed 0 holds the state machine where it is; SetAnimationSpeed starts it again.
+            Anim.speed = 0f;
         }
 
         // Layer
