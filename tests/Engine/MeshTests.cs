@@ -56,4 +56,23 @@ public class MeshTests : EngineTest
             Assert.True(SignedArea(points[tris[i]], points[tris[i + 1]], points[tris[i + 2]]) < 0f);
         }
     }
+
+    [Fact]
+    public void ScalingABodyOfCapsuleAndBoxNodesLeavesItsCenterOfMassWhereItWas()
+    {
+        var body = new GameObject("Body");
+        body.SetActive(false);
+        var com = body.AddComponent<SolvaVo.COM.COMManager>();
+        var torso = new GameObject("Torso").AddComponent<SolvaVo.COM.COMCapsuleCollider>();
+        torso.transform.SetParent(body.transform);
+        var pack = new GameObject("Pack").AddComponent<SolvaVo.COM.COMBoxCollider>();
+        pack.transform.SetParent(body.transform);
+        pack.transform.localPosition = new Vector3(1f, 0f, 0f);
+        body.SetActive(true);
+        Vector3 unscaled = com.GetLocalCOM(body.transform);
+
+        body.transform.localScale = new Vector3(2f, 2f, 2f);
+
+        Assert.True(Vector3.Distance(unscaled, com.GetLocalCOM(body.transform)) < 1e-4f, "moved to " + com.GetLocalCOM(body.transform));
+    }
 }

@@ -19,7 +19,8 @@ namespace SolvaVo.COM
 
         /// <summary>
         /// Volume is a sphere plus a cylinder of the straight part. Example: radius 0.5, height 2
-        /// gives about 0.524 + 0.785 = 1.309. Transform scale is not applied.
+        /// gives about 0.524 + 0.785 = 1.309. The volume is then multiplied by the lossy scale of
+        /// each axis, as the box nodes scale their size.
         /// </summary>
         public override float Mass()
         {
@@ -34,7 +35,8 @@ namespace SolvaVo.COM
             }
             volumeSum += 4 / 3f * Mathf.PI * radius * radius * radius;
             volumeSum += (height - 2 * radius) * (Mathf.PI * radius * radius);
-            return density * volumeSum;
+            Vector3 scale = transform.lossyScale;
+            return density * volumeSum * (scale.x * scale.y * scale.z);
         }
 
         public override void DrawGizmos()
