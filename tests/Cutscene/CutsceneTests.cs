@@ -184,4 +184,22 @@ public class CutsceneTests : CutsceneTest
         AssertAt(Vector3.right, door);
         AssertAt(Vector3.right, gate);
     }
+
+    [Fact]
+    public void SkippingASpeakersNextLineFromItsNewVoiceEndsThatSubtitle()
+    {
+        var label = BuildSubtitles();
+        var hero = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        var voice = FlowScene.Child<AudioSource>(hero, "Voice").gameObject.AddComponent<SFX.SFXManagerSource>();
+        var radio = FlowScene.Child<AudioSource>(hero, "Radio").gameObject.AddComponent<SFX.SFXManagerSource>();
+        SubtitlesText.Show(hero, voice, 5f, "Over here!");
+        Run(10);
+        SubtitlesText.Show(hero, radio, 5f, "Follow me.");
+        Assert.True(RunUntil(() => label.gameObject.activeInHierarchy, 10));
+        Assert.Equal("Follow me.", label.text);
+
+        SubtitlesText.Skip(hero, radio);
+
+        Assert.True(RunUntil(() => !label.gameObject.activeInHierarchy, 30));
+    }
 }

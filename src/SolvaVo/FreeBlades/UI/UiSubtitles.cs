@@ -36,7 +36,7 @@ namespace SolvaVo.FreeBlades.UI
 			{
 				if (source == null)
 					return false;
-				// Only skips the slot started with this exact source, and leaves 0.2 seconds so
+				// Only skips the slot whose line came with this exact source, and leaves 0.2 seconds so
 				// the line ends on the next updates instead of vanishing at once.
 				if (this.source == source && (length - time) > 0.2f)
 				{
@@ -156,8 +156,9 @@ namespace SolvaVo.FreeBlades.UI
 				RebuildLayout();
 			}
 
-			public void OnContinue(string text, float length)
+			public void OnContinue(SFX.SFXManagerSource source, string text, float length)
 			{
+				this.source = source;
 				ShowText(text, length);
 				if (gc != null)
 				{
@@ -258,7 +259,7 @@ namespace SolvaVo.FreeBlades.UI
 			}
 
 			if (isContinue)
-				texts[TargetId].OnContinue(text, Mathf.Max(length, MinimumTime));
+				texts[TargetId].OnContinue(source, text, Mathf.Max(length, MinimumTime));
 			else
 				texts[TargetId].OnStart(target, source, text, Mathf.Max(length, MinimumTime));
 
