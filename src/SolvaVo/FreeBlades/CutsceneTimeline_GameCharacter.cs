@@ -686,13 +686,12 @@ namespace SolvaVo.FreeBlades {
         }
 
         /// <summary>
-        /// The handler is unregistered on reset. This runs while gameCharacter is still set,
-        /// because only gameObject and cutsceneTimeline are cleared here.
+        /// The handler is unregistered on reset, before gameObject is cleared, as IsValid needs it.
         /// </summary>
         public override void ResetEvent(GameObject ownerGameObject) {
+            UnregisterActionHit();
             this.gameObject   = null;
             this.cutsceneTimeline = null;
-            UnregisterActionHit();
         }
         public override bool StartEvent(CutsceneTimeline cutsceneTimeline, CutsceneTimeline.Timeline timeline, float start, float length) {
             // The hit flag is cleared each start, so a hit from an earlier run cannot trigger this
