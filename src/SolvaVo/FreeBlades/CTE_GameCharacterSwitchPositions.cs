@@ -92,6 +92,8 @@ namespace SolvaVo.FreeBlades
 			// GameCharacter.
 			targetGameCharacter = targetGameObject.GetComponent<GamePlayer>();
 			if (targetGameCharacter == null) return true;
+			if (useOnlyForNotControlledCharacters && gameCharacter is GamePlayer gamePlayer && gamePlayer.IsUsedByController()) return true;
+			if (useOnlyForNotControlledCharacters && ((GamePlayer)targetGameCharacter).IsUsedByController()) return true;
 			// Both positions are captured at start; later moves of either object are not followed.
 			startPosition = gameObject.transform.position;
 			targetPosition = targetGameObject.transform.position;
