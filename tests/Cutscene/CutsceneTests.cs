@@ -1,5 +1,6 @@
 using SolvaVo.FreeBlades;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class CutsceneTests : CutsceneTest
@@ -201,5 +202,62 @@ public class CutsceneTests : CutsceneTest
         SubtitlesText.Skip(hero, radio);
 
         Assert.True(RunUntil(() => !label.gameObject.activeInHierarchy, 30));
+    }
+
+    [Fact]
+    public void ASwitchOfPositionsMeantForCharactersNobodyControlsLeavesAPlayedHeroWhereHeStands()
+    {
+        Level.Party(GamePlayer.PlayerName.Tetsuo);
+        var tetsuo = Level.Hero(GamePlayer.PlayerName.Tetsuo, Vector3.zero);
+        var aiko = Level.Hero(GamePlayer.PlayerName.Aiko, new Vector3(2f, 0f, 0f));
+        var players = Level.Players(tetsuo, aiko);
+        EngineLoop.Frame();
+        Assert.Same(tetsuo, players.GetPlayerInput(0).controlledCharacter);
+        var swap = Event(CTE_GameCharacterSwitchPositions_Factory.ID, 0f, 0f);
+        swap.intValues = new[] { (int)CutsceneTimeline.TimelineGameObjectType.UseExistingGameObject, 0 };
+        swap.gameObjectValues = new[] { tetsuo.gameObject };
+        swap.boolValues = new[] { true };
+        var cutscene = NewCutscene(Track(CT_GameCharacter_Factory.ID, aiko.gameObject, swap));
+
+        CutsceneBase.StartCutscene(cutscene, aiko.gameObject);
+
+        Assert.True(Play(cutscene, 30));
+        AssertAt(Vector3.zero, tetsuo.gameObject);
+        AssertAt(new Vector3(2f, 0f, 0f), aiko.gameObject);
+    }
+
+    [Fact]
+    public void ALoreButtonEventShowsAButtonForItsLoreEntryWithItsText()
+    {
+        MassText.SetLanguage("English");
+        FlowScene.Make<Hud>("Hud", h =>
+        {
+            h.hudCanvas = h.gameObject.AddComponent<Canvas>();
+            h.hudCanvas.worldCamera = new GameObject("HudCamera").AddComponent<Camera>();
+            h.gameplayCamera = new GameObject("GameplayCamera").AddComponent<Camera>();
+            h.dynamicHudParent = FlowScene.Child<RectTransform>(h, "Dynamic");
+        });
+        var prefab = FlowScene.Prefab<RectTransform>("LoreButton");
+        prefab.AddComponent<DynamicHudElement>();
+        var lore = prefab.AddComponent<LoreButton>();
+        lore.button = prefab.AddComponent<EnchancedButton>();
+        lore.buttonText = FlowScene.Child<MassTextMeshProUpdate>(lore, "Label");
+        lore.buttonText.massText = new MassTextId();
+        lore.buttonText.text = new TextMeshProWithOutline { text = lore.buttonText.gameObject.AddComponent<TMPro.TextMeshProUGUI>() };
+        var scroll = new GameObject("Scroll");
+        var show = Event(CTE_GameObjectStartDynamicLoreButton_Factory.ID, 0f, 1f);
+        show.gameObjectValues = new GameObject[] { null, prefab };
+        show.intValues = new[] { 1, 5, 0 };
+        show.vectorValues = new[] { Vector3.up };
+        show.stringValues = new[] { "LoreScroll1", "POPUP", "RESTART_TITLE" };
+        var cutscene = NewCutscene(Track(GameObjectTrack, scroll, show));
+
+        CutsceneBase.StartCutscene(cutscene, scroll);
+        EngineLoop.Frame();
+
+        LoreButton button = LoreButtonManager.GetButton("LoreScroll1");
+        Assert.NotNull(button);
+        Assert.Same(Hud.GetDynamicHudElement(scroll.transform, 1).gameObject, button.gameObject);
+        Assert.Equal("Restart", button.buttonText.text.Text);
     }
 }

@@ -103,7 +103,10 @@ namespace SolvaVo.FreeBlades
         private void ShowHudElement()
         {
             // Unlike the other HUD events, no owner object is passed here.
-            Hud.CreateDynamicHudElement(gameObject.transform, prefabGameObject, offsetPosition, layer, priority, offsetId);
+            DynamicHudElement element = Hud.CreateDynamicHudElement(gameObject.transform, prefabGameObject, offsetPosition, layer, priority, offsetId);
+            LoreButton loreButton = element != null ? element.GetComponent<LoreButton>() : null;
+            if (loreButton != null)
+                loreButton.Set(loreId, loreId, packId, textId);
         }
     }
 }
