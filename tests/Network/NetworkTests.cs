@@ -1,5 +1,7 @@
 using System;
 using System.Threading;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using Mirror;
 using SolvaVo.FreeBlades;
 using SolvaVo.Networking.Internal;
@@ -76,5 +78,53 @@ public class NetworkTests : EngineTest
         MirrorNetworkManager.CancelStartClient();
 
         Assert.False(NetworkClient.active);
+    }
+
+    [Fact]
+    public void AnAiMoveSynchronizedFromTheLocalPlayerIsNotAppliedByTheServer()
+    {
+        StartManager(47805, null).StartServer();
+        var hero = Level.Character<GamePlayer>("Hero", GameCharacter.PlayerMood.Player, new Vector3(4f, 0f, 0f));
+        GameObject platform = null;
+        var enemy = Level.Character<GameCharacter>("Enemy", GameCharacter.PlayerMood.Enemy, new Vector3(0f, 0f, 2f), parts: e =>
+        {
+            // a platform that follows the enemy's target along a rail: the hero stands half-way along his
+            platform = FlowScene.Obj(e, "Platform");
+            GameObject Point(string name, Vector3 position)
+            {
+                GameObject point = new GameObject(name);
+                point.transform.position = position;
+                return point;
+            }
+            FsmOwnerDefault Owner(GameObject go)
+            {
+                return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = go };
+            }
+            e.FSM.Fsm.AddState("Wait", new AiWait { IdleTime = 0.1f, FinishEvent = FsmEvent.GetFsmEvent("DONE") }).AddTransition("DONE", "Search");
+            e.FSM.Fsm.AddState("Search", new AiSearchEnemy
+            {
+                SeeArea = new Vector3(10f, 5f, 10f),
+                DistanceFromCharacters = 0.2f,
+                AttackEvent = FsmEvent.GetFsmEvent("ATTACK"),
+                FailEvent = FsmEvent.GetFsmEvent("FAIL"),
+            }).AddTransition("ATTACK", "Follow").AddTransition("FAIL", "Idle");
+            e.FSM.Fsm.AddState("Follow", new AiSynchronizeMoveWithTarget
+            {
+                SuccessEvent = FsmEvent.GetFsmEvent("MOVED"),
+                FailEvent = FsmEvent.GetFsmEvent("FAIL"),
+                MovePosition = Owner(platform),
+                StartMovePosition = Owner(Point("Rail start", new Vector3(0f, 5f, 0f))),
+                EndMovePosition = Owner(Point("Rail end", new Vector3(0f, 5f, 10f))),
+                StartTargetPosition = Owner(Point("Path start", Vector3.zero)),
+                EndTargetPosition = Owner(Point("Path end", new Vector3(8f, 0f, 0f))),
+                synchronization = SynchronizationType.FromLocalPlayer,
+            }).AddTransition("MOVED", "Idle").AddTransition("FAIL", "Idle");
+            e.FSM.Fsm.AddState("Idle");
+        });
+        Assert.True(RunUntil(() => enemy.FSM.ActiveStateName == "Idle", 60));
+
+        // the server reached the move, which the local player's side applies and sends
+        Assert.Same(hero, enemy.GetComponent<GameEnemyAiController>().GetTarget());
+        Assert.Equal(new Vector3(0f, 0f, 2f), platform.transform.position);
     }
 }

@@ -167,7 +167,7 @@ namespace SolvaVo.FreeBlades
 				// The same t is applied to the move path, so the moved object mirrors the target's
 				// progress. t is not clamped here, so a target past either end can push it beyond
 				// the path ends.
-				MovePositionTransform.position = BrinoVel.Utils.MassBlendTypeUtils.Blend(StartMovePositionTransform.position, EndMovePositionTransform.position, t, BrinoVel.Utils.MassBlendType.Linear);
+				FreeBladesNetworkPlayer.TransformSetPosition(synchronization, MovePositionTransform, BrinoVel.Utils.MassBlendTypeUtils.Blend(StartMovePositionTransform.position, EndMovePositionTransform.position, t, BrinoVel.Utils.MassBlendType.Linear));
 				return true;
 			}
 			return false;
